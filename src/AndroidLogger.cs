@@ -1,0 +1,11 @@
+using Logging;
+
+public class AndroidLogger : LoggerSingleton<AndroidLogger>
+{
+    public AndroidLogger()
+        : base()
+    {
+        SetLoggerName("AndroidLogger");
+        SetLevel(10);
+    }
+}

@@ -1,0 +1,45 @@
+/*
+ * Plays the first Animation on this object or its children each time the local player (MOVE) or an
+ * object on layer 10 (ATTACK) enters, with no delay and no once-only limit.
+ */
+using UnityEngine;
+
+[RequireComponent(typeof(BoxCollider))]
+public class AnimTrigger : MonoBehaviour
+{
+	public enum EventType
+	{
+		MOVE,
+		ATTACK
+	}
+
+	public EventType eventType;
+
+	public void OnTriggerEnter(Collider other)
+	{
+		var ac = other.gameObject.GetComponent<ActionController>();
+		var fl = false;
+		switch (eventType)
+		{
+			case EventType.MOVE:
+				fl = ac != null && ac.IsPlayerSelf;
+				break;
+			case EventType.ATTACK:
+				fl = other.gameObject.layer == 10;
+				break;
+		}
+
+		if (fl)
+		{
+			var anim = transform.GetComponentInChildren<Animation>();
+			if (anim != null)
+			{
+				anim.Play();
+			}
+		}
+	}
+
+	public void OnTriggerExit(Collider other)
+	{
+	}
+}

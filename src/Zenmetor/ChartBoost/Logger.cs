@@ -1,0 +1,18 @@
+/*
+ * Logger singleton that tags its output with its own package name.
+ */
+using Zenmetor.AsyncOperations;
+using Zenmetor.AsyncOperations.Coroutines;
+using Zenmetor.Debugging;
+using Zenmetor.Web;
+using Zenmetor.Web.Rest;
+
+namespace Zenmetor.ChartBoost
+{
+	public class Logger : LoggerSingleton<Logger>
+	{
+		public Logger() {
+      SetLoggerName("Package.ChartBoost");
+    }
+	}
+}

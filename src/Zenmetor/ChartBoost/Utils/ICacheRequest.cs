@@ -1,0 +1,7 @@
+namespace Zenmetor.ChartBoost.Utils
+{
+    public interface ICacheRequest
+    {
+        string DebugDescription();
+    }
+}

@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+
+namespace zenmetor.Telbeto {
+	/// <summary>
+	/// Client message that applies relative changes to matchmaking scores.
+	/// </summary>
+	public class ApplyDeltaToMatchmakingScoresMessage : TelbetoMessage<ApplyDeltaToMatchmakingScoresRequest, ApplyDeltaToMatchmakingScoresResponse> {
+		public delegate void OnResponse(ApplyDeltaToMatchmakingScoresMessage applyDeltaToMatchmakingScoresMessage);
+
+		public OnResponse onResponse;
+
+		public ApplyDeltaToMatchmakingScoresMessage(List<MatchmakingScoreDelta> matchmakingScores)
+			: this(new ApplyDeltaToMatchmakingScoresRequest(matchmakingScores)) { }
+
+		public ApplyDeltaToMatchmakingScoresMessage(ApplyDeltaToMatchmakingScoresRequest req)
+			:base(req) {
+		}
+
+		public void Send(OnResponse deleg) {
+			this.onResponse = deleg;
+			Send();
+		}
+		
+		public void Send(OnResponse deleg, float timeout) {
+			this.onResponse = deleg;
+			base.Send(timeout);
+		}
+
+		protected override void CompleteRequest() {
+			base.CompleteRequest();
+			if (this.onResponse != null) {
+				this.onResponse(this);
+			}
+		}
+
+		/// <summary>
+		/// Only the list itself is checked for null; an empty list, or null items in it, still
+		/// pass.
+		/// </summary>
+		protected override bool ValidateRequest() {
+			if(this.request.matchmakingScores == null) {
+				return false;
+			}
+			
+			return true;
+		}
+	}
+}

@@ -1,0 +1,25 @@
+namespace zenmetor.Telbeto
+{
+	public class AuthenticateFacebookPlayerResponse : AbstractGluonResponseMessage
+    {
+    	public AuthenticateFacebookPlayerResponse() {}
+
+		public string zenmetorId { get; set; }
+		public string session { get; set; }
+		public PlayerInfo playerInfo { get; set; }
+		public string loginId { get; set; }
+		public System.DateTime expireTime { get; set; }
+
+		public override string ToString ()
+		{
+			string outputString = "AuthenticateFacebookPlayerResponse: \n" +
+			                      "  zenmetorId: " + zenmetorId + "\n" +
+			                      "  session: " + session + "\n" +
+			                      "  playerInfo: \n" + playerInfo + "\n" +
+			                      "  loginId: " + loginId + "\n" +
+			                      "  expireTime: " + expireTime + "\n" +
+			                      "  " + StatusToString();
+			return outputString;
+		}
+    }
+}

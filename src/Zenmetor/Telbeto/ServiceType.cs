@@ -1,0 +1,19 @@
+using zenmetor.Telbeto;
+
+namespace zenmetor.Telbeto
+{
+	public enum ServiceType
+	{
+		BUS_SERVER,
+		EDGE_SERVER,
+		CHAT_SERVICE,
+		MAIL_SERVICE,
+		GROUP_SERVICE,
+		PLAYER_SERVICE,
+		PLAYER_SERVICE_RDBMS,
+		LEADERBOARD_SERVICE,
+		METRICS_SERVICE,
+		STORE_SERVICE,
+		UNKNOWN
+	}
+}

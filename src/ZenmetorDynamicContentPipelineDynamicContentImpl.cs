@@ -1,0 +1,11 @@
+/*
+ * An empty concrete subclass of DynamicContent.Impl, adding nothing to that base type.
+ */
+using UnityEngine;
+
+using Zenmetor.DynamicContentPipeline;
+
+
+public class ZenmetorDynamicContentPipelineDynamicContentImpl : DynamicContent.Impl
+{
+}
