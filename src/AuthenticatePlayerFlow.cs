@@ -183,7 +183,7 @@ public class AuthenticatePlayerFlow
 		GluonClient.Instance.LogMessage("[AuthenticatePlayerFlow] OnAuthorized() called! ConnectionState: " + m_connection_state
 			+ "\n" + "[AuthenticatePlayerFlow] AuthenticatePlayerFlowState: " + m_state, LogLevel.LOG_LEVEL_DEBUG);
 
-		if (asm.response.status == StatusCode.OK)
+		if (asm.response.status == GluonResponseStatus.SUCCESS)
 		{
             Gluon.Instance.zenmetorId = asm.response.zenmetorId;
             Gluon.Instance.playerInfo.playerId = asm.response.playerInfo.playerId;
@@ -299,7 +299,7 @@ public class AuthenticatePlayerFlow
 		GluonClient.Instance.LogMessage("[AuthenticatePlayerFlow] OnAuthorized() called! ConnectionState: " + m_connection_state
 			+ "\n" + "[AuthenticatePlayerFlow] AuthenticatePlayerFlowState: " + m_state, LogLevel.LOG_LEVEL_DEBUG);
 
-        if (apm.response.status == StatusCode.OK)
+        if (apm.response.status == GluonResponseStatus.SUCCESS)
 		{
 			Gluon.Instance.playerInfo.playerId = apm.response.playerInfo.playerId;
 			Gluon.Instance.playerInfo.nickName = apm.response.playerInfo.nickName;
@@ -378,7 +378,7 @@ public class AuthenticatePlayerFlow
 		GluonClient.Instance.LogMessage("[AuthenticatePlayerFlow] OnCreated() called! ConnectionState: " + m_connection_state
 			+ "\n" + "[AuthenticatePlayerFlow] AuthenticatePlayerFlowState: " + m_state, LogLevel.LOG_LEVEL_DEBUG);
 
-		if (cpm.response.status == StatusCode.OK)
+		if (cpm.response.status == GluonResponseStatus.SUCCESS)
 		{
 			Gluon.Instance.playerInfo.playerId = cpm.response.playerInfo.playerId;
 			Gluon.Instance.playerInfo.nickName = cpm.response.playerInfo.nickName;
@@ -429,7 +429,7 @@ public class AuthenticatePlayerFlow
 
         ChangeNickNameResponse r = message.response;
 
-        if (r.status == StatusCode.OK)
+        if (r.status == GluonResponseStatus.SUCCESS)
         {
             // The server reply carries no name, so the stored proposal is applied. A second
             // ChangeNickName call before this reply arrives overwrites _proposedName.

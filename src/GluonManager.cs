@@ -1,3 +1,4 @@
+global using TelbetoManager = GluonManager;
 using System;
 using System.Collections;
 using System.Collections.Generic;

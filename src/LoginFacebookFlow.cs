@@ -53,12 +53,12 @@ public class LoginFacebookFlow
     }
      
     /// <summary>
-    /// Returns false without touching the wrapper unless it is COMPLETE or INIT, so a login still
+    /// Returns false without touching the wrapper unless it is COMPLETE or NOT_STARTED, so a login still
     /// in progress is not interrupted.
     /// </summary>
     public bool FacebookLogout()
     {
-        if (facebook.status == FacebookStatus.COMPLETE || facebook.status == FacebookStatus.INIT)
+        if (facebook.status == FacebookStatus.COMPLETE || facebook.status == FacebookStatus.NOT_STARTED)
         {
             TelbetoClient.Instance.LogMessage("[FacebookFlow] Logging out of Facebook", LogLevel.LOG_LEVEL_DEBUG);
             facebook.Logout();

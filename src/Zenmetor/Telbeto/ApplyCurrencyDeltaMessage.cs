@@ -2,7 +2,7 @@ namespace zenmetor.Telbeto {
 	/// <summary>
 	/// Client message that adds a signed delta to one currency type.
 	/// </summary>
-	public class ApplyCurrencyDeltaMessage : TelbetoMessage<ApplyCurrencyDeltaRequest, ApplyCurrencyDeltaResponse> {
+	public class ApplyCurrencyDeltaMessage : GluonMessage<ApplyCurrencyDeltaRequest, ApplyCurrencyDeltaResponse> {
 		public delegate void OnResponse(ApplyCurrencyDeltaMessage applyCurrencyDeltaMessage);
 
 		public OnResponse onResponse;

@@ -4,7 +4,7 @@ namespace zenmetor.Telbeto {
 	/// <summary>
 	/// Client message that applies relative changes to matchmaking scores.
 	/// </summary>
-	public class ApplyDeltaToMatchmakingScoresMessage : TelbetoMessage<ApplyDeltaToMatchmakingScoresRequest, ApplyDeltaToMatchmakingScoresResponse> {
+	public class ApplyDeltaToMatchmakingScoresMessage : GluonMessage<ApplyDeltaToMatchmakingScoresRequest, ApplyDeltaToMatchmakingScoresResponse> {
 		public delegate void OnResponse(ApplyDeltaToMatchmakingScoresMessage applyDeltaToMatchmakingScoresMessage);
 
 		public OnResponse onResponse;

@@ -3,7 +3,7 @@ namespace zenmetor.Telbeto {
 	/// Client message that links an email login to another player in a game, for a platform and
 	/// store.
 	/// </summary>
-	public class AssociateEmailToAdditionalPlayerMessage : TelbetoMessage<AssociateEmailToAdditionalPlayerRequest, AssociateEmailToAdditionalPlayerResponse> {
+	public class AssociateEmailToAdditionalPlayerMessage : GluonMessage<AssociateEmailToAdditionalPlayerRequest, AssociateEmailToAdditionalPlayerResponse> {
 		public delegate void OnResponse(AssociateEmailToAdditionalPlayerMessage associateEmailToAdditionalPlayerMessage);
 
 		public OnResponse onResponse;

@@ -2,7 +2,7 @@ namespace zenmetor.Telbeto {
 	/// <summary>
 	/// Client message that deletes one mail by id.
 	/// </summary>
-	public class DeleteMailMessage : TelbetoMessage<DeleteMailRequest, DeleteMailResponse> {
+	public class DeleteMailMessage : GluonMessage<DeleteMailRequest, DeleteMailResponse> {
 		public delegate void OnResponse(DeleteMailMessage deleteMailMessage);
 
 		public OnResponse onResponse;

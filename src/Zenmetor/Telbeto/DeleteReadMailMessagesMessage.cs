@@ -4,7 +4,7 @@ namespace zenmetor.Telbeto {
 	/// <summary>
 	/// Client message that deletes a recipient's read mail, optionally filtered by tags.
 	/// </summary>
-	public class DeleteReadMailMessagesMessage : TelbetoMessage<DeleteReadMailMessagesRequest, DeleteReadMailMessagesResponse> {
+	public class DeleteReadMailMessagesMessage : GluonMessage<DeleteReadMailMessagesRequest, DeleteReadMailMessagesResponse> {
 		public delegate void OnResponse(DeleteReadMailMessagesMessage deleteReadMailMessagesMessage);
 
 		public OnResponse onResponse;

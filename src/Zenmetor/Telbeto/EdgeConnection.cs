@@ -1,4 +1,5 @@
 using CoreLib.Serialization;
+using zenmetor.json;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+global using TelbetoResponseStatus = zenmetor.Telbeto.GluonResponseStatus;
 namespace zenmetor.Telbeto
 {
 	/// <summary>Indicates the possible conditions of error that may cause a communication disruption between the client and Gluon server.</summary>

@@ -1,4 +1,3 @@
-using GluonLog;
 
 using HTTP;
 

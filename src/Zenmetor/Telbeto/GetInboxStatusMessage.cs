@@ -4,7 +4,7 @@ namespace zenmetor.Telbeto {
 	/// <summary>
 	/// Client message for inbox status, with or without a tag filter.
 	/// </summary>
-	public class GetInboxStatusMessage : TelbetoMessage<GetInboxStatusRequest, GetInboxStatusResponse> {
+	public class GetInboxStatusMessage : GluonMessage<GetInboxStatusRequest, GetInboxStatusResponse> {
 		public delegate void OnResponse(GetInboxStatusMessage getInboxStatusMessage);
 
 		public OnResponse onResponse;

@@ -3,7 +3,7 @@ namespace zenmetor.Telbeto {
 	/// Client message for a leaderboard query by score range. Only the leaderboard name must be
 	/// non-null; the score bounds, page, page size and entity type are passed through unchecked.
 	/// </summary>
-	public class GetLeaderboardEntriesByScoreRangeMessage : TelbetoMessage<GetLeaderboardEntriesByScoreRangeRequest, GetLeaderboardEntriesByScoreRangeResponse> {
+	public class GetLeaderboardEntriesByScoreRangeMessage : GluonMessage<GetLeaderboardEntriesByScoreRangeRequest, GetLeaderboardEntriesByScoreRangeResponse> {
 		public delegate void OnResponse(GetLeaderboardEntriesByScoreRangeMessage getLeaderboardEntriesByScoreRangeMessage);
 
 		public OnResponse onResponse;

@@ -4,7 +4,7 @@ namespace zenmetor.Telbeto {
 	/// <summary>
 	/// Client message for reading leaderboard entries of given owners.
 	/// </summary>
-	public class GetLeaderboardEntriesMessage : TelbetoMessage<GetLeaderboardEntriesRequest, GetLeaderboardEntriesResponse> {
+	public class GetLeaderboardEntriesMessage : GluonMessage<GetLeaderboardEntriesRequest, GetLeaderboardEntriesResponse> {
 		public delegate void OnResponse(GetLeaderboardEntriesMessage getLeaderboardEntriesMessage);
 
 		public OnResponse onResponse;

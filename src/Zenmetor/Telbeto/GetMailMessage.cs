@@ -4,7 +4,7 @@ namespace zenmetor.Telbeto {
 	/// <summary>
 	/// Client message for a page of received mail, optionally unread only and filtered by tags.
 	/// </summary>
-	public class GetMailMessage : TelbetoMessage<GetMailRequest, GetMailResponse> {
+	public class GetMailMessage : GluonMessage<GetMailRequest, GetMailResponse> {
 		public delegate void OnResponse(GetMailMessage getMailMessage);
 
 		public OnResponse onResponse;

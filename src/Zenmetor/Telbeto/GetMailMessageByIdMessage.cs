@@ -2,7 +2,7 @@ namespace zenmetor.Telbeto {
 	/// <summary>
 	/// Client message that fetches one mail by id.
 	/// </summary>
-	public class GetMailMessageByIdMessage : TelbetoMessage<GetMailMessageByIdRequest, GetMailMessageByIdResponse> {
+	public class GetMailMessageByIdMessage : GluonMessage<GetMailMessageByIdRequest, GetMailMessageByIdResponse> {
 		public delegate void OnResponse(GetMailMessageByIdMessage getMailMessageByIdMessage);
 
 		public OnResponse onResponse;

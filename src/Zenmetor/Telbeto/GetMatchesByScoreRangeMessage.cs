@@ -2,7 +2,7 @@ namespace zenmetor.Telbeto {
 	/// <summary>
 	/// Client message that finds matches within a score range for a player under a presence type.
 	/// </summary>
-	public class GetMatchesByScoreRangeMessage : TelbetoMessage<GetMatchesByScoreRangeRequest, GetMatchesByScoreRangeResponse> {
+	public class GetMatchesByScoreRangeMessage : GluonMessage<GetMatchesByScoreRangeRequest, GetMatchesByScoreRangeResponse> {
 		public delegate void OnResponse(GetMatchesByScoreRangeMessage getMatchesByScoreRangeMessage);
 
 		public OnResponse onResponse;

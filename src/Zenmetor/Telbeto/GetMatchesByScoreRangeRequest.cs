@@ -1,4 +1,3 @@
-using SmartFoxClientAPI;
 
 namespace zenmetor.Telbeto
 {

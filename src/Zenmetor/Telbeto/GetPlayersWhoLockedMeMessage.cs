@@ -5,7 +5,7 @@ namespace zenmetor.Telbeto {
 	/// Client message for a page of players holding locks on the caller, returning the named
 	/// attributes.
 	/// </summary>
-	public class GetPlayersWhoLockedMeMessage : TelbetoMessage<GetPlayersWhoLockedMeRequest, GetPlayersWhoLockedMeResponse> {
+	public class GetPlayersWhoLockedMeMessage : GluonMessage<GetPlayersWhoLockedMeRequest, GetPlayersWhoLockedMeResponse> {
 		public delegate void OnResponse(GetPlayersWhoLockedMeMessage getPlayersWhoLockedMeMessage);
 
 		public OnResponse onResponse;

@@ -4,7 +4,7 @@ namespace zenmetor.Telbeto {
 	/// <summary>
 	/// Client message for a page of sent mail, optionally filtered by tags.
 	/// </summary>
-	public class GetSentMailMessagesMessage : TelbetoMessage<GetSentMailMessagesRequest, GetSentMailMessagesResponse> {
+	public class GetSentMailMessagesMessage : GluonMessage<GetSentMailMessagesRequest, GetSentMailMessagesResponse> {
 		public delegate void OnResponse(GetSentMailMessagesMessage getSentMailMessagesMessage);
 
 		public OnResponse onResponse;

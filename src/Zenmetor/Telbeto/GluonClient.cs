@@ -1,3 +1,4 @@
+global using TelbetoClient = zenmetor.Telbeto.GluonClient;
 using UnityEngine;
 using System;
 using System.Net.Sockets;
@@ -18,6 +19,7 @@ namespace zenmetor.Telbeto
     public class GluonClient
     {
         private const int LOGID_SDK = 0;
+        public const int LOGTARGET_DEBUGLEVEL = LOGID_SDK;
 
         // Singleton Hand-Off Methods
         private GluonClient()
@@ -558,7 +560,7 @@ namespace zenmetor.Telbeto
         /// </summary>
         /// <param name="messageText">Message.</param>
         /// <param name="logLevel">Log level.</param>
-        public void LogMessage(string messageText, LogLevel logLevel, int systemId)
+        public void LogMessage(string messageText, LogLevel logLevel = LogLevel.LOG_LEVEL_INFO, int systemId = LOGID_SDK)
         {
             if (OnLogMessage != null)
             {
@@ -719,7 +721,7 @@ namespace zenmetor.Telbeto
                     if (message is AuthenticatePlayerResponse)
                     {
                         apr = (AuthenticatePlayerResponse)message;
-                        if (apr.status == AuthenticateResponseStatus.SUCCESS)
+                        if (apr.status == GluonResponseStatus.SUCCESS)
                         {
                             wasAuthenticated = true;
                             wasAuthorized = true;
@@ -734,7 +736,7 @@ namespace zenmetor.Telbeto
                     else if (message is CreatePlayerResponse)
                     {
                         cpr = (CreatePlayerResponse)message;
-                        if (cpr.status == AuthenticateResponseStatus.SUCCESS)
+                        if (cpr.status == GluonResponseStatus.SUCCESS)
                         {
                             wasAuthenticated = true;
                             wasAuthorized = true;
@@ -749,7 +751,7 @@ namespace zenmetor.Telbeto
                     else if (message is AuthenticateFacebookPlayerResponse)
                     {
                         afpr = (AuthenticateFacebookPlayerResponse)message;
-                        if (afpr.status == AuthenticateResponseStatus.SUCCESS)
+                        if (afpr.status == GluonResponseStatus.SUCCESS)
                         {
                             wasAuthenticated = true;
                             wasAuthorized = true;
@@ -764,7 +766,7 @@ namespace zenmetor.Telbeto
                     else if (message is AuthenticateEmailPlayerResponse)
                     {
                         aepr = (AuthenticateEmailPlayerResponse)message;
-                        if (aepr.status == AuthenticateResponseStatus.SUCCESS)
+                        if (aepr.status == GluonResponseStatus.SUCCESS)
                         {
                             wasAuthenticated = true;
                             wasAuthorized = true;
@@ -779,7 +781,7 @@ namespace zenmetor.Telbeto
                     else if (message is RegisterEmailPlayerResponse)
                     {
                         repr = (RegisterEmailPlayerResponse)message;
-                        if (repr.status == AuthenticateResponseStatus.SUCCESS)
+                        if (repr.status == GluonResponseStatus.SUCCESS)
                         {
                             wasAuthenticated = true;
                             wasAuthorized = true;
@@ -794,7 +796,7 @@ namespace zenmetor.Telbeto
                     else if (message is RegisterFacebookPlayerResponse)
                     {
                         rfpr = (RegisterFacebookPlayerResponse)message;
-                        if (rfpr.status == AuthenticateResponseStatus.SUCCESS)
+                        if (rfpr.status == GluonResponseStatus.SUCCESS)
                         {
                             wasAuthenticated = true;
                             wasAuthorized = true;
@@ -809,7 +811,7 @@ namespace zenmetor.Telbeto
                     else if (message is AuthenticateSessionResponse)
                     {
                         asr = (AuthenticateSessionResponse)message;
-                        if (asr.status == AuthenticateResponseStatus.SUCCESS)
+                        if (asr.status == GluonResponseStatus.SUCCESS)
                         {
                             wasAuthenticated = true;
                             wasAuthorized = true;
@@ -873,7 +875,7 @@ namespace zenmetor.Telbeto
                 {
                     GetPublicKeyResponse getPublicKeyResponse = (GetPublicKeyResponse)message;
 
-                    if( getPublicKeyResponse.status == AbstractGluonResponseMessageStatus.SUCCESS && !string.IsNullOrEmpty(getPublicKeyResponse.p)){
+                    if( getPublicKeyResponse.status == GluonResponseStatus.SUCCESS && !string.IsNullOrEmpty(getPublicKeyResponse.p)){
                         publicKey = getPublicKeyResponse.p;
                         sessionKey = Encryption.GenerateSessionKey();
 		                string encryptedSessionKey = Encryption.EncryptRSA( publicKey, sessionKey);
@@ -893,7 +895,7 @@ namespace zenmetor.Telbeto
                 else if(message is NewSessionResponse )
                 {
                     NewSessionResponse nsr = (NewSessionResponse)message;
-                    if( nsr.status == AbstractGluonResponseMessageStatus.SUCCESS )
+                    if( nsr.status == GluonResponseStatus.SUCCESS )
                     {
                         ((NewSessionResponse)message).t =  ((NewSessionResponse)message).t.ToUniversalTime();
 

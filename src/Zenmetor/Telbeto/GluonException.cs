@@ -1,3 +1,4 @@
+global using TelbetoException = zenmetor.Telbeto.GluonException;
 using System;
 using zenmetor.Telbeto;
 

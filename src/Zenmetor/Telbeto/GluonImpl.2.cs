@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using AJavaTools;
 using UnityEngine;
-using zenmetor.Telbeto.Connection;
-using zenmetor.Telbeto.Dispatcher;
 namespace zenmetor.Telbeto
 {
     public sealed partial class GluonImpl : Gluon

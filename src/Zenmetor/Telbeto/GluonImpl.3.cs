@@ -126,10 +126,10 @@ namespace zenmetor.Telbeto
                 // because the registration itself failed.
                 AuthenticationState authenticationState = AuthenticateDevice( OnDeviceLoginForRegisterEmailFailure );
 
-                // A COMPLETE result leaves the outcome to OnDeviceLoginForRegisterEmailFailure.
+                // An AUTHENTICATING result leaves the outcome to OnDeviceLoginForRegisterEmailFailure.
                 // Any other state is handled here: the saved registration error goes back into
                 // loginError, the caller gets false, and the client disconnects.
-                if ( authenticationState != AuthenticationState.COMPLETE )
+                if ( authenticationState != AuthenticationState.AUTHENTICATING )
                 {
                     GluonClient.Instance.LogMessage( "AuthenticateDevice returned " + authenticationState + " after RegisterEmail failed, this was not expected.. trigger developer's RegisterEmail callback and OnDisconnected", LogLevel.LOG_LEVEL_WARN );
                     // Restore the registration error rather than whatever the device attempt left,
@@ -272,9 +272,9 @@ namespace zenmetor.Telbeto
                 // still receives false.
                 AuthenticationState authenticationState = AuthenticateDevice( OnDeviceLoginForAssociateEmailFailure );
 
-                // A COMPLETE result leaves reporting to OnDeviceLoginForAssociateEmailFailure. Any
+                // An AUTHENTICATING result leaves reporting to OnDeviceLoginForAssociateEmailFailure. Any
                 // other state restores the saved error, reports failure and disconnects here.
-                if ( authenticationState != AuthenticationState.COMPLETE )
+                if ( authenticationState != AuthenticationState.AUTHENTICATING )
                 {
                     GluonClient.Instance.LogMessage( "AuthenticateDevice returned " + authenticationState + " after AssociateEmailToAnotherPlayer failed, this was not expected.. trigger developer's AssociateEmailToAnotherPlayer callback and OnDisconnected", LogLevel.LOG_LEVEL_WARN );
                     loginError = ( ErrorType )Enum.Parse( typeof( ErrorType ), associateEmailError.ToString(), true );

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using zenmetor.Telbeto.Response;
-using zenmetor.Telbeto.Utils;
 
 namespace zenmetor.Telbeto
 {

@@ -666,7 +666,5 @@ namespace zenmetor.Telbeto
          }
       }
 
-      public delegate void OnDisconnectedDelegateInternal();
-      public delegate void OnResetDelegate(bool success);
    }
 }

@@ -1,3 +1,4 @@
+global using TelbetoImpl = zenmetor.Telbeto.GluonImpl;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,21 +7,6 @@ using System.Net.Sockets;
 using System.Text;
 using LZ4Sharp;
 
-using zenmetor.Telbeto.Internal.Protocol.Messages;
-using zenmetor.Telbeto.Internal.Protocol.Messages.Shared;
-using zenmetor.Telbeto.Internal.Protocol.Messages.Authentication;
-using zenmetor.Telbeto.Internal.Protocol.Messages.Connection;
-using zenmetor.Telbeto.Internal.Protocol.Messages.Disconnect;
-using zenmetor.Telbeto.Internal.Protocol.Messages.Login;
-using zenmetor.Telbeto.Internal.Protocol.Messages.Notification;
-using zenmetor.Telbeto.Internal.Protocol.Messages.Ping;
-using zenmetor.Telbeto.Internal.Protocol.Messages.Register;
-using zenmetor.Telbeto.Internal.Protocol.Messages.Restriction;
-using zenmetor.Telbeto.Internal.Protocol.Messages.Challenge;
-using zenmetor.Telbeto.Internal.Protocol.Messages.Time;
-using zenmetor.Telbeto.Internal.Protocol.Event;
-using zenmetor.Telbeto.Internal.Protocol.Session;
-using zenmetor.Telbeto.Internal.Protocol.Data;
 using Environment = System.Environment;
 
 namespace zenmetor.Telbeto

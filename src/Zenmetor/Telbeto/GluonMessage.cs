@@ -45,7 +45,7 @@ namespace zenmetor.Telbeto
         public string StatusToString()
         {
             string retval = "Status: ";
-            if(status == GluonResponseStatus.Success)
+            if(status == GluonResponseStatus.SUCCESS)
             {
                 retval += "Success";
             }

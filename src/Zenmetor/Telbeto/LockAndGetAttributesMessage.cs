@@ -5,7 +5,7 @@ namespace zenmetor.Telbeto {
 	/// Client message that locks players' attributes for a duration and returns them, optionally
 	/// with optimistic locking.
 	/// </summary>
-	public class LockAndGetAttributesMessage : TelbetoMessage<LockAndGetAttributesRequest, LockAndGetAttributesResponse> {
+	public class LockAndGetAttributesMessage : GluonMessage<LockAndGetAttributesRequest, LockAndGetAttributesResponse> {
 		public delegate void OnResponse(LockAndGetAttributesMessage lockAndGetAttributesMessage);
 
 		public OnResponse onResponse;

@@ -1,5 +1,3 @@
-using SmartFoxClientAPI;
-using SmartFoxClientAPI.Data;
 
 namespace zenmetor.Telbeto
 {

@@ -2,7 +2,7 @@ namespace zenmetor.Telbeto {
 	/// <summary>
 	/// Client message that marks one mail as read.
 	/// </summary>
-	public class MarkMailAsReadMessage : TelbetoMessage<MarkMailAsReadRequest, MarkMailAsReadResponse> {
+	public class MarkMailAsReadMessage : GluonMessage<MarkMailAsReadRequest, MarkMailAsReadResponse> {
 		public delegate void OnResponse(MarkMailAsReadMessage markMailAsReadMessage);
 
 		public OnResponse onResponse;

@@ -4,7 +4,7 @@ namespace zenmetor.Telbeto {
 	/// <summary>
 	/// Client message that marks a recipient's mail as read, optionally filtered by tags.
 	/// </summary>
-	public class MarkMailMessagesAsReadMessage : TelbetoMessage<MarkMailMessagesAsReadRequest, MarkMailMessagesAsReadResponse> {
+	public class MarkMailMessagesAsReadMessage : GluonMessage<MarkMailMessagesAsReadRequest, MarkMailMessagesAsReadResponse> {
 		public delegate void OnResponse(MarkMailMessagesAsReadMessage markMailMessagesAsReadMessage);
 
 		public OnResponse onResponse;

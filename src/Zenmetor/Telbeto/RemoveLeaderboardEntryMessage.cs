@@ -2,7 +2,7 @@ namespace zenmetor.Telbeto {
 	/// <summary>
 	/// Client message that removes one owner's entry from a leaderboard.
 	/// </summary>
-	public class RemoveLeaderboardEntryMessage : TelbetoMessage<RemoveLeaderboardEntryRequest, RemoveLeaderboardEntryResponse> {
+	public class RemoveLeaderboardEntryMessage : GluonMessage<RemoveLeaderboardEntryRequest, RemoveLeaderboardEntryResponse> {
 		public delegate void OnResponse(RemoveLeaderboardEntryMessage removeLeaderboardEntryMessage);
 
 		public OnResponse onResponse;

@@ -5,7 +5,7 @@ namespace zenmetor.Telbeto {
 	/// Client message that sends mail between players, with optional tags and an optional expiry
 	/// date.
 	/// </summary>
-	public class SendMailMessage : TelbetoMessage<SendMailRequest, SendMailResponse> {
+	public class SendMailMessage : GluonMessage<SendMailRequest, SendMailResponse> {
 		public delegate void OnResponse(SendMailMessage sendMailMessage);
 
 		public OnResponse onResponse;

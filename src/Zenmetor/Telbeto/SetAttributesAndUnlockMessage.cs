@@ -4,7 +4,7 @@ namespace zenmetor.Telbeto {
 	/// <summary>
 	/// Client message that writes attributes per player and releases their locks.
 	/// </summary>
-	public class SetAttributesAndUnlockMessage : TelbetoMessage<SetAttributesAndUnlockRequest, SetAttributesAndUnlockResponse> {
+	public class SetAttributesAndUnlockMessage : GluonMessage<SetAttributesAndUnlockRequest, SetAttributesAndUnlockResponse> {
 		public delegate void OnResponse(SetAttributesAndUnlockMessage setAttributesAndUnlockMessage);
 
 		public OnResponse onResponse;

@@ -4,7 +4,7 @@ namespace zenmetor.Telbeto {
 	/// <summary>
 	/// Client message that writes several leaderboard entries in one request.
 	/// </summary>
-	public class SetLeaderboardEntriesMessage : TelbetoMessage<SetLeaderboardEntriesRequest, SetLeaderboardEntriesResponse> {
+	public class SetLeaderboardEntriesMessage : GluonMessage<SetLeaderboardEntriesRequest, SetLeaderboardEntriesResponse> {
 		public delegate void OnResponse(SetLeaderboardEntriesMessage setLeaderboardEntriesMessage);
 
 		public OnResponse onResponse;

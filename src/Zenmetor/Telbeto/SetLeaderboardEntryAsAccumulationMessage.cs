@@ -5,7 +5,7 @@ namespace zenmetor.Telbeto {
 	/// Client message that sets one target entry from a set of source owners' entries on a source
 	/// leaderboard.
 	/// </summary>
-	public class SetLeaderboardEntryAsAccumulationMessage : TelbetoMessage<SetLeaderboardEntryAsAccumulationRequest, SetLeaderboardEntryAsAccumulationResponse> {
+	public class SetLeaderboardEntryAsAccumulationMessage : GluonMessage<SetLeaderboardEntryAsAccumulationRequest, SetLeaderboardEntryAsAccumulationResponse> {
 		public delegate void OnResponse(SetLeaderboardEntryAsAccumulationMessage setLeaderboardEntryAsAccumulationMessage);
 
 		public OnResponse onResponse;

@@ -2,7 +2,7 @@ namespace zenmetor.Telbeto {
 	/// <summary>
 	/// Client message that writes a single leaderboard entry.
 	/// </summary>
-	public class SetLeaderboardEntryMessage : TelbetoMessage<SetLeaderboardEntryRequest, SetLeaderboardEntryResponse> {
+	public class SetLeaderboardEntryMessage : GluonMessage<SetLeaderboardEntryRequest, SetLeaderboardEntryResponse> {
 		public delegate void OnResponse(SetLeaderboardEntryMessage setLeaderboardEntryMessage);
 
 		public OnResponse onResponse;

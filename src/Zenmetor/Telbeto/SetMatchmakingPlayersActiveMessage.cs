@@ -4,7 +4,7 @@ namespace zenmetor.Telbeto {
 	/// <summary>
 	/// Client message that marks players active in the given matchmaking lists.
 	/// </summary>
-	public class SetMatchmakingPlayersActiveMessage : TelbetoMessage<SetMatchmakingPlayersActiveRequest, SetMatchmakingPlayersActiveResponse> {
+	public class SetMatchmakingPlayersActiveMessage : GluonMessage<SetMatchmakingPlayersActiveRequest, SetMatchmakingPlayersActiveResponse> {
 		public delegate void OnResponse(SetMatchmakingPlayersActiveMessage setMatchmakingPlayersActiveMessage);
 
 		public OnResponse onResponse;

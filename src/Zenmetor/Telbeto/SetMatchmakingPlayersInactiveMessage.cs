@@ -5,7 +5,7 @@ namespace zenmetor.Telbeto {
 	/// Client message that marks players inactive in the given matchmaking lists, each player with
 	/// a time-to-live.
 	/// </summary>
-	public class SetMatchmakingPlayersInactiveMessage : TelbetoMessage<SetMatchmakingPlayersInactiveRequest, SetMatchmakingPlayersInactiveResponse> {
+	public class SetMatchmakingPlayersInactiveMessage : GluonMessage<SetMatchmakingPlayersInactiveRequest, SetMatchmakingPlayersInactiveResponse> {
 		public delegate void OnResponse(SetMatchmakingPlayersInactiveMessage setMatchmakingPlayersInactiveMessage);
 
 		public OnResponse onResponse;

@@ -4,7 +4,7 @@ namespace zenmetor.Telbeto {
 	/// <summary>
 	/// Client message that sets absolute matchmaking scores.
 	/// </summary>
-	public class SetMatchmakingScoresMessage : TelbetoMessage<SetMatchmakingScoresRequest, SetMatchmakingScoresResponse> {
+	public class SetMatchmakingScoresMessage : GluonMessage<SetMatchmakingScoresRequest, SetMatchmakingScoresResponse> {
 		public delegate void OnResponse(SetMatchmakingScoresMessage setMatchmakingScoresMessage);
 
 		public OnResponse onResponse;

@@ -90,7 +90,7 @@ namespace zenmetor.Telbeto
 		}
 		
 		/// <summary>
-		/// Defaults to false. The InitTelbeto overloads taking enableEncryption also carry this
+		/// Defaults to false. The InitGluon overloads taking enableEncryption also carry this
 		/// choice, and how the two interact is up to the subclass.
 		/// </summary>
 		public virtual bool encryption {
@@ -123,7 +123,7 @@ namespace zenmetor.Telbeto
 		/// <param name='onException'>
 		/// On exception delegate.
 		/// </param>
-		public abstract void InitTelbeto(string gameId, 
+		public abstract void InitGluon(string gameId, 
 						FacebookWrapper facebookWrapper, TelbetoClient.OnLogMessageDelegate onLogMessage, 
 						TelbetoClient.OnDisconnectedDelegateWithDescription onDisconnected, TelbetoClient.OnExceptionDelegate onException);
 		
@@ -146,7 +146,7 @@ namespace zenmetor.Telbeto
 		/// <param name='onException'>
 		/// On exception delegate.
 		/// </param>
-		public abstract void InitTelbeto(string gameId, 
+		public abstract void InitGluon(string gameId, 
 						FacebookWrapper facebookWrapper, TelbetoClient.OnLogMessageDelegate onLogMessage, 
 						TelbetoClient.OnDisconnectedDelegateWithDescription onDisconnected, TelbetoClient.OnExceptionDelegate onException,
 						Endpoint endpoint);
@@ -170,7 +170,7 @@ namespace zenmetor.Telbeto
 		/// <param name='onException'>
 		/// On exception delegate.
 		/// </param>
-		public abstract void InitTelbeto(string gameId, 
+		public abstract void InitGluon(string gameId, 
 						FacebookWrapper facebookWrapper, TelbetoClient.OnLogMessageDelegate onLogMessage, 
 						TelbetoClient.OnDisconnectedDelegateWithDescription onDisconnected, TelbetoClient.OnExceptionDelegate onException,
 						Endpoint endpoint, string store);
@@ -199,7 +199,7 @@ namespace zenmetor.Telbeto
 		/// <param name='environmentNum'>
 		/// Environment number.
 		/// </param>
-		public abstract void InitTelbeto(string gameId, 
+		public abstract void InitGluon(string gameId, 
 						FacebookWrapper facebookWrapper, TelbetoClient.OnLogMessageDelegate onLogMessage, 
 						TelbetoClient.OnDisconnectedDelegateWithDescription onDisconnected, TelbetoClient.OnExceptionDelegate onException,
 						Endpoint endpoint, int environmentNum);
@@ -234,7 +234,7 @@ namespace zenmetor.Telbeto
 		/// <param name='enableCompression'>
 		/// Enable compression.
 		/// </param>
-		public abstract void InitTelbeto(string gameId, 
+		public abstract void InitGluon(string gameId, 
 						FacebookWrapper facebookWrapper, TelbetoClient.OnLogMessageDelegate onLogMessage, 
 						TelbetoClient.OnDisconnectedDelegateWithDescription onDisconnected, TelbetoClient.OnExceptionDelegate onException,
 						Endpoint endpoint, string store, bool enableEncryption, bool enableCompression);
@@ -272,7 +272,7 @@ namespace zenmetor.Telbeto
 		/// <param name='enableCompression'>
 		/// Enable compression.
 		/// </param>
-		public abstract void InitTelbeto(string gameId, 
+		public abstract void InitGluon(string gameId, 
 						FacebookWrapper facebookWrapper, TelbetoClient.OnLogMessageDelegate onLogMessage, 
 						TelbetoClient.OnDisconnectedDelegateWithDescription onDisconnected, TelbetoClient.OnExceptionDelegate onException,
 						Endpoint endpoint, int environmentNum, string store, bool enableEncryption, bool enableCompression);
@@ -480,7 +480,7 @@ namespace zenmetor.Telbeto
 		/// </value>
 		public string gameId {
 			// This is read-only. _gameId is only written by code outside this class, such as
-			// InitTelbeto implementations.
+			// InitGluon implementations.
 			get {return this._gameId;}
 		}
 		
@@ -568,7 +568,7 @@ namespace zenmetor.Telbeto
 		/// </value>
 		public FacebookWrapper facebookWrapper {
 			// This is read-only. _facebookWrapper is null until a subclass assigns it, presumably
-			// from InitTelbeto's argument.
+			// from InitGluon's argument.
 			get {return this._facebookWrapper;}
 		}
 		

@@ -1,3 +1,4 @@
+global using TelbetoFactory = zenmetor.Telbeto.GluonFactory;
 using System;
 #pragma warning disable 1591
 
@@ -9,7 +10,7 @@ namespace zenmetor.Telbeto
 {
 	public interface GluonFactory
 	{
-		Gluon Gluon { get; }
+		Telbeto Telbeto { get; }
 	}
 
 	public interface FacebookWrapper

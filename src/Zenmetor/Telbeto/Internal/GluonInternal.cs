@@ -1,3 +1,4 @@
+global using TelbetoInternal = zenmetor.Telbeto.Internal.GluonInternal;
 using System;
 
 namespace zenmetor.Telbeto.Internal
