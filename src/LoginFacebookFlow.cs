@@ -197,7 +197,7 @@ public class LoginFacebookFlow
 			
 			PlayerPrefs.SetString("LastLoginType", "Facebook");
 			PlayerPrefs.SetString("PlayerId", Telbeto.Instance.playerInfo.playerId);
-		    PlayerPrefs.SetString("TelbetoLoginId", Telbeto.Instance.loginId);
+		    PlayerPrefs.SetString("GluonLoginId", Telbeto.Instance.loginId);
 			
 			// An empty session removes any stored one rather than writing an empty string, leaving
 			// no stale session on disk.
@@ -274,11 +274,11 @@ public class LoginFacebookFlow
         
 		TelbetoClient.Instance.LogMessage("[FacebookFlow] Callbacks set, now attempting to login to Facebook...", LogLevel.LOG_LEVEL_DEBUG);
 
-        // Login id fallback order: value in memory, then the saved TelbetoLoginId, then the
+        // Login id fallback order: value in memory, then the saved GluonLoginId, then the
         // device identifier; an empty result is only logged and the flow continues.
         if (string.IsNullOrEmpty(Telbeto.Instance.loginId))
         {
-            Telbeto.Instance.loginId = PlayerPrefs.GetString("TelbetoLoginId");
+            Telbeto.Instance.loginId = PlayerPrefs.GetString("GluonLoginId");
         }
         if (string.IsNullOrEmpty(Telbeto.Instance.loginId))
         {
@@ -360,7 +360,7 @@ public class LoginFacebookFlow
 
             PlayerPrefs.SetString("LastLoginType", "Facebook");
             PlayerPrefs.SetString("PlayerId", Telbeto.Instance.playerInfo.playerId);
-            PlayerPrefs.SetString("TelbetoLoginId", Telbeto.Instance.loginId);
+            PlayerPrefs.SetString("GluonLoginId", Telbeto.Instance.loginId);
 
             if (string.IsNullOrEmpty(rfpm.response.session))
             {
@@ -497,7 +497,7 @@ public class LoginFacebookFlow
             
 			PlayerPrefs.SetString("LastLoginType", "Facebook");
 			PlayerPrefs.SetString("PlayerId", Telbeto.Instance.playerInfo.playerId);
-            PlayerPrefs.SetString("TelbetoLoginId", Telbeto.Instance.loginId);
+            PlayerPrefs.SetString("GluonLoginId", Telbeto.Instance.loginId);
                         
 			if (string.IsNullOrEmpty(afpm.response.session))
 			{
