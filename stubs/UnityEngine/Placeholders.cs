@@ -1,0 +1,172 @@
+// Stand-in for what Unity's serializer does with a component's serialized fields: blank placeholders for unset references, defaults for strings/arrays/lists, copying on Instantiate, filling a ScriptableObject from JSON.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+	// Rules (for a component being added; the scene or prefab that would have set its fields is missing):
+	// - each serialized field (public or [SerializeField], not static, readonly or [NonSerialized]) left null gets:
+	//   - string: "", array: empty array, List<T>: empty list, a [Serializable] class of the game: a new instance (filled the same way);
+	//   - a Component type: a child GameObject named after the field, holding a component of that type (Transform: the child's own);
+	//   - GameObject: a child GameObject named after the field, inactive, marked as a placeholder (instantiating it gives an
+	//     active clone, as a prefab's root is active);
+	//   - a ScriptableObject type T: assets/T.json read into a T when the file is there (one instance per type), else an empty T;
+	// - GetComponent<T>/GetComponentInChildren<T> on a placeholder (or a clone of one) that lacks T adds T.
+	// - other engine objects (materials, textures, clips ...) stay null. A type already being filled higher up is not filled again (no loops).
+	internal static class Placeholders
+	{
+		const BindingFlags Inst = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		[ThreadStatic] static List<Type> s_Filling;
+		static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
+
+		internal static FieldInfo[] SerializedFields(Type type)
+		{
+			FieldInfo[] r;
+			if (s_Fields.TryGetValue(type, out r)) return r;
+			List<FieldInfo> l = new List<FieldInfo>();
+			for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(Inst))
+				{
+					if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) continue;
+					bool backing = f.Name.EndsWith(">k__BackingField");   // auto-properties keep their state across Instantiate too
+					if (f.IsPublic || backing || f.IsDefined(typeof(SerializeField), true)) l.Add(f);
+				}
+			r = l.ToArray();
+			s_Fields[type] = r;
+			return r;
+		}
+
+		static bool IsGameSerializable(Type t)
+		{
+			return t.IsClass && !t.IsAbstract && t.IsSerializable && !typeof(Object).IsAssignableFrom(t) && t != typeof(string)
+				&& !t.IsArray && !t.IsGenericType && t.Namespace != "System" && !(t.Namespace ?? "").StartsWith("System.")
+				&& t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+		}
+
+		static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
+
+		// strings, arrays, lists and nested serializable classes
+		internal static void FillPlain(object o, int depth)
+		{
+			foreach (FieldInfo f in SerializedFields(o.GetType()))
+			{
+				if (f.GetValue(o) != null) continue;
+				Type ft = f.FieldType;
+				if (ft == typeof(string)) f.SetValue(o, "");
+				else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+				else if (IsList(ft)) f.SetValue(o, Activator.CreateInstance(ft));
+				else if (depth < 4 && IsGameSerializable(ft))
+				{
+					object v = Activator.CreateInstance(ft, true);
+					FillPlain(v, depth + 1);
+					f.SetValue(o, v);
+				}
+			}
+		}
+
+		internal static void Fill(Component c)
+		{
+			if (c.GetType().Assembly == typeof(Object).Assembly) return;
+			if (s_Filling == null) s_Filling = new List<Type>();
+			s_Filling.Add(c.GetType());
+			try
+			{
+				FillPlain(c, 0);
+				if (s_Filling.Count > 6) return;
+				foreach (FieldInfo f in SerializedFields(c.GetType()))
+				{
+					Type ft = f.FieldType;
+					if (!typeof(Object).IsAssignableFrom(ft) || !ReferenceEquals(f.GetValue(c), null)) continue;
+					if (ft == typeof(GameObject))
+					{
+						GameObject go = NewChild(c, f.Name);
+						go.m_ActiveSelf = false;
+						f.SetValue(c, go);
+					}
+					else if (ft == typeof(Transform))
+						f.SetValue(c, NewChild(c, f.Name).transform);
+					else if (typeof(Component).IsAssignableFrom(ft))
+					{
+						if (!Engine.CanAdd(ft) || s_Filling.Contains(ft)) continue;
+						GameObject go = NewChild(c, f.Name);
+						f.SetValue(c, go.AddComponent(ft));
+					}
+					else if (typeof(ScriptableObject).IsAssignableFrom(ft) && !ft.IsAbstract)
+						f.SetValue(c, Resources.ScriptableFor(ft));
+				}
+			}
+			finally { s_Filling.RemoveAt(s_Filling.Count - 1); }
+		}
+
+		static GameObject NewChild(Component owner, string name)
+		{
+			GameObject go = new GameObject(name, owner.gameObject.m_Prefab);
+			go.m_Placeholder = true;
+			go.m_ActiveSelf = true;
+			go.transform.m_Parent = owner.transform;
+			owner.transform.m_Children.Add(go.transform);
+			return go;
+		}
+
+		// Instantiate: the clone gets the original's serialized fields; references into the copied tree point at the copies.
+		internal static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
+		{
+			foreach (FieldInfo f in SerializedFields(from.GetType()))
+			{
+				object v = f.GetValue(from);
+				Type ft = f.FieldType;
+				if (v == null) { f.SetValue(to, null); continue; }
+				if (v is Object) { Object m; f.SetValue(to, map.TryGetValue((Object)v, out m) ? m : v); }
+				else if (v is Array && ((Array)v).Rank == 1)
+				{
+					Array a = (Array)((Array)v).Clone();
+					for (int i = 0; i < a.Length; i++) { Object m; Object e = a.GetValue(i) as Object; if (e != null && map.TryGetValue(e, out m)) a.SetValue(m, i); }
+					f.SetValue(to, a);
+				}
+				else if (v is IList && IsList(v.GetType()))
+				{
+					IList l = (IList)Activator.CreateInstance(v.GetType());
+					foreach (object e in (IList)v) { Object m; l.Add(e is Object && map.TryGetValue((Object)e, out m) ? m : e); }
+					f.SetValue(to, l);
+				}
+				else if (ft.IsValueType || v is string || IsGameSerializable(v.GetType())) f.SetValue(to, v);
+			}
+		}
+
+		// JSON into a ScriptableObject: public and [SerializeField] fields, nested objects alike; engine-object references are skipped.
+		class FieldResolver : DefaultContractResolver
+		{
+			protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+			{
+				List<MemberInfo> l = new List<MemberInfo>();
+				for (Type t = objectType; t != null && t != typeof(object) && t != typeof(ScriptableObject) && t != typeof(Object); t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(Inst))
+						if (!f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))
+							&& !(typeof(Object).IsAssignableFrom(f.FieldType) && !typeof(ScriptableObject).IsAssignableFrom(f.FieldType)))
+							l.Add(f);
+				return l;
+			}
+			protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization ms)
+			{
+				JsonProperty p = base.CreateProperty(member, ms);
+				p.Readable = p.Writable = true;
+				return p;
+			}
+		}
+		static readonly JsonSerializerSettings s_Json = new JsonSerializerSettings
+		{
+			ContractResolver = new FieldResolver(),
+			ObjectCreationHandling = ObjectCreationHandling.Replace,
+			Error = (s, e) => { Debug.LogWarning("JSON: " + e.ErrorContext.Error.Message); e.ErrorContext.Handled = true; }
+		};
+
+		internal static void Populate(object o, string json)
+		{
+			JsonConvert.PopulateObject(json, o, s_Json);
+		}
+	}
+}
