@@ -140,11 +140,11 @@ namespace UnityEngine
 		}
 
 		// ---------- messages ----------
-		static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo[]> s_Methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo[]>();
+		static readonly Dictionary<(Type, string), MethodInfo[]> s_Methods = new Dictionary<(Type, string), MethodInfo[]>();
 
 		static MethodInfo[] Methods(Type type, string name)
 		{
-			var key = new KeyValuePair<Type, string>(type, name);
+			var key = (type, name);
 			MethodInfo[] ms;
 			if (s_Methods.TryGetValue(key, out ms)) return ms;
 			List<MethodInfo> l = new List<MethodInfo>();
@@ -252,15 +252,25 @@ namespace UnityEngine
 		{
 			try
 			{
-				if (!c.m_Routine.MoveNext()) { c.m_Done = true; return; }
+				if (!c.m_Routine.MoveNext()) { Finish(c); return; }
 			}
-			catch (Exception e) { c.m_Done = true; Debug.LogException(e); return; }
+			catch (Exception e) { Finish(c); Debug.LogException(e); return; }
 			object y = c.m_Routine.Current;
 			c.m_Frame = Time.frameCount;
 			c.m_Wait = y;
 			if (y is WaitForSeconds) c.m_Until = Time.time + ((WaitForSeconds)y).m_Seconds;
 			else if (y is WaitForEndOfFrame) c.m_Frame = s_InEndOfFrame ? Time.frameCount + 1 : Time.frameCount;
 			else if (y is IEnumerator) c.m_Wait = StartCoroutine(c.m_Owner, (IEnumerator)y, null);
+			if (c.m_Wait is Coroutine && !((Coroutine)c.m_Wait).m_Done) ((Coroutine)c.m_Wait).m_Waiter = c;
+		}
+
+		// a coroutine waiting on this one goes on at once, as in Unity
+		static void Finish(Coroutine c)
+		{
+			c.m_Done = true;
+			Coroutine w = c.m_Waiter;
+			c.m_Waiter = null;
+			if (w != null && !w.m_Done && w.m_Wait == (object)c && !w.m_Owner.m_Destroyed) Step(w);
 		}
 
 		static bool Ready(Coroutine c, bool endOfFrame)

@@ -50,6 +50,7 @@ namespace UnityEngine
 		internal string m_Name;
 		internal bool m_Done;
 		internal object m_Wait;
+		internal Coroutine m_Waiter;
 		internal float m_Until;
 		internal int m_Frame;
 		internal Coroutine() { }

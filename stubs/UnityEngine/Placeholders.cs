@@ -1,4 +1,5 @@
 // Stand-in for what Unity's serializer does with a component's serialized fields: blank placeholders for unset references, defaults for strings/arrays/lists, copying on Instantiate, filling a ScriptableObject from JSON.
+#pragma warning disable SYSLIB0050 // Type.IsSerializable / FieldInfo.IsNotSerialized: the [Serializable] / [NonSerialized] marks Unity reads
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,11 +17,14 @@ namespace UnityEngine
 	//     active clone, as a prefab's root is active);
 	//   - a ScriptableObject type T: assets/T.json read into a T when the file is there (one instance per type), else an empty T;
 	// - GetComponent<T>/GetComponentInChildren<T> on a placeholder (or a clone of one) that lacks T adds T.
-	// - other engine objects (materials, textures, clips ...) stay null. A type already being filled higher up is not filled again (no loops).
+	// - a Component type that keeps a static instance of itself (a singleton) gets the live one when the scene has it;
+	// - other engine objects (materials, textures, clips ...) stay null. A type already being filled higher up is not filled
+	//   again (no loops); placeholders go at most 4 levels deep and 400 objects per added component.
 	internal static class Placeholders
 	{
 		const BindingFlags Inst = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		[ThreadStatic] static List<Type> s_Filling;
+		[ThreadStatic] static int s_Budget;
 		static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
 
 		internal static FieldInfo[] SerializedFields(Type type)
@@ -72,15 +76,16 @@ namespace UnityEngine
 		{
 			if (c.GetType().Assembly == typeof(Object).Assembly) return;
 			if (s_Filling == null) s_Filling = new List<Type>();
+			if (s_Filling.Count == 0) s_Budget = 400;
 			s_Filling.Add(c.GetType());
 			try
 			{
 				FillPlain(c, 0);
-				if (s_Filling.Count > 6) return;
+				if (s_Filling.Count > 4) return;
 				foreach (FieldInfo f in SerializedFields(c.GetType()))
 				{
 					Type ft = f.FieldType;
-					if (!typeof(Object).IsAssignableFrom(ft) || !ReferenceEquals(f.GetValue(c), null)) continue;
+					if (!typeof(Object).IsAssignableFrom(ft) || !ReferenceEquals(f.GetValue(c), null) || s_Budget <= 0) continue;
 					if (ft == typeof(GameObject))
 					{
 						GameObject go = NewChild(c, f.Name);
@@ -91,7 +96,9 @@ namespace UnityEngine
 						f.SetValue(c, NewChild(c, f.Name).transform);
 					else if (typeof(Component).IsAssignableFrom(ft))
 					{
-						if (!Engine.CanAdd(ft) || s_Filling.Contains(ft)) continue;
+						if (!Engine.CanAdd(ft)) continue;
+						if (IsSingleton(ft)) { Object live = Object.FindObjectOfType(ft); if (live != null) { f.SetValue(c, live); continue; } }
+						if (s_Filling.Contains(ft)) continue;
 						GameObject go = NewChild(c, f.Name);
 						f.SetValue(c, go.AddComponent(ft));
 					}
@@ -102,8 +109,21 @@ namespace UnityEngine
 			finally { s_Filling.RemoveAt(s_Filling.Count - 1); }
 		}
 
+		static bool IsSingleton(Type type)
+		{
+			for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (f.FieldType == type) return true;
+				foreach (PropertyInfo p in t.GetProperties(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (p.PropertyType == type) return true;
+			}
+			return false;
+		}
+
 		static GameObject NewChild(Component owner, string name)
 		{
+			s_Budget--;
 			GameObject go = new GameObject(name, owner.gameObject.m_Prefab);
 			go.m_Placeholder = true;
 			go.m_ActiveSelf = true;
