@@ -248,7 +248,7 @@ namespace GameServer
 			}
 			case SearchForGroupsRequest a:
 			{
-				var found = OfType(a.groupType).Where(g => a.searchType == SearchType.STARTS_WITH
+				var found = OfType(a.groupType).Where(g => a.searchType == SearchForGroupsRequest.SearchType.STARTS_WITH
 					? g.Name.StartsWith(a.searchString ?? "", StringComparison.OrdinalIgnoreCase)
 					: g.Name.IndexOf(a.searchString ?? "", StringComparison.OrdinalIgnoreCase) >= 0).ToList();
 				((SearchForGroupsResponse)r).totalGroupsFound = found.Count;
@@ -364,13 +364,13 @@ namespace GameServer
 					Group g = store.FindGroup(d.groupName, d.groupType);
 					bool member = g != null && g.Members.ContainsKey(c.PlayerId);
 					if (member) c.Subscribed.Add(d.groupType + "/" + d.groupName);
-					return new GroupDescriptorWithStatus(member ? GroupSubscriptionStatus.SUBSCRIBED : GroupSubscriptionStatus.NOT_SUBSCRIBED)
+					return new GroupDescriptorWithStatus(member ? GroupDescriptorWithStatus.GroupSubscriptionStatus.SUBSCRIBED : GroupDescriptorWithStatus.GroupSubscriptionStatus.NOT_SUBSCRIBED)
 						{ groupName = d.groupName, groupType = d.groupType, groupId = g?.Id };
 				}).ToList();
 				return true;
 			case UnsubscribeFromGroupNotificationsRequest a:
 				((UnsubscribeFromGroupNotificationsResponse)r).groupsWithStatus = a.groups.Select(d =>
-					new GroupDescriptorWithStatus(c.Subscribed.Remove(d.groupType + "/" + d.groupName) ? GroupSubscriptionStatus.UNSUBSCRIBED : GroupSubscriptionStatus.NOT_SUBSCRIBED)
+					new GroupDescriptorWithStatus(c.Subscribed.Remove(d.groupType + "/" + d.groupName) ? GroupDescriptorWithStatus.GroupSubscriptionStatus.UNSUBSCRIBED : GroupDescriptorWithStatus.GroupSubscriptionStatus.NOT_SUBSCRIBED)
 						{ groupName = d.groupName, groupType = d.groupType }).ToList();
 				return true;
 			}

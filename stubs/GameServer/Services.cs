@@ -49,18 +49,18 @@ namespace GameServer
 				try
 				{
 					if (c.PlayerId == null && !(q is GetPublicKeyRequest || q is NewSessionRequest || q is GetCurrentUTCTimeRequest
-						|| q is CheckNickNameRequest || q is ForgotEmailPasswordRequest || name.StartsWith("Authenticate")
-						|| name.StartsWith("Register") || name.StartsWith("Associate") || q is CreatePlayerRequest))
+						|| q is CheckNickNameRequest || q is ForgotEmailPasswordRequest || q is UpdateEmailPasswordRequest || q is CreatePlayerRequest
+						|| name.StartsWith("Authenticate") || name.StartsWith("Associate") || name.EndsWith("PlayerRequest")))
 						throw new Fail(ErrorType.NOT_LOGGED_IN);
 					Fill(c, q, r);
 					if (type.GetProperty("playerInfo") != null && type.GetProperty("playerInfo").GetValue(r) == null)
 						Set(r, "playerInfo", store.Info(c.PlayerId));
 				}
-				catch (Fail f)
+				catch (Exception e)
 				{
 					r.status = GluonResponseStatus.FAILURE;
-					r.errorType = f.Type;
-					r.description = f.Message;
+					r.errorType = e is Fail f ? f.Type : ErrorType.INVALID_REQUEST_PARAMETERS;
+					r.description = e.Message;
 				}
 				if (!(q is GetCurrentUTCTimeRequest)) store.Save();
 			}

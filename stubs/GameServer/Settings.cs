@@ -27,10 +27,10 @@ namespace GameServer
 						values[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
 				}
 			string v;
-			if (values.TryGetValue("server_address", out v)) s.Host = v;
+			if (values.TryGetValue("server", out v)) s.Host = v;
 			if (values.TryGetValue("http_port", out v)) s.HttpPort = int.Parse(v);
 			if (values.TryGetValue("edge_port", out v)) s.EdgePort = int.Parse(v);
-			s.AssetsFolder = Path.Combine(dir ?? Directory.GetCurrentDirectory(), "assets");
+			s.AssetsFolder = Path.Combine(dir ?? Directory.GetCurrentDirectory(), values.TryGetValue("assets", out v) ? v : "assets");
 			s.DataFolder = Path.Combine(dir ?? Directory.GetCurrentDirectory(), values.TryGetValue("server_data", out v) ? v : ".server");
 			return s;
 		}

@@ -32,7 +32,7 @@ namespace GameServer
 			{
 				if (store.ById(a.toPlayerId) == null) throw new Fail(ErrorType.UNKNOWN_MAIL_RECEIPENT);
 				var m = new Mail { Id = store.NewId(), From = a.fromPlayerId ?? c.PlayerId, To = a.toPlayerId, Subject = a.subject, Body = a.body,
-					Created = DateTime.UtcNow, Expiry = a.expiryDate, Tags = a.tags ?? new List<string>() };
+					Created = DateTime.UtcNow, Expiry = a.expiryDate?.ToUniversalTime(), Tags = a.tags ?? new List<string>() };
 				store.Mails.Add(m);
 				((SendMailResponse)r).id = m.Id;
 				Push(m.To, new MailMessageNotification { message = Message(m) });
