@@ -181,7 +181,7 @@ namespace Host
 			while (i < line.Length)
 			{
 				if (line[i] == ' ') { i++; continue; }
-				bool rest = l.Count == 2 && (l[0] == "type" || l[0] == "send" && false) || l.Count == 3 && l[0] == "send";
+				bool rest = l.Count == 2 && l[0] == "type" || l.Count == 3 && l[0] == "send";
 				if (line[i] == '"')
 				{
 					int e = line.IndexOf('"', i + 1);
@@ -247,7 +247,13 @@ namespace Host
 		void Show(TextWriter w, string path)
 		{
 			IEnumerable<GameObject> roots;
-			if (path != null) { GameObject g = FindOrSay(w, path); if (g == null) return; roots = new[] { g }; }
+			if (path != null)
+			{
+				GameObject g = FindOrSay(w, path);
+				if (g == null) return;
+				if (!g.activeInHierarchy) w.WriteLine(PathOf(g) + " (inactive)");
+				roots = new[] { g };
+			}
 			else roots = EngineLoop.Objects.Where(g => g.transform.parent == null).ToList();
 			foreach (GameObject g in roots) ShowTree(w, g);
 		}

@@ -538,6 +538,7 @@ namespace UnityEngine
 		internal static void RunSceneLoad()
 		{
 			if (s_PendingScene == null || Time.frameCount < s_PendingFrame) return;
+			if (!s_PendingOp.allowSceneActivation) { s_PendingOp.m_Progress = 0.9f; return; }
 			string name = s_PendingScene;
 			AsyncOperation op = s_PendingOp;
 			s_PendingScene = null; s_PendingOp = null;

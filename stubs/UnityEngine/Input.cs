@@ -62,4 +62,24 @@ namespace UnityEngine
 			for (int i = 0; i < s_Touches.Count; i++) { Touch t = s_Touches[i]; t.m_Phase = TouchPhase.Stationary; t.m_DeltaPosition = Vector2.zero; s_Touches[i] = t; }
 		}
 	}
+
+	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
+
+	// The on-screen keyboard: none on this device; the host's "type" command fills inputs instead.
+	public sealed class TouchScreenKeyboard
+	{
+		public string text { get; set; } = "";
+		public bool active { get; set; }
+		public bool done { get { return true; } }
+		public bool wasCanceled { get { return true; } }
+		public static bool hideInput { get; set; }
+		public static bool visible { get { return false; } }
+		public static bool isSupported { get { return false; } }
+		public static TouchScreenKeyboard Open(string text) { return new TouchScreenKeyboard { text = text ?? "" }; }
+		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType) { return Open(text); }
+		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection) { return Open(text); }
+		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline) { return Open(text); }
+		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure) { return Open(text); }
+		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure, bool alert, string textPlaceholder) { return Open(text); }
+	}
 }

@@ -187,6 +187,20 @@ namespace UnityEngine
 		public void CopyPropertiesFromMaterial(Material m) { foreach (var p in m.m_Props) m_Props[p.Key] = p.Value; }
 	}
 
+	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+
+	public class Font : Object
+	{
+		public Font() { m_Name = ""; }
+		public Font(string name) { m_Name = name; }
+		public Material material { get; set; }
+		public string[] fontNames { get; set; } = new string[0];
+		public bool dynamic { get { return true; } }
+		public void RequestCharactersInTexture(string characters) { }
+		public void RequestCharactersInTexture(string characters, int size) { }
+		public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
+	}
+
 	public class Texture : Object
 	{
 		public Texture() { m_Name = ""; }
