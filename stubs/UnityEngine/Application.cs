@@ -255,14 +255,10 @@ namespace UnityEngine
 		}
 	}
 
+	// Unity's cache of downloaded asset bundles (WWW.LoadFromCacheOrDownload): the stand-in keeps none.
 	public static class Caching
 	{
-		public static bool CleanCache()
-		{
-			string p = Application.temporaryCachePath;
-			foreach (string f in Directory.GetFiles(p)) File.Delete(f);
-			return true;
-		}
+		public static bool CleanCache() { return true; }
 		public static bool enabled { get { return true; } }
 	}
 }

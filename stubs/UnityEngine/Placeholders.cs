@@ -27,20 +27,26 @@ namespace UnityEngine
 		[ThreadStatic] static int s_Budget;
 		static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
 
-		internal static FieldInfo[] SerializedFields(Type type)
+		static readonly Dictionary<Type, FieldInfo[]> s_Copied = new Dictionary<Type, FieldInfo[]>();
+
+		internal static FieldInfo[] SerializedFields(Type type) { return Fields(type, false, s_Fields); }
+
+		// Instantiate also copies auto-properties' backing fields, so stand-in components keep their state in a clone.
+		static FieldInfo[] CopiedFields(Type type) { return Fields(type, true, s_Copied); }
+
+		static FieldInfo[] Fields(Type type, bool backing, Dictionary<Type, FieldInfo[]> cache)
 		{
 			FieldInfo[] r;
-			if (s_Fields.TryGetValue(type, out r)) return r;
+			if (cache.TryGetValue(type, out r)) return r;
 			List<FieldInfo> l = new List<FieldInfo>();
 			for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(Inst))
 				{
 					if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) continue;
-					bool backing = f.Name.EndsWith(">k__BackingField");   // auto-properties keep their state across Instantiate too
-					if (f.IsPublic || backing || f.IsDefined(typeof(SerializeField), true)) l.Add(f);
+					if (f.IsPublic || f.IsDefined(typeof(SerializeField), true) || backing && f.Name.EndsWith(">k__BackingField")) l.Add(f);
 				}
 			r = l.ToArray();
-			s_Fields[type] = r;
+			cache[type] = r;
 			return r;
 		}
 
@@ -135,7 +141,7 @@ namespace UnityEngine
 		// Instantiate: the clone gets the original's serialized fields; references into the copied tree point at the copies.
 		internal static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
 		{
-			foreach (FieldInfo f in SerializedFields(from.GetType()))
+			foreach (FieldInfo f in CopiedFields(from.GetType()))
 			{
 				object v = f.GetValue(from);
 				Type ft = f.FieldType;
