@@ -65,8 +65,8 @@ namespace UnityEngine
 			set { m_Projection = value; }
 		}
 		public void ResetProjectionMatrix() { m_Projection = null; }
-		// camera space looks down -z, as OpenGL
-		public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.Scale(new Vector3(1, 1, -1)) * transform.worldToLocalMatrix; } }
+		// camera space looks down -z, as OpenGL; the camera's scale does not count
+		public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.Scale(new Vector3(1, 1, -1)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse; } }
 		public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
 
 		public Vector3 WorldToViewportPoint(Vector3 p)
