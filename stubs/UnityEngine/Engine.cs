@@ -74,7 +74,7 @@ namespace UnityEngine
 			go.m_Components.Add(c);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null && !go.m_Prefab) s_Behaviours.Add(mb);
-			Placeholders.Fill(c);
+			try { Placeholders.Fill(c); } catch (Exception e) { Debug.LogException(e); }
 			if (mb != null && !go.m_Prefab && go.activeInHierarchy) RefreshBehaviour(mb);
 			return c;
 		}

@@ -217,7 +217,7 @@ namespace UnityEngine
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
 			List<Component> l = new List<Component>();
-			Collect(type, includeInactive, l);
+			if (includeInactive || activeInHierarchy) Collect(type, includeInactive, l);
 			Array a = Array.CreateInstance(type, l.Count);
 			for (int i = 0; i < l.Count; i++) a.SetValue(l[i], i);
 			return (Component[])a;
