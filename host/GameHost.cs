@@ -282,6 +282,7 @@ namespace Host
 		{
 			GameObject g = FindOrSay(w, path);
 			if (g == null) return;
+			if (!g.activeInHierarchy) { w.WriteLine(path + " is not active (messages reach active objects only)"); return; }
 			if (arg == null) { g.SendMessage(method, SendMessageOptions.DontRequireReceiver); RunFrames(1); return; }
 			object value = arg;
 			foreach (MonoBehaviour mb in g.GetComponents<MonoBehaviour>())
