@@ -1,0 +1,100 @@
+/*
+ * Content updates from the content host: StartContentUpdate fetches one asset-bundle index named in
+ * the content info ({"assetBundles":[{"name", "size"}]}) and then each bundle it lists (beside the
+ * index), reporting progress in AssetBundlesIndexInfo, and ends with OnSuccess or OnFail. Also holds
+ * the build's content settings (Impl) and the A/B test resolution in force.
+ */
+using System;
+using System.Collections;
+using UnityEngine;
+using Zenmetor.ABTesting;
+using Zenmetor.AssetBundles.DownloadManager;
+using Zenmetor.AsyncOperations.Coroutines;
+using Zenmetor.UnityBuildSystem;
+using Zenmetor.Utils;
+
+namespace Zenmetor.DynamicContentPipeline
+{
+	public static class DynamicContent
+	{
+		/// <summary>The build's content settings: configuration folder and build tags.</summary>
+		public class Impl
+		{
+			public static string Config = "Release";
+			public static string BuildTag = BuildInfo.buildTag;
+			public static string AssetBundleUploadTag = BuildInfo.buildTag;
+		}
+
+		public static Action OnSuccess;
+		public static Action OnFail;
+		/// <summary>The index being downloaded; null when none is.</summary>
+		public static IndexInfo AssetBundlesIndexInfo { get; private set; }
+		public static ABTestingResolution ABTestingResolution { get; set; }
+
+		private static string[] _roots;
+
+		/// <summary>roots: the content hosts; the content info names each index under them.</summary>
+		public static void Init(string[] roots)
+		{
+			_roots = roots;
+			AssetBundlesIndexInfo = null;
+		}
+
+		public static void StartContentUpdate(DynamicContentParam param)
+		{
+			new CoroutineStarter().StartCoroutine(DoContentUpdate(param));
+		}
+
+		private static IEnumerator DoContentUpdate(DynamicContentParam param)
+		{
+			string entry = Array.Find(param.DCInfoCache.AssetBundleList, e => e.Substring(e.LastIndexOf('/') + 1) == param.SpecialIndexName);
+			string indexUrl = entry != null ? param.DCInfoCache.UrlOf(entry) : null;
+			if (indexUrl == null || _roots == null)
+			{
+				Fail();
+				yield break;
+			}
+			WWW indexWWW = new WWW(indexUrl);
+			yield return indexWWW;
+			Hashtable index = string.IsNullOrEmpty(indexWWW.error) ? EW3Json.jsonDecode(indexWWW.text) as Hashtable : null;
+			if (index == null)
+			{
+				Fail();
+				yield break;
+			}
+			IndexInfo info = new IndexInfo(index);
+			AssetBundlesIndexInfo = info;
+			if (param.TargetIndexDownloadInfo != null)
+				param.TargetIndexDownloadInfo.IndexDownloadInfo = info;
+			string folder = indexUrl.Substring(0, indexUrl.LastIndexOf('/') + 1);
+			foreach (AssetBundleInfo bundle in info.assetBundleInfo)
+			{
+				WWW www = new WWW(folder + bundle.name);
+				bundle.downloadInfo.state = Info.State.Receiving;
+				while (!www.isDone)
+				{
+					bundle.downloadInfo.ReceivingProgress = www.progress;
+					yield return null;
+				}
+				if (!string.IsNullOrEmpty(www.error))
+				{
+					bundle.downloadInfo.state = Info.State.Failed;
+					Fail();
+					yield break;
+				}
+				bundle.downloadInfo.ReceivingProgress = 1f;
+				bundle.downloadInfo.state = Info.State.Done;
+			}
+			AssetBundlesIndexInfo = null;
+			if (OnSuccess != null)
+				OnSuccess();
+		}
+
+		private static void Fail()
+		{
+			AssetBundlesIndexInfo = null;
+			if (OnFail != null)
+				OnFail();
+		}
+	}
+}

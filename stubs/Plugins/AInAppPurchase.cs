@@ -1,0 +1,134 @@
+// Stands in for the maker's Android billing plug-in (AInAppPurchase over Google Play/Amazon/T-Store billing): no store account can pay here, so every purchase fails.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Zenmetor.Plugins.AInAppPurchase
+{
+	[Flags]
+	public enum ItemType { Product = 1, Subscription = 2, Consumable = 4 }
+	public enum ResponseOrigin { PurchaseRequest, OwnedItemsQuery }
+	public enum ResponseStatus { Success, Failed }
+	public enum StoreCapability { RateTheApp }
+
+	public class InAppPurchaseProperties
+	{
+		public string BuildType;
+		public bool PlayHavenVirtualGoodPromotion;
+	}
+
+	public class ItemDescription
+	{
+		public string Sku, Title, Description, Price;
+		public ItemType Type;
+	}
+
+	public class Receipt
+	{
+		public string Sku, Token, Data;
+		public ItemType Type;
+		public bool Confirmed { get; private set; }
+
+		/// <summary>Tells the store the item was delivered (consumes it).</summary>
+		public void Confirm()
+		{
+			Confirmed = true;
+			AInAppPurchase.Owned.Remove(this);
+		}
+	}
+
+	public class ReceiptReceivedEventArgs : EventArgs
+	{
+		public Receipt Receipt;
+		public ResponseOrigin ResponseOrigin;
+	}
+
+	public class PurchasePendingEventArgs : EventArgs
+	{
+		public ResponseOrigin ResponseOrigin;
+	}
+
+	public class StoreItemsReceivedEventArgs : EventArgs
+	{
+		public ResponseStatus Status;
+		public IList<ItemDescription> Items;
+	}
+
+	public static class AInAppPurchase
+	{
+		public static event EventHandler<ReceiptReceivedEventArgs> ReceiptReceived;
+		public static event EventHandler<ReceiptReceivedEventArgs> PurchaseFailed;
+		public static event EventHandler<ReceiptReceivedEventArgs> PurchaseCancelled;
+		public static event EventHandler<PurchasePendingEventArgs> PurchasePending;
+		public static event EventHandler<StoreItemsReceivedEventArgs> StoreItemsReceived;
+
+		/// <summary>
+		/// The store's answer to a purchase request: a receipt when paid, null when not. No store
+		/// account pays here; only a test sets this.
+		/// </summary>
+		public static Func<string, ItemType, Receipt> Store = (sku, type) => null;
+
+		internal static readonly List<Receipt> Owned = new List<Receipt>();
+		public static void Init(InAppPurchaseProperties props)
+		{
+			Debug.Log("[billing] " + props.BuildType + " store");
+		}
+
+		/// <summary>Reports the asked products as the store's catalogue (subscriptions are the skus with "sub" in them).</summary>
+		public static void QueryStoreItems(string[] skus)
+		{
+			List<ItemDescription> items = new List<ItemDescription>();
+			foreach (string sku in skus)
+				items.Add(new ItemDescription { Sku = sku, Title = sku, Description = string.Empty, Price = string.Empty, Type = sku.Contains("sub") ? ItemType.Subscription : ItemType.Product });
+			if (StoreItemsReceived != null)
+				StoreItemsReceived(null, new StoreItemsReceivedEventArgs { Status = ResponseStatus.Success, Items = items });
+		}
+
+		/// <summary>Re-sends the receipts of items paid and not yet confirmed.</summary>
+		public static void QueryOwnedItems()
+		{
+			foreach (Receipt r in Owned.ToArray())
+				if (ReceiptReceived != null)
+					ReceiptReceived(null, new ReceiptReceivedEventArgs { Receipt = r, ResponseOrigin = ResponseOrigin.OwnedItemsQuery });
+		}
+
+		public static void RequestPurchase(string sku, ItemType type)
+		{
+			if (PurchasePending != null)
+				PurchasePending(null, new PurchasePendingEventArgs { ResponseOrigin = ResponseOrigin.PurchaseRequest });
+			Receipt receipt = Store(sku, type);
+			if (receipt == null)
+			{
+				Debug.Log("[billing] " + sku + ": not paid");
+				if (PurchaseFailed != null)
+					PurchaseFailed(null, new ReceiptReceivedEventArgs { Receipt = new Receipt { Sku = sku, Type = type }, ResponseOrigin = ResponseOrigin.PurchaseRequest });
+				return;
+			}
+			Owned.Add(receipt);
+			if (ReceiptReceived != null)
+				ReceiptReceived(null, new ReceiptReceivedEventArgs { Receipt = receipt, ResponseOrigin = ResponseOrigin.PurchaseRequest });
+		}
+
+		public static Receipt GetReceiptBySku(string sku)
+		{
+			return Owned.Find(r => r.Sku == sku);
+		}
+
+		public static void Destroy()
+		{
+			ReceiptReceived = null;
+			PurchaseFailed = null;
+			PurchaseCancelled = null;
+			PurchasePending = null;
+			StoreItemsReceived = null;
+		}
+	}
+
+	/// <summary>The store app's own pages.</summary>
+	public static class Marketplace
+	{
+		public static bool IsSupported(StoreCapability capability) { return true; }
+		public static void LaunchRateTheGame() { Application.OpenURL("market://details?id=com.zenmetor.ralnofen"); }
+		public static void LaunchGetMoreGames() { Application.OpenURL("market://search?q=pub:Zenmetor"); }
+	}
+}

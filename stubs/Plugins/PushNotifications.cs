@@ -1,0 +1,29 @@
+// Stands in for the maker's push notification plug-in (local notifications and the app icon badge).
+using UnityEngine;
+
+namespace zenmetor.Plugins.ANotification
+{
+	public class PushNotifications
+	{
+		static PushNotifications instance;
+		public int BadgeNumber { get; private set; }
+
+		public static PushNotifications GetInstance()
+		{
+			if (instance == null)
+				instance = new PushNotifications();
+			return instance;
+		}
+
+		public void CancelAllLocalNotifications()
+		{
+			Zenmetor.Plugins.ANotificationManager.ANotificationManager.ClearScheduledNotifications();
+		}
+
+		/// <summary>A negative number clears the badge.</summary>
+		public void SetBadgeNumber(int number)
+		{
+			BadgeNumber = number < 0 ? 0 : number;
+		}
+	}
+}
