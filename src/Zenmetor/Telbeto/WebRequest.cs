@@ -6,8 +6,9 @@ using System.Threading.Tasks;
 namespace zenmetor.Telbeto
 {
 	/// <summary>
-	/// An HTTP request (the load balancer query) started at once on a worker thread. The callback
-	/// gets this object back with text holding the response body, or null when no response came.
+	/// An HTTP request (the load balancer query) started at once on a worker thread, sent where the
+	/// engine's settings point http URLs. The callback gets this object back with text holding the
+	/// response body, or null when no response came.
 	/// </summary>
 	public class WebRequest
 	{
@@ -17,7 +18,7 @@ namespace zenmetor.Telbeto
 
 		public WebRequest(string method, string url, Dictionary<string, string> headers, Action<WebRequest> callback)
 		{
-			HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(method.ToUpperInvariant()), url);
+			HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(method.ToUpperInvariant()), UnityEngine.EngineSettings.RewriteUrl(url));
 			foreach (KeyValuePair<string, string> header in headers)
 			{
 				request.Headers.TryAddWithoutValidation(header.Key, header.Value);
