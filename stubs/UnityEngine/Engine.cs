@@ -74,7 +74,7 @@ namespace UnityEngine
 			go.m_Components.Add(c);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null && !go.m_Prefab) s_Behaviours.Add(mb);
-			Placeholders.Fill(c);
+			try { Placeholders.Fill(c); } catch (Exception e) { Debug.LogException(e); }
 			if (mb != null && !go.m_Prefab && go.activeInHierarchy) RefreshBehaviour(mb);
 			return c;
 		}
@@ -538,6 +538,7 @@ namespace UnityEngine
 		internal static void RunSceneLoad()
 		{
 			if (s_PendingScene == null || Time.frameCount < s_PendingFrame) return;
+			if (!s_PendingOp.allowSceneActivation) { s_PendingOp.m_Progress = 0.9f; return; }
 			string name = s_PendingScene;
 			AsyncOperation op = s_PendingOp;
 			s_PendingScene = null; s_PendingOp = null;
