@@ -1,4 +1,3 @@
-using Logging;
 
 public class AndroidLogger : LoggerSingleton<AndroidLogger>
 {

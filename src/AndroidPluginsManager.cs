@@ -10,7 +10,6 @@ using Zenmetor.Plugins.AInAppPurchase;
 using Zenmetor.Plugins.AAds;
 
 #if UNITY_ANDROID
-using SimpleJSON;
 #endif
 
 public class AndroidPluginsManager : MonoBehaviour
@@ -74,7 +73,7 @@ public class AndroidPluginsManager : MonoBehaviour
     {        
         if (!_pluginsInitialized)
         {
-            AJavaTools.Init(gameObject);
+            AJavaTools.AJavaTools.Init(gameObject);
             
             AJavaTools.Util.VerifySignature();
 
@@ -223,7 +222,7 @@ public class AndroidPluginsManager : MonoBehaviour
 
                 outOfSpacePromptShowed = true;
 
-                if (Zenmetor.Plugins.AStats.Kontagent.Initialized)
+                if (AStats.Kontagent.Initialized)
                 {
                     if (callLocation == "Town" || callLocation == "Loading")
                         Zenmetor.Kontagent.Kontagent.LogEvent(callLocation, "PROG", "OUT_OFSPACE");

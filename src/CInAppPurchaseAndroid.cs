@@ -167,9 +167,9 @@ public class CInAppPurchaseAndroid:ICInAppPurchase
             try
             {
                 if (product.Contains ("sub")) {
-                    AInAppPurchase.RequestPurchase (product.ToLower (), ItemType.Subscription);
+                    AInAppPurchase.RequestPurchase (product.ToLower (), Zenmetor.Plugins.AInAppPurchase.ItemType.Subscription);
                 } else {
-                    AInAppPurchase.RequestPurchase (product.ToLower (), ItemType.Product);
+                    AInAppPurchase.RequestPurchase (product.ToLower (), Zenmetor.Plugins.AInAppPurchase.ItemType.Product);
                 }
             }
             catch (Exception)
@@ -223,7 +223,7 @@ public class CInAppPurchaseAndroid:ICInAppPurchase
         Receipt receipt = e.Receipt;
         string sku = receipt.Sku;
         Debug.Log ("mqd OnReceiptReceived sku " + sku);
-        ItemType type = receipt.Type;
+        Zenmetor.Plugins.AInAppPurchase.ItemType type = receipt.Type;
         if (sku.Contains ("sub")) {
             Debug.Log ("mqd OnReceiptReceived in sub");
             String subscriptionMessage = string.Format("{{\"nonce\":-100, \"orders\":[{0}]}}", receipt.Data);
@@ -234,7 +234,7 @@ public class CInAppPurchaseAndroid:ICInAppPurchase
         }
         CreatePendingReceiptInfo (receipt);
         // Handle item purchase
-        if ((type & ItemType.Product) != 0)
+        if ((type & Zenmetor.Plugins.AInAppPurchase.ItemType.Product) != 0)
         {
             _productToPurchase=null;
             for (int i = 0; i < IAPManager.PRODUCT_LIST_ANDROID.Length; i++)
@@ -356,7 +356,7 @@ public class CInAppPurchaseAndroid:ICInAppPurchase
                 string sku = item.Sku;
                 string title = item.Title;
                 string desc = item.Description;
-                ItemType itemType = item.Type;
+                Zenmetor.Plugins.AInAppPurchase.ItemType itemType = item.Type;
                 string locale="$";
                 string price = item.Price;
                 string serializedData = "<UnityIAP_Key=Product><UnityIAP_Key=ProductIdentifier>{0}</UnityIAP_Key><UnityIAP_Key=Price>{1}</UnityIAP_Key><UnityIAP_Key=CurrencySymbol>{2}</UnityIAP_Key><UnityIAP_Key=CurrencyCode>{3}</UnityIAP_Key></UnityIAP_Key>";

@@ -9,7 +9,6 @@
  * monk throughout.
  */
 using System.Collections.Generic;
-using Ultility;
 
 /// <summary>
 /// A serializable name and path pair whose prefab reference is hidden from the Inspector;

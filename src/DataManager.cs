@@ -1,5 +1,4 @@
 using UnityEngine;
-using Diagnostics;
 using System;
 using System.Reflection;
 using System.Collections;

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Integration;
 using zenmetor;
 using Zenmetor;
 using Zenmetor.ABTesting;
@@ -544,7 +543,7 @@ public class EW3DownloadManager : MonoBehaviour, IRestartable
 		{
 			CleanIndexStorageList();
 			Caching.CleanCache();
-			zenmetor.AssetBundles.Internal.PrefetchedFile.CleanLocalRepository();
+			Zenmetor.AssetBundles.Internal.PrefetchedFile.CleanLocalRepository();
 			PlayerPrefs.DeleteKey("ForceCleanCache");
 			PlayerPrefs.Save();
 		}
@@ -758,7 +757,7 @@ public class EW3DownloadManager : MonoBehaviour, IRestartable
 			
 			if(downloadList.Count == 0)
 			{
-				zenmetor.AssetBundles.Internal.PrefetchedFile.RemoveRecentlyUnusedPersistedFiles();
+				Zenmetor.AssetBundles.Internal.PrefetchedFile.RemoveRecentlyUnusedPersistedFiles();
 			}
 			
 			if(downloadList.Count == 0 && OnAllDownloadFinished != null)

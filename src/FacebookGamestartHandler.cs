@@ -2,7 +2,6 @@
  * Plays the button sound, opens the start screen and closes the Facebook panel when continue is
  * clicked.
  */
-using ExitGames.Client.Photon;
 using zenmetor.Telbeto;
 using UnityEngine;
 

@@ -6,7 +6,6 @@
  */
 using System.Collections.Generic;
 using UnityEngine;
-using ExitGames.Client.Photon;
 using zenmetor.Telbeto;
 
 public class FacebookUIHandler : MonoBehaviour 

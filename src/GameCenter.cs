@@ -1,12 +1,10 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Logging;
 using Zenmetor;
 
 #if UNITY_ANDROID
 using Zenmetor.Plugins.ASocial;
-using SimpleJSON;
 #endif
 
 

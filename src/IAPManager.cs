@@ -736,7 +736,7 @@ public class IAPManager : MonoBehaviour
 		ShowTransactionnMessage();
 		if(buttonId == ID_BUTTON.ID_OK)
 		{
-            AInAppPurchase.RequestPurchase(CInAppPurchaseAndroid.androidTStoreProductID.ToLower(), ItemType.Consumable);
+            AInAppPurchase.RequestPurchase(CInAppPurchaseAndroid.androidTStoreProductID.ToLower(), Zenmetor.Plugins.AInAppPurchase.ItemType.Consumable);
 		}
 		else
 		{

@@ -2,25 +2,13 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
-using Zenmetor.Plugins.AStore;
 using Zenmetor.AssetBundles;
 using Zenmetor.Utils;
 using zenmetor.Telbeto;
-using Zenmetor.Plugins.ADownload;
-using Zenmetor.Upf;
 using Zenmetor.RuntimeDataProtection;
-using Zenmetor.Plugins.ACrashes;
 using Zenmetor.Plugins.AAds;
-using Zenmetor.Plugins.AAlerts;
-using Zenmetor.Plugins.AAnalytics;
-using Zenmetor.Plugins.ADebug;
-using Zenmetor.Plugins.AGAnalytics;
 using Zenmetor.Platform;
 using Zenmetor.Plugins;
-using Zenmetor.Analytics.Core;
-using Zenmetor.Analytics.Core.Network;
-using Zenmetor.Localization;
-using Zenmetor.Localization.Internal;
 
 public class LevelManager : MonoBehaviour, IRestartable {
 	public string[] LevelConfigPaths;

@@ -13,10 +13,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Zenmetor.Utils;
-using Zenmetor.Service;
 using Zenmetor.LiveOps;
 using System;
-using Athena;
 
 public class LiveOpsManager : MonoBehaviour
 {

@@ -29,7 +29,7 @@ public class LiveOpsWebViewNative : MonoBehaviour
     /// <summary>
     /// Shared by every instance and null while no view exists.
     /// </summary>
-    static Zenmetor.Plugins.AJavaTools.WebView _webView = null;
+    static AJavaTools.WebView _webView = null;
 
     // Use this for initialization
     void Start()

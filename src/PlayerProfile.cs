@@ -5,11 +5,8 @@ using UnityEngine;
 using System.IO;
 using System.Collections;
 using System;
-using ProtoBuf;
 using Zenmetor;
 using Zenmetor.AssetBundles;
-using eGameMessage;
-using Gemini;
 
 [System.Serializable]
 public class PlayerProfile
@@ -1267,7 +1264,7 @@ public class PlayerProfile
 		ht["_tutorialState"] = AccountProfile.GetArrayListFromDictionary(_tutorialState);
 		ht["_playhavenCounter"] = AccountProfile.GetArrayListFromDictionary(_playhavenCounter);
 		
-		ht["_CVAStatistics"] = Gemini.CVA.Manager.Instance.Save();
+		ht["_CVAStatistics"] = CVA.Manager.Instance.Save();
 
 		
 		string json = Zenmetor.Utils.EW3Json.jsonEncode(ht);
@@ -1330,7 +1327,7 @@ public class PlayerProfile
 			AccountProfile.FillDictionary(_playhavenCounter, (ArrayList)ht["_playhavenCounter"]);
 			
 			if (ht["_CVAStatistics"] != null)
-				Gemini.CVA.Manager.Instance.Load(ht["_CVAStatistics"] as string);
+				CVA.Manager.Instance.Load(ht["_CVAStatistics"] as string);
 
 			
         }

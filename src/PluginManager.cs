@@ -4,13 +4,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using Zenmetor;
 using Zenmetor.Utils;
-using Zenmetor.Gluon;
 using Zenmetor.Plugins.ANotificationManager;
-using Zenmetor.Plugins.AUnityUtil;
-using Zenmetor.Plugins.AHttpRequest;
 using Zenmetor.Plugins.AStats;
 using Zenmetor.Plugins.ASocial;
-using Zenmetor.ADcbuilder;
 using Zenmetor.Plugins.AInAppPurchase;
 using Zenmetor.Plugins.AAds;
 

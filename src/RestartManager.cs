@@ -10,10 +10,6 @@ using System.Collections;
 using Zenmetor.AsyncOperations.Coroutines;
 using Zenmetor.AssetBundles;
 
-public interface IRestartable {
-	void Restart();
-}
-
 public class RestartManager {
 	private static RestartManager _instance;
 	

@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using zenmetor.Telbeto;
-using Tapjoy;
 using Zenmetor.Utils;
 
 //

@@ -8,7 +8,6 @@
 using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
-using Zenmetor.Localization;
 
 public class UIFriendCell : MonoBehaviour
 {

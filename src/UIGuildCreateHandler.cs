@@ -1,10 +1,5 @@
 using System;
 using Zenmetor;
-using Zenmetor.AudioDefs;
-using Zenmetor.QuestDefs;
-using Zenmetor.PlayerProfileDefs;
-using Zenmetor.Localization;
-using Zenmetor.Gluon;
 using UnityEngine;
 
 /// <summary>

@@ -1,13 +1,7 @@
 using Zenmetor.Utils;
-using Zenmetor.Localization;
-using Zenmetor.Gluon;
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using Zenmetor.AudioDefs;
-using Zenmetor.PlayerProfileDefs;
-using Zenmetor.QuestDefs;
-using Zenmetor.DynamicTransitions;
 
 using UnityEngine;
 

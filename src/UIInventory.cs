@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using zenmetor.Telbeto;
-using netcode.player;
 
 using Zenmetor.Utils;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Zenmetor.Plugins.AData;
 using zenmetor.Telbeto;
 
 public class UIInventoryCombineMedallion : MonoBehaviour {

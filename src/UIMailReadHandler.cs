@@ -14,7 +14,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using zenmetor.Telbeto;
-using zenmetor.Common;
 
 /// <summary>
 /// Implements CGSCallback so it can be passed as the receiver of GluonCGSManager and GuildManager

@@ -12,7 +12,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 public class UIStageSelectScreen : MonoBehaviour,StageSelectScreen {
 

@@ -3,13 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using Soomla.Store;
-using Zenmetor.Plugins.AChievement;
 using zenmetor.Telbeto;
 using Zenmetor.Utils;
-using Zenmetor.MB2.OG;
-using Rcs;
-using PureTrade;
 
 
 public class UIStoreItem : MonoBehaviour

@@ -4,8 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using zenmetor.Telbeto;
 using Zenmetor.Utils;
-using Zenmetor.UnityUI;
-using LitJson;
 
 public class UITownHome : MonoBehaviour
 {

@@ -30,7 +30,9 @@ namespace CVA {
 		None,
 		Heal,
 		Summon,
-		Energy
+		Energy,
+		More,
+		Gacha
 	}
 
 	public enum PersistantPeriodType

@@ -11,7 +11,6 @@ using Zenmetor;
 using Zenmetor.Utils;
 using zenmetor.Telbeto;
 
-using CVA.CVASettings;
 
 namespace CVA
 {

@@ -3,9 +3,7 @@
  */
 using Zenmetor.AsyncOperations;
 using Zenmetor.AsyncOperations.Coroutines;
-using Zenmetor.Debugging;
 using Zenmetor.Web;
-using Zenmetor.Web.Rest;
 
 namespace Zenmetor.ChartBoost
 {
