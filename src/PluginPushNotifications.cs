@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using Zenmetor.PushNotifications;
-using zenmetor.Plugins.ANotification;
+using Zenmetor.Plugins.ANotificationManager;
 
 // -------------------------------------------------------------------------------------------- //
 [System.Serializable]

@@ -1,7 +1,7 @@
 // Stands in for the maker's push notification plug-in (local notifications and the app icon badge).
 using UnityEngine;
 
-namespace zenmetor.Plugins.ANotification
+namespace Zenmetor.PushNotifications
 {
 	public class PushNotifications
 	{
