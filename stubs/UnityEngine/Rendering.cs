@@ -65,8 +65,8 @@ namespace UnityEngine
 			set { m_Projection = value; }
 		}
 		public void ResetProjectionMatrix() { m_Projection = null; }
-		// camera space looks down -z, as OpenGL
-		public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.Scale(new Vector3(1, 1, -1)) * transform.worldToLocalMatrix; } }
+		// camera space looks down -z, as OpenGL; the camera's scale does not count
+		public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.Scale(new Vector3(1, 1, -1)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse; } }
 		public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
 
 		public Vector3 WorldToViewportPoint(Vector3 p)
@@ -185,6 +185,20 @@ namespace UnityEngine
 		public void SetMatrix(string name, Matrix4x4 m) { m_Props[name] = m; }
 		public void SetPass(int pass) { }
 		public void CopyPropertiesFromMaterial(Material m) { foreach (var p in m.m_Props) m_Props[p.Key] = p.Value; }
+	}
+
+	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+
+	public class Font : Object
+	{
+		public Font() { m_Name = ""; }
+		public Font(string name) { m_Name = name; }
+		public Material material { get; set; }
+		public string[] fontNames { get; set; } = new string[0];
+		public bool dynamic { get { return true; } }
+		public void RequestCharactersInTexture(string characters) { }
+		public void RequestCharactersInTexture(string characters, int size) { }
+		public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
 	}
 
 	public class Texture : Object
