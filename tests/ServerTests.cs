@@ -141,4 +141,17 @@ public class ServerTests
 		var got = Call<GetAttributesMessage>(done => Gluon.Instance.GetAttributes(me, new List<string> { "save_version", "mage_inventory" }, m => done(m), 5f));
 		Assert.Equal(2, got.response.attributes.Count);
 	}
+
+	[Fact]
+	public void EmailRegisteredToThePlayerSignsItInAgain()
+	{
+		string me = Login();
+		string email = Guid.NewGuid().ToString("N") + "@mail.test";
+		bool? ok = null;
+		Assert.Equal(LoginState.LOGIN_IN_PROGRESS, Gluon.Instance.RegisterEmail(email, "secret", r => ok = r));
+		Pump(() => ok != null);
+		Assert.True(ok);
+		Assert.Equal(me, Gluon.Instance.playerInfo.playerId);
+		Assert.Equal(LoginType.EMAIL, Gluon.Instance.loginType);
+	}
 }
