@@ -260,15 +260,13 @@ namespace Host
 			foreach (Transform c in g.transform) ShowTree(w, c.gameObject);
 		}
 
-		// NGUI's click: OnPress(true), OnPress(false), OnClick, then a frame.
+		// NGUI's click through UICamera: OnPress(true), OnSelect, OnPress(false), OnClick, then a frame.
 		void Click(TextWriter w, string path)
 		{
 			GameObject g = FindOrSay(w, path);
 			if (g == null) return;
 			if (!g.activeInHierarchy) { w.WriteLine(path + " is not active"); return; }
-			g.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-			g.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-			g.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			if (!UICamera.Click(g)) { w.WriteLine(path + " takes no touch (its collider is off)"); return; }
 			RunFrames(1);
 		}
 
@@ -297,6 +295,8 @@ namespace Host
 		{
 			GameObject g = FindOrSay(w, path);
 			if (g == null) return;
+			// a UIInput is touched and typed into through UICamera, its keyboard's done key submitting
+			if (g.GetComponents<UIInput>().Length > 0) { if (!UICamera.Type(g, text)) w.WriteLine(path + " takes no touch"); RunFrames(1); return; }
 			foreach (Component c in g.GetComponents<Component>().OrderBy(c => c.GetType().Name.Contains("Input") ? 0 : 1))
 			{
 				PropertyInfo p = c.GetType().GetProperty("text", BindingFlags.Public | BindingFlags.Instance);

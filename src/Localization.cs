@@ -53,7 +53,7 @@ public class Localization : MonoBehaviour
 
 	/// <summary>
 	/// Setting a language loads its table, remembers it in PlayerPrefs "Language" and tells every
-	/// UILocalize (OnLocalize). A language with no table leaves an empty dictionary.
+	/// UILocalize (OnLocalize). A language with no table changes nothing.
 	/// </summary>
 	public string currentLanguage
 	{
@@ -63,18 +63,10 @@ public class Localization : MonoBehaviour
 		}
 		set
 		{
-			if (mLanguage != value)
+			if (mLanguage != value && !string.IsNullOrEmpty(value))
 			{
-				startingLanguage = value;
-				TextAsset asset = string.IsNullOrEmpty(value) ? null : LoadLanguage(value);
-
-				if (asset != null)
-				{
-					Load(asset);
-					return;
-				}
-				mDictionary.Clear();
-				PlayerPrefs.DeleteKey("Language");
+				TextAsset asset = LoadLanguage(value);
+				if (asset != null) Load(asset);
 			}
 		}
 	}
@@ -147,12 +139,12 @@ public class Localization : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Reloads the last chosen language from the source Mode names, dropping live-ops edits.
+	/// Reloads the current language from the source Mode names, dropping live-ops edits.
 	/// </summary>
 	public void Reset ()
 	{
-		mLanguage = null;
-		currentLanguage = startingLanguage;
+		TextAsset asset = LoadLanguage(string.IsNullOrEmpty(mLanguage) ? startingLanguage : mLanguage);
+		if (asset != null) Load(asset);
 	}
 
 	public Dictionary<string, string> GetTextDictionary ()

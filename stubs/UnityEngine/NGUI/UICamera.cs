@@ -23,7 +23,7 @@ public class UICamera : MonoBehaviour
 			if (mSel == value) return;
 			if (mSel != null) Notify(mSel, "OnSelect", false);
 			mSel = value;
-			mInputFocus = mSel != null && mSel.GetComponent<UIInput>() != null;
+			mInputFocus = mSel != null && mSel.GetComponents<UIInput>().Length > 0;
 			if (mSel != null) Notify(mSel, "OnSelect", true);
 		}
 	}
@@ -214,9 +214,8 @@ public class UILocalize : MonoBehaviour
 	public void Localize ()
 	{
 		Localization loc = Localization.instance;
-		UIWidget w = GetComponent<UIWidget>();
-		UILabel lbl = w as UILabel;
-		UISprite sp = w as UISprite;
+		UILabel lbl = GetComponent<UILabel>();
+		UISprite sp = lbl != null ? null : GetComponent<UISprite>();
 
 		if (string.IsNullOrEmpty(mLanguage) && string.IsNullOrEmpty(key) && lbl != null) key = lbl.text;
 		string val = string.IsNullOrEmpty(key) ? "" : loc.Get(key);
