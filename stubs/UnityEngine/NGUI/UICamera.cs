@@ -40,8 +40,8 @@ public class UICamera : MonoBehaviour
 	public static bool Click (GameObject go)
 	{
 		if (!NGUITools.GetActive(go)) return false;
-		Collider col = go.collider;
-		if (col != null && !col.enabled) return false;
+		Collider[] cols = go.GetComponents<Collider>();
+		if (cols.Length > 0 && !cols[0].enabled) return false;
 
 		Notify(go, "OnPress", true);
 		selectedObject = go;
