@@ -3,52 +3,53 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>The ad networks the game calls by name.</summary>
+public static class AAds
+{
+	public static class Tapjoy
+	{
+		static uint points;
+
+		/// <summary>The balance comes back as onTapjoyPointsReceived(points) to the AndroidPluginsManager object.</summary>
+		public static void GetPoints()
+		{
+			GameObject receiver = GameObject.Find("AndroidPluginsManager");
+			if (receiver != null)
+				receiver.SendMessage("onTapjoyPointsReceived", points.ToString(), SendMessageOptions.DontRequireReceiver);
+		}
+
+		public static void ClearPoints()
+		{
+			points = 0;
+		}
+	}
+
+	public static class PlayHaven
+	{
+		static readonly List<Func<Uri, bool>> handlers = new List<Func<Uri, bool>>();
+
+		/// <summary>Handlers for the custom actions of PlayHaven content (none is shown here).</summary>
+		public static void RegisterCustomActionRequestedHandler(Func<Uri, bool> handler)
+		{
+			handlers.Add(handler);
+		}
+	}
+}
+
 namespace Zenmetor.Plugins.AAds
 {
-	public static class AAds
+	public static class SponsorPay
 	{
-		public static class Tapjoy
+		/// <summary>Asks for rewards earned in offers; none is earned here.</summary>
+		public static void QueryRewards()
 		{
-			static uint points;
-
-			/// <summary>The balance comes back as onTapjoyPointsReceived(points) to the AndroidPluginsManager object.</summary>
-			public static void GetPoints()
-			{
-				GameObject receiver = GameObject.Find("AndroidPluginsManager");
-				if (receiver != null)
-					receiver.SendMessage("onTapjoyPointsReceived", points.ToString(), SendMessageOptions.DontRequireReceiver);
-			}
-
-			public static void ClearPoints()
-			{
-				points = 0;
-			}
+			Debug.Log("[SponsorPay] no rewards");
 		}
+	}
 
-		public static class PlayHaven
-		{
-			static readonly List<Func<Uri, bool>> handlers = new List<Func<Uri, bool>>();
-
-			/// <summary>Handlers for the custom actions of PlayHaven content (none is shown here).</summary>
-			public static void RegisterCustomActionRequestedHandler(Func<Uri, bool> handler)
-			{
-				handlers.Add(handler);
-			}
-		}
-
-		public static class SponsorPay
-		{
-			/// <summary>Asks for rewards earned in offers; none is earned here.</summary>
-			public static void QueryRewards()
-			{
-				Debug.Log("[SponsorPay] no rewards");
-			}
-		}
-
-		public static class Gifting
-		{
-			public static bool Supported { get { return false; } }
-		}
+	public static class Gifting
+	{
+		public static bool Supported { get { return false; } }
 	}
 }
 
