@@ -2,7 +2,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using UnityEngine;
 using Zenmetor.AssetBundles.Internal;
 using Xunit;
 
@@ -12,7 +11,6 @@ public class FrameworkTests
     [Fact]
     public void PrefetchedBundleIsDownloadedCheckedAndPersisted()
     {
-        EngineSettings.PrefsFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "fwtest-" + System.Guid.NewGuid());
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -23,7 +21,7 @@ public class FrameworkTests
         byte[] bundle = Encoding.ASCII.GetBytes("UnityRaw" + new string('b', 100000));
         listener.BeginGetContext(ar => { var c = listener.EndGetContext(ar); c.Response.ContentLength64 = bundle.Length; c.Response.OutputStream.Write(bundle, 0, bundle.Length); c.Response.Close(); }, null);
 
-        var file = new PrefetchedFile("http://127.0.0.1:" + port + "/pack.unity3d?v=2", 10000, null);
+        var file = new PrefetchedFile("http://127.0.0.1:" + port + "/pack" + System.Guid.NewGuid().ToString("N") + ".unity3d?v=2", 10000, null);
         file.Prefetch();
         for (int i = 0; i < 200 && (file.result == PrefetchedFile.Result.Prefetching || file.result == PrefetchedFile.Result.Checking); i++)
             Thread.Sleep(50);
@@ -32,5 +30,6 @@ public class FrameworkTests
         Assert.Equal(PrefetchedFile.Result.Ready, file.result);
         Assert.True(file.Persist());
         Assert.Equal(bundle, System.IO.File.ReadAllBytes(file.localPersistedFilename));
+        file.Dismiss(true);
     }
 }
