@@ -27,12 +27,10 @@ namespace Zenmetor.Plugins.AInAppPurchase
 	{
 		public string Sku, Token, Data;
 		public ItemType Type;
-		public bool Confirmed { get; private set; }
 
 		/// <summary>Tells the store the item was delivered (consumes it).</summary>
 		public void Confirm()
 		{
-			Confirmed = true;
 			AInAppPurchase.Owned.Remove(this);
 		}
 	}

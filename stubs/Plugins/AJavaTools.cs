@@ -37,7 +37,7 @@ namespace AJavaTools
 	{
 		static Dictionary<string, string> strings;
 
-		/// <summary>The app's Android string resources (assets/Plugins/Android/res/values/strings.xml); an unknown key reads as itself.</summary>
+		/// <summary>The app's Android string resources (assets/Plugins/Android/res/values/strings.xml); an unknown key reads as empty.</summary>
 		public static string GetString(string key, params string[] args)
 		{
 			if (strings == null)
@@ -54,7 +54,7 @@ namespace AJavaTools
 			}
 			string text;
 			if (!strings.TryGetValue(key, out text))
-				text = key;
+				return string.Empty;
 			return args != null && args.Length > 0 ? string.Format(text, args) : text;
 		}
 

@@ -1,12 +1,10 @@
 // Stands in for the maker's push notification plug-in (local notifications and the app icon badge).
-using UnityEngine;
-
 namespace Zenmetor.PushNotifications
 {
 	public class PushNotifications
 	{
 		static PushNotifications instance;
-		public int BadgeNumber { get; private set; }
+		int badgeNumber;
 
 		public static PushNotifications GetInstance()
 		{
@@ -23,7 +21,7 @@ namespace Zenmetor.PushNotifications
 		/// <summary>A negative number clears the badge.</summary>
 		public void SetBadgeNumber(int number)
 		{
-			BadgeNumber = number < 0 ? 0 : number;
+			badgeNumber = number < 0 ? 0 : number;
 		}
 	}
 }
