@@ -28,10 +28,12 @@ namespace Zenmetor.Plugins.AInAppPurchase
 		public string Sku, Token, Data;
 		public ItemType Type;
 
-		/// <summary>Tells the store the item was delivered (consumes it).</summary>
+		internal bool confirmed;
+
+		/// <summary>Tells the store the item was delivered; it stays owned until the server consumes it.</summary>
 		public void Confirm()
 		{
-			AInAppPurchase.Owned.Remove(this);
+			confirmed = true;
 		}
 	}
 
@@ -82,10 +84,10 @@ namespace Zenmetor.Plugins.AInAppPurchase
 				StoreItemsReceived(null, new StoreItemsReceivedEventArgs { Status = ResponseStatus.Success, Items = items });
 		}
 
-		/// <summary>Re-sends the receipts of items paid and not yet confirmed.</summary>
+		/// <summary>Re-sends the receipts of items paid and not yet confirmed delivered.</summary>
 		public static void QueryOwnedItems()
 		{
-			foreach (Receipt r in Owned.ToArray())
+			foreach (Receipt r in Owned.FindAll(r => !r.confirmed))
 				if (ReceiptReceived != null)
 					ReceiptReceived(null, new ReceiptReceivedEventArgs { Receipt = r, ResponseOrigin = ResponseOrigin.OwnedItemsQuery });
 		}
