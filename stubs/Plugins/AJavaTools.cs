@@ -76,9 +76,11 @@ namespace AJavaTools
 
 		/// <summary>The device's Google account; none is signed in here.</summary>
 		public static string GetEmailAccount() { return string.Empty; }
-		public static string GetDeviceLocale() { return CultureInfo.CurrentCulture.Name.Replace('-', '_'); }
-		public static string GetDeviceCountry() { return RegionInfo.CurrentRegion.TwoLetterISORegionName; }
-		public static string GetDeviceLanguage() { return CultureInfo.CurrentCulture.TwoLetterISOLanguageName; }
+		/// <summary>The host's culture; a host with none set is an English (en_US) device, as the engine reports.</summary>
+		static CultureInfo Culture { get { return CultureInfo.CurrentCulture.Name.Length > 0 ? CultureInfo.CurrentCulture : new CultureInfo("en-US"); } }
+		public static string GetDeviceLocale() { return Culture.Name.Replace('-', '_'); }
+		public static string GetDeviceCountry() { return new RegionInfo(Culture.Name).TwoLetterISORegionName; }
+		public static string GetDeviceLanguage() { return Culture.TwoLetterISOLanguageName; }
 		public static string GetAndroidID() { return SystemInfo.deviceUniqueIdentifier; }
 	}
 
