@@ -552,10 +552,10 @@ public class DataManager : MonoBehaviour, IRestartable
     
     public SkillData GetSkillByKey(EW_KEY_BIND key)
     {
-    	// Key bindings map onto slots in order from KB_SKILL1_LINK, so the second skill key gives
+    	// Key bindings map onto slots in order from ATTACK_1, so the second skill key gives
     	// index 1. A key below that value gives a negative index, and the List indexer throws on
     	// it.
-    	int index = ((int)key) - (int)EW_KEY_BIND.KB_SKILL1_LINK;
+    	int index = ((int)key) - (int)EW_KEY_BIND.ATTACK_1;
     	List<string> usedSkills = PlayerInfoManager.Singleton.AccountProfile.CurPlayerProfile._usedSkill;
     	List<SkillData> currentSkills = GetCurrentUsedSkill();
     	if(index >= usedSkills.Count || usedSkills[index] == string.Empty)
@@ -713,7 +713,7 @@ public class DataManager : MonoBehaviour, IRestartable
 	//-----------------------------------------------------------
 	public void OnGiftDataListMoidificationEvent(LiveOpsManager.ModificationState newState, string bookName)
 	{
-		if(LiveOpsManager.ModificationState.Modified == newState)
+		if(LiveOpsManager.ModificationState.MS_ENABLE == newState)
 		{	// modified
 			ArrayList table = Utils.GetLiveOpesDataStep1(bookName);
 			
@@ -746,7 +746,7 @@ public class DataManager : MonoBehaviour, IRestartable
 	
 	public void OnAcDataListMoidificationEvent(LiveOpsManager.ModificationState newState, string bookName)
 	{
-		if(LiveOpsManager.ModificationState.Modified == newState)
+		if(LiveOpsManager.ModificationState.MS_ENABLE == newState)
 		{	// modified
 			AcDataList curData = ScriptableObject.CreateInstance<AcDataList>();
 				// Equipment slots are read from columns "equip" plus the slot index, from Weapon
@@ -783,7 +783,7 @@ public class DataManager : MonoBehaviour, IRestartable
 
 	public void OnSkillUpgradeDataListMoidificationEvent(LiveOpsManager.ModificationState newState, string bookName)
 	{
-		if(LiveOpsManager.ModificationState.Modified == newState)
+		if(LiveOpsManager.ModificationState.MS_ENABLE == newState)
 		{	// modified
 			SkillUpgradeDataList curData = ScriptableObject.CreateInstance<SkillUpgradeDataList>();
 			ArrayList table = Utils.GetLiveOpesDataStep1(bookName);
@@ -812,7 +812,7 @@ public class DataManager : MonoBehaviour, IRestartable
 	
 	public void OnGochaDataListMoidificationEvent(LiveOpsManager.ModificationState newState, string bookName)
 	{
-		if(LiveOpsManager.ModificationState.Modified == newState)
+		if(LiveOpsManager.ModificationState.MS_ENABLE == newState)
 		{	// modified
 			ArrayList tables = Utils.GetLiveOpesDataStep1(bookName);
 			
@@ -913,7 +913,7 @@ public class DataManager : MonoBehaviour, IRestartable
 	
 	public void OnEquipmentUpgradeDataListMoidificationEvent(LiveOpsManager.ModificationState newState, string bookName)
 	{
-		if(LiveOpsManager.ModificationState.Modified == newState)
+		if(LiveOpsManager.ModificationState.MS_ENABLE == newState)
 		{
 			ArrayList tables = Utils.GetLiveOpesDataStep1(bookName);
 			ArrayList fusionTable = new ArrayList();
@@ -987,7 +987,7 @@ public class DataManager : MonoBehaviour, IRestartable
 
 	public void OnItemDataMoidificationEvent(LiveOpsManager.ModificationState newState, string bookName)
 	{
-		if(LiveOpsManager.ModificationState.Modified == newState)
+		if(LiveOpsManager.ModificationState.MS_ENABLE == newState)
 		{	// modified
 			ArrayList table = Utils.GetLiveOpesDataStep1(bookName);
 			foreach(Hashtable curTable in table)
@@ -1027,7 +1027,7 @@ public class DataManager : MonoBehaviour, IRestartable
 	
 	public void OnLanguageDataMoidificationEvent(LiveOpsManager.ModificationState newState, string bookName)
 	{
-		if(LiveOpsManager.ModificationState.Modified == newState)
+		if(LiveOpsManager.ModificationState.MS_ENABLE == newState)
 		{	// modified
 			string currentLanguage = Localization.instance.currentLanguage;
 			ArrayList table = Utils.GetLiveOpesDataStep1(bookName);
@@ -1060,7 +1060,7 @@ public class DataManager : MonoBehaviour, IRestartable
 
 	public void OnGlobalDataListMoidificationEvent(LiveOpsManager.ModificationState newState, string bookName)
 	{
-		if(LiveOpsManager.ModificationState.Modified == newState)
+		if(LiveOpsManager.ModificationState.MS_ENABLE == newState)
 		{	// modified
 			ArrayList table = Utils.GetLiveOpesDataStep1(bookName);
 			GlobalConfig curData = ScriptableObject.CreateInstance<GlobalConfig>();
@@ -1130,7 +1130,7 @@ public class DataManager : MonoBehaviour, IRestartable
 
 	public void OnPlayerLevelDataListMoidificationEvent(LiveOpsManager.ModificationState newState, string bookName)
 	{
-		if(LiveOpsManager.ModificationState.Modified == newState)
+		if(LiveOpsManager.ModificationState.MS_ENABLE == newState)
 		{
 			ArrayList table = Utils.GetLiveOpesDataStep1(bookName);
 			ArrayList removeOrAddTable = new ArrayList();

@@ -89,6 +89,7 @@ public class EnergyManager : MonoBehaviour,IRestartable
 
 	public void UpdateEnergyStorage()
 	{
+        ConnectManager.Instance.RegisterHandler(new ConnectManager.sourceAPIDelegate(DoUpdateEnergyStorage), true);
     }
 
 	public void GetLevelEnergyInfo(string level_id, OnLevelInfoGot callback)

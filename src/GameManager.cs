@@ -370,7 +370,7 @@ public class GameManager : MonoBehaviour, IRestartable
 		// message.
 		string message = string.Format( "{{\"messageType\":\"store\", \"op_type\": \"buy\", \"id\": \"{0}\", \"amount\": {1}}}",
 			_buyItemStoreData._id, _buyItemAmount );
-		Helper.Utils.CustomGameServerMessage(message, GameManager.Instance.CGSID, OnBuyResponse);
+		Utils.CustomGameServerMessage(message, GameManager.Instance.CGSID, OnBuyResponse);
 	}
     
     private void ServerBuyItems()
@@ -398,7 +398,7 @@ public class GameManager : MonoBehaviour, IRestartable
             }
             string message = "{\"messageType\":\"store\", \"op_type\": \"buy\", \"item_list\" :{" + item_list + "}}";
 
-            Helper.Utils.CustomGameServerMessage(message, GameManager.Instance.CGSID, OnBuyResponse);
+            Utils.CustomGameServerMessage(message, GameManager.Instance.CGSID, OnBuyResponse);
         }
 
     }
@@ -443,7 +443,7 @@ public class GameManager : MonoBehaviour, IRestartable
 		else
 		{
 			_CGSStatus = EnumCGSStatus.result_error;
-			string cgsErrorCode = Helper.Utils.GetCGSErrorCode(cgsmm.response.payload);
+			string cgsErrorCode = Utils.GetCGSErrorCode(cgsmm.response.payload);
 			// With no error code in the payload the ACK is sent as not succeeded with code 99999,
 			// and the pending purchase fields and callback are left as they are.
 			if (string.IsNullOrEmpty(cgsErrorCode))
@@ -837,7 +837,7 @@ public class GameManager : MonoBehaviour, IRestartable
 
         string message = Zenmetor.Utils.EW3Json.jsonEncode(ht);
 
-        Helper.Utils.CustomGameServerMessage(message, GameManager.Instance.CGSID, OnServerEvolve);
+        Utils.CustomGameServerMessage(message, GameManager.Instance.CGSID, OnServerEvolve);
     }
 
     private void OnServerEvolve(CustomGameServerMessageMessage cgsmm)
@@ -889,7 +889,7 @@ public class GameManager : MonoBehaviour, IRestartable
         else
         {
             _CGSStatus = EnumCGSStatus.result_error;
-            string cgsErrorCode = Helper.Utils.GetCGSErrorCode(cgsmm.response.payload);
+            string cgsErrorCode = Utils.GetCGSErrorCode(cgsmm.response.payload);
             if (string.IsNullOrEmpty(cgsErrorCode))
             {
                 ConnectManager.Instance.SendACK(ServerEvolve, false, "99999", cgsmm.response.errorType.ToString(), cgsmm.response.description);

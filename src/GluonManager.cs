@@ -496,9 +496,9 @@ public class GluonManager : MonoBehaviour, IRestartable
         if(!AJavaTools.Properties.IsBuildAmazon() && !string.IsNullOrEmpty(token))
         {
             Gluon.Instance.RegisterPushNotification(
-                deviceToken: token,
-                notificationsJson: null,
-                responseCallback: message => {},
+                pushNotificationToken: token,
+                tags: null,
+                onRegisterPushNotification: message => {},
                 timeoutInSeconds: 10);
         }
     }
@@ -527,7 +527,7 @@ public class GluonManager : MonoBehaviour, IRestartable
         {
             // If offline at the entry point, the role is marked as not selected instead of staying
             // not available.
-            if (GameManager.Instance.CurrentStep == GameManager.EW_GAME_STEPS.GAME_ENTERPOINT)
+            if (GameManager.Instance.CurrentStep == GameManager.EW_GAME_STEPS.LUANCH)
             {
                 _selectedRole = EnumRole.NotSelected;
             }
@@ -704,21 +704,21 @@ public class GluonManager : MonoBehaviour, IRestartable
         List<String> keys = new List<string>();
         int lastUsedRole = PlayerInfoManager.Singleton.AccountProfile._curRole;
 
-        // Role names map to different key prefixes: Hunter uses "mage", Barbarian uses "warrior",
-        // WitchDoctor uses "monk". Any other role sends an empty key list.
-        if (lastUsedRole == (int)EnumRole.Hunter)
+        // Each role reads its own keys: Mage "mage", Warrior "warrior", Monk "monk". Any other
+        // role sends an empty key list.
+        if (lastUsedRole == (int)EnumRole.Mage)
         {
             keys.Add("mage_inventory");
             keys.Add("mage_equipment");
             keys.Add("mage_sc_current");
         }
-        else if (lastUsedRole == (int)EnumRole.Barbarian)
+        else if (lastUsedRole == (int)EnumRole.Warrior)
         {
             keys.Add("warrior_inventory");
             keys.Add("warrior_equipment");
             keys.Add("warrior_sc_current");
         }
-        else if (lastUsedRole == (int)EnumRole.WitchDoctor)
+        else if (lastUsedRole == (int)EnumRole.Monk)
         {
             keys.Add("monk_inventory");
             keys.Add("monk_equipment");

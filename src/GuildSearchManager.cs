@@ -71,7 +71,7 @@ public class GuildSearchManager : IRestartable
     {
         Hashtable searchHashtable = new Hashtable();
         searchHashtable.Add("messageType", "guild");
-        if (type == GuildSearchType.LIST_ALL_GUILDS)
+        if (type == GuildSearchType.ALL_GUILDS)
         {
             // get existing guilds, ranked by attributes
             int offset = 1;

@@ -119,9 +119,9 @@ public class LevelManager : MonoBehaviour, IRestartable {
 	#region Live Ops
 	public void OnLevelConfigMoidificationEvent(LiveOpsManager.ModificationState newState, string bookName)
 	{
-		// Rows are applied only in the BEFORE state. Each row overwrites an existing LevelData in
+		// Rows are applied only when the book is enabled. Each row overwrites an existing LevelData in
 		// place, and rows naming unknown levels are skipped.
-		if(newState == LiveOpsManager.ModificationState.BEFORE){
+		if(newState == LiveOpsManager.ModificationState.MS_ENABLE){
 			System.Collections.ArrayList liveOpsRows = Utils.GetLiveOpesDataStep1(bookName);
 			foreach(System.Collections.Hashtable row in liveOpsRows){
                 // Rows with no "_sheet_name", or with an unknown one, go to sheet 0.

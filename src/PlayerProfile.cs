@@ -231,29 +231,29 @@ public class PlayerProfile
 		}
 
 		if(tutorialId == TutorialManager._level_use_skill1_40 &&
-			(int)GetLevelState("village") >= (int)EW_LEVEL_STATE.UNLOCK)
+			(int)GetLevelState("village") >= (int)EW_LEVEL_STATE.NEW_UNLOCK)
 		{
-			tutorialState = (int)EW_LEVEL_STATE.UNLOCK;
-			ChangeTutorialState(tutorialId, (int) EW_LEVEL_STATE.UNLOCK);
+			tutorialState = (int)EW_LEVEL_STATE.NEW_UNLOCK;
+			ChangeTutorialState(tutorialId, (int) EW_LEVEL_STATE.NEW_UNLOCK);
 		}
 
 		if(tutorialId == TutorialManager._level_use_skill2_50 &&
-			(int)GetLevelState("village2") >= (int)EW_LEVEL_STATE.UNLOCK)
+			(int)GetLevelState("village2") >= (int)EW_LEVEL_STATE.NEW_UNLOCK)
 		{
-			tutorialState = (int)EW_LEVEL_STATE.UNLOCK;
-			ChangeTutorialState(tutorialId, (int) EW_LEVEL_STATE.UNLOCK);
+			tutorialState = (int)EW_LEVEL_STATE.NEW_UNLOCK;
+			ChangeTutorialState(tutorialId, (int) EW_LEVEL_STATE.NEW_UNLOCK);
 		}
 		
 		//town resource
 		if(tutorialId == TutorialTownManager._town_skill_50 &&_usedSkill.Count >= 3 && tutorialState == 0)
 		{
-			tutorialState = (int) EW_LEVEL_STATE.UNLOCK;
-			ChangeTutorialState(tutorialId, (int) EW_LEVEL_STATE.UNLOCK);
+			tutorialState = (int) EW_LEVEL_STATE.NEW_UNLOCK;
+			ChangeTutorialState(tutorialId, (int) EW_LEVEL_STATE.NEW_UNLOCK);
 		}
 
 		// Only-once tutorials also count as done when the account-wide record says so. That result
 		// is returned without being stored in this profile.
-		if(tutorialState != (int)EW_LEVEL_STATE.UNLOCK)
+		if(tutorialState != (int)EW_LEVEL_STATE.NEW_UNLOCK)
 		{
 			//handle town tutorial
 			TutorialTown oneTutorialTown = TutorialTownManager.Instance.GetTutorialTown(tutorialId);
@@ -262,9 +262,9 @@ public class PlayerProfile
 				if(oneTutorialTown._only_once == true)
 				{
 					int onceCanDo = PlayerInfoManager.Singleton.AccountProfile.GetTutorialStateOnlyOnce(tutorialId);
-					if(onceCanDo == (int)EW_LEVEL_STATE.UNLOCK)
+					if(onceCanDo == (int)EW_LEVEL_STATE.NEW_UNLOCK)
 					{
-						return (int)EW_LEVEL_STATE.UNLOCK;
+						return (int)EW_LEVEL_STATE.NEW_UNLOCK;
 					}
 				}
 			}
@@ -274,9 +274,9 @@ public class PlayerProfile
 				if(oneTutorial != null && oneTutorial._only_once == true)
 				{
 					int onceCanDo = PlayerInfoManager.Singleton.AccountProfile.GetTutorialStateOnlyOnce(tutorialId);
-					if(onceCanDo == (int)EW_LEVEL_STATE.UNLOCK)
+					if(onceCanDo == (int)EW_LEVEL_STATE.NEW_UNLOCK)
 					{
-						return (int)EW_LEVEL_STATE.UNLOCK;
+						return (int)EW_LEVEL_STATE.NEW_UNLOCK;
 					}
 				}
 			}

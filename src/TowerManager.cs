@@ -336,7 +336,7 @@ public class TowerManager : MonoBehaviour, IRestartable
     public bool IsTowerUnlockedByLevelName(int unlockConditionIndex)
     {
         EW_LEVEL_STATE curLevelState = PlayerInfoManager.Singleton.AccountProfile.CurPlayerProfile.GetLevelState(towerUnlockConfigList[unlockConditionIndex], 0);
-        return !(curLevelState == EW_LEVEL_STATE.INVALID || curLevelState == EW_LEVEL_STATE.NEW_UNLOCK);
+        return !(curLevelState == EW_LEVEL_STATE.LOCKED || curLevelState == EW_LEVEL_STATE.NEW_UNLOCK);
     }
 
     public bool IsTowerUnlockedByTowerWave(int unlockConditionIndex)

@@ -155,7 +155,7 @@ public class UIGuildDonatePanel : MonoBehaviour
 
     private void OnGetMoreSC()
     {
-        UIMessageBoxManager.Instance.ShowShortcutIAP(OnGetMoreSCFinished);
+        UIMessageBoxManager.Instance.ShowShortcutIAP(OnGetMoreSCFinished, false);
     }
 
     private void OnGetMoreSCFinished()

@@ -125,12 +125,12 @@ public class UIMessageBoxManager : MonoBehaviour, IRestartable
 		return Instance.ShowMessageBox(titleStr, string.Empty, MB_TYPE.MB_OKCANCEL, clickCallback);
 	}
 
-	public GameObject ShowMessageBox(string text, string caption, MB_TYPE type, UIMessageBox.OnClickCallback clickCallback, bool beCenter = true)
+	public GameObject ShowMessageBox(string text, string caption, MB_TYPE type, UIMessageBox.OnClickCallback clickCallback = null, bool beCenter = true)
 	{
 		return ShowMessageBox(text, caption, null, null, type, clickCallback, beCenter);
 	}
 	
-	public GameObject ShowCGSErrorMessageBox(string errorCode, UIMessageBox.OnClickCallback callback)
+	public GameObject ShowCGSErrorMessageBox(string errorCode, UIMessageBox.OnClickCallback callback = null)
 	{
 		string errorString;
 		// Empty codes and codes of 20000 or more fall back to the generic error string. Other

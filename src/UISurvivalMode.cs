@@ -564,6 +564,6 @@ public class UISurvivalMode : MonoBehaviour
 
     void OnClickBuyHC()
     {
-        UIMessageBoxManager.Instance.ShowShortcutIAP();
+        UIMessageBoxManager.Instance.ShowShortcutIAP(null, true);
     }
 }

@@ -1,0 +1,34 @@
+/*
+ * The loading screen shown from the start of the game until character select is ready.
+ */
+using UnityEngine;
+
+public class AppLoading : MonoBehaviour
+{
+    public GameObject _loadingScreen;
+
+    private static AppLoading _instance = null;
+    public static AppLoading Instance
+    {
+        get { return _instance; }
+    }
+
+    void Awake()
+    {
+        _instance = this;
+        DontDestroyOnLoad(gameObject);
+    }
+
+    void OnDestroy()
+    {
+        if (_instance == this)
+        {
+            _instance = null;
+        }
+    }
+
+    public void FinishLoading()
+    {
+        _loadingScreen.SetActive(false);
+    }
+}

@@ -1,0 +1,167 @@
+/*
+ * Holds the game's screens by name as children of its UI camera ("Camera/<screen>"). A screen is
+ * made the first time it is asked for: a child named after its handler class, holding that
+ * handler, or after the screen itself when it has none. OpenUI activates the screen and sends it
+ * OnInitialize (OnInitializeWithCaller when a caller is given); CloseUI deactivates it. The open
+ * screens are kept in opening order, the last one being the current screen.
+ */
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIManager : MonoBehaviour, IRestartable
+{
+    // Screen name -> handler class on the screen's root, as the UI prefab holds them.
+    static readonly Dictionary<string, string> k_screenHandlers = new Dictionary<string, string>()
+    {
+        { "TownHome", "UITownHome" },
+        { "Inventory", "UIInventory" },
+        { "Gacha", "UIGacha" },
+        { "Store", "UIStore" },
+        { "Guild", "UIGuildManagementHandler" },
+        { "CreateGuild", "UIGuildCreateHandler" },
+        { "EnterLevel", "UIEnterLevel" },
+        { "UIActivityLevel", "UIEnterActivityLevel" },
+        { "UISurvivalMode", "UISurvivalMode" },
+        { "UIGameSettings", "UIGameSettings" },
+        { "UIGift", "UIGift" },
+        { "UIEventScreen", "UIEventScreen" },
+        { "UITournament", "UITournament" },
+        { "UIHUDEvent", "UIHUDEvent" },
+        { "UIBGCEventStages", "UIBGCEventStages" },
+        { "UIMessageRequiredGS", "UIMessageRequiredGS" },
+        { "BattleSummary", "UIBattleSummary" },
+        { "BattleRewardsUI", "UIBattleRewardHandler" },
+        { "SocialFriend", "UIFriendsHandler" },
+        { "Mailbox", "UIMailboxHandler" },
+        { "ReadMail_Friend", "UIMailReadHandler" },
+        { "DeleteMail", "UIMailDeleteHandler" },
+        { "CVA", "UICVA" },
+        { "CVAReward", "UICVAReward" },
+        { "TieredSpender", "UITieredSpender" },
+        { "SpenderMilestone", "UISpenderMilestone" },
+        { "SkillPurchaseConfirm", "UISkillPurchaseConfirm" },
+        { "Facebook", "FacebookUIHandler" },
+        { "FacebookPanel", "FacebookGamestartHandler" },
+    };
+
+    public GameObject _entryUI;
+
+    private Transform _camera;
+    private Dictionary<string, GameObject> _screens = new Dictionary<string, GameObject>();
+    private List<string> _opened = new List<string>();
+
+    private static UIManager _instance = null;
+    public static UIManager Instance
+    {
+        get { return _instance; }
+    }
+
+    void Awake()
+    {
+        _instance = this;
+        RestartManager.Instance.RegisterRestartable(this);
+        _camera = transform.FindChild("Camera");
+        if (_camera == null)
+        {
+            GameObject cameraObject = new GameObject("Camera");
+            cameraObject.transform.parent = transform;
+            cameraObject.AddComponent<Camera>();
+            _camera = cameraObject.transform;
+        }
+    }
+
+    public void Restart()
+    {
+        _instance = null;
+    }
+
+    void OnDestroy()
+    {
+        if (_instance == this)
+        {
+            _instance = null;
+        }
+    }
+
+    public Camera MainCamera
+    {
+        get { return _camera.GetComponent<Camera>(); }
+    }
+
+    public string CurrentUI
+    {
+        get { return _opened.Count > 0 ? _opened[_opened.Count - 1] : string.Empty; }
+    }
+
+    public string GetLastScreen()
+    {
+        return CurrentUI;
+    }
+
+    public GameObject GetUI(string name)
+    {
+        GameObject screen;
+        if (_screens.TryGetValue(name, out screen) && screen != null)
+        {
+            return screen;
+        }
+
+        string handler;
+        System.Type handlerType = null;
+        if (k_screenHandlers.TryGetValue(name, out handler))
+        {
+            handlerType = System.Type.GetType(handler);
+        }
+        screen = new GameObject(handlerType != null ? handler : name);
+        screen.transform.parent = _camera;
+        screen.SetActive(false);
+        if (handlerType != null)
+        {
+            screen.AddComponent(handlerType);
+        }
+        _screens[name] = screen;
+        return screen;
+    }
+
+    public bool IsUIOpened(string name)
+    {
+        GameObject screen;
+        return _screens.TryGetValue(name, out screen) && screen != null && screen.activeSelf;
+    }
+
+    public bool OpenUI(string name)
+    {
+        return OpenUI(name, null);
+    }
+
+    public bool OpenUI(string name, GameObject caller)
+    {
+        GameObject screen = GetUI(name);
+        if (screen == null)
+        {
+            return false;
+        }
+        screen.SetActive(true);
+        _opened.Remove(name);
+        _opened.Add(name);
+        if (caller != null)
+        {
+            screen.SendMessage("OnInitializeWithCaller", caller, SendMessageOptions.DontRequireReceiver);
+        }
+        else
+        {
+            screen.SendMessage("OnInitialize", SendMessageOptions.DontRequireReceiver);
+        }
+        return true;
+    }
+
+    public void CloseUI(string name)
+    {
+        GameObject screen;
+        if (_screens.TryGetValue(name, out screen) && screen != null)
+        {
+            screen.SetActive(false);
+        }
+        _opened.Remove(name);
+    }
+}
