@@ -60,7 +60,7 @@ public class SoundManager : MonoBehaviour, IRestartable
             PlayerPrefs.Save();
             if (_bgmSource != null)
             {
-                _bgmSource.mute = !value;
+                _bgmSource.enabled = value;
             }
         }
     }
