@@ -12,13 +12,14 @@ namespace Host
 {
 	public sealed class GameHost
 	{
-		// The scene table: for each scene the code loads, the root behaviours it holds (one object each, named after the type).
+		// The scene table: for each scene the code loads, the root behaviours it holds (one object each, named after the type),
+		// with the inspector values the scene set where the code needs them (SceneFields).
 		// What those build is the game's own code. The first line is the first scene.
 		static readonly string[] SceneTable =
 		{
 			"PreBoot: PreBoot",
-			"Boot: GameLauncher, EW3DownloadManager, UIMessageBoxManager, MessageBoxCamera, AppLoading, Localization, AnalyticManager",
-			"enterPointScene: CharacterSelector",
+			"Boot: GameLauncher, EW3DownloadManager, UIMessageBoxManager, AppLoading, Localization",
+			"enterPointScene: CharacterSelector(defaultRoleLabels=mage0|warrior0|monk0; dummies=3; rayDummies=3; uiDummies=3; relativeCameraPositions=3; relativecameraRotations=3)",
 			"town: UITownHome",
 			"village:",
 		};
@@ -104,11 +105,12 @@ namespace Host
 		{
 			string[] types;
 			if (!m_Scenes.TryGetValue(name, out types)) { Out.WriteLine("scene " + name + ": not in the scene table, loaded empty"); return; }
-			foreach (string tn in types)
+			foreach (string entry in types)
 			{
+				string tn = SceneFields.TypeName(entry);
 				Type t = Resolve(tn);
 				if (t == null || !typeof(Component).IsAssignableFrom(t)) { Out.WriteLine("scene " + name + ": " + tn + " not built yet"); continue; }
-				new GameObject(t.Name).AddComponent(t);
+				SceneFields.Apply(new GameObject(t.Name).AddComponent(t), entry);
 			}
 		}
 

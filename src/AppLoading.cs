@@ -1,5 +1,6 @@
 /*
- * The loading screen shown from the start of the game until character select is ready.
+ * The loading screen shown from the start of the game until character select is ready. A restart
+ * goes back to the Boot scene, which brings a new one.
  */
 using UnityEngine;
 
@@ -16,6 +17,7 @@ public class AppLoading : MonoBehaviour
     void Awake()
     {
         _instance = this;
+        DestroyOnRestart.EnsurePresenceOn(gameObject);
         DontDestroyOnLoad(gameObject);
     }
 
