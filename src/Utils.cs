@@ -1,7 +1,8 @@
 /*
  * The game's shared helpers: custom game server messages and their error codes, the DES wrapping
  * of data sent to the server, number and text formatting, mail body decoding, tutorial collider
- * depth, and the live-ops sheet helpers that copy rows onto data objects.
+ * depth, and the live-ops sheet helpers that copy rows onto data objects. Helpers that read the
+ * player's profile or the live-ops books are in Utils.Game.cs.
  */
 using System;
 using System.Collections;
@@ -27,12 +28,13 @@ public partial class Utils
     }
 
     /// <summary>
-    /// Sends the JSON payload to the custom game server. Returns null (nothing sent) while Gluon is
-    /// not connected; with requireConnection false the message is handed to Gluon anyway.
+    /// Sends the JSON payload to the custom game server. Unless sendWhileDisconnected, nothing is
+    /// sent (null) while Gluon has no connection; otherwise a message sent then fails to its
+    /// callback.
     /// </summary>
-    public static CustomGameServerMessageMessage CustomGameServerMessage(string payload, string cgsId, CustomGameServerMessageMessage.OnResponse callback, bool requireConnection)
+    public static CustomGameServerMessageMessage CustomGameServerMessage(string payload, string cgsId, CustomGameServerMessageMessage.OnResponse callback, bool sendWhileDisconnected)
     {
-        if (requireConnection && (GluonManager.Instance == null || !GluonManager.Instance.gluonConnected))
+        if (!sendWhileDisconnected && !GluonClient.Instance.IsConnected())
         {
             return null;
         }
@@ -108,26 +110,6 @@ public partial class Utils
     public static string GetSplitNumberString(double number)
     {
         return GetSplitNumberString((long)Math.Round(number));
-    }
-
-    /// <summary>
-    /// Ids given per role as "mage,warrior,monk" resolve to the current role's entry; the result is
-    /// the localized text.
-    /// </summary>
-    public static string GetRoleDependentString(string ids)
-    {
-        if (string.IsNullOrEmpty(ids))
-        {
-            return string.Empty;
-        }
-        string[] parts = ids.Split(',');
-        string key = parts[0];
-        if (parts.Length > 1 && PlayerInfoManager.Singleton != null)
-        {
-            int role = PlayerInfoManager.Singleton.AccountProfile._curRole;
-            key = parts[Mathf.Clamp(role, 0, parts.Length - 1)];
-        }
-        return Localization.instance.Get(key.Trim());
     }
 
     public static string IntToRomanStr(int number)
@@ -286,12 +268,6 @@ public partial class Utils
         return text == "true" || text == "yes" || GetInt(text) != 0;
     }
 
-    public static ArrayList GetLiveOpesDataStep1(string bookName)
-    {
-        ArrayList rows = LiveOpsManager.instance.GetLiveOpsData(bookName);
-        return rows != null ? rows : new ArrayList();
-    }
-
     /// <summary>
     /// A shallow copy of the object (the same type, every field copied).
     /// </summary>
@@ -341,12 +317,6 @@ public partial class Utils
         {
         }
         return null;
-    }
-
-    public static void GetLiveOpesData<T>(string bookName, IList newList, IList oldList,
-        GetObjectKeyDelegate objectKey = null, GetKeyColumnDelegate keyColumn = null, RowFilterDelegate rowFilter = null, FillSubListDelegate fillSubList = null) where T : new()
-    {
-        GetLiveOpesData<T>(GetLiveOpesDataStep1(bookName), newList, oldList, objectKey, keyColumn, rowFilter, fillSubList);
     }
 
     /// <summary>
