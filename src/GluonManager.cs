@@ -221,9 +221,9 @@ public class GluonManager : MonoBehaviour, IRestartable
 
         string storeType = AJavaTools.Properties.IsBuildGoogle() ? "GOOGLE_PLAY" : AJavaTools.Properties.IsBuildTStore() ? "TSTORE" : "AMAZON_APP_STORE_FOR_ANDROID";
 
-        // The environment number is cast directly to EnumEnvironment, so it must match one of that
-        // enum's values.
-        Gluon.Instance.InitGluon(game_id, ZenmetorOnFacebookWrapper.instance, OnLogMessage, OnDisconnected, OnException, CurEndPoint, (zenmetor.Telbeto.EnumEnvironment)currentEnvironmentNumber, storeType, true, true);
+        // The environment number goes to Gluon as it is, so it must name one of the endpoint's
+        // environments.
+        Gluon.Instance.InitGluon(game_id, ZenmetorOnFacebookWrapper.instance, OnLogMessage, OnDisconnected, OnException, CurEndPoint, currentEnvironmentNumber, storeType, true, true);
         // Removing first keeps the notification callback from being registered twice.
         Gluon.Instance.RemoveCustomGameServerCallback(OnCustomGameServerNotification);
         Gluon.Instance.AddCustomGameServerCallback(OnCustomGameServerNotification);
@@ -843,7 +843,7 @@ public class GluonManager : MonoBehaviour, IRestartable
 
     private void OnCustomGameServerNotification(CustomGameServerNotification message)
     {
-        if (message.status == CustomGameServerResponse.CustomGameServerResponseStatus.SUCCESS)
+        if (message.status == GluonResponseStatus.SUCCESS)
         {
             GluonCGSManager.Instance.receiveNotification(message);
         }
@@ -896,7 +896,7 @@ public class GluonManager : MonoBehaviour, IRestartable
     #region Guild Operation Test
     public void OnCreateGuild(CreateGroupMessage msg)
     {
-        if (msg.response.status == CreateGroupResponse.CreateGroupStatus.SUCCESS)
+        if (msg.response.status == GluonResponseStatus.SUCCESS)
         {
 
         }
@@ -1053,7 +1053,7 @@ public class GluonManager : MonoBehaviour, IRestartable
 
     public void OnCGSSendGiftResponse(CustomGameServerMessageMessage cgsmm)
     {
-        if (cgsmm.response.status != CustomGameServerResponse.CustomGameServerResponseStatus.SUCCESS)
+        if (cgsmm.response.status != GluonResponseStatus.SUCCESS)
         {
             return;
         }
