@@ -418,7 +418,7 @@ public class AnalyticManager : MonoBehaviour, IRestartable
     /// Every IAP event is logged; only a completed purchase adds iap_pack, and the price goes out
     /// as the value.
     /// </summary>
-    public void TrackIAP(string name, string st2, int? price, bool purchased)
+    public void TrackIAP(string name, string st2, int? price = null, bool purchased = false)
     {
         Dictionary<string, string> data = new Dictionary<string, string>();
         AddPLST(data);

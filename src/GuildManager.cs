@@ -520,7 +520,7 @@ public class GuildManager : MonoBehaviour, IRestartable, CGSCallback
          _tempMembers = new Dictionary<string, GuildMember>();
          _memberIds = new List<string>();
 
-        if (msg.response.status == EGGStatus.kEGGSuccess)
+        if (msg.response.status == GluonResponseStatus.SUCCESS)
         {
 
             ConnectManager.Instance.SendACK(getGuildMember, true, string.Empty, string.Empty, string.Empty);
@@ -590,7 +590,7 @@ public class GuildManager : MonoBehaviour, IRestartable, CGSCallback
     /// </summary>
     void onGetMemberPlayerAttribute(GetAttributesForPlayersMessage msg)
     {
-        if (msg.response.status == EGGStatus.kEGGSuccess)
+        if (msg.response.status == GluonResponseStatus.SUCCESS)
         {
             ConnectManager.Instance.SendACK(getMemberPlayerAttribute, true, string.Empty, string.Empty, string.Empty);
 
@@ -716,7 +716,7 @@ public class GuildManager : MonoBehaviour, IRestartable, CGSCallback
 
     private void onGetMemberOnline(GetPlayersInRoomMessage msg)
     {
-        if (msg.response.status == EGGStatus.kEGGSuccess)
+        if (msg.response.status == GluonResponseStatus.SUCCESS)
         {
             ConnectManager.Instance.SendACK(getMemberOnline, true, string.Empty, string.Empty, string.Empty);
 
@@ -771,7 +771,7 @@ public class GuildManager : MonoBehaviour, IRestartable, CGSCallback
 
     private void onRegisterCallback(SubscribeToGroupNotificationsMessage msg)
     {
-        if (msg.response.status == EGGStatus.kEGGSuccess)
+        if (msg.response.status == GluonResponseStatus.SUCCESS)
         {
             _getGuildError = false;
             openGuildUI();
@@ -1203,7 +1203,7 @@ public class GuildManager : MonoBehaviour, IRestartable, CGSCallback
     /// </summary>
     void OnGuildJoinComplete(string name, CustomGameServerMessageMessage msg)
     {
-        if (msg.response.status == EGGStatus.kEGGSuccess)
+        if (msg.response.status == GluonResponseStatus.SUCCESS)
         {
             OnNewJoinedGuild(name);
             tryToOpenGuildUI();
@@ -1217,7 +1217,7 @@ public class GuildManager : MonoBehaviour, IRestartable, CGSCallback
     
     void OnGuildApplyComplete(CustomGameServerMessageMessage msg)
     {
-        if (msg.response.status != EGGStatus.kEGGSuccess)
+        if (msg.response.status != GluonResponseStatus.SUCCESS)
         {
             string errorCode = Utils.GetCGSErrorCode(msg.response.payload);
             UIMessageBoxManager.Instance.ShowCGSErrorMessageBox(errorCode,null);
@@ -1226,7 +1226,7 @@ public class GuildManager : MonoBehaviour, IRestartable, CGSCallback
     
     void OnGuildCancelApplicationComplete(CustomGameServerMessageMessage msg)
     {
-        if (msg.response.status != EGGStatus.kEGGSuccess)
+        if (msg.response.status != GluonResponseStatus.SUCCESS)
         {
             string errorCode = Utils.GetCGSErrorCode(msg.response.payload);
             UIMessageBoxManager.Instance.ShowCGSErrorMessageBox(errorCode,null);

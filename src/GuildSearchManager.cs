@@ -114,7 +114,7 @@ public class GuildSearchManager : IRestartable
     /// </summary>
     private void OnGuildSearchComplete(CustomGameServerMessageMessage msg)
     {
-        if (msg.response.status == Status.SUCCESS)
+        if (msg.response.status == GluonResponseStatus.SUCCESS)
         {
             string jsonrepsp = msg.response.payload.ToString();
             ArrayList respspData = (ArrayList)EW3Json.jsonDecode(jsonrepsp);
