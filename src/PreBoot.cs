@@ -4,7 +4,7 @@
  * endpoint and environment number, and the one-argument form passes environment 1.
  */
 using UnityEngine;
-using zenmetor;
+using zenmetor.Telbeto;
 
 public class PreBoot : MonoBehaviour
 {
@@ -17,18 +17,18 @@ public class PreBoot : MonoBehaviour
 		//Destroy the Managers on the first load screen
 		ClearSingletons();
 
-		GluonManager.CurEndPoint = Gluon.Endpoint.PROD;
+		GluonManager.CurEndPoint = Endpoint.PROD;
 		Application.LoadLevel("Boot");
     }
 
-	void proceedWithEndpoint(Gluon.Endpoint target, int environmentNumber){
+	void proceedWithEndpoint(Endpoint target, int environmentNumber){
 		GluonManager.CurEndPoint = target;
 		GluonManager.currentEnvironmentNumber = environmentNumber;
 		
 		Application.LoadLevel("Boot");
 	}
 
-	void proceedWithEndpoint(Gluon.Endpoint target){
+	void proceedWithEndpoint(Endpoint target){
 		proceedWithEndpoint(target, 1);
 	}
 	
