@@ -19,6 +19,7 @@ public class AppLoading : MonoBehaviour
         _instance = this;
         DestroyOnRestart.EnsurePresenceOn(gameObject);
         DontDestroyOnLoad(gameObject);
+        _loadingScreen.SetActive(true);
     }
 
     void OnDestroy()
