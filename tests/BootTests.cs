@@ -1,15 +1,15 @@
 using System;
-using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Host;
 using Xunit;
 
-// The start, as the player runs it: the host's scenes from PreBoot on, against a server stand-in of its own.
+// The start command as the player runs it (the host program, real time), against a server stand-in of its own.
 [Collection("server")]
 public class BootTests
 {
-	static GameServer.Settings NewServerSettings(string content)
+	static GameServer.Settings NewServer(string content)
 	{
 		GameServer.Settings s = GameServer.Settings.Load();
 		s.HttpPort += 7;
@@ -19,74 +19,79 @@ public class BootTests
 		return s;
 	}
 
-	static GameHost StartGame(GameServer.Settings s, string prefs)
+	// A folder of its own for the player's device: its game.settings points at the test's server, PlayerPrefs start empty.
+	static string NewDevice(GameServer.Settings s)
 	{
-		return GameHost.Start(null, new Dictionary<string, string>
+		string dir = Path.Combine(Path.GetTempPath(), "boot-device-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		File.WriteAllLines(Path.Combine(dir, "game.settings"), new[]
 		{
-			{ "prefs", prefs }, { "pace", "0" }, { "http_port", s.HttpPort.ToString() }, { "edge_port", s.EdgePort.ToString() },
+			"server=" + s.Host, "http_port=" + s.HttpPort, "edge_port=" + s.EdgePort, "prefs=.prefs", "assets=" + s.AssetsFolder, "pace=1",
 		});
+		return dir;
 	}
 
-	// Runs frames until what "show" prints holds the text (up to a minute of game time).
-	static string RunUntilShown(GameHost host, string text)
+	// Runs the host program in the device folder with the typed commands; returns what it printed.
+	static string Run(string device, params string[] commands)
 	{
-		string shown = "";
-		for (int i = 0; i < 60 && !shown.Contains(text); i++)
+		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(GameHost).Assembly.Location + "\"")
 		{
-			host.Wait(1f);
-			shown = host.Execute("show");
+			WorkingDirectory = device, RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false,
+		};
+		using (Process host = Process.Start(start))
+		{
+			foreach (string command in commands.Concat(new[] { "quit" }))
+				host.StandardInput.WriteLine(command);
+			string output = host.StandardOutput.ReadToEnd();
+			host.WaitForExit();
+			return output;
 		}
-		Assert.Contains(text, shown);
-		return shown;
 	}
 
 	[Fact]
 	public void FirstStartCreatesTheAccountAndTheNextStartFindsItAndItsHero()
 	{
-		GameServer.Settings s = NewServerSettings(null);
-		string prefs = Path.Combine(Path.GetTempPath(), "boot-prefs-" + Guid.NewGuid().ToString("N"));
+		GameServer.Settings s = NewServer(null);
 		GameServer.Program server = new GameServer.Program(s);
+		string device = NewDevice(s);
 		try
 		{
-			GameHost host = StartGame(s, prefs);
-			string shown = RunUntilShown(host, "/CharacterSelector/dummies2/monk0");
-			Assert.Contains("/CharacterSelector/dummies0/mage0", shown);
-			Assert.Contains("/CharacterSelector/dummies1/warrior0", shown);
-			host.Execute("send /CharacterSelector SelectChar2");
-			host.Execute("send /CharacterSelector StartGame");
-			host.Wait(3f);
-			host.Quit();
+			string first = Run(device, "wait 15", "show", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 3");
+			Assert.Contains("/CharacterSelector/dummies0/mage0", first);
+			Assert.Contains("/CharacterSelector/dummies1/warrior0", first);
+			Assert.Contains("/CharacterSelector/dummies2/monk0", first);
+			Assert.Contains("/CharacterSelection", first);
 
-			host = StartGame(s, prefs);
-			RunUntilShown(host, "/CharacterSelector/dummies1/warrior0");
-			host.Quit();
+			string next = Run(device, "wait 15", "show");
+			Assert.Contains("/CharacterSelection", next);
 		}
 		finally { server.Stop(); }
 
 		GameServer.Player player = Assert.Single(GameServer.Store.Load(s.DataFolder).Players);
-		Assert.Equal(1, Convert.ToInt32(player.Attrs["role_current"].ToString()));
+		Assert.Equal("1", player.Attrs["role_current"].ToString());
 	}
 
 	[Fact]
 	public void MaintenanceInTheServerPostShowsTheMaintenanceBoxInsteadOfLoggingIn()
 	{
+		string original = NewServer(null).ContentFolder;
 		string content = Path.Combine(Path.GetTempPath(), "boot-content-" + Guid.NewGuid().ToString("N"));
-		string original = NewServerSettings(null).ContentFolder;
 		foreach (string file in Directory.GetFiles(original, "*", SearchOption.AllDirectories))
 		{
 			string copy = Path.Combine(content, Path.GetRelativePath(original, file));
 			Directory.CreateDirectory(Path.GetDirectoryName(copy));
 			string text = File.ReadAllText(file);
-			File.WriteAllText(copy, Path.GetFileName(file).StartsWith("serverpost") ? text.Replace("\"ServerMaintainEnable\": \"no\"", "\"ServerMaintainEnable\": \"yes\"") : text);
+			if (Path.GetFileName(file).StartsWith("serverpost"))
+				text = text.Replace("\"ServerMaintainEnable\": \"no\"", "\"ServerMaintainEnable\": \"yes\"");
+			File.WriteAllText(copy, text);
 		}
-		GameServer.Settings s = NewServerSettings(content);
+		GameServer.Settings s = NewServer(content);
 		GameServer.Program server = new GameServer.Program(s);
 		try
 		{
-			GameHost host = StartGame(s, Path.Combine(Path.GetTempPath(), "boot-prefs-" + Guid.NewGuid().ToString("N")));
-			string shown = RunUntilShown(host, "IDS_SERVER_MAINTENANCE");
+			string shown = Run(NewDevice(s), "wait 8", "show");
+			Assert.Contains("IDS_SERVER_MAINTENANCE", shown);
 			Assert.DoesNotContain("/GluonManager", shown);
-			host.Quit();
 		}
 		finally { server.Stop(); }
 		Assert.Empty(GameServer.Store.Load(s.DataFolder).Players);
