@@ -7,10 +7,10 @@ using UnityEngine;
 public partial class Utils
 {
     /// <summary>
-    /// Ids given per role as "mage,warrior,monk" resolve to the current role's entry; the result is
-    /// the localized text.
+    /// Ids given per role as "mage,warrior,monk" resolve to the given role's entry (by default the
+    /// current role's); the result is the localized text.
     /// </summary>
-    public static string GetRoleDependentString(string ids)
+    public static string GetRoleDependentString(string ids, int role = -1)
     {
         if (string.IsNullOrEmpty(ids))
         {
@@ -18,9 +18,12 @@ public partial class Utils
         }
         string[] parts = ids.Split(',');
         string key = parts[0];
-        if (parts.Length > 1 && PlayerInfoManager.Singleton != null)
+        if (parts.Length > 1)
         {
-            int role = PlayerInfoManager.Singleton.AccountProfile._curRole;
+            if (role < 0)
+            {
+                role = PlayerInfoManager.Singleton.AccountProfile._curRole;
+            }
             key = parts[Mathf.Clamp(role, 0, parts.Length - 1)];
         }
         return Localization.instance.Get(key.Trim());
