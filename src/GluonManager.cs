@@ -221,9 +221,9 @@ public class GluonManager : MonoBehaviour, IRestartable
 
         string storeType = AJavaTools.Properties.IsBuildGoogle() ? "GOOGLE_PLAY" : AJavaTools.Properties.IsBuildTStore() ? "TSTORE" : "AMAZON_APP_STORE_FOR_ANDROID";
 
-        // The environment number is cast directly to EnumEnvironment, so it must match one of that
-        // enum's values.
-        Gluon.Instance.InitGluon(game_id, ZenmetorOnFacebookWrapper.instance, OnLogMessage, OnDisconnected, OnException, CurEndPoint, (zenmetor.Telbeto.EnumEnvironment)currentEnvironmentNumber, storeType, true, true);
+        // The environment number goes to Gluon as it is, so it must name one of the endpoint's
+        // environments.
+        Gluon.Instance.InitGluon(game_id, ZenmetorOnFacebookWrapper.instance, OnLogMessage, OnDisconnected, OnException, CurEndPoint, currentEnvironmentNumber, storeType, true, true);
         // Removing first keeps the notification callback from being registered twice.
         Gluon.Instance.RemoveCustomGameServerCallback(OnCustomGameServerNotification);
         Gluon.Instance.AddCustomGameServerCallback(OnCustomGameServerNotification);
@@ -497,9 +497,9 @@ public class GluonManager : MonoBehaviour, IRestartable
         if(!AJavaTools.Properties.IsBuildAmazon() && !string.IsNullOrEmpty(token))
         {
             Gluon.Instance.RegisterPushNotification(
-                deviceToken: token,
-                notificationsJson: null,
-                responseCallback: message => {},
+                pushNotificationToken: token,
+                tags: null,
+                onRegisterPushNotification: message => {},
                 timeoutInSeconds: 10);
         }
     }
@@ -528,7 +528,7 @@ public class GluonManager : MonoBehaviour, IRestartable
         {
             // If offline at the entry point, the role is marked as not selected instead of staying
             // not available.
-            if (GameManager.Instance.CurrentStep == GameManager.EW_GAME_STEPS.GAME_ENTERPOINT)
+            if (GameManager.Instance.CurrentStep == GameManager.EW_GAME_STEPS.LUANCH)
             {
                 _selectedRole = EnumRole.NotSelected;
             }
@@ -705,21 +705,21 @@ public class GluonManager : MonoBehaviour, IRestartable
         List<String> keys = new List<string>();
         int lastUsedRole = PlayerInfoManager.Singleton.AccountProfile._curRole;
 
-        // Role names map to different key prefixes: Hunter uses "mage", Barbarian uses "warrior",
-        // WitchDoctor uses "monk". Any other role sends an empty key list.
-        if (lastUsedRole == (int)EnumRole.Hunter)
+        // Each role reads its own keys: Mage "mage", Warrior "warrior", Monk "monk". Any other
+        // role sends an empty key list.
+        if (lastUsedRole == (int)EnumRole.Mage)
         {
             keys.Add("mage_inventory");
             keys.Add("mage_equipment");
             keys.Add("mage_sc_current");
         }
-        else if (lastUsedRole == (int)EnumRole.Barbarian)
+        else if (lastUsedRole == (int)EnumRole.Warrior)
         {
             keys.Add("warrior_inventory");
             keys.Add("warrior_equipment");
             keys.Add("warrior_sc_current");
         }
-        else if (lastUsedRole == (int)EnumRole.WitchDoctor)
+        else if (lastUsedRole == (int)EnumRole.Monk)
         {
             keys.Add("monk_inventory");
             keys.Add("monk_equipment");
@@ -843,7 +843,7 @@ public class GluonManager : MonoBehaviour, IRestartable
 
     private void OnCustomGameServerNotification(CustomGameServerNotification message)
     {
-        if (message.status == CustomGameServerResponse.CustomGameServerResponseStatus.SUCCESS)
+        if (message.status == GluonResponseStatus.SUCCESS)
         {
             GluonCGSManager.Instance.receiveNotification(message);
         }
@@ -896,7 +896,7 @@ public class GluonManager : MonoBehaviour, IRestartable
     #region Guild Operation Test
     public void OnCreateGuild(CreateGroupMessage msg)
     {
-        if (msg.response.status == CreateGroupResponse.CreateGroupStatus.SUCCESS)
+        if (msg.response.status == GluonResponseStatus.SUCCESS)
         {
 
         }
@@ -1053,7 +1053,7 @@ public class GluonManager : MonoBehaviour, IRestartable
 
     public void OnCGSSendGiftResponse(CustomGameServerMessageMessage cgsmm)
     {
-        if (cgsmm.response.status != CustomGameServerResponse.CustomGameServerResponseStatus.SUCCESS)
+        if (cgsmm.response.status != GluonResponseStatus.SUCCESS)
         {
             return;
         }

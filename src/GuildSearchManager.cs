@@ -71,7 +71,7 @@ public class GuildSearchManager : IRestartable
     {
         Hashtable searchHashtable = new Hashtable();
         searchHashtable.Add("messageType", "guild");
-        if (type == GuildSearchType.LIST_ALL_GUILDS)
+        if (type == GuildSearchType.ALL_GUILDS)
         {
             // get existing guilds, ranked by attributes
             int offset = 1;
@@ -114,7 +114,7 @@ public class GuildSearchManager : IRestartable
     /// </summary>
     private void OnGuildSearchComplete(CustomGameServerMessageMessage msg)
     {
-        if (msg.response.status == Status.SUCCESS)
+        if (msg.response.status == GluonResponseStatus.SUCCESS)
         {
             string jsonrepsp = msg.response.payload.ToString();
             ArrayList respspData = (ArrayList)EW3Json.jsonDecode(jsonrepsp);
