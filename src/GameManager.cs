@@ -329,7 +329,7 @@ public class GameManager : MonoBehaviour, IRestartable
     /// The request is not sent here: ServerBuyItem runs through ConnectManager, and the same
     /// delegate is what OnBuyResponse later passes to SendACK.
     /// </summary>
-    public void BuyItem ( StoreData storeData, int amount, EnumBuyItemType buyItemType, System.Action callback )
+    public void BuyItem ( StoreData storeData, int amount, EnumBuyItemType buyItemType, System.Action callback = null )
 	{
 		_CGSStatus = EnumCGSStatus.busy;
         _buyItemStoreData = storeData;
@@ -353,7 +353,7 @@ public class GameManager : MonoBehaviour, IRestartable
     System.Action       _buyItemCallback;
     EnumBuyItemType     _buyItemType;
 
-    public void BuyItems( List<StoreData> storeDatas, int [] amounts, EnumBuyItemType buyItemType, System.Action callback )
+    public void BuyItems( List<StoreData> storeDatas, int [] amounts, EnumBuyItemType buyItemType, System.Action callback = null )
     {
         _CGSStatus = EnumCGSStatus.busy;
         _buyItemStoreDatas = storeDatas;
@@ -445,16 +445,18 @@ public class GameManager : MonoBehaviour, IRestartable
 			_CGSStatus = EnumCGSStatus.result_error;
 			string cgsErrorCode = Utils.GetCGSErrorCode(cgsmm.response.payload);
 			// With no error code in the payload the ACK is sent as not succeeded with code 99999,
-			// and the pending purchase fields and callback are left as they are.
+			// and the pending purchase fields and callback are left as they are. The ACK goes to
+			// whichever form of purchase is pending.
+			ConnectManager.sourceAPIDelegate pendingBuy = _buyItemStoreDatas != null ? (ConnectManager.sourceAPIDelegate)ServerBuyItems : ServerBuyItem;
 			if (string.IsNullOrEmpty(cgsErrorCode))
 			{
-				ConnectManager.Instance.SendACK(ServerBuyItem, false, "99999", cgsmm.response.errorType.ToString(), cgsmm.response.description);
+				ConnectManager.Instance.SendACK(pendingBuy, false, "99999", cgsmm.response.errorType.ToString(), cgsmm.response.description);
 			}
 			else
 			{
 				// With a known error code the ACK is marked handled, the player sees the error
 				// message, and the pending purchase is cleared without running the callback.
-				ConnectManager.Instance.SendACK(ServerBuyItem, true, cgsErrorCode, cgsmm.response.errorType.ToString(), cgsmm.response.description);
+				ConnectManager.Instance.SendACK(pendingBuy, true, cgsErrorCode, cgsmm.response.errorType.ToString(), cgsmm.response.description);
 				UIMessageBoxManager.Instance.ShowCGSErrorMessageBox(cgsErrorCode);
 
                 _buyItemCallback = null;

@@ -683,7 +683,7 @@ public class ItemInventory
     return retList;
   }
   //计算最大进化等级数据能达到的强化属性值
-  public List<string> GetAttributesTextInFusionResult(EquipAttList CompareAttList)
+  public List<string> GetAttributesTextInFusionResult(EquipAttList CompareAttList = null)
   {
     List<string> retList = new List<string>();
 

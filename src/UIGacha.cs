@@ -150,7 +150,7 @@ public class UIGacha : MonoBehaviour
             _caller = null;
     }
 
-    void OnDestory()//cleanup
+    void OnDestroy()//cleanup
     {
         _tutorialGacha = null;
         foreach (Transform item in _uiGrid.gameObject.transform)
@@ -462,7 +462,7 @@ public class UIGacha : MonoBehaviour
             float weight = list[i]._weight;
             // Weapons restricted to another class count as weight 0 for the current role. Class
             // NONE weapons and all non-weapon items keep their table weight.
-            if(item != null && item._type == ItemType.WEAPON)
+            if(item != null && item._type == ItemType.Weapon)
             {
                 if(item._class != playerClass && item._class != (int)ItemTableConfig.ClassType.NONE)
                     weight = 0;
@@ -484,7 +484,7 @@ public class UIGacha : MonoBehaviour
         {
             ItemData item = DataManager.Instance.GetItemData(list[i]._itemId);
             float weight = list[i]._weight;
-            if(item != null && item._type == ItemType.WEAPON)
+            if(item != null && item._type == ItemType.Weapon)
             {
                 if(item._class != playerClass && item._class != (int)ItemTableConfig.ClassType.NONE)
                     weight = 0;

@@ -293,7 +293,7 @@ public class UIGachaHandler : MonoBehaviour, IRestartable, CGSCallback
             {
                 itemData = DataManager.Instance.GetItemData(gg._lootList[realIdx]._itemId);
 
-                if (itemData._type == ItemType.ARMOR && itemData._class != PlayerInfoManager.Singleton.AccountProfile._curRole)
+                if (itemData._type == ItemType.Armor && itemData._class != PlayerInfoManager.Singleton.AccountProfile._curRole)
                 {
                     count--;
                 }
@@ -309,7 +309,7 @@ public class UIGachaHandler : MonoBehaviour, IRestartable, CGSCallback
                 return;
             }
 
-            while (itemData._type == ItemType.ARMOR && itemData._class != PlayerInfoManager.Singleton.AccountProfile._curRole)
+            while (itemData._type == ItemType.Armor && itemData._class != PlayerInfoManager.Singleton.AccountProfile._curRole)
             {
                 showIdx++;
                 itemData = DataManager.Instance.GetItemData(gg._lootList[showIdx]._itemId);
@@ -681,7 +681,7 @@ public class UIGachaHandler : MonoBehaviour, IRestartable, CGSCallback
 
                     // Armor for another class is left out of the preview completely rather than
                     // shown as unknown.
-                    if (itemData._type == ItemType.ARMOR && itemData._class != PlayerInfoManager.Singleton.AccountProfile._curRole)
+                    if (itemData._type == ItemType.Armor && itemData._class != PlayerInfoManager.Singleton.AccountProfile._curRole)
                     {
                         continue;
                     }
@@ -736,12 +736,11 @@ public class UIGachaHandler : MonoBehaviour, IRestartable, CGSCallback
     public void OnFillData1(int index)
     {
 
-        // Each slot takes the next valid index. If the index starts past _datas, this loop never
-        // ends, because no index in range can follow.
+        // Each slot takes the next valid index; a slot past the end of _datas is hidden.
         foreach (RALNOFENGachaItem bgcii in regularItems)
         {
             bool hasShown = false;
-            while (!hasShown)
+            while (!hasShown && index < _datas.Count)
             {
                 if (index >= 0 && index < _datas.Count)
                 {
@@ -751,6 +750,8 @@ public class UIGachaHandler : MonoBehaviour, IRestartable, CGSCallback
                 }
                 index++;
             }
+            if (!hasShown)
+                bgcii.setup(null);
          }
      }
 

@@ -219,9 +219,9 @@ public class UIInsertRune : MonoBehaviour
 
     void OnInsertRuneResponse(CustomGameServerMessageMessage cgsmm)
     {
-        // Only success clears _isInsertingRune. On failure it stays true and the polling loop in
-        // step 1 keeps waiting.
-        if (ResponseStatusCode.OK == cgsmm.response.status)
+        // Success clears _isInsertingRune and the animation goes on. A refused request stops the
+        // animation and puts the panel back; an unanswered one keeps step 1 waiting for the retry.
+        if (zenmetor.Telbeto.GluonResponseStatus.SUCCESS == cgsmm.response.status)
         {
             _isInsertingRune = false;
             // Acknowledges the request to ConnectManager, using the same delegate that was
@@ -250,6 +250,8 @@ public class UIInsertRune : MonoBehaviour
                 ConnectManager.Instance.SendACK(DoSendInsertRuneRequest, true,  errorCode, cgsmm.response.errorType.ToString(), cgsmm.response.description);
                 UIMessageBoxManager.Instance.ShowCGSErrorMessageBox(errorCode, null);
                 GluonManager.Instance.DownloadInventoryAttributes();
+                StopAllCoroutines();
+                Reset();
             }
         }
     }

@@ -347,7 +347,7 @@ public class UIInventoryCombineMedallion : MonoBehaviour {
 	
 	
 	private void OnUpgradeMedallionResponse(zenmetor.Telbeto.CustomGameServerMessageMessage cgsmm){
-        if (cgsmm.response.status == zenmetor.Telbeto.CustomGameReturnStatus.OK){
+        if (cgsmm.response.status == zenmetor.Telbeto.GluonResponseStatus.SUCCESS){
             // Acknowledges the request registered with ConnectManager in StartCombine, passing the
             // same DoSendUpgradeMedallionRequest delegate, before the payload is parsed.
             ConnectManager.Instance.SendACK(DoSendUpgradeMedallionRequest, true, string.Empty, string.Empty, string.Empty);

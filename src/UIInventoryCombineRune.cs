@@ -414,7 +414,7 @@ public class UIInventoryCombineRune : MonoBehaviour
 
     private void OnUpgradeRuneResponse(zenmetor.Telbeto.CustomGameServerMessageMessage cgsmm)
     {
-        if (cgsmm.response.status == GluonResponse.Success)
+        if (cgsmm.response.status == zenmetor.Telbeto.GluonResponseStatus.SUCCESS)
         {
             _isUpgrading = false;
             // Acknowledges success so the registered handler is not re-run.

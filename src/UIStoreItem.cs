@@ -673,7 +673,7 @@ public class UIStoreItem : MonoBehaviour
 		
 		// Owned counts are refreshed only for these types; TOKEN purchases change currency, which
 		// UpdateScAndHc covers.
-		if (_myStoreData._storeType == StoreItemType.ITEM ||
+		if (_myStoreData._storeType == StoreItemType.POTION ||
 			_myStoreData._storeType == StoreItemType.VANITY ||
 			_myStoreData._storeType == StoreItemType.GRID ||
 			_myStoreData._storeType == StoreItemType.PET ||
@@ -967,7 +967,7 @@ public class UIStoreItem : MonoBehaviour
     //response
     private static void OnBuyResponse_tutorial(CustomGameServerMessageMessage cgsmm)
     {
-        if (cgsmm.response.status == zenmetor.Telbeto.Status.REPLY)
+        if (cgsmm.response.status == zenmetor.Telbeto.GluonResponseStatus.SUCCESS)
         {
             Hashtable payload = (Hashtable)Zenmetor.Utils.EW3Json.jsonDecode(cgsmm.response.payload.ToString());
 
@@ -1060,7 +1060,7 @@ public class UIStoreItem : MonoBehaviour
         // response that never arrives leaves the flag false and PreSendBuyRequest keeps returning
         // false.
         _canBuyFlag = true;
-        if (cgsmm.response.status == zenmetor.Telbeto.Status.REPLY)
+        if (cgsmm.response.status == zenmetor.Telbeto.GluonResponseStatus.SUCCESS)
         {
             Hashtable payload = (Hashtable)Zenmetor.Utils.EW3Json.jsonDecode(cgsmm.response.payload.ToString());
 

@@ -128,17 +128,17 @@ public class UIUpgrade : MonoBehaviour {
         btn = _drillButton.GetComponent<UIImageButton>();
         // Drilling is allowed only on an empty socket, and removal only on an occupied one; the
         // cost widgets are shown only for an occupied socket.
-        btn.isEnabled = _observedItem._socketState == ItemInventory.socketState.Empty;
+        btn.isEnabled = _observedItem._socketState == 0;
 
         btn = _runeButton.GetComponent<UIImageButton>();
         btn.isEnabled = true;
 
         btn = _removeRuneButton.GetComponent<UIImageButton>();
-        btn.isEnabled = _observedItem._socketState == ItemInventory.socketState.Occupied;
+        btn.isEnabled = _observedItem._socketState == 2;
 
         foreach(GameObject go in _removeCostUI)
         {
-            go.SetActive(_observedItem._socketState == ItemInventory.socketState.Occupied);
+            go.SetActive(_observedItem._socketState == 2);
         }
 
         EvolutionData evolData = DataManager.Instance.GetEvolutionData(_observedItem);
@@ -147,7 +147,7 @@ public class UIUpgrade : MonoBehaviour {
         // price is kept while the cost widgets stay hidden.
         removeCost = evolData._removeHc;
 
-        if (_observedItem._socketState == ItemInventory.socketState.Occupied)
+        if (_observedItem._socketState == 2)
         {
             removeCost *= _observedItem.MyRuneData._removeHc;
         }
@@ -285,7 +285,7 @@ public class UIUpgrade : MonoBehaviour {
 
     private void ResponseRemoveRune(zenmetor.Telbeto.CustomGameServerMessageMessage cgsmm)
     {
-        if( cgsmm.response.status == zenmetor.Telbeto.StatusCode.OK ) 
+        if( cgsmm.response.status == zenmetor.Telbeto.GluonResponseStatus.SUCCESS ) 
         {
             ItemData runeData = DataManager.Instance.GetItemData(_observedItem._runeItemId);
 
@@ -360,11 +360,11 @@ public class UIUpgrade : MonoBehaviour {
     /// </summary>
     public void OnClickUpgradeInsertRune()
     {
-        if (_observedItem._socketState == ItemInventory.socketState.Empty)
+        if (_observedItem._socketState == 0)
         {
             _drillHandler.DisplayRichPanel();
         }
-        else if (_observedItem._socketState == ItemInventory.socketState.Occupied)
+        else if (_observedItem._socketState == 2)
         {
             UIMessageBoxManager.Instance.ShowMessageBox(Localization.instance.Get("IDS_INSERT_RUNE_WARNING_DESC"), Localization.instance.Get("IDS_MAIL_WARNING"), MB_TYPE.MB_YESNO, new UIMessageBox.OnClickCallback(OnOpenInsertRune), true);
         }
