@@ -403,9 +403,9 @@ public class UIGacha : MonoBehaviour
             _uiTopPanel.gameObject.SetActive(true);
         }
 
-        // The result panel receives this screen's inventory and gacha, and a reference back to
+        // The result panel receives the items the draw won and the gacha, and a reference back to
         // this screen so it can return through BackFromResult.
-        _uiGachaResult.MyInventory = _myInventory;
+        _uiGachaResult.MyInventory = _uiGachaChoice.GachaInventory;
         _uiGachaResult.MyUIGacha	= this;
         _uiGachaResult.MyGachaItem	= _myGachaItem;
 
