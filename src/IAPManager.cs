@@ -669,7 +669,7 @@ public class IAPManager : MonoBehaviour
 	}
 	private void OnIapResponse(CustomGameServerMessageMessage cgsmm)
 	{		
-		if(cgsmm.response.status == CustomGameServerMessageMessageResponse.Status.SUCCESS)
+		if(cgsmm.response.status == zenmetor.Telbeto.GluonResponseStatus.SUCCESS)
 		{
 			// tell connectManager to stop sending
 			ConnectManager.Instance.SendACK(DoSendIAPRequest);

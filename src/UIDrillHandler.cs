@@ -216,7 +216,7 @@ public class UIDrillHandler : MonoBehaviour {
 	void ResponseDrill(zenmetor.Telbeto.CustomGameServerMessageMessage cgsmm) {
 		// On success: applies rewards from the decoded payload, acknowledges DoDrillItem, then
 		// refreshes the upgrade UI, socket display and inventory lists.
-		if (cgsmm.response.status == eCustomGameServerResponseStatus.CGSRS_OK) {	
+		if (cgsmm.response.status == zenmetor.Telbeto.GluonResponseStatus.SUCCESS) {	
 			var resp = Zenmetor.Utils.EW3Json.jsonDecode(cgsmm.response.payload as string) as System.Collections.Hashtable;
 			GameManager.Instance.ParseCommonReward (resp);
 			ConnectManager.Instance.SendACK (DoDrillItem, true);

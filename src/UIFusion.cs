@@ -735,7 +735,7 @@ public class UIFusion : MonoBehaviour {
 	/// </summary>
 	private void OnFusionResponse_tutorial(zenmetor.Telbeto.CustomGameServerMessageMessage cgsmm)
 	{
-        if (cgsmm.response.status == EW3ClientMessageProtocol.CustomGameServerResponseMessage.AppLevelErrorCode.NONE)
+        if (cgsmm.response.status == zenmetor.Telbeto.GluonResponseStatus.SUCCESS)
         {
             ConnectManager.Instance.SendACK(DoSendFusionRequest_tutorial);
             RealDoFusion();
@@ -784,7 +784,7 @@ public class UIFusion : MonoBehaviour {
     private void OnFusionResponse(zenmetor.Telbeto.CustomGameServerMessageMessage cgsmm)
     {
         _isFusing = false;
-        if (cgsmm.response.status == EW3ClientMessageProtocol.CustomGameServerResponseMessage.AppLevelErrorCode.NONE)
+        if (cgsmm.response.status == zenmetor.Telbeto.GluonResponseStatus.SUCCESS)
         {
             ConnectManager.Instance.SendACK(DoSendFusionRequest);
             RealDoFusion();

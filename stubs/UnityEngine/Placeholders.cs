@@ -11,7 +11,7 @@ namespace UnityEngine
 {
 	// Rules (for a component being added; the scene or prefab that would have set its fields is missing):
 	// - each serialized field (public or [SerializeField], not static, readonly or [NonSerialized]) left null gets:
-	//   - string: "", array: empty array, List<T>: empty list, a [Serializable] class of the game: a new instance (filled the same way);
+	//   - string: "", array: empty array (of a ScriptableObject type T with assets/T.json: that one asset), List<T>: empty list, a [Serializable] class of the game: a new instance (filled the same way);
 	//   - a Component type: a child GameObject named after the field, holding a component of that type (Transform: the child's own);
 	//   - GameObject: a child GameObject named after the field, inactive, marked as a placeholder (instantiating it gives an
 	//     active clone, as a prefab's root is active);
@@ -67,7 +67,15 @@ namespace UnityEngine
 				if (f.GetValue(o) != null) continue;
 				Type ft = f.FieldType;
 				if (ft == typeof(string)) f.SetValue(o, "");
-				else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+				else if (ft.IsArray && ft.GetArrayRank() == 1)
+				{
+					// an array of a ScriptableObject type whose asset is there holds that asset
+					Type et = ft.GetElementType();
+					bool asset = typeof(ScriptableObject).IsAssignableFrom(et) && !et.IsAbstract && Resources.FindFile(et.Name) != null;
+					Array a = Array.CreateInstance(et, asset ? 1 : 0);
+					if (asset) a.SetValue(Resources.ScriptableFor(et), 0);
+					f.SetValue(o, a);
+				}
 				else if (IsList(ft)) f.SetValue(o, Activator.CreateInstance(ft));
 				else if (depth < 4 && IsGameSerializable(ft))
 				{
