@@ -104,4 +104,12 @@ public class AvatarController : MonoBehaviour
             anim.Sample();
         }
     }
+
+    /// <summary>
+    /// The fade of a dying character: its meshes stop being drawn.
+    /// </summary>
+    public void PlayDyingEffect()
+    {
+        ChangeMeshRenderers(false);
+    }
 }

@@ -251,7 +251,7 @@ public class DataManager : MonoBehaviour, IRestartable
     	data._xp = levelData._xp;
     	data._reviveHc = levelData._reviveHc;
     	data._pvpMinDamage = levelData._pvpMinDamage;
-    	if(curClass == (int)ROLE.MAGE)
+    	if(curClass == (int)EnumRole.Mage)
     	{
     		data._hp = levelData._mage_hp;
 			data._attack = levelData._mage_attack;
@@ -259,7 +259,7 @@ public class DataManager : MonoBehaviour, IRestartable
 			data._crit_rate = levelData._mage_crit_rate;
 			data._crit_damage = levelData._mage_crit_damage;
     	}
-    	else if(curClass == (int)ROLE.WARRIOR)
+    	else if(curClass == (int)EnumRole.Warrior)
     	{
     		data._hp = levelData._warrior_hp;
 			data._attack = levelData._warrior_attack;
@@ -498,11 +498,11 @@ public class DataManager : MonoBehaviour, IRestartable
     public static string GetSkillName(int roleId)
     {
     	string skill = string.Empty;
-    	if(roleId == (int)ROLE.MAGE)
+    	if(roleId == (int)EnumRole.Mage)
        	{
        		skill = "MageTraining";
        	}
-       	else if(roleId == (int)ROLE.WARRIOR)
+       	else if(roleId == (int)EnumRole.Warrior)
        	{
        		skill = "Fortified";
        	}
@@ -516,11 +516,11 @@ public class DataManager : MonoBehaviour, IRestartable
      public static string GetRoleName(int roleId)
     {
     	string role = string.Empty;
-    	if(roleId == (int)ROLE.MAGE)
+    	if(roleId == (int)EnumRole.Mage)
        	{
        		role = GameSettings.Instance._mageEntity;
        	}
-       	else if(roleId == (int)ROLE.WARRIOR)
+       	else if(roleId == (int)EnumRole.Warrior)
        	{
        		role = GameSettings.Instance._warriorEntity;
        	}

@@ -7,7 +7,7 @@ using zenmetor.Telbeto;
 [System.Serializable]
 public class EWPlayerInfo
 {
-	public const int ATT_SIZE = 21;
+	public const int ATT_SIZE = (int)EW_HIT_PARAMS.PVPPOWER + 1;
 	
 	public string _version = "0.0.0";
 

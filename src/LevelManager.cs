@@ -346,7 +346,7 @@ public class LevelManager : MonoBehaviour, IRestartable {
             TutorialManager.Instance.InitHudCompoment();
 			DebugManager.SendGraphiteEvent("Enter Level " + CurrentLevel, "level");
 			LevelData levelData = GetCurrentLevelData();
-			AnalyticManager.Instance.TrackMission("MISSION_STARTED", "MISSION_STARTED", levelData._suggestLevel, false);
+			AnalyticManager.Instance.TrackMission("MISSION_STARTED", "MISSION_STARTED", levelData._suggestLevel, false, 0);
 			return;	
 		}
 		
@@ -361,7 +361,7 @@ public class LevelManager : MonoBehaviour, IRestartable {
             TutorialManager.Instance.EnterTutorialLevel();
         }
 
-		if(GameManager.Instance.CurrGameMode == GameManager.GameMode.SinglePlayer)
+		if(GameManager.Instance.CurrGameMode == GameManager.EW_GAME_MODE.SINGLE)
 		{
 			BattleSummary.Instance.BeginBattle();
 		}
@@ -371,7 +371,7 @@ public class LevelManager : MonoBehaviour, IRestartable {
 		int difficultyLevel = AnalyticManager.Instance.MissionDifficulty(_currentDifficultyLevel);
 		// The saved mission id is the level's missionId plus the analytics difficulty offset.
 		PlayerInfoManager.Singleton.AccountProfile.CurPlayerProfile.SaveLastMissonToLocal(levelDataStandart._missionId + difficultyLevel, "standart", levelDataStandart.GetRegion());
-		AnalyticManager.Instance.TrackMission("MISSION_STARTED", "MISSION_STARTED", levelDataStandart._suggestLevel, false);
+		AnalyticManager.Instance.TrackMission("MISSION_STARTED", "MISSION_STARTED", levelDataStandart._suggestLevel, false, 0);
 		
 		StartCoroutine(ResetFPSCounter());
 	}
@@ -779,7 +779,7 @@ public class LevelManager : MonoBehaviour, IRestartable {
 	{
 		// On success the ACK goes out first. The battle loads only if the server accepts the
 		// equipment and skill state; otherwise the inventory attributes are fetched again.
-		if(msg.response.status == MessageStatus.kSuccess)
+		if(msg.response.status == GluonResponseStatus.SUCCESS)
 		{
 			ConnectManager.Instance.SendACK(sendBeginBattle, true);
 			Hashtable resData = (Hashtable)EW3Json.jsonDecode(msg.response.payload.ToString());
@@ -974,7 +974,7 @@ public class LevelManager : MonoBehaviour, IRestartable {
 		{
 			bool isFinished = false;
 			
-			if(GameManager.Instance.CurrGameMode == GameManager.GameMode.SinglePlayer)
+			if(GameManager.Instance.CurrGameMode == GameManager.EW_GAME_MODE.SINGLE)
 			{
 				isFinished = BattleSummary.Instance == null || BattleSummary.Instance.IsFinish;
 			}
@@ -1121,15 +1121,15 @@ public class LevelManager : MonoBehaviour, IRestartable {
 	}	
 	
 	public void InitLevel_Players() {
-		if(GameManager.Instance.CurrGameMode == GameManager.GameMode.SinglePlayer) {
+		if(GameManager.Instance.CurrGameMode == GameManager.EW_GAME_MODE.SINGLE) {
 			_heroInfos = new HeroInstance[1];
 			_heroInfos[0] = new HeroInstance();
 			_heroInfos[0]._index = 0;
 			int roleType = PlayerInfoManager.Singleton.AccountProfile._curRole;
 			// Any role other than mage or warrior falls back to the monk label.
-			if(roleType ==(int)RoleType.ROLE_MAGE){
+			if(roleType ==(int)EnumRole.Mage){
 				_heroInfos[0]._instLabel = "mage0";
-			}else if(roleType == (int)RoleType.ROLE_WARRIOR){
+			}else if(roleType == (int)EnumRole.Warrior){
 				_heroInfos[0]._instLabel = "warrior0";
 			}else{
 				_heroInfos[0]._instLabel = "monk0";
@@ -1799,7 +1799,7 @@ public class LevelManager : MonoBehaviour, IRestartable {
 		
 		WorldBundlesData wbd = BundleConfig.GetBundlesByWorld( ld._worldName );
         EW3DownloadManager.IndexCheckResult result = EW3DownloadManager.Instance.CheckIndexState (wbd._bundles);
-        if( result != EW3DownloadManager.IndexCheckResult.IS_ALL_DOWNLOADED )
+        if( result != EW3DownloadManager.IndexCheckResult.ICR_AllFinished )
 		{
 			return false;
 		}
@@ -2244,7 +2244,7 @@ public class LevelManager : MonoBehaviour, IRestartable {
 	}
 	
 	protected void OnDetect(CustomGameServerMessageMessage msg) {
-		if(msg.response.status == MessageStatus.kSuccess) {
+		if(msg.response.status == GluonResponseStatus.SUCCESS) {
 		  	Hashtable ht = (Hashtable)EW3Json.jsonDecode(msg.response.payload.ToString());
 			
 			// A positive cheat_record from the server closes the app.

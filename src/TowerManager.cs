@@ -931,6 +931,11 @@ public class TowerManager : MonoBehaviour, IRestartable
                 return energyRecoverConfigList[i + 1];
             }
         }
+        // Past the day's last recovery time, the next one is the first of tomorrow.
+        if (curTimeStamp >= energyRecoverConfigList[0].recoverTimeStamp)
+        {
+            energyRecoverConfigList[0].recoverTimeStamp = energyRecoverConfigList[0].recoverTimeStamp.AddDays(1);
+        }
         return energyRecoverConfigList[0];
     }
     

@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class TutorialTrigger : MonoBehaviour
 {
-    public TutorialAction _action = TutorialAction.StartTutorAction;
+    public TutorialAction _action = TutorialAction.Start;
     public string _tutorialId = string.Empty;
 
     public void OnTriggerEnter(Collider other)
@@ -15,8 +15,8 @@ public class TutorialTrigger : MonoBehaviour
         if (controller != null && controller.IsPlayerSelf
             && TutorialManager.Instance != null)
         {
-            // Any action other than StartTutorAction counts as finish.
-            if (_action == TutorialAction.StartTutorAction)
+            // Any action other than Start counts as finish.
+            if (_action == TutorialAction.Start)
                 TutorialManager.Instance.ReceiveStartTutorialEvent(_tutorialId);
             else
                 TutorialManager.Instance.ReceiveFinishTutorialEvent(_tutorialId);

@@ -30,7 +30,8 @@ public class UIManager : MonoBehaviour, IRestartable
         { "UIBGCEventStages", "UIBGCEventStages" },
         { "UIMessageRequiredGS", "UIMessageRequiredGS" },
         { "BattleSummary", "UIBattleSummary" },
-        { "BattleRewardsUI", "UIBattleRewardHandler" },
+        { "BattleRewardsUI", "UIBattleRewardsHandler" },
+        { "BattleReviveUI", "UIMessageBoxRevive" },
         { "SocialFriend", "UIFriendsHandler" },
         { "Mailbox", "UIMailboxHandler" },
         { "ReadMail_Friend", "UIMailReadHandler" },
@@ -45,6 +46,7 @@ public class UIManager : MonoBehaviour, IRestartable
     };
 
     public GameObject _entryUI;
+    public UIIndicatorManager _indicatorManager;
 
     private Transform _camera;
     private Dictionary<string, GameObject> _screens = new Dictionary<string, GameObject>();

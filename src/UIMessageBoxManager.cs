@@ -443,7 +443,7 @@ public class UIMessageBoxManager : MonoBehaviour, IRestartable
 
 /// <summary>
 /// Revive prompt shown during an endless-level battle. Quitting marks the player as not alive in
-/// LevelManager, ends the event battle and closes the UI named MessageReviveUI. Reviving hands
+/// LevelManager, ends the event battle and closes the revive UI (BattleReviveUI). Reviving hands
 /// OnClose to the base class as its callback.
 /// </summary>
 public class UIMessageBoxRevive : UIReviveBase
@@ -462,7 +462,7 @@ public class UIMessageBoxRevive : UIReviveBase
 
 	void OnClose()
 	{
-		UIManager.Instance.CloseUI("MessageReviveUI");
+		UIManager.Instance.CloseUI("BattleReviveUI");
 	}
 	
 	void OnClickQuit()

@@ -89,7 +89,7 @@ public class UIReviveBase : GestureProcessor
 			UIManager.Instance.CloseUI("BattleReviveUI");
 			// Only single mode reopens HomeUI and sends REVIVE for the local controller right
 			// away; other modes rely on onPostRevive.
-			if (GameManager.Instance.CurrGameMode == EW_MODE.SINGLE)
+			if (GameManager.Instance.CurrGameMode == GameManager.EW_GAME_MODE.SINGLE)
 			{
 				UIManager.Instance.OpenUI("HomeUI", null);
 				CommandManager.Instance.Send( EWCommand.CMD.REVIVE, null, EW_PARAM_TYPE.NONE, null, EW_PARAM_TYPE.NONE, null, EW_PARAM_TYPE.NONE,

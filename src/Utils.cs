@@ -234,14 +234,14 @@ public partial class Utils
         }
     }
 
-    public static GameObject NewGameObjectWithParent(string name, Transform parent = null)
+    public static Transform NewGameObjectWithParent(string name, Transform parent = null)
     {
         GameObject go = new GameObject(name);
         if (parent != null)
         {
             go.transform.parent = parent;
         }
-        return go;
+        return go.transform;
     }
 
     public static Vector3 NormalizedEulerAngles(Vector3 angles)
