@@ -22,8 +22,6 @@ public class Gesture
 	public class GestureData
 	{
 		public Directions direction = Directions.None;
-		public Vector2 start;
-		public Vector2 end;
 	}
 
 	/// <summary>

@@ -26,8 +26,6 @@ public class GestureController : MonoBehaviour
 				if (delta >= _minimumAmplitude && processor != null)
 				{
 					Gesture.GestureData data = new Gesture.GestureData();
-					data.start = _start;
-					data.end = touch.position;
 					data.direction = Gesture.GetDirection(_start, touch.position);
 					if (!processor.ProcessGesture(data.direction, delta))
 					{

@@ -7,6 +7,4 @@ using UnityEngine;
 public class LootObject : MonoBehaviour
 {
 	public static readonly string[] _colors = new string[] { "[FFFFFF]", "[00FF00]", "[0080FF]", "[CC00FF]", "[FFCC00]" };
-
-	public LootObjData _lootData;
 }
