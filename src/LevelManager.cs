@@ -11,9 +11,9 @@ using Zenmetor.Platform;
 using Zenmetor.Plugins;
 
 public class LevelManager : MonoBehaviour, IRestartable {
-	public string[] LevelConfigPaths;
-	public string PvpLevelConfigPath;
-	public string BundlesConfigPath;
+	public string[] LevelConfigPaths = { "Assets/Levels/LevelConfig.asset", "Assets/Levels/LevelConfig.asset", "Assets/Levels/LevelConfig.asset", "Assets/Levels/LevelConfig.asset" };
+	public string PvpLevelConfigPath = "Assets/Levels/LevelConfig.asset";
+	public string BundlesConfigPath = "Assets/GlobalManagers/Data/BundlesConfig.asset";
 	private static LevelManager _inst;
 	
 	private bool[] _levelResLoaded = new bool[2];

@@ -14,11 +14,13 @@ namespace GameServer
 		static readonly string[] Roles = { "mage", "warrior", "monk" };
 		readonly Store store;
 		readonly Settings settings;
+		readonly Battle battle;
 
 		public Cgs(Store store, Settings settings)
 		{
 			this.store = store;
 			this.settings = settings;
+			battle = new Battle(settings);
 		}
 
 		/// <summary>The reply payload (JSON text) to a message, by its messageType and op_type.</summary>
@@ -33,6 +35,8 @@ namespace GameServer
 			case "account_profile/CreateDefault":
 				return CreateDefault(me).ToJsonString();
 			}
+			JsonObject reply = battle.Handle(me, request, type, op);
+			if (reply != null) return reply.ToJsonString();
 			throw new Fail(ErrorType.CGS_ERROR, "Unknown message " + type + "/" + op);
 		}
 

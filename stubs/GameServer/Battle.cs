@@ -1,0 +1,269 @@
+// Stands in for the custom game server's battle, tower, energy and detection replies: a battle token per start, the level's or tower wave's enemy stats from the client's AcDataList asset, rewards as sent back.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json.Nodes;
+using zenmetor.Telbeto;
+
+namespace GameServer
+{
+	public class Battle
+	{
+		static readonly string[] Roles = { "mage", "warrior", "monk" };
+		// The client's protocol key for the battle data it sends (Utils.DesEncrypt).
+		static readonly byte[] DesKey = Encoding.ASCII.GetBytes("KEY_PLAC");
+		readonly Settings settings;
+		readonly Dictionary<string, string> tokens = new Dictionary<string, string>();
+
+		public Battle(Settings settings)
+		{
+			this.settings = settings;
+		}
+
+		/// <summary>The reply to a battle, tower, energy (tower), detect or heartbeat message, or null when it is none of them.</summary>
+		public JsonObject Handle(Player me, JsonObject request, string type, string op)
+		{
+			switch (type + "/" + op)
+			{
+			case "battle/battle_enter":
+				var cost = new JsonObject { ["energyCost"] = 0, ["energyType"] = "normal" };
+				return new JsonObject { ["level_id"] = (string)request["level_id"], ["Normal"] = cost, ["Hard"] = cost.DeepClone() };
+			case "battle/battle_start":
+				return Start(me, new JsonObject { ["enemyData"] = Wave(0, 0, (JsonObject)Data(request)["enemyIds"], 0) });
+			case "battle/battle_end":
+				return End(me, Data(request), (string)Data(request)["level_id"]);
+			case "tower/tower_enter":
+				return TowerEnter(me);
+			case "tower/battle_start":
+				return TowerStart(me, Data(request));
+			case "tower/battle_end":
+				return TowerEnd(me, Data(request));
+			case "energy/get_energy_value":
+				return new JsonObject { ["energy_value"] = Energy(me), ["max_point"] = TowerInt("max_energy"), ["price"] = TowerInt("energy_price") };
+			case "energy/buy_energy_value":
+				return BuyEnergy(me, (int)request["value"]);
+			case "energy/consumeEnergyItem":
+				return ConsumeEnergyItem(me, (int)request["itemPos"]);
+			case "detect/":
+				return new JsonObject { ["cheat_record"] = 0 };
+			case "heartbeat/":
+				return new JsonObject();
+			}
+			return null;
+		}
+
+		JsonObject Data(JsonObject request)
+		{
+			byte[] cipher = Convert.FromBase64String((string)request["data"]);
+			using (DES des = DES.Create())
+				return (JsonObject)JsonNode.Parse(Encoding.UTF8.GetString(des.CreateDecryptor(DesKey, DesKey).TransformFinalBlock(cipher, 0, cipher.Length)));
+		}
+
+		static string Md5(string text)
+		{
+			return string.Concat(MD5.HashData(Encoding.UTF8.GetBytes(text)).Select(b => b.ToString("x2")));
+		}
+
+		string Role(Player me)
+		{
+			return Roles[me.Attrs.TryGetValue("role_current", out object r) && r != null ? Convert.ToInt32(r) : 0];
+		}
+
+		JsonObject Inventory(Player me)
+		{
+			return me.Attrs.TryGetValue(Role(me) + "_inventory", out object s) && s is string text ? (JsonObject)JsonNode.Parse(text)
+				: new JsonObject { ["_incrementId"] = 0, ["_inventory"] = new JsonArray() };
+		}
+
+		/// <summary>A battle begins: a new token, the equipped items the client checks its own against, and the enemies' stats.</summary>
+		JsonObject Start(Player me, JsonObject reply)
+		{
+			tokens[me.Id] = Guid.NewGuid().ToString("N");
+			var items = new JsonArray();
+			JsonArray inventory = (JsonArray)Inventory(me)["_inventory"];
+			if (me.Attrs.TryGetValue(Role(me) + "_equipment", out object e) && e is string equipped)
+				foreach (JsonNode pos in (JsonArray)JsonNode.Parse(equipped))
+				{
+					JsonNode item = inventory.FirstOrDefault(i => (int)i["_inventoryPos"] == (int)pos);
+					if (item != null) items.Add(item.DeepClone());
+				}
+			reply["items"] = items;
+			reply["skill"] = new JsonArray();
+			reply["token"] = tokens[me.Id];
+			return reply;
+		}
+
+		/// <summary>
+		/// A wave as the client reads it: [waveIndex, finishTime, enemies, successKillCount(, vp, maxSimultaneous, sequence)]; each enemy is
+		/// [id, count, lootXp, lootVp, 15 stats, one loot table per copy] from its AcDataList row.
+		/// </summary>
+		JsonArray Wave(int waveIndex, int finishTime, JsonObject enemyCounts, int killCount)
+		{
+			string file = Path.Combine(settings.AssetsFolder, "AcDataList.json");
+			JsonArray rows = File.Exists(file) ? (JsonArray)JsonNode.Parse(File.ReadAllText(file))["_dataList"] : new JsonArray();
+			var enemies = new JsonArray();
+			foreach (var kv in enemyCounts)
+			{
+				JsonNode row = rows.FirstOrDefault(r => (string)r["_id"] == kv.Key) ?? new JsonObject();
+				int count = (int)kv.Value;
+				var stats = new JsonArray();
+				foreach (string f in new[] { "_speed", "_hitPoint", "_physicalDamage", "_physicalResist", "_iceDamage", "_iceResist", "_fireDamage", "_fireResist",
+					"_thunderDamage", "_thunderResist", "_poisonDamage", "_poisonResist", "_critRate", "_critDamage", "_thresholdMax" })
+					stats.Add(row[f] == null ? 0.0 : (double)row[f]);
+				var loot = new JsonArray();
+				for (int i = 0; i < count; i++)
+				{
+					var table = new JsonObject();
+					foreach (JsonNode l in row["_lootItems"] as JsonArray ?? new JsonArray())
+						table[(string)l["_lootId"]] = (int)l["_lootCount"];
+					loot.Add(table);
+				}
+				enemies.Add(new JsonArray(kv.Key, count, row["_lootXp"] == null ? 0 : (int)row["_lootXp"], row["_lootVp"] == null ? 0 : (int)row["_lootVp"], stats, loot));
+			}
+			return new JsonArray(waveIndex, finishTime, enemies, killCount);
+		}
+
+		/// <summary>The battle's result: a signed pass earns the experience and the loot items (money stays with the client's soft currency).</summary>
+		JsonObject End(Player me, JsonObject data, string signed)
+		{
+			int pass = (int)data["pass"];
+			tokens.TryGetValue(me.Id, out string token);
+			if ((string)data["sign"] != Md5(signed + pass + token))
+				throw new Fail(ErrorType.CGS_ERROR, "Bad battle signature");
+			tokens.Remove(me.Id);
+			var reply = new JsonObject();
+			if (pass == 0)
+				return reply;
+			string role = Role(me);
+			int xp = (me.Attrs.TryGetValue(role + "_xp", out object x) && x != null ? Convert.ToInt32(x) : 0) + (int)data["exp"];
+			me.Attrs[role + "_xp"] = xp;
+			reply["exp"] = xp;
+			JsonObject inventory = Inventory(me);
+			JsonArray all = (JsonArray)inventory["_inventory"];
+			var gained = new JsonArray();
+			foreach (var kv in data["items"] as JsonObject ?? new JsonObject())
+				if (kv.Key != "money")
+					for (int i = 0; i < (int)kv.Value; i++)
+					{
+						int pos = (int)inventory["_incrementId"];
+						inventory["_incrementId"] = pos + 1;
+						var item = new JsonObject { ["_inventoryPos"] = pos, ["_itemDataId"] = kv.Key, ["_amount"] = 1, ["_isNew"] = 1,
+							["_fusionLevel"] = 0, ["_evolutionLevel"] = 0, ["_fusionXp"] = 0 };
+						all.Add(item);
+						gained.Add(item.DeepClone());
+					}
+			me.Attrs[role + "_inventory"] = inventory.ToJsonString();
+			if (gained.Count > 0)
+				reply["items"] = gained;
+			return reply;
+		}
+
+		JsonObject Towers()
+		{
+			string file = Path.Combine(settings.ContentFolder, "towers.json");
+			return File.Exists(file) ? (JsonObject)JsonNode.Parse(File.ReadAllText(file)) : new JsonObject { ["towers"] = new JsonObject() };
+		}
+
+		int TowerInt(string key)
+		{
+			JsonNode v = Towers()[key];
+			return v == null ? 0 : (int)v;
+		}
+
+		int Energy(Player me)
+		{
+			return me.Attrs.TryGetValue("tower_energy", out object v) && v != null ? Convert.ToInt32(v) : TowerInt("max_energy");
+		}
+
+		/// <summary>The tower map: energy, and each tower's cost, intervals, the player's farthest wave and its waves' monsters and rewards.</summary>
+		JsonObject TowerEnter(Player me)
+		{
+			var towers = new JsonObject();
+			foreach (var kv in (JsonObject)Towers()["towers"])
+			{
+				int reached = me.Attrs.TryGetValue("tower_" + kv.Key, out object r) && r != null ? Convert.ToInt32(r) : 0;
+				var waves = new JsonArray();
+				foreach (JsonNode w in (JsonArray)kv.Value["waves"])
+					waves.Add(new JsonObject { ["waveIndex"] = (int)w["waveIndex"], ["monsters"] = new JsonArray(((JsonObject)w["enemies"]).Select(e => (JsonNode)e.Key).ToArray()),
+						["rewards"] = w["rewards"] == null ? new JsonArray() : w["rewards"].DeepClone() });
+				towers[kv.Key] = new JsonObject { ["max_index"] = reached, ["all_role_max_index"] = reached, ["cost"] = (int)kv.Value["cost"],
+					["cp_interval"] = (int)kv.Value["cp_interval"], ["st_interval"] = (int)kv.Value["st_interval"], ["waves"] = waves };
+			}
+			return new JsonObject { ["energy"] = Energy(me), ["max_energy"] = TowerInt("max_energy"), ["energy_price"] = TowerInt("energy_price"),
+				["friend_data"] = new JsonObject(), ["towers"] = towers };
+		}
+
+		/// <summary>A tower battle from the given wave to the next checkpoint: its cost in energy is taken, and the waves come with it.</summary>
+		JsonObject TowerStart(Player me, JsonObject data)
+		{
+			string towerId = (string)data["tower_id"];
+			int wave = (int)data["wave_index"];
+			JsonNode tower = Towers()["towers"][towerId] ?? throw new Fail(ErrorType.CGS_ERROR, "No tower " + towerId);
+			int energy = Energy(me) - (int)tower["cost"];
+			if (energy < 0)
+				throw new Fail(ErrorType.CGS_ERROR, "Not enough energy");
+			me.Attrs["tower_energy"] = energy;
+			me.Attrs["tower_battle"] = towerId;
+			var waves = new JsonArray();
+			foreach (JsonNode w in (JsonArray)tower["waves"])
+				if ((int)w["waveIndex"] >= wave && (int)w["waveIndex"] < wave + (int)tower["cp_interval"])
+				{
+					JsonArray one = Wave((int)w["waveIndex"], (int)w["finishTime"], (JsonObject)w["enemies"], (int)w["successKillCount"]);
+					one.Add(0);
+					one.Add((int)w["maxSimultaneous"]);
+					one.Add(new JsonArray());
+					waves.Add(one);
+				}
+			JsonObject reply = Start(me, new JsonObject { ["wave"] = waves });
+			reply["energy"] = energy;
+			return reply;
+		}
+
+		/// <summary>A tower battle's end: a signed pass records the wave reached and gives that wave's rewards.</summary>
+		JsonObject TowerEnd(Player me, JsonObject data)
+		{
+			int wave = (int)data["wave_index"];
+			JsonObject reply = End(me, data, wave.ToString());
+			var rewards = new JsonObject();
+			if ((int)data["pass"] == 1 && me.Attrs.TryGetValue("tower_battle", out object t) && t is string towerId)
+			{
+				string key = "tower_" + towerId;
+				int reached = me.Attrs.TryGetValue(key, out object r) && r != null ? Convert.ToInt32(r) : 0;
+				me.Attrs[key] = Math.Max(reached, wave);
+				JsonNode w = ((JsonArray)Towers()["towers"][towerId]["waves"]).FirstOrDefault(x => (int)x["waveIndex"] == wave);
+				foreach (JsonNode reward in w?["rewards"] as JsonArray ?? new JsonArray())
+					rewards[(string)reward["itemID"]] = (int)reward["count"];
+			}
+			reply["battle_rw"] = rewards;
+			return reply;
+		}
+
+		/// <summary>Energy bought with gems, at the tower's price a point, never above the maximum.</summary>
+		JsonObject BuyEnergy(Player me, int value)
+		{
+			int hc = me.Attrs.TryGetValue("hc_current", out object h) && h != null ? Convert.ToInt32(h) : 0;
+			int points = Math.Min(value, TowerInt("max_energy") - Energy(me));
+			int price = points * TowerInt("energy_price");
+			if (points <= 0 || price > hc)
+				throw new Fail(ErrorType.CGS_ERROR, "Energy cannot be bought");
+			me.Attrs["hc_current"] = hc - price;
+			me.Attrs["tower_energy"] = Energy(me) + points;
+			return new JsonObject { ["energy"] = Energy(me), ["hc_current"] = hc - price };
+		}
+
+		/// <summary>An energy refill item used up: the tower's energy is full again.</summary>
+		JsonObject ConsumeEnergyItem(Player me, int itemPos)
+		{
+			JsonObject inventory = Inventory(me);
+			JsonArray all = (JsonArray)inventory["_inventory"];
+			JsonNode item = all.FirstOrDefault(i => (int)i["_inventoryPos"] == itemPos) ?? throw new Fail(ErrorType.CGS_ERROR, "No item at " + itemPos);
+			all.Remove(item);
+			me.Attrs[Role(me) + "_inventory"] = inventory.ToJsonString();
+			me.Attrs["tower_energy"] = TowerInt("max_energy");
+			return new JsonObject { ["energy"] = Energy(me) };
+		}
+	}
+}
