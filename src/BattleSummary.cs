@@ -148,7 +148,6 @@ public class BattleSummary
 		_levelRank = RankOfTime(_timeConsumed, levelData._timeOfMaxScore, levelData._timeOfMinScore);
 		if (EndlessLevel._isEndlessLevel)
 		{
-			NewCheckpointReached = _isPass;
 			TowerManager.Instance.onFinishTowerBattleCGS = OnTowerBattleSaved;
 			TowerManager.Instance.FinishTowerBattle(EndlessLevel._towerId, EndlessLevel.CurWaveIndex, _isPass, _lootInfos, null, _xp);
 		}
@@ -212,6 +211,11 @@ public class BattleSummary
 
 	private void OnTowerBattleSaved(bool success)
 	{
+		if (success)
+		{
+			GameManager.Instance.ParseCommonReward(TowerManager.Instance.GetBattleLevelReward(), false, "battle");
+		}
+		NewCheckpointReached = TowerManager.Instance.GetSavepointReward() != null;
 		ShowResult();
 	}
 

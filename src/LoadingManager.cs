@@ -1,7 +1,7 @@
 /*
  * The loading screen between town and levels: background, level name and a tip over the scene
  * load. Once the scene is in it finishes the entry: a battle is set up (LevelManager.InitLevel),
- * its characters spawned and the fight begun, with the battle HUD ("HomeUI") open; town entry
+ * the fight begun (so the first tower wave may wake) and its characters spawned, with the battle HUD ("HomeUI") open; town entry
  * runs LevelManager.EnterTown. The screen goes when the hero is in, or when town is entered.
  */
 using System.Collections;
@@ -91,8 +91,8 @@ public class LoadingManager : MonoBehaviour, IRestartable
 	{
 		yield return _asyncOp;
 		yield return StartCoroutine(LevelManager.Singleton.InitLevel());
-		LevelManager.Singleton.SpawnObjectsAtLevelStart();
 		LevelManager.Singleton.BeginGame();
+		LevelManager.Singleton.SpawnObjectsAtLevelStart();
 		UIManager.Instance.OpenUI("HomeUI", null);
 		_isLoading = false;
 	}

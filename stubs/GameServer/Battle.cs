@@ -141,24 +141,34 @@ namespace GameServer
 			int xp = (me.Attrs.TryGetValue(role + "_xp", out object x) && x != null ? Convert.ToInt32(x) : 0) + (int)data["exp"];
 			me.Attrs[role + "_xp"] = xp;
 			reply["exp"] = xp;
-			JsonObject inventory = Inventory(me);
-			JsonArray all = (JsonArray)inventory["_inventory"];
-			var gained = new JsonArray();
+			var loot = new Dictionary<string, int>();
 			foreach (var kv in data["items"] as JsonObject ?? new JsonObject())
 				if (kv.Key != "money")
-					for (int i = 0; i < (int)kv.Value; i++)
-					{
-						int pos = (int)inventory["_incrementId"];
-						inventory["_incrementId"] = pos + 1;
-						var item = new JsonObject { ["_inventoryPos"] = pos, ["_itemDataId"] = kv.Key, ["_amount"] = 1, ["_isNew"] = 1,
-							["_fusionLevel"] = 0, ["_evolutionLevel"] = 0, ["_fusionXp"] = 0 };
-						all.Add(item);
-						gained.Add(item.DeepClone());
-					}
-			me.Attrs[role + "_inventory"] = inventory.ToJsonString();
+					loot[kv.Key] = (int)kv.Value;
+			JsonArray gained = AddItems(me, loot);
 			if (gained.Count > 0)
 				reply["items"] = gained;
 			return reply;
+		}
+
+		/// <summary>New items in the current role's bag, one a piece; the new entries are returned.</summary>
+		JsonArray AddItems(Player me, Dictionary<string, int> counts)
+		{
+			JsonObject inventory = Inventory(me);
+			JsonArray all = (JsonArray)inventory["_inventory"];
+			var gained = new JsonArray();
+			foreach (var kv in counts)
+				for (int i = 0; i < kv.Value; i++)
+				{
+					int pos = (int)inventory["_incrementId"];
+					inventory["_incrementId"] = pos + 1;
+					var item = new JsonObject { ["_inventoryPos"] = pos, ["_itemDataId"] = kv.Key, ["_amount"] = 1, ["_isNew"] = 1,
+						["_fusionLevel"] = 0, ["_evolutionLevel"] = 0, ["_fusionXp"] = 0 };
+					all.Add(item);
+					gained.Add(item.DeepClone());
+				}
+			me.Attrs[Role(me) + "_inventory"] = inventory.ToJsonString();
+			return gained;
 		}
 
 		JsonObject Towers()
@@ -222,22 +232,22 @@ namespace GameServer
 			return reply;
 		}
 
-		/// <summary>A tower battle's end: a signed pass records the wave reached and gives that wave's rewards.</summary>
+		/// <summary>A tower battle's end: its result as a battle's (battle_rw); a signed pass records the wave reached and gives that wave's rewards (savepoint_rw).</summary>
 		JsonObject TowerEnd(Player me, JsonObject data)
 		{
 			int wave = (int)data["wave_index"];
-			JsonObject reply = End(me, data, wave.ToString());
-			var rewards = new JsonObject();
+			var reply = new JsonObject { ["battle_rw"] = End(me, data, wave.ToString()) };
 			if ((int)data["pass"] == 1 && me.Attrs.TryGetValue("tower_battle", out object t) && t is string towerId)
 			{
 				string key = "tower_" + towerId;
 				int reached = me.Attrs.TryGetValue(key, out object r) && r != null ? Convert.ToInt32(r) : 0;
 				me.Attrs[key] = Math.Max(reached, wave);
 				JsonNode w = ((JsonArray)Towers()["towers"][towerId]["waves"]).FirstOrDefault(x => (int)x["waveIndex"] == wave);
+				var rewards = new Dictionary<string, int>();
 				foreach (JsonNode reward in w?["rewards"] as JsonArray ?? new JsonArray())
 					rewards[(string)reward["itemID"]] = (int)reward["count"];
+				reply["savepoint_rw"] = new JsonObject { ["items"] = AddItems(me, rewards) };
 			}
-			reply["battle_rw"] = rewards;
 			return reply;
 		}
 
