@@ -27,11 +27,11 @@ public class EnemySummary
         ele.SetAttribute("moneyCount", this.moneyCount.ToString());
         ele.SetAttribute("vanityCount", this.vanityCount.ToString());
 
-        for (EnumRareLevel rareLevel = EnumRareLevel.white; rareLevel < EnumRareLevel.max; rareLevel++)
+        for (EnumRareLevel rareLevel = EnumRareLevel.white; rareLevel < EnumRareLevel.MAX; rareLevel++)
         {
             ele.SetAttribute(rareLevel.ToString() + "_n", this.normalCount[(int)rareLevel].ToString());
         }
-        for (EnumRareLevel rareLevel = EnumRareLevel.white; rareLevel < EnumRareLevel.max; rareLevel++)
+        for (EnumRareLevel rareLevel = EnumRareLevel.white; rareLevel < EnumRareLevel.MAX; rareLevel++)
         {
             ele.SetAttribute(rareLevel.ToString() + "_s", this.stoneCount[(int)rareLevel].ToString());
         }
@@ -40,11 +40,11 @@ public class EnemySummary
         int c = (this.count == 0) ? 1 : this.count;
         ele.SetAttribute("moneyCount_p", (this.moneyCount * 1.0f / c).ToString("f4"));
         ele.SetAttribute("vanityCount_p", (this.vanityCount * 1.0f / c).ToString("f4"));
-        for (EnumRareLevel rareLevel = EnumRareLevel.white; rareLevel < EnumRareLevel.max; rareLevel++)
+        for (EnumRareLevel rareLevel = EnumRareLevel.white; rareLevel < EnumRareLevel.MAX; rareLevel++)
         {
             ele.SetAttribute(rareLevel.ToString() + "_np", ((this.normalCount[(int)rareLevel] * 1.0f) / c).ToString("f4"));
         }
-        for (EnumRareLevel rareLevel = EnumRareLevel.white; rareLevel < EnumRareLevel.max; rareLevel++)
+        for (EnumRareLevel rareLevel = EnumRareLevel.white; rareLevel < EnumRareLevel.MAX; rareLevel++)
         {
             ele.SetAttribute(rareLevel.ToString() + "_sp", ((this.stoneCount[(int)rareLevel] * 1.0f) / c).ToString("f4"));
         }
