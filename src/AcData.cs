@@ -1,67 +1,101 @@
 /*
- * Combat data of one character kind (a hero class or an enemy): damage and resistance per
- * element, hit points, critical hits, bonuses, speed and what it drops. Hit points are held
- * encrypted in memory (Encrypt moves the shipped value in); BufferData carries extra values
- * such as PvP power.
+ * Combat data of one character kind: hit points, the damage and resist of each element, critical
+ * values, loot and the bonuses heroes carry from their gear. AcDataList is the table of all kinds,
+ * found by id; a spawned character works on a copy, so the table is never changed by a battle.
  */
-using UnityEngine;
+using System;
 using System.Collections.Generic;
+using UnityEngine;
+using Zenmetor.RuntimeDataProtection;
 
-[System.Serializable]
-public class LootObjData
-{
-	public string _lootId;
-	public int _lootCount;
-}
-
-[System.Serializable]
+[Serializable]
 public class AcData
 {
 	public string _id;
 	public int _eliteType;
-	public float _physicalDamage;
-	public float _iceDamage;
-	public float _thunderDamage;
-	public float _fireDamage;
-	public float _poisonDamage;
-	public float _physicalResist;
-	public float _iceResist;
-	public float _thunderResist;
-	public float _fireResist;
-	public float _poisonResist;
 	public int _hitPoint;
+	public float _speed = 4f;
+	public float _attackRange = 2f;
+	public float _physicalDamage;
+	public float _physicalResist;
+	public float _iceDamage;
+	public float _iceResist;
+	public float _thunderDamage;
+	public float _thunderResist;
+	public float _fireDamage;
+	public float _fireResist;
+	public float _poisonDamage;
+	public float _poisonResist;
 	public float _critRate;
 	public float _critDamage;
 	public float _exp_add;
 	public float _sc_add;
 	public float _item_find;
 	public float _reduce_energy;
-	public float _speed;
 	public int _thresholdMax;
+	public int _hardness;
 	public int _lootXp;
 	public int _lootVp;
 	public float eventDamageFactor = 1f;
-	public List<LootObjData> _lootItems = new List<LootObjData>();
-	public List<EWPlayerInfo.EquipmentIdx> _equipments = new List<EWPlayerInfo.EquipmentIdx>();
 	public float[] BufferData = new float[1];
+	public List<LootObjData> _lootItems = new List<LootObjData>();
+	public List<EWPlayerInfo.EquipmentIdx> _equipIds = new List<EWPlayerInfo.EquipmentIdx>();
 
-	Encrypted<int> _encryptedHitPoint;
+	[NonSerialized] public string _pathName = string.Empty;
+	[NonSerialized] public BornPoint.EnemyType _type = BornPoint.EnemyType.Normal;
+
+	private Encrypted<int> _hitPointEncrypted;
+	private Encrypted<int> _lootXpEncrypted;
+
+	/// <summary>
+	/// Moves the values cheats look for into encrypted memory; HitPoint and LootXp read them there.
+	/// </summary>
+	public void Encrypt()
+	{
+		_hitPointEncrypted = _hitPoint;
+		_lootXpEncrypted = _lootXp;
+	}
 
 	public int HitPoint
 	{
-		get { return _encryptedHitPoint; }
-		set { _encryptedHitPoint = value; }
+		get { return _hitPointEncrypted; }
+		set { _hitPoint = value; _hitPointEncrypted = value; }
+	}
+
+	public int TotalHp
+	{
+		get { return HitPoint; }
 	}
 
 	public int LootXp
 	{
-		get { return _lootXp; }
-		set { _lootXp = value; }
+		get { return _lootXpEncrypted; }
+		set { _lootXp = value; _lootXpEncrypted = value; }
 	}
 
-	public void Encrypt()
+	/// <summary>
+	/// Damage by element, in This_ATTACK_TYPE order (the order of AttackInfo._attackPoints).
+	/// </summary>
+	public float[] GetAttackPoints()
 	{
-		HitPoint = _hitPoint;
+		return new float[] { _physicalDamage, _iceDamage, _thunderDamage, _fireDamage, _poisonDamage };
+	}
+
+	/// <summary>
+	/// Resist by element, in This_DEFENCE_TYPE order.
+	/// </summary>
+	public float[] GetResists()
+	{
+		return new float[] { _physicalResist, _iceResist, _thunderResist, _fireResist, _poisonResist };
+	}
+
+	public AcData Clone()
+	{
+		AcData copy = (AcData)MemberwiseClone();
+		copy.BufferData = (float[])BufferData.Clone();
+		copy._lootItems = new List<LootObjData>(_lootItems);
+		copy.Encrypt();
+		return copy;
 	}
 }
 
@@ -71,13 +105,13 @@ public class AcDataList : ScriptableObject
 
 	public AcData Find(string id)
 	{
-		foreach (AcData data in _dataList)
-		{
-			if (data._id == id)
-			{
-				return data;
-			}
-		}
-		return null;
+		return _dataList.Find(delegate(AcData d) { return d._id == id; });
 	}
+}
+
+[Serializable]
+public class LootObjData
+{
+	public string _lootId;
+	public int _lootCount;
 }

@@ -1,20 +1,20 @@
 /*
- * The times of day (minutes after midnight) at which tower energy refills, and by how much.
+ * When tower energy comes back each day: recovery points as minutes after midnight (in order) and
+ * how much each gives. recoverTimeStamp is the moment of the next such point, set by TowerManager.
  */
-using UnityEngine;
 using System;
 using System.Collections.Generic;
-
-[System.Serializable]
-public class EnergyRecoverConfigItem
-{
-	public int recoverTime;
-	public int recoverCount;
-	[NonSerialized]
-	public DateTime recoverTimeStamp;
-}
+using UnityEngine;
 
 public class EnergyRecoverConfig : ScriptableObject
 {
 	public List<EnergyRecoverConfigItem> energyRecoverConfigList = new List<EnergyRecoverConfigItem>();
+}
+
+[Serializable]
+public class EnergyRecoverConfigItem
+{
+	public int recoverTime;
+	public int recoverCount;
+	[NonSerialized] public DateTime recoverTimeStamp;
 }

@@ -1,9 +1,10 @@
 /*
- * Loot drops' rarity colours, as the NGUI colour tags that start an item's name text.
+ * A piece of loot lying in a level. _colors are the NGUI colour tags of the rarities (white,
+ * green, blue, purple, gold) that item names are written in.
  */
 using UnityEngine;
 
 public class LootObject : MonoBehaviour
 {
-	public static string[] _colors = new string[] { "[FFFFFF]", "[1EFF00]", "[0070DD]", "[A335EE]", "[FF8000]" };
+	public static readonly string[] _colors = new string[] { "[FFFFFF]", "[00FF00]", "[0080FF]", "[CC00FF]", "[FFCC00]" };
 }

@@ -1,7 +1,7 @@
 /*
- * A row of covers the player flips through, the chosen one in the middle: covers stand
- * MARGIN_X apart around this object, and a move tells _OnCoverChanged. Subclasses fill photos
- * in LoadImages; Initialize clears the current index, then LoadImages centres the middle one.
+ * A carousel of pictures (photos) with one selected at a time: Initialize builds the pictures
+ * (LoadImages) and selects the first, FlowCover moves the selection by an offset, kept within the
+ * pictures, and every change of selection is told to _OnCoverChanged.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -10,57 +10,59 @@ public class NGUICoverFlow : MonoBehaviour
 {
 	public delegate void OnCoverChanged(int index);
 
+	public OnCoverChanged _OnCoverChanged;
+	public float ITEM_W = 2f;
+	public float MARGIN_X = 1.5f;
+
 	protected List<GameObject> photos = new List<GameObject>();
 	protected int photosCount;
-	protected int currentIndex;
-
-	public float MARGIN_X = 3f;
-	public float ITEM_W = 10f;
-	public float time = 1.0f;
-
-	public OnCoverChanged _OnCoverChanged;
+	protected int currentIndex = -1;
 
 	public virtual void Initialize()
 	{
+		photos.Clear();
 		currentIndex = -1;
 		LoadImages();
+	}
+
+	protected virtual void LoadImages()
+	{
+		if (photosCount > 0)
+		{
+			MoveSlider(0);
+		}
 	}
 
 	public virtual void Clear()
 	{
 		photos.Clear();
+		photosCount = 0;
+		currentIndex = -1;
 	}
 
 	protected virtual void OnCoverFlowed(int index)
 	{
 		if (_OnCoverChanged != null)
+		{
 			_OnCoverChanged(index);
-	}
-
-	protected virtual void LoadImages()
-	{
-		MoveSlider(photos.Count / 2);
+		}
 	}
 
 	public virtual void MoveSlider(int id)
 	{
 		if (currentIndex == id)
+		{
 			return;
-
+		}
 		currentIndex = id;
 		OnCoverFlowed(currentIndex);
-
-		for (int i = 0; i < photosCount && i < photos.Count; i++)
-		{
-			Vector3 target = transform.position + new Vector3(MARGIN_X * (i - id), 0f, i == id ? 0f : ITEM_W * 3 / 4);
-			iTween.MoveTo(photos[i], target, time);
-		}
 	}
 
-	public void FlowCover(int delta)
+	public void FlowCover(int offset)
 	{
-		int id = Mathf.Max(Mathf.Min(currentIndex + delta, photos.Count - 1), 0);
-		if (id < photos.Count)
-			MoveSlider(id);
+		if (photosCount > 0)
+		{
+			MoveSlider(Mathf.Clamp(currentIndex + offset, 0, photosCount - 1));
+		}
 	}
 }
