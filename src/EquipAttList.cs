@@ -1,7 +1,7 @@
 /*
  * The attributes an item instance rolled: each a hit parameter with its value (the same number
  * counts for its score), natural or added. Saved into the item's JSON table as a list of
- * {type, value, nature} tables.
+ * {type (the attribute's name), value, nature} tables.
  */
 using UnityEngine;
 using System;
@@ -38,7 +38,7 @@ public class EquipAttList
 		foreach (EquipAttributes att in _list)
 		{
 			Hashtable ht = new Hashtable();
-			ht["type"] = (int)att.HitParames;
+			ht["type"] = att.HitParames.ToString();
 			ht["value"] = att.GSValues;
 			ht["nature"] = att.IsNature ? 1 : 0;
 			list.Add(ht);
@@ -56,7 +56,7 @@ public class EquipAttList
 		}
 		foreach (Hashtable ht in list)
 		{
-			AddAttribute((EW_HIT_PARAMS)(int)(double)ht["type"], (double)ht["value"], (int)(double)ht["nature"] == 1);
+			AddAttribute((string)ht["type"], (double)ht["value"], (int)(double)ht["nature"] == 1);
 		}
 	}
 

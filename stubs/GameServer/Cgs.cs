@@ -15,12 +15,14 @@ namespace GameServer
 		readonly Store store;
 		readonly Settings settings;
 		readonly Battle battle;
+		readonly Economy economy;
 
 		public Cgs(Store store, Settings settings)
 		{
 			this.store = store;
 			this.settings = settings;
 			battle = new Battle(settings);
+			economy = new Economy(settings);
 		}
 
 		/// <summary>The reply payload (JSON text) to a message, by its messageType and op_type.</summary>
@@ -33,9 +35,9 @@ namespace GameServer
 			case "check_version/":
 				return CheckVersion(me, cgsId).ToJsonString();
 			case "account_profile/CreateDefault":
-				return CreateDefault(me).ToJsonString();
+				return economy.Outfit(me, CreateDefault(me)).ToJsonString();
 			}
-			JsonObject reply = battle.Handle(me, request, type, op);
+			JsonObject reply = battle.Handle(me, request, type, op) ?? economy.Handle(me, request, type, op);
 			if (reply != null) return reply.ToJsonString();
 			throw new Fail(ErrorType.CGS_ERROR, "Unknown message " + type + "/" + op);
 		}
