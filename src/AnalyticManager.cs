@@ -502,7 +502,7 @@ public class AnalyticManager : MonoBehaviour, IRestartable
     /// <summary>
     /// Same as the overload above but without item_stats.
     /// </summary>
-    public void TrackECO(string eventId, string st3, string name, int? v, string category, string unique_id, string cur, int num_spin, bool testPayers)
+    public void TrackECO(string eventId, string st3, string name, int? v, string category, string unique_id, string cur, int num_spin = 0, bool testPayers = true)
     {
         Dictionary<string, string> data = new Dictionary<string, string>();
         AddPLST(data);

@@ -134,7 +134,7 @@ public class BuyEnergyText : MonoBehaviour {
             return true;
         }
 
-        TelbetoCGSManager.Instance.popupNotEnoughMoney(true, string.Empty);
+        GluonCGSManager.Instance.popupNotEnoughMoney(true, string.Empty);
         return false;
     }
 

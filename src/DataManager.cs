@@ -597,7 +597,7 @@ public class DataManager : MonoBehaviour, IRestartable
     	return true;
     } 
     
-    public SkillData GetSkillData(int roleId, string skillName, bool getLevel)
+    public SkillData GetSkillData(int roleId, string skillName, bool getLevel = false)
     {
     	string role = GetRoleName(roleId);
     	return GetSkillData(role, skillName, getLevel);

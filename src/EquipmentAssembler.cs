@@ -33,6 +33,34 @@ public class EquipmentAssembler : MonoBehaviour, IRestartable
         avatar.Wear(copy.GetComponent<EWEquipmentsBase>());
     }
 
+    // The element the weapon glows with: the strongest elemental damage of the wearer's stats
+    // (indexed by EW_HIT_PARAMS), shown by a child effect object; none when no element is there.
+    public void TryAddEffectOnWeapon(EWWeapon weapon, float[] attackInfos)
+    {
+        EW_HIT_PARAMS[] elements = { EW_HIT_PARAMS.FIRE_DAMAGE, EW_HIT_PARAMS.ICE_DAMAGE, EW_HIT_PARAMS.THUNDER_DAMAGE, EW_HIT_PARAMS.POISON_DAMAGE };
+        EW_HIT_PARAMS strongest = EW_HIT_PARAMS.NONE;
+        foreach (EW_HIT_PARAMS element in elements)
+        {
+            if (attackInfos[(int)element] > 0 && (strongest == EW_HIT_PARAMS.NONE || attackInfos[(int)element] > attackInfos[(int)strongest]))
+            {
+                strongest = element;
+            }
+        }
+        foreach (Transform child in weapon.transform)
+        {
+            if (child.name.StartsWith("WeaponEffect_"))
+            {
+                Destroy(child.gameObject);
+            }
+        }
+        if (strongest != EW_HIT_PARAMS.NONE)
+        {
+            GameObject effect = new GameObject("WeaponEffect_" + strongest);
+            effect.transform.parent = weapon.transform;
+            effect.layer = weapon.gameObject.layer;
+        }
+    }
+
     public string GetDefaultIcons(string path)
     {
         return path == _defaultIcon ? null : _defaultIcon;

@@ -6,7 +6,7 @@ using UnityEngine;
 [System.Serializable]
 public class PropertyScore
 {
-	public EW_HIT_PARAMS _type	=	EW_HIT_PARAMS.HIT_PARAMS_NULL;
+	public EW_HIT_PARAMS _type	=	EW_HIT_PARAMS.NONE;
 	public float _score = 0;
 	public string _nameIds = "IDS_XXX";
 	public float _value = 1; //用于饰品数值计算

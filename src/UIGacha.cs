@@ -553,7 +553,7 @@ public class UIGacha : MonoBehaviour
     private string[] GetGoldenNames()
     {
         string[] goldenNames = null;
-        Tournament goldenTournament = TournamentManager.Instance.GetCurrentTournament(TournamentTypes.Normal);
+        TournamentData goldenTournament = TournamentManager.Instance.GetCurrentTournament(TournamentTypes.Normal);
         if (goldenTournament != null && !string.IsNullOrEmpty(goldenTournament.linkedGachaGroup))
         {
             string goldenNamesString = goldenTournament.linkedGachaGroup;
@@ -634,7 +634,7 @@ public class UIGacha : MonoBehaviour
         _isInTutorial = false;
 
         int tutorialState = PlayerInfoManager.Singleton.AccountProfile.CurPlayerProfile.GetTutorialState(TutorialTownManager._town_gacha_80);
-        if(tutorialState == (int)TutorialStateType.TST_Doing)
+        if(tutorialState == 1) // 1: under way, as the other town screens read the state
         {
             int tokenCount = PlayerInfoManager.Singleton.AccountProfile.CurPlayerProfile.getGachaTokenAmount("token_wood");
             // If the tutorial is in progress but no wood tokens are left, the draw step cannot be

@@ -2877,7 +2877,7 @@ public class UIInventory : MonoBehaviour, IRestartable
     }
 
     // 刷新装备，是否主要用于显示
-    public void RefreshEquipment(bool refreshCharInTown)
+    public void RefreshEquipment(bool refreshCharInTown = false)
     {
         // Rebuilds both the preview model and, when the argument is true, the town hero from the
         // profile's actual equipment.

@@ -259,7 +259,7 @@ public class UIMessageBoxManager : MonoBehaviour, IRestartable
 		return mb;
 	}
 
-	public GameObject ShowShortcutIAP(UIStoreGold.OnIAPFinish onBuyFinish, bool beHC)
+	public GameObject ShowShortcutIAP(UIStoreGold.OnIAPFinish onBuyFinish = null, bool beHC = true)
 	{
 		GameObject mb = null;
 
