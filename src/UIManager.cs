@@ -41,6 +41,8 @@ public class UIManager : MonoBehaviour, IRestartable
         { "TieredSpender", "UITieredSpender" },
         { "SpenderMilestone", "UISpenderMilestone" },
         { "SkillPurchaseConfirm", "UISkillPurchaseConfirm" },
+        { "Skills", "UISkillsHandler" },
+        { "UIMonthCard", "UIMonthCard" },
         { "Facebook", "FacebookUIHandler" },
         { "FacebookPanel", "FacebookGamestartHandler" },
     };
