@@ -43,6 +43,8 @@ namespace GameServer
 				return TowerEnd(me, Data(request));
 			case "energy/get_energy_value":
 				return new JsonObject { ["energy_value"] = Energy(me), ["max_point"] = TowerInt("max_energy"), ["price"] = TowerInt("energy_price") };
+			case "energy/get_info":
+				return new JsonObject { ["normal"] = new JsonObject { ["next_point"] = 0, ["energy_value"] = Energy(me), ["max_point"] = TowerInt("max_energy"), ["one_price"] = TowerInt("energy_price") } };
 			case "energy/buy_energy_value":
 				return BuyEnergy(me, (int)request["value"]);
 			case "energy/consumeEnergyItem":
