@@ -152,6 +152,11 @@ public class AIAgent : EWObject
 			_stateAgent.IsLocked = false;
 		}
 		_stateAgent.CurrentStateID = state;
+		// Sent to DEAD while alive (a self-destruct), the character dies.
+		if (state == STATE.DEAD && ACOwner != null && ACOwner.IsAlived)
+		{
+			ACOwner.ACReduceHP(ACOwner.HitPoint, true);
+		}
 	}
 
 	public void StopAttack()
