@@ -109,7 +109,7 @@ public class ActionController : EWObject
 	}
 
 	public AcData Data;
-	public AvatarController _avatarController;
+	[System.NonSerialized] public AvatarController _avatarController;
 	public bool HasBloodEffect = true;
 	public HpChangeMessage _hpChangeMessage;
 	public FUNCTION_INT _onSkillQuit;

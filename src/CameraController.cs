@@ -22,8 +22,8 @@ public class CameraController : MonoBehaviour
 	private static CameraController _instance;
 
 	public SkillCameraList skillCameraList;
-	public Camera _camera;
 
+	private Camera _camera;
 	private EWCamera _currentCamera;
 	private Transform _target;
 	private bool _frozen = true;

@@ -3,7 +3,7 @@
  * points jumping enemies leap to, and the spawn triggers (BornPoint children, named as the level's
  * enemy config names them). A level scene holds one; it lays itself out from the level's layout
  * file, Levels/<scene>, with the trigger set ActivedTriggerManager (the level's trigger id) when the
- * file has several.
+ * file has several. Its points and triggers come from that file, not from a scene.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -15,7 +15,7 @@ public class TriggerManager : MonoBehaviour
 	public static int ActivedTriggerManager;
 	private static TriggerManager _singleton;
 
-	public Transform SpawnPoint;
+	[System.NonSerialized] public Transform SpawnPoint;
 	public Vector3 _player1BornPoint;
 	public Vector3 _player2BornPoint;
 	public Vector3 _player3BornPoint;
@@ -24,8 +24,8 @@ public class TriggerManager : MonoBehaviour
 	public float _player2RotationY;
 	public float _player3RotationY;
 	public float _player4RotationY;
-	public Transform[] _jumpPoint;
-	public BornPoint _beginningBornPoint;
+	[System.NonSerialized] public Transform[] _jumpPoint = new Transform[0];
+	[System.NonSerialized] public BornPoint _beginningBornPoint;
 
 	public static TriggerManager Singleton
 	{
