@@ -1,9 +1,7 @@
 /*
  * One character in a battle (hero or enemy). It holds the character's combat data (a copy of its
- * AcData), its current hit points, its AI and its avatar. Damage comes in through ACHurt: each
- * element's points, scaled by the attack, are cut by the target's resist of that element
- * (points * 100 / (100 + resist)); a critical roll multiplies the sum by 1 + critical percent.
- * At zero hit points the character dies: an enemy is handed back to LevelManager (loot, kill
+ * AcData), its current hit points, its AI and its avatar. Damage comes in through ACHurt, as
+ * the blow's AttackUnit works it out against the character's resists. At zero hit points the character dies: an enemy is handed back to LevelManager (loot, kill
  * counts, triggers), the local hero opens the revive screen. Movement has no physics: the move
  * agent walks the transform straight to its point.
  */
@@ -275,13 +273,13 @@ public class ActionController : EWObject
 	/// <summary>
 	/// Takes a blow. Returns the hit points taken.
 	/// </summary>
-	public int ACHurt(ActionController attacker, AttackInfo info)
+	public int ACHurt(ActionController attacker, AttackUnit unit)
 	{
 		if (!IsAlived)
 		{
 			return 0;
 		}
-		int damage = CalculateDamage(info, Data.GetResists(), Random.Range(0f, 1f));
+		int damage = unit.GetDamage(Data.GetResists(), Random.Range(0f, 1f));
 		if (_superArmor.ActiveArmor() > 0)
 		{
 			damage = Mathf.RoundToInt(damage * (1f - _superArmor.DamageAbsorb(_superArmor.ActiveArmor())));
@@ -292,24 +290,6 @@ public class ActionController : EWObject
 		}
 		ACReduceHP(damage, false);
 		return damage;
-	}
-
-	/// <summary>
-	/// Damage of one blow: for each element, points * damage scale * 100 / (100 + resist); a roll
-	/// under the critical chance multiplies the sum by 1 + critical percents. At least 1.
-	/// </summary>
-	public static int CalculateDamage(AttackInfo info, float[] resists, float roll)
-	{
-		float sum = 0f;
-		for (int i = 0; i < info._attackPoints.Length && i < resists.Length; i++)
-		{
-			sum += info._attackPoints[i] * info._damageScale * 100f / (100f + Mathf.Max(0f, resists[i]));
-		}
-		if (roll < info._criticalChance)
-		{
-			sum *= 1f + info._criticalPercents;
-		}
-		return Mathf.Max(1, Mathf.RoundToInt(sum));
 	}
 
 	public void ACReduceHP(int hp, bool isTrueDamage)

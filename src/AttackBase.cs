@@ -158,6 +158,23 @@ public class AttackBase : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The attack numbers of the attacker's data: its element damage, critical chance and damage,
+	/// scaled by the attack (and, for event enemies, by their event damage factor).
+	/// </summary>
+	protected AttackUnit MakeUnit(ActionController owner)
+	{
+		AttackInfo info = new AttackInfo();
+		info._attackPoints = owner.Data.GetAttackPoints();
+		info._damageScale = _damageScale * owner.Data.eventDamageFactor;
+		info._criticalChance = owner.Data._critRate;
+		info._criticalPercents = owner.Data._critDamage;
+		info._damageType = _damageType;
+		info._isFromSkill = _isFromSkill;
+		info._bufferData = owner.Data.BufferData;
+		return new AttackUnit(info, _sharpness);
+	}
+
+	/// <summary>
 	/// Lands the blow on each foe in range: the foe is hurt, the hit is shown, and a hard foe
 	/// slows the attacker's animation.
 	/// </summary>
@@ -168,8 +185,8 @@ public class AttackBase : MonoBehaviour
 		int hitCount = 0;
 		foreach (ActionController target in targets)
 		{
-			AttackUnit unit = AttackUnit.Create(self, _damageScale, _damageType, _sharpness, _isFromSkill);
-			target.ACHurt(self, unit.GetAttackInfo());
+			AttackUnit unit = MakeUnit(self);
+			target.ACHurt(self, unit);
 			HandleHitTarget.HandleHit(self, unit, EW_DAMAGE_TYPE.PHYSICAL, target);
 			HardnessAndSharpness.SetAniSpeed(_sharpness, target.Data._hardness, self.AniSpeed, hitCount, 1f);
 			hitCount++;

@@ -2,6 +2,7 @@
  * One blow as it lands: the attack numbers it carries and the sharpness of the weapon behind it.
  * Built from the attacker's data when its attack reaches the hit point.
  */
+using UnityEngine;
 public class AttackUnit
 {
 	private AttackInfo _attackInfo;
@@ -13,23 +14,6 @@ public class AttackUnit
 		_sharpness = sharpness;
 	}
 
-	/// <summary>
-	/// The attack numbers of the attacker's data: its element damage, critical chance and damage,
-	/// scaled by the attack (and, for event enemies, by their event damage factor).
-	/// </summary>
-	public static AttackUnit Create(ActionController owner, float damageScale, EW_DAMAGE_TYPE damageType, int sharpness, bool isFromSkill)
-	{
-		AttackInfo info = new AttackInfo();
-		info._attackPoints = owner.Data.GetAttackPoints();
-		info._damageScale = damageScale * owner.Data.eventDamageFactor;
-		info._criticalChance = owner.Data._critRate;
-		info._criticalPercents = owner.Data._critDamage;
-		info._damageType = damageType;
-		info._isFromSkill = isFromSkill;
-		info._bufferData = owner.Data.BufferData;
-		return new AttackUnit(info, sharpness);
-	}
-
 	public AttackInfo GetAttackInfo()
 	{
 		return _attackInfo;
@@ -38,5 +22,24 @@ public class AttackUnit
 	public int GetSharpness()
 	{
 		return _sharpness;
+	}
+
+	/// <summary>
+	/// The hit points the blow takes from a target with these resists (This_DEFENCE_TYPE order): for
+	/// each element, points * damage scale * 100 / (100 + resist); a roll under the critical chance
+	/// multiplies the sum by 1 + critical percents. At least 1.
+	/// </summary>
+	public int GetDamage(float[] resists, float roll)
+	{
+		float sum = 0f;
+		for (int i = 0; i < _attackInfo._attackPoints.Length && i < resists.Length; i++)
+		{
+			sum += _attackInfo._attackPoints[i] * _attackInfo._damageScale * 100f / (100f + Mathf.Max(0f, resists[i]));
+		}
+		if (roll < _attackInfo._criticalChance)
+		{
+			sum *= 1f + _attackInfo._criticalPercents;
+		}
+		return Mathf.Max(1, Mathf.RoundToInt(sum));
 	}
 }
