@@ -100,7 +100,7 @@ public class Localization : MonoBehaviour
 	{
 		if (Mode == EnumResourcePath.language_bundle)
 		{
-			TextAsset bundled = Zenmetor.AssetBundles.AssetBundles.Load(LanguageBundlePath + language + ".txt", typeof(TextAsset)) as TextAsset;
+			TextAsset bundled = Zenmetor.AssetBundles.AssetBundles.Load(LanguageBundlePath + language, typeof(TextAsset)) as TextAsset;
 			if (bundled != null) return bundled;
 		}
 

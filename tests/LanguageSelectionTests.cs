@@ -27,5 +27,10 @@ public class LanguageSelectionTests
         Assert.Equal("English", loc.currentLanguage);
         Assert.Equal("Start", label.GetComponent<UILabel>().text);
         Assert.Equal("IDS_NO_SUCH_KEY", Localization.Localize("IDS_NO_SUCH_KEY"));
+
+        // GluonManager's switch to the language bundle: with no bundled table the shipped one stays.
+        loc.Mode = Localization.EnumResourcePath.language_bundle;
+        loc.Reset();
+        Assert.Equal("Start", Localization.Localize("IDS_BUTTON_START"));
     }
 }
