@@ -1,7 +1,9 @@
 /*
- * Keeps the player in the chat rooms the game needs: the guild's room while in a guild. The rooms
- * are joined again after each login (ReconnectChatRoom). _roomList records the room names joined
- * on this connection.
+ * Keeps the player in the chat rooms the game needs: the world room (the town's room, where the
+ * players in town meet) always, the guild's room while in a guild, and the private messages. The
+ * rooms are joined again after each login (ReconnectChatRoom). _roomList records the room names
+ * joined on this connection. ActiveChatRoom is the channel the chat screen shows and sends to;
+ * CurrentPeerInfo the player the private channel talks with.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,6 +14,12 @@ public class ChatManager : MonoBehaviour, IRestartable
     public static List<string> _roomList = new List<string>();
 
     private string _guildRoom = null;
+    private GroupChat _worldChat = null;
+    private GroupChat _guildChat = null;
+    private WhisperChat _whisperChat = null;
+
+    public IChatChannel ActiveChatRoom { get; set; }
+    public PlayerInfo CurrentPeerInfo { get; set; }
 
     private static ChatManager _instance = null;
     public static ChatManager Instance
@@ -31,48 +39,97 @@ public class ChatManager : MonoBehaviour, IRestartable
         _roomList.Clear();
     }
 
+    void OnDestroy()
+    {
+        foreach (IChatChannel channel in new IChatChannel[] { _worldChat, _guildChat, _whisperChat })
+        {
+            if (channel != null)
+            {
+                channel.Leave();
+            }
+        }
+    }
+
+    void Update()
+    {
+        foreach (IChatChannel channel in new IChatChannel[] { _worldChat, _guildChat, _whisperChat })
+        {
+            if (channel != null)
+            {
+                channel.Update();
+            }
+        }
+    }
+
     /// <summary>
     /// Called once the account is loaded: starts from no joined rooms and joins the wanted ones.
     /// </summary>
     public void Initialize()
     {
         _roomList.Clear();
+        if (_whisperChat == null)
+        {
+            _whisperChat = new WhisperChat(Gluon.Instance.playerInfo.playerId, IChatChannel.ENUM_CHAT_CHANNEL.CHANNEL_PRIVATE);
+        }
+        _whisperChat.Join();
         ReconnectChatRoom();
     }
 
     public void ReconnectChatRoom()
     {
+        if (_worldChat == null)
+        {
+            _worldChat = new GroupChat(GluonManager.Instance._townRoomName, IChatChannel.ENUM_CHAT_CHANNEL.CHANNEL_WORLD);
+            _worldChat.IsCooldownEnable = DataManager.Instance.CurGlobalConfig.getConfig("worldchat_cooldown_time") != null;
+        }
+        _worldChat.Reset();
+        _worldChat.Join();
+        if (ActiveChatRoom == null)
+        {
+            ActiveChatRoom = _worldChat;
+        }
         if (!string.IsNullOrEmpty(_guildRoom))
         {
-            JoinRoom(_guildRoom);
+            JoinGuildRoom(_guildRoom);
         }
     }
 
     public void JoinGuildRoom(string guildName)
     {
+        if (_guildChat == null || _guildRoom != guildName)
+        {
+            _guildChat = new GroupChat(guildName, IChatChannel.ENUM_CHAT_CHANNEL.CHANNEL_GUILD);
+        }
         _guildRoom = guildName;
-        JoinRoom(guildName);
+        _guildChat.Reset();
+        _guildChat.Join();
     }
 
     public void LeaveGuildRoom()
     {
-        if (string.IsNullOrEmpty(_guildRoom))
+        if (_guildChat == null)
         {
             return;
         }
-        string room = _guildRoom;
+        _guildChat.Leave();
+        if (ActiveChatRoom == _guildChat)
+        {
+            ActiveChatRoom = _worldChat;
+        }
+        _guildChat = null;
         _guildRoom = null;
-        Gluon.Instance.LeaveRoom(room, delegate(LeaveRoomMessage msg) { _roomList.Remove(room); }, EW_CONST.GLUON_REQUEST_TIMEOUT);
     }
 
-    private void JoinRoom(string room)
+    public IChatChannel GetChatChannel(IChatChannel.ENUM_CHAT_CHANNEL type)
     {
-        Gluon.Instance.JoinRoom(room, delegate(JoinRoomMessage msg)
+        switch (type)
         {
-            if (msg.succeeded && !_roomList.Contains(room))
-            {
-                _roomList.Add(room);
-            }
-        }, EW_CONST.GLUON_REQUEST_TIMEOUT);
+            case IChatChannel.ENUM_CHAT_CHANNEL.CHANNEL_WORLD:
+                return _worldChat;
+            case IChatChannel.ENUM_CHAT_CHANNEL.CHANNEL_GUILD:
+                return _guildChat;
+            default:
+                return _whisperChat;
+        }
     }
 }

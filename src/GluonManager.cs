@@ -35,7 +35,7 @@ public class GluonManager : MonoBehaviour, IRestartable
     bool _saving = false;
     bool _attributesLoaded = false;
 
-    public string _townRoomName = string.Empty;
+    public string _townRoomName = "town";
 
     private EnumRole _selectedRole = EnumRole.NotAvailable;
 

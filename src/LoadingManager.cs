@@ -102,6 +102,7 @@ public class LoadingManager : MonoBehaviour, IRestartable
 		ClearScreen();
 		yield return _asyncOp;
 		LevelManager.Singleton.EnterTown();
+		UIManager.Instance.OpenUI("TownHome", null);
 		_isLoading = false;
 	}
 }

@@ -43,6 +43,13 @@ public class UIManager : MonoBehaviour, IRestartable
         { "SkillPurchaseConfirm", "UISkillPurchaseConfirm" },
         { "Facebook", "FacebookUIHandler" },
         { "FacebookPanel", "FacebookGamestartHandler" },
+        { "UITownChat", "UIChatHandler" },
+        { "UIBundleDownload", "UIBundleDownloadHandler" },
+        { "Daily Bonus", "UIDailyBonus" },
+        { "UIMonthCard", "UIMonthCard" },
+        { "TownPlayer", "UITownPlayer" },
+        { "First", "UIProfileHandler" },
+        { "Nickname", "UIProfileHandler" },
     };
 
     public GameObject _entryUI;

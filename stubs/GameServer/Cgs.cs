@@ -15,12 +15,14 @@ namespace GameServer
 		readonly Store store;
 		readonly Settings settings;
 		readonly Battle battle;
+		readonly Town town;
 
 		public Cgs(Store store, Settings settings)
 		{
 			this.store = store;
 			this.settings = settings;
 			battle = new Battle(settings);
+			town = new Town(settings);
 		}
 
 		/// <summary>The reply payload (JSON text) to a message, by its messageType and op_type.</summary>
@@ -37,6 +39,8 @@ namespace GameServer
 			}
 			JsonObject reply = battle.Handle(me, request, type, op);
 			if (reply != null) return reply.ToJsonString();
+			JsonNode townReply = town.Handle(me, request, type, op, cgsId);
+			if (townReply != null) return townReply.ToJsonString();
 			throw new Fail(ErrorType.CGS_ERROR, "Unknown message " + type + "/" + op);
 		}
 
