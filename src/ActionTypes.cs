@@ -1,15 +1,16 @@
 /*
- * What a tournament counts towards the player's VP (TournamentData "vpAction", parsed by name).
+ * The player actions a tournament counts valor points for (TournamentData._actionType, the
+ * "vp_action" sent with a fusion or evolution).
  */
 public enum ActionTypes
 {
-	KILL_ENEMY,
-	FINISH_LEVEL,
-	SURVIVAL_KILL,
-	SURVIVAL_WAVE,
 	EVOLUTION,
+	FINISH_LEVEL,
 	FUSION,
 	GACHA,
+	KILL_ENEMY,
 	PVP,
+	SURVIVAL_KILL,
+	SURVIVAL_WAVE,
 	TIERED_SPENDER,
 }

@@ -1,10 +1,10 @@
 /*
- * A picture from the content server shown in a UITexture (event, gacha and gift banners): the
- * name is a path under the content folder, "<language>" standing for the system language.
- * ActiveWebTexture downloads it; curState tells when it is in.
+ * A banner picture kept on the content server (EW3DownloadManager.ServerWebTextureAddress) and
+ * shown in a UITexture once downloaded. "<language>" in the name is replaced by the current
+ * language; Inactive drops the picture.
  */
-using System.Collections;
 using UnityEngine;
+using System.Collections;
 
 public class WebTexture : MonoBehaviour
 {
@@ -22,27 +22,24 @@ public class WebTexture : MonoBehaviour
 
 	public void ActiveWebTexture()
 	{
-		if (curState == WebTextureState.WTS_LOADING || curState == WebTextureState.WTS_COMPLETE)
-		{
-			return;
-		}
-		curState = WebTextureState.WTS_LOADING;
+		StopAllCoroutines();
 		StartCoroutine(Download());
 	}
 
 	public void InactiveWebTexture()
 	{
 		StopAllCoroutines();
+		targetUITexture.mainTexture = null;
 		curState = WebTextureState.WTS_NONE;
 	}
 
-	private IEnumerator Download()
+	IEnumerator Download()
 	{
-		string url = EW3DownloadManager.URL_SERVER_ROOT + "/" + EW3DownloadManager.ServerPlatform + "/" + DynamicContent.Impl.Config + "/"
-			+ targetWebTextureName.Replace("<language>", LocalizationContainer.CurSystemLang);
-		WWW www = new WWW(url);
+		curState = WebTextureState.WTS_LOADING;
+		string name = targetWebTextureName.Replace("<language>", Localization.instance.currentLanguage);
+		WWW www = new WWW(EW3DownloadManager.ServerWebTextureAddress + "/" + name);
 		yield return www;
-		if (string.IsNullOrEmpty(www.error))
+		if (string.IsNullOrEmpty(www.error) && www.texture != null)
 		{
 			targetUITexture.mainTexture = www.texture;
 			curState = WebTextureState.WTS_COMPLETE;

@@ -15,6 +15,7 @@ namespace GameServer
 		readonly Store store;
 		readonly Settings settings;
 		readonly Battle battle;
+		readonly Economy economy;
 		readonly Town town;
 
 		public Cgs(Store store, Settings settings)
@@ -22,6 +23,7 @@ namespace GameServer
 			this.store = store;
 			this.settings = settings;
 			battle = new Battle(settings);
+			economy = new Economy(settings);
 			town = new Town(settings);
 		}
 
@@ -35,9 +37,9 @@ namespace GameServer
 			case "check_version/":
 				return CheckVersion(me, cgsId).ToJsonString();
 			case "account_profile/CreateDefault":
-				return CreateDefault(me).ToJsonString();
+				return economy.Outfit(me, CreateDefault(me)).ToJsonString();
 			}
-			JsonObject reply = battle.Handle(me, request, type, op);
+			JsonObject reply = battle.Handle(me, request, type, op) ?? economy.Handle(me, request, type, op);
 			if (reply != null) return reply.ToJsonString();
 			JsonNode townReply = town.Handle(me, request, type, op, cgsId);
 			if (townReply != null) return townReply.ToJsonString();
