@@ -44,7 +44,7 @@ public class TutorialManager : MonoBehaviour, IRestartable
 
 	private bool IsFinished(string tutorialId)
 	{
-		return Profile.GetTutorialState(tutorialId) == (int)TutorialState.FINISHED;
+		return Profile.GetTutorialState(tutorialId) == TutorialState.FINISHED;
 	}
 
 	private static bool HasId(string ids, string id)
@@ -85,7 +85,7 @@ public class TutorialManager : MonoBehaviour, IRestartable
 				&& (string.IsNullOrEmpty(tutorial._preId) || IsFinished(tutorial._preId)))
 			{
 				_activeTutorial = tutorial;
-				Profile.ChangeTutorialState(tutorial._id, (int)TutorialState.TUTORIAL_BEGIN);
+				Profile.ChangeTutorialState(tutorial._id, TutorialState.TUTORIAL_BEGIN);
 				return;
 			}
 		}
@@ -95,7 +95,7 @@ public class TutorialManager : MonoBehaviour, IRestartable
 	{
 		if (_activeTutorial != null && HasId(_activeTutorial.FinishIds, triggerId))
 		{
-			Profile.ChangeTutorialState(_activeTutorial._id, (int)TutorialState.FINISHED);
+			Profile.ChangeTutorialState(_activeTutorial._id, TutorialState.FINISHED);
 			_activeTutorial = null;
 			PlayerInfoManager.Singleton.SaveFlag = true;
 		}
@@ -105,7 +105,7 @@ public class TutorialManager : MonoBehaviour, IRestartable
 	{
 		foreach (TutorialLevel tutorial in _tutorialLevelList._dataList)
 		{
-			Profile.ChangeTutorialState(tutorial._id, (int)TutorialState.FINISHED);
+			Profile.ChangeTutorialState(tutorial._id, TutorialState.FINISHED);
 		}
 	}
 }

@@ -6,11 +6,17 @@
  */
 using UnityEngine;
 
-public enum TutorialState
+// A tutorial's state as PlayerProfile keeps it (an int): not begun, running, done.
+public static class TutorialState
 {
-	TUTORIAL_NEW = 0,
-	TUTORIAL_BEGIN = 1,
-	FINISHED = 2,
+	public const int TUTORIAL_NEW = 0;
+	public const int TUTORIAL_BEGIN = 1;
+	public const int FINISHED = 2;
+}
+
+public static class TutorialStateType
+{
+	public const int TST_Doing = TutorialState.TUTORIAL_BEGIN;
 }
 
 public class TutorialTownManager : MonoBehaviour, IRestartable
@@ -65,7 +71,7 @@ public class TutorialTownManager : MonoBehaviour, IRestartable
 
 	private bool IsFinished(string tutorialId)
 	{
-		return Profile.GetTutorialState(tutorialId) == (int)TutorialState.FINISHED;
+		return Profile.GetTutorialState(tutorialId) == TutorialState.FINISHED;
 	}
 
 	public TutorialTown GetTutorialTown(string tutorialId)
@@ -100,7 +106,7 @@ public class TutorialTownManager : MonoBehaviour, IRestartable
 			}
 			_activeTutorialId = tutorial._id;
 			_inTutorialFlag = true;
-			Profile.ChangeTutorialState(tutorial._id, (int)TutorialState.TUTORIAL_BEGIN);
+			Profile.ChangeTutorialState(tutorial._id, TutorialState.TUTORIAL_BEGIN);
 			if (_townHome != null)
 			{
 				_townHome.DoStartTutorialTown(tutorial._id);
@@ -111,11 +117,11 @@ public class TutorialTownManager : MonoBehaviour, IRestartable
 
 	public void TryFinishTutorialTown(string tutorialId)
 	{
-		if (Profile.GetTutorialState(tutorialId) != (int)TutorialState.TUTORIAL_BEGIN)
+		if (Profile.GetTutorialState(tutorialId) != TutorialState.TUTORIAL_BEGIN)
 		{
 			return;
 		}
-		Profile.ChangeTutorialState(tutorialId, (int)TutorialState.FINISHED);
+		Profile.ChangeTutorialState(tutorialId, TutorialState.FINISHED);
 		if (_activeTutorialId == tutorialId)
 		{
 			_activeTutorialId = null;
@@ -141,7 +147,7 @@ public class TutorialTownManager : MonoBehaviour, IRestartable
 	{
 		foreach (TutorialTown tutorial in _tutorialTownList._dataList)
 		{
-			Profile.ChangeTutorialState(tutorial._id, (int)TutorialState.FINISHED);
+			Profile.ChangeTutorialState(tutorial._id, TutorialState.FINISHED);
 		}
 	}
 }
