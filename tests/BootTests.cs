@@ -1,0 +1,99 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Host;
+using Xunit;
+
+// The start command as the player runs it (the host program, real time), against a server stand-in of its own.
+[Collection("server")]
+public class BootTests
+{
+	static GameServer.Settings NewServer(string content)
+	{
+		GameServer.Settings s = GameServer.Settings.Load();
+		s.HttpPort += 7;
+		s.EdgePort += 7;
+		s.DataFolder = Path.Combine(Path.GetTempPath(), "boot-server-" + Guid.NewGuid().ToString("N"));
+		if (content != null) s.ContentFolder = content;
+		return s;
+	}
+
+	// A folder of its own for the player's device: its game.settings points at the test's server, PlayerPrefs start empty.
+	static string NewDevice(GameServer.Settings s)
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "boot-device-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		File.WriteAllLines(Path.Combine(dir, "game.settings"), new[]
+		{
+			"server=" + s.Host, "http_port=" + s.HttpPort, "edge_port=" + s.EdgePort, "prefs=.prefs", "assets=" + s.AssetsFolder, "pace=1",
+		});
+		return dir;
+	}
+
+	// Runs the host program in the device folder with the typed commands; returns what it printed.
+	static string Run(string device, params string[] commands)
+	{
+		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(GameHost).Assembly.Location + "\"")
+		{
+			WorkingDirectory = device, RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false,
+		};
+		using (Process host = Process.Start(start))
+		{
+			foreach (string command in commands.Concat(new[] { "quit" }))
+				host.StandardInput.WriteLine(command);
+			string output = host.StandardOutput.ReadToEnd();
+			host.WaitForExit();
+			return output;
+		}
+	}
+
+	[Fact]
+	public void FirstStartCreatesTheAccountAndTheNextStartFindsItAndItsHero()
+	{
+		GameServer.Settings s = NewServer(null);
+		GameServer.Program server = new GameServer.Program(s);
+		string device = NewDevice(s);
+		try
+		{
+			string first = Run(device, "wait 15", "show", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 3");
+			Assert.Contains("/CharacterSelector/dummies0/mage0", first);
+			Assert.Contains("/CharacterSelector/dummies1/warrior0", first);
+			Assert.Contains("/CharacterSelector/dummies2/monk0", first);
+			Assert.Contains("/CharacterSelection", first);
+
+			string next = Run(device, "wait 15", "show");
+			Assert.Contains("/CharacterSelection", next);
+		}
+		finally { server.Stop(); }
+
+		GameServer.Player player = Assert.Single(GameServer.Store.Load(s.DataFolder).Players);
+		Assert.Equal("1", player.Attrs["role_current"].ToString());
+	}
+
+	[Fact]
+	public void MaintenanceInTheServerPostShowsTheMaintenanceBoxInsteadOfLoggingIn()
+	{
+		string original = NewServer(null).ContentFolder;
+		string content = Path.Combine(Path.GetTempPath(), "boot-content-" + Guid.NewGuid().ToString("N"));
+		foreach (string file in Directory.GetFiles(original, "*", SearchOption.AllDirectories))
+		{
+			string copy = Path.Combine(content, Path.GetRelativePath(original, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(copy));
+			string text = File.ReadAllText(file);
+			if (Path.GetFileName(file).StartsWith("serverpost"))
+				text = text.Replace("\"ServerMaintainEnable\": \"no\"", "\"ServerMaintainEnable\": \"yes\"");
+			File.WriteAllText(copy, text);
+		}
+		GameServer.Settings s = NewServer(content);
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			string shown = Run(NewDevice(s), "wait 8", "show");
+			Assert.Contains("IDS_SERVER_MAINTENANCE", shown);
+			Assert.DoesNotContain("/GluonManager", shown);
+		}
+		finally { server.Stop(); }
+		Assert.Empty(GameServer.Store.Load(s.DataFolder).Players);
+	}
+}
