@@ -83,7 +83,7 @@ public class GroupChat : IChatChannel
 
 	private void OnGetJoinedRoomsResponseImpl( GetJoinedRoomsResponse getJoinedRoomsRes )
 	{
-		if( GetJoinedRoomsResponse.Status.SUCCESS == getJoinedRoomsRes.status )
+		if( GluonResponseStatus.SUCCESS == getJoinedRoomsRes.status )
 		{
 			bool alreadyJoined = false;
 			foreach(var room in getJoinedRoomsRes.rooms)
