@@ -45,6 +45,13 @@ public class UIManager : MonoBehaviour, IRestartable
         { "UIMonthCard", "UIMonthCard" },
         { "Facebook", "FacebookUIHandler" },
         { "FacebookPanel", "FacebookGamestartHandler" },
+        { "UITownChat", "UIChatHandler" },
+        { "UIBundleDownload", "UIBundleDownloadHandler" },
+        { "Daily Bonus", "UIDailyBonus" },
+        { "UIMonthCard", "UIMonthCard" },
+        { "TownPlayer", "UITownPlayer" },
+        { "First", "UIProfileHandler" },
+        { "Nickname", "UIProfileHandler" },
     };
 
     public GameObject _entryUI;

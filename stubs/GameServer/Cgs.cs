@@ -16,6 +16,7 @@ namespace GameServer
 		readonly Settings settings;
 		readonly Battle battle;
 		readonly Economy economy;
+		readonly Town town;
 
 		public Cgs(Store store, Settings settings)
 		{
@@ -23,6 +24,7 @@ namespace GameServer
 			this.settings = settings;
 			battle = new Battle(settings);
 			economy = new Economy(settings);
+			town = new Town(settings);
 		}
 
 		/// <summary>The reply payload (JSON text) to a message, by its messageType and op_type.</summary>
@@ -39,6 +41,8 @@ namespace GameServer
 			}
 			JsonObject reply = battle.Handle(me, request, type, op) ?? economy.Handle(me, request, type, op);
 			if (reply != null) return reply.ToJsonString();
+			JsonNode townReply = town.Handle(me, request, type, op, cgsId);
+			if (townReply != null) return townReply.ToJsonString();
 			throw new Fail(ErrorType.CGS_ERROR, "Unknown message " + type + "/" + op);
 		}
 
