@@ -27,13 +27,13 @@ namespace Zenmetor.Plugins.AInAppPurchase
 	{
 		public string Sku, Token, Data;
 		public ItemType Type;
-		public bool Confirmed { get; private set; }
 
-		/// <summary>Tells the store the item was delivered (consumes it).</summary>
+		internal bool confirmed;
+
+		/// <summary>Tells the store the item was delivered; it stays owned until the server consumes it.</summary>
 		public void Confirm()
 		{
-			Confirmed = true;
-			AInAppPurchase.Owned.Remove(this);
+			confirmed = true;
 		}
 	}
 
@@ -84,10 +84,10 @@ namespace Zenmetor.Plugins.AInAppPurchase
 				StoreItemsReceived(null, new StoreItemsReceivedEventArgs { Status = ResponseStatus.Success, Items = items });
 		}
 
-		/// <summary>Re-sends the receipts of items paid and not yet confirmed.</summary>
+		/// <summary>Re-sends the receipts of items paid and not yet confirmed delivered.</summary>
 		public static void QueryOwnedItems()
 		{
-			foreach (Receipt r in Owned.ToArray())
+			foreach (Receipt r in Owned.FindAll(r => !r.confirmed))
 				if (ReceiptReceived != null)
 					ReceiptReceived(null, new ReceiptReceivedEventArgs { Receipt = r, ResponseOrigin = ResponseOrigin.OwnedItemsQuery });
 		}
