@@ -634,7 +634,7 @@ public class UIGacha : MonoBehaviour
         _isInTutorial = false;
 
         int tutorialState = PlayerInfoManager.Singleton.AccountProfile.CurPlayerProfile.GetTutorialState(TutorialTownManager._town_gacha_80);
-        if(tutorialState == 1) // 1: under way, as the other town screens read the state
+        if(tutorialState == (int)TutorialStateType.TST_Doing)
         {
             int tokenCount = PlayerInfoManager.Singleton.AccountProfile.CurPlayerProfile.getGachaTokenAmount("token_wood");
             // If the tutorial is in progress but no wood tokens are left, the draw step cannot be
