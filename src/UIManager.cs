@@ -30,7 +30,8 @@ public class UIManager : MonoBehaviour, IRestartable
         { "UIBGCEventStages", "UIBGCEventStages" },
         { "UIMessageRequiredGS", "UIMessageRequiredGS" },
         { "BattleSummary", "UIBattleSummary" },
-        { "BattleRewardsUI", "UIBattleRewardHandler" },
+        { "BattleRewardsUI", "UIBattleRewardsHandler" },
+        { "BattleReviveUI", "UIMessageBoxRevive" },
         { "SocialFriend", "UIFriendsHandler" },
         { "Mailbox", "UIMailboxHandler" },
         { "ReadMail_Friend", "UIMailReadHandler" },
@@ -40,11 +41,21 @@ public class UIManager : MonoBehaviour, IRestartable
         { "TieredSpender", "UITieredSpender" },
         { "SpenderMilestone", "UISpenderMilestone" },
         { "SkillPurchaseConfirm", "UISkillPurchaseConfirm" },
+        { "Skills", "UISkillsHandler" },
+        { "UIMonthCard", "UIMonthCard" },
         { "Facebook", "FacebookUIHandler" },
         { "FacebookPanel", "FacebookGamestartHandler" },
+        { "UITownChat", "UIChatHandler" },
+        { "UIBundleDownload", "UIBundleDownloadHandler" },
+        { "Daily Bonus", "UIDailyBonus" },
+        { "UIMonthCard", "UIMonthCard" },
+        { "TownPlayer", "UITownPlayer" },
+        { "First", "UIProfileHandler" },
+        { "Nickname", "UIProfileHandler" },
     };
 
     public GameObject _entryUI;
+    public UIIndicatorManager _indicatorManager;
 
     private Transform _camera;
     private Dictionary<string, GameObject> _screens = new Dictionary<string, GameObject>();

@@ -14,11 +14,17 @@ namespace GameServer
 		static readonly string[] Roles = { "mage", "warrior", "monk" };
 		readonly Store store;
 		readonly Settings settings;
+		readonly Battle battle;
+		readonly Economy economy;
+		readonly Town town;
 
 		public Cgs(Store store, Settings settings)
 		{
 			this.store = store;
 			this.settings = settings;
+			battle = new Battle(settings);
+			economy = new Economy(settings);
+			town = new Town(settings);
 		}
 
 		/// <summary>The reply payload (JSON text) to a message, by its messageType and op_type.</summary>
@@ -31,8 +37,12 @@ namespace GameServer
 			case "check_version/":
 				return CheckVersion(me, cgsId).ToJsonString();
 			case "account_profile/CreateDefault":
-				return CreateDefault(me).ToJsonString();
+				return economy.Outfit(me, CreateDefault(me)).ToJsonString();
 			}
+			JsonObject reply = battle.Handle(me, request, type, op) ?? economy.Handle(me, request, type, op);
+			if (reply != null) return reply.ToJsonString();
+			JsonNode townReply = town.Handle(me, request, type, op, cgsId);
+			if (townReply != null) return townReply.ToJsonString();
 			throw new Fail(ErrorType.CGS_ERROR, "Unknown message " + type + "/" + op);
 		}
 
