@@ -90,7 +90,7 @@ public class BootTests
 		try
 		{
 			string shown = Run(NewDevice(s), "wait 8", "show");
-			Assert.Contains("IDS_SERVER_MAINTENANCE", shown);
+			Assert.Contains("The server is under maintenance", shown);
 			Assert.DoesNotContain("/GluonManager", shown);
 		}
 		finally { server.Stop(); }
