@@ -1517,7 +1517,7 @@ public class PlayerProfile
 				if(skillInfo[0].ToString() == skill)
 				{
 					
-					SkillData skillData = DataManager.Instance.GetSkillData(localPlayer._class, skill);
+					SkillData skillData = DataManager.Instance.GetSkillData(localPlayer._class, skill, false);
 					skillData.CurLevel = localPlayer._skillState[skill];
 					skillData.CurrentLevelData._coolDownTime = float.Parse(skillInfo[2].ToString());
 				}
