@@ -8,7 +8,7 @@ using UnityEngine;
 
 public class UIEventRules : MonoBehaviour
 {
-    public static TournamentTypes _type = TournamentTypes.NA;
+    public static TournamentTypes _type = TournamentTypes.Normal;
     
     public LiveOpsWebViewNative _webView;
 

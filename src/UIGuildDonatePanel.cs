@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Collections;
 
 using UnityEngine;
+using zenmetor.Telbeto;
 
 /// <summary>
 /// Donation panel: the player selects relics and types a soft-currency amount, the panel shows the
@@ -440,7 +441,7 @@ public class UIGuildDonatePanel : MonoBehaviour
 
     private  void OnGuildDonateComplete(CustomGameServerMessageMessage msg)
     {
-        if (msg.response.status == Status.SUCCESS)
+        if (msg.response.status == GluonResponseStatus.SUCCESS)
         {
             AccountProfile account = PlayerInfoManager.Singleton.AccountProfile;
             string strPayload = msg.response.payload.ToString();
