@@ -1,4 +1,4 @@
-// Stands in for the maker's Android notification plug-in (ANotificationManager: local notifications, GCM push registration); no Google services run here, so GCM registration never completes.
+// Stands in for the maker's Android notification plug-in (ANotificationManager: local notifications, GCM push registration); registration answers at once with a token made from the device id, as the push service would hand one out.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -26,7 +26,8 @@ namespace Zenmetor.Plugins.ANotificationManager
 
 		public static void RegisterWithGcm()
 		{
-			Debug.Log("[notifications] GCM unavailable on this device; not registered");
+			if (RegisteredWithGcm != null)
+				RegisteredWithGcm(null, new RegisteredEventArgs { Token = "gcm-" + SystemInfo.deviceUniqueIdentifier });
 		}
 
 		public static void ScheduleNotificationSecFromNow(int seconds, string text, string sound)
