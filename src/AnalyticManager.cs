@@ -534,7 +534,7 @@ public class AnalyticManager : MonoBehaviour, IRestartable
         LogEvent(name, "ECO", eventId, st3, GetMissionId(), v, data);
     }
 
-    public void TrackGuild(string name, string st2, string st3, string guildName)
+    public void TrackGuild(string name, string st2, string st3 = null, string guildName = null)
     {
         Dictionary<string, string> data = new Dictionary<string, string>();
         AddPLST(data);

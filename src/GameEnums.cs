@@ -769,6 +769,7 @@ public enum TournamentTypes
     Normal = 0,
     PvP = 1,
     Spender = 2,
+    NA = 3,
 }
 
 public enum TriggerActiveType

@@ -69,7 +69,7 @@ public class UIEventScrollListItem : MonoBehaviour
         _originalColor = unSelectedBackground.color;
     }
 
-    public void SetSelected(bool isUnlocked, bool isCompleted)
+    public void SetSelected(bool isUnlocked = true, bool isCompleted = false)
     {
         if (isUnlocked)
         {
@@ -87,7 +87,7 @@ public class UIEventScrollListItem : MonoBehaviour
         unSelectedBackground.alpha = 0.4f;
     }
 
-    public void SetUnselected(bool isUnlocked, bool isCompleted)
+    public void SetUnselected(bool isUnlocked = true, bool isCompleted = false)
     {	
         // Completion takes precedence over unlock: a completed stage is green, an unlocked one
         // white, and any other keeps the saved colour.

@@ -438,9 +438,9 @@ public class UIGuildDonatePanel : MonoBehaviour
             OnGuildDonateComplete);
     }
 
-    private  void OnGuildDonateComplete(CustomGameServerMessageMessage msg)
+    private  void OnGuildDonateComplete(zenmetor.Telbeto.CustomGameServerMessageMessage msg)
     {
-        if (msg.response.status == Status.SUCCESS)
+        if (msg.response.status == zenmetor.Telbeto.GluonResponseStatus.SUCCESS)
         {
             AccountProfile account = PlayerInfoManager.Singleton.AccountProfile;
             string strPayload = msg.response.payload.ToString();

@@ -289,7 +289,7 @@ public class UIGuildTotalPanel : MonoBehaviour,CGSCallback {
     }
 
     void OnSendChangeAllow(zenmetor.Telbeto.SetGroupAttributesMessage msg) {
-        if (msg.response.status == StatusCodes.Success) {
+        if (msg.response.status == zenmetor.Telbeto.GluonResponseStatus.SUCCESS) {
             ConnectManager.Instance.SendACK(new ConnectManager.sourceAPIDelegate(sendChangeAllow));
             GuildManager.Instance.setAttribute("allow_application", _allowApplication.isChecked ? 1 : 0);
         }

@@ -121,7 +121,7 @@ public class UIGuildsListItem : MonoBehaviour
         }
         else
         {
-            if (_guild.gldType == GuildJoinType.Basic)
+            if (_guild.gldType == GuildJoinType.App)
             {
                 this.guildApplyStatus.text = Localization.instance.Get("IDS_GUILD_APPLY");
                 return;

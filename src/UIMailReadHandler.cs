@@ -820,7 +820,7 @@ public class UIMailReadHandler : MonoBehaviour, CGSCallback
             }
             
             //filter class
-            if(itemData._type == ItemData.ITEM_TYPE.WEAPON && itemData._class != PlayerInfoManager.Singleton.AccountProfile._curRole)
+            if(itemData._type == ItemType.Weapon && itemData._class != PlayerInfoManager.Singleton.AccountProfile._curRole)
             {
                 i--;
                 continue;
