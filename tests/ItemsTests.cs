@@ -48,6 +48,32 @@ public class ItemsTests
 		Assert.False(held.CheckWithJson(read));
 	}
 
+	// A store item is bought only when both of its prices are covered, for each piece; on sale the sale prices count.
+	[Fact]
+	public void StorePurchaseIsRefusedWhenThePlayerIsShort()
+	{
+		if (PlayerInfoManager.Singleton == null)
+			new GameObject("PlayerInfoManager").AddComponent<PlayerInfoManager>();
+		AccountProfile account = PlayerInfoManager.Singleton.AccountProfile;
+		account.HardCurrency = 20;
+		account.SoftCurrency = 100;
+		var potion = new StoreData();
+		potion._normalInfo._softCurrency = 60;
+		var cost = new Cost();
+
+		Assert.True(UIStoreItem.HaveEnoughScAndHc(potion, cost, 1));
+		Assert.False(UIStoreItem.HaveEnoughScAndHc(potion, cost, 2));
+		Assert.Equal(120, cost._softCurrency);
+
+		potion._discount = 0.5f;
+		potion._discountStartTime = "2000,01,01";
+		potion._discountEndTime = "2999,01,01";
+		potion._normalInfo._discountSoftCurrency = 30;
+		Assert.True(UIStoreItem.HaveEnoughScAndHc(potion, cost, 2));
+		potion._normalInfo._dissountHardCurrency = 25;
+		Assert.False(UIStoreItem.HaveEnoughScAndHc(potion, cost, 1));
+	}
+
 	// A fusion costs XP x the item's rate x its part's factor; a part with no factor pays the plain rate.
 	[Fact]
 	public void FusionFactorComesFromThePart()
