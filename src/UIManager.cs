@@ -42,7 +42,6 @@ public class UIManager : MonoBehaviour, IRestartable
         { "SpenderMilestone", "UISpenderMilestone" },
         { "SkillPurchaseConfirm", "UISkillPurchaseConfirm" },
         { "Skills", "UISkillsHandler" },
-        { "UIMonthCard", "UIMonthCard" },
         { "Facebook", "FacebookUIHandler" },
         { "FacebookPanel", "FacebookGamestartHandler" },
         { "UITownChat", "UIChatHandler" },
