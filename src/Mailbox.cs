@@ -55,7 +55,7 @@ public class Mailbox
 	
 	public void RequestGetInboxStatus()
 	{
-		Telbeto.Instance.GetInboxStatus(OnGetInboxStatusResponse, EW_CONST.TELBETO_REQUEST_TIMEOUT);
+		Telbeto.Instance.GetInboxStatus(OnGetInboxStatusResponse, EW_CONST.GLUON_REQUEST_TIMEOUT);
 	}
 	
 	private void OnGetInboxStatusResponse(GetInboxStatusMessage getInboxStatusMessage)
@@ -215,19 +215,19 @@ public class Mailbox
 
 	public void SendMailMessage(string from, string to, string subject, string body)
 	{
-		Telbeto.Instance.SendMail(from, to, subject, body, new List<string>(), OnSentMail, EW_CONST.TELBETO_REQUEST_TIMEOUT);
+		Telbeto.Instance.SendMail(from, to, subject, body, new List<string>(), OnSentMail, EW_CONST.GLUON_REQUEST_TIMEOUT);
 	}
 	
 	public void RequestDeleteMail(string mailId)
 	{
-		Telbeto.Instance.DeleteMail(mailId, OnDeleteMailResponse, EW_CONST.TELBETO_REQUEST_TIMEOUT);
+		Telbeto.Instance.DeleteMail(mailId, OnDeleteMailResponse, EW_CONST.GLUON_REQUEST_TIMEOUT);
 	}
 
 	private void OnDeleteMailResponse(DeleteMailMessage deleteMailMessage)
 	{
 		// Only a success status removes the local copy; otherwise the list and count are left
 		// unchanged.
-		if (deleteMailMessage.response.status == TelbetoStatus.success)
+		if (deleteMailMessage.response.status == GluonResponseStatus.SUCCESS)
 		{
 			DeleteMessageWithId(deleteMailMessage.response.id);
 		}
@@ -254,7 +254,7 @@ public class Mailbox
 		if(!mm.isRead && unreadMailCount > 0)  unreadMailCount--;
 		mm.isRead = true;
 
-		Telbeto.Instance.MarkMailAsRead(mm.id, null, EW_CONST.TELBETO_REQUEST_TIMEOUT);
+		Telbeto.Instance.MarkMailAsRead(mm.id, null, EW_CONST.GLUON_REQUEST_TIMEOUT);
 	}
 	
 	public void SetNoDeletionWarning(bool val)

@@ -297,7 +297,7 @@ public class TournamentManager : MonoBehaviour, IRestartable
     
     public void OnSendGetTournamentDataRequest(zenmetor.Telbeto.CustomGameServerMessageMessage cgsmm)
     {
-        if (cgsmm.response.status == zenmetor.Telbeto.Status.PASS)
+        if (cgsmm.response.status == zenmetor.Telbeto.GluonResponseStatus.SUCCESS)
         {
             object obj = Zenmetor.Utils.EW3Json.jsonDecode(cgsmm.response.payload.ToString());
             LoadFromHashtable(obj);

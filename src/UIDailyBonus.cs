@@ -27,7 +27,7 @@ public class UIDailyBonus : MonoBehaviour
 		if (_reward != null)
 		{
 			_dayLabel.text = _reward.day.ToString();
-			_rewardLabel.text = _reward.amount + " " + Localization.instance.Get(_reward.reward_item_id);
+			_rewardLabel.text = _reward.amount + " " + Utils.GetRoleDependentString(DataManager.Instance.GetItemData(_reward.reward_item_id)._nameIds);
 		}
 	}
 

@@ -14,7 +14,7 @@ namespace UnityEngine
 	//   - string: "", array: empty array (of a ScriptableObject type T with assets/T.json: that one asset), List<T>: empty list, a [Serializable] class of the game: a new instance (filled the same way);
 	//   - a Component type: a child GameObject named after the field, holding a component of that type (Transform: the child's own);
 	//   - GameObject: a child GameObject named after the field, inactive, marked as a placeholder (instantiating it gives an
-	//     active clone, as a prefab's root is active);
+	//     active clone, as a prefab's root is active); each empty entry of a GameObject array sized in code gets one (field name + index);
 	//   - a ScriptableObject type T: assets/T.json read into a T when the file is there (one instance per type), else an empty T;
 	// - GetComponent<T>/GetComponentInChildren<T> on a placeholder (or a clone of one) that lacks T adds T.
 	// - a Component type that keeps a static instance of itself (a singleton) gets the live one when the scene has it;
@@ -99,6 +99,10 @@ namespace UnityEngine
 				foreach (FieldInfo f in SerializedFields(c.GetType()))
 				{
 					Type ft = f.FieldType;
+					// an array of GameObjects sized in code: the prefab set each of its entries
+					if (ft == typeof(GameObject[]) && f.GetValue(c) is GameObject[] items)
+						for (int i = 0; i < items.Length && s_Budget > 0; i++)
+							if (ReferenceEquals(items[i], null)) { items[i] = NewChild(c, f.Name + i); items[i].m_ActiveSelf = false; }
 					if (!typeof(Object).IsAssignableFrom(ft) || !ReferenceEquals(f.GetValue(c), null) || s_Budget <= 0) continue;
 					if (ft == typeof(GameObject))
 					{
@@ -128,7 +132,7 @@ namespace UnityEngine
 			for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (f.FieldType == type) return true;
+					if (f.FieldType == type && f.Name != "current") return true;   // NGUI's "current" is the widget sending an event, not a singleton
 				foreach (PropertyInfo p in t.GetProperties(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (p.PropertyType == type) return true;
 			}
