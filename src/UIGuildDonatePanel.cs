@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections;
 
 using UnityEngine;
-using zenmetor.Telbeto;
 
 /// <summary>
 /// Donation panel: the player selects relics and types a soft-currency amount, the panel shows the
@@ -439,9 +438,9 @@ public class UIGuildDonatePanel : MonoBehaviour
             OnGuildDonateComplete);
     }
 
-    private  void OnGuildDonateComplete(CustomGameServerMessageMessage msg)
+    private  void OnGuildDonateComplete(zenmetor.Telbeto.CustomGameServerMessageMessage msg)
     {
-        if (msg.response.status == GluonResponseStatus.SUCCESS)
+        if (msg.response.status == zenmetor.Telbeto.GluonResponseStatus.SUCCESS)
         {
             AccountProfile account = PlayerInfoManager.Singleton.AccountProfile;
             string strPayload = msg.response.payload.ToString();
