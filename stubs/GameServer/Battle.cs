@@ -67,9 +67,11 @@ namespace GameServer
 			return string.Concat(MD5.HashData(Encoding.UTF8.GetBytes(text)).Select(b => b.ToString("x2")));
 		}
 
+		// The current role's name; a player with no role chosen yet plays none (no equipment, no bag).
 		string Role(Player me)
 		{
-			return Roles[me.Attrs.TryGetValue("role_current", out object r) && r != null ? Convert.ToInt32(r) : 0];
+			int r = me.Attrs.TryGetValue("role_current", out object v) && v != null ? Convert.ToInt32(v) : -1;
+			return r >= 0 && r < Roles.Length ? Roles[r] : "none";
 		}
 
 		JsonObject Inventory(Player me)
