@@ -48,7 +48,6 @@ public class UIManager : MonoBehaviour, IRestartable
         { "UITownChat", "UIChatHandler" },
         { "UIBundleDownload", "UIBundleDownloadHandler" },
         { "Daily Bonus", "UIDailyBonus" },
-        { "UIMonthCard", "UIMonthCard" },
         { "TownPlayer", "UITownPlayer" },
         { "First", "UIProfileHandler" },
         { "Nickname", "UIProfileHandler" },
