@@ -502,7 +502,7 @@ public class AnalyticManager : MonoBehaviour, IRestartable
     /// <summary>
     /// Same as the overload above but without item_stats.
     /// </summary>
-    public void TrackECO(string eventId, string st3, string name, int? v, string category, string unique_id, string cur, int num_spin, bool testPayers)
+    public void TrackECO(string eventId, string st3, string name, int? v, string category, string unique_id, string cur, int num_spin = 0, bool testPayers = true)
     {
         Dictionary<string, string> data = new Dictionary<string, string>();
         AddPLST(data);
@@ -534,7 +534,7 @@ public class AnalyticManager : MonoBehaviour, IRestartable
         LogEvent(name, "ECO", eventId, st3, GetMissionId(), v, data);
     }
 
-    public void TrackGuild(string name, string st2, string st3, string guildName)
+    public void TrackGuild(string name, string st2, string st3 = null, string guildName = null)
     {
         Dictionary<string, string> data = new Dictionary<string, string>();
         AddPLST(data);

@@ -553,7 +553,7 @@ public class UIGacha : MonoBehaviour
     private string[] GetGoldenNames()
     {
         string[] goldenNames = null;
-        Tournament goldenTournament = TournamentManager.Instance.GetCurrentTournament(TournamentTypes.Normal);
+        TournamentData goldenTournament = TournamentManager.Instance.GetCurrentTournament(TournamentTypes.Normal);
         if (goldenTournament != null && !string.IsNullOrEmpty(goldenTournament.linkedGachaGroup))
         {
             string goldenNamesString = goldenTournament.linkedGachaGroup;

@@ -37,7 +37,7 @@ namespace AJavaTools
 	{
 		static Dictionary<string, string> strings;
 
-		/// <summary>The app's Android string resources (assets/Plugins/Android/res/values/strings.xml); an unknown key reads as itself.</summary>
+		/// <summary>The app's Android string resources (assets/Plugins/Android/res/values/strings.xml); an unknown key reads as empty.</summary>
 		public static string GetString(string key, params string[] args)
 		{
 			if (strings == null)
@@ -54,7 +54,7 @@ namespace AJavaTools
 			}
 			string text;
 			if (!strings.TryGetValue(key, out text))
-				text = key;
+				return string.Empty;
 			return args != null && args.Length > 0 ? string.Format(text, args) : text;
 		}
 
@@ -76,9 +76,11 @@ namespace AJavaTools
 
 		/// <summary>The device's Google account; none is signed in here.</summary>
 		public static string GetEmailAccount() { return string.Empty; }
-		public static string GetDeviceLocale() { return CultureInfo.CurrentCulture.Name.Replace('-', '_'); }
-		public static string GetDeviceCountry() { return RegionInfo.CurrentRegion.TwoLetterISORegionName; }
-		public static string GetDeviceLanguage() { return CultureInfo.CurrentCulture.TwoLetterISOLanguageName; }
+		/// <summary>The host's culture; a host with none set is an English (en_US) device, as the engine reports.</summary>
+		static CultureInfo Culture { get { return CultureInfo.CurrentCulture.Name.Length > 0 ? CultureInfo.CurrentCulture : new CultureInfo("en-US"); } }
+		public static string GetDeviceLocale() { return Culture.Name.Replace('-', '_'); }
+		public static string GetDeviceCountry() { return new RegionInfo(Culture.Name).TwoLetterISORegionName; }
+		public static string GetDeviceLanguage() { return Culture.TwoLetterISOLanguageName; }
 		public static string GetAndroidID() { return SystemInfo.deviceUniqueIdentifier; }
 	}
 
