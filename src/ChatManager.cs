@@ -39,17 +39,6 @@ public class ChatManager : MonoBehaviour, IRestartable
         _roomList.Clear();
     }
 
-    void OnDestroy()
-    {
-        foreach (IChatChannel channel in new IChatChannel[] { _worldChat, _guildChat, _whisperChat })
-        {
-            if (channel != null)
-            {
-                channel.Leave();
-            }
-        }
-    }
-
     void Update()
     {
         foreach (IChatChannel channel in new IChatChannel[] { _worldChat, _guildChat, _whisperChat })
