@@ -24,6 +24,7 @@ namespace Host
 				while (!host.Quitting && commands.TryTake(out cmd)) Console.Out.Write(host.Execute(cmd));
 				host.RunFrames(1);
 			}
+			Environment.Exit(0);   // as a player's process ends on quit, whatever threads the game left running
 			return 0;
 		}
 	}
