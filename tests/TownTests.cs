@@ -30,7 +30,7 @@ public class TownTests
 
 	// An account whose warrior passed the village enters town: the nickname is asked once, today's bonus is claimed once,
 	// a world chat line comes back to the room, and the back key asks to quit.
-	[Fact(Skip = "the host program does not end on quit once logged in (a thread keeps it alive), so the run never returns")]
+	[Fact]
 	public void AnExistingAccountEntersTownClaimsTheDailyBonusOnceChatsAndIsAskedToQuit()
 	{
 		GameServer.Settings s = GameServer.Settings.Load();
