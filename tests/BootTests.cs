@@ -20,7 +20,7 @@ public class BootTests
 	}
 
 	// A folder of its own for the player's device: its game.settings points at the test's server, PlayerPrefs start empty.
-	static string NewDevice(GameServer.Settings s)
+	internal static string NewDevice(GameServer.Settings s)
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "boot-device-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
@@ -32,7 +32,7 @@ public class BootTests
 	}
 
 	// Runs the host program in the device folder with the typed commands; returns what it printed.
-	static string Run(string device, params string[] commands)
+	internal static string Run(string device, params string[] commands)
 	{
 		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(GameHost).Assembly.Location + "\"")
 		{

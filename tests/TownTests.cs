@@ -1,9 +1,7 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
-using Host;
 using Xunit;
 
 // Town through the start command (the host program, real time), against a server stand-in of its own.
@@ -11,22 +9,6 @@ using Xunit;
 public class TownTests
 {
 	const string Ui = "/GameLauncher/UIManager/Camera/";
-
-	static string Run(string device, params string[] commands)
-	{
-		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(GameHost).Assembly.Location + "\"")
-		{
-			WorkingDirectory = device, RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false,
-		};
-		using (Process host = Process.Start(start))
-		{
-			foreach (string command in commands.Concat(new[] { "quit" }))
-				host.StandardInput.WriteLine(command);
-			string output = host.StandardOutput.ReadToEnd();
-			host.WaitForExit();
-			return output;
-		}
-	}
 
 	// An account whose warrior passed the village enters town: the nickname is asked once, today's bonus is claimed once,
 	// a world chat line comes back to the room, and the back key asks to quit.
@@ -37,16 +19,11 @@ public class TownTests
 		s.HttpPort += 9;
 		s.EdgePort += 9;
 		s.DataFolder = Path.Combine(Path.GetTempPath(), "town-server-" + Guid.NewGuid().ToString("N"));
-		string device = Path.Combine(Path.GetTempPath(), "town-device-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(device);
-		File.WriteAllLines(Path.Combine(device, "game.settings"), new[]
-		{
-			"server=" + s.Host, "http_port=" + s.HttpPort, "edge_port=" + s.EdgePort, "prefs=.prefs", "assets=" + s.AssetsFolder, "pace=1",
-		});
+		string device = BootTests.NewDevice(s);
 		string[] enter = { "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 20" };
 
 		GameServer.Program server = new GameServer.Program(s);
-		Run(device, enter.Take(3).Concat(new[] { "wait 3" }).ToArray());
+		BootTests.Run(device, enter.Take(3).Concat(new[] { "wait 3" }).ToArray());
 		server.Stop();
 		GameServer.Store store = GameServer.Store.Load(s.DataFolder);
 		GameServer.Player player = Assert.Single(store.Players);
@@ -58,7 +35,7 @@ public class TownTests
 		server = new GameServer.Program(s);
 		try
 		{
-			string town = Run(device, enter.Concat(new[]
+			string town = BootTests.Run(device, enter.Concat(new[]
 			{
 				"type " + Ui + "UIProfileHandler/_nicknameInput Alice", "send " + Ui + "UIProfileHandler OnClickOK", "wait 3",
 				"show " + Ui + "UIDailyBonus", "send " + Ui + "UIDailyBonus OnClaimButtonClick", "wait 3",
@@ -70,7 +47,7 @@ public class TownTests
 			Assert.Contains("Alice: hello town", town);
 			Assert.Contains("_MB_OKCANCEL(Clone)", town);
 
-			string again = Run(device, enter.Concat(new[] { "show " + Ui }).ToArray());
+			string again = BootTests.Run(device, enter.Concat(new[] { "show " + Ui }).ToArray());
 			Assert.Contains(Ui + "UITownHome", again);
 			Assert.DoesNotContain(Ui + "UIDailyBonus/", again);
 		}
