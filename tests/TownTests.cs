@@ -2,40 +2,64 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Threading.Tasks;
 using Xunit;
 
 // Town through the start command (the host program, real time), against a server stand-in of its own.
-[Collection("server")]
+[Collection("town")]
 public class TownTests
 {
 	const string Ui = "/GameLauncher/UIManager/Camera/";
+	static readonly string[] Enter = { "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 20" };
+	// Into town, past the first nickname and today's bonus.
+	static readonly string[] EnterTown = Enter.Concat(new[] { "type " + Ui + "UIProfileHandler/_nicknameInput X", "send " + Ui + "UIProfileHandler OnClickOK",
+		"wait 3", "send " + Ui + "UIDailyBonus OnClaimButtonClick", "wait 2" }).ToArray();
+
+	static GameServer.Settings NewServer()
+	{
+		GameServer.Settings s = GameServer.Settings.Load();
+		s.HttpPort += 15;
+		s.EdgePort += 15;
+		s.DataFolder = Path.Combine(Path.GetTempPath(), "town-server-" + Guid.NewGuid().ToString("N"));
+		return s;
+	}
+
+	// Devices of existing accounts (each made by a first start, all at once) whose warriors passed the village, friends of each other.
+	static string[] ExistingAccounts(GameServer.Settings s, int count)
+	{
+		string[] devices = Enumerable.Range(0, count).Select(i => BootTests.NewDevice(s)).ToArray();
+		GameServer.Program server = new GameServer.Program(s);
+		RunAll(devices.Select(d => Enter.Take(3).Concat(new[] { "wait 3" }).ToArray()).ToArray(), devices);
+		server.Stop();
+		GameServer.Store store = GameServer.Store.Load(s.DataFolder);
+		foreach (GameServer.Player player in store.Players)
+		{
+			JsonObject warrior = (JsonObject)JsonNode.Parse(player.Attrs["warrior_basic"].ToString());
+			warrior["_levelState"] = new JsonArray(new JsonArray("village", 2));
+			player.Attrs["warrior_basic"] = warrior.ToJsonString();
+			player.Attrs["FriendList"] = new JsonArray(store.Players.Where(p => p != player).Select(p => (JsonNode)p.Id).ToArray()).ToJsonString();
+		}
+		store.Save();
+		return devices;
+	}
+
+	// The host programs of several devices at once; what each printed.
+	static string[] RunAll(string[][] commands, string[] devices)
+	{
+		return Task.WhenAll(devices.Select((d, i) => Task.Run(() => BootTests.Run(d, commands[i])))).Result;
+	}
 
 	// An account whose warrior passed the village enters town: the nickname is asked once, today's bonus is claimed once,
 	// a world chat line comes back to the room, and the back key asks to quit.
 	[Fact]
 	public void AnExistingAccountEntersTownClaimsTheDailyBonusOnceChatsAndIsAskedToQuit()
 	{
-		GameServer.Settings s = GameServer.Settings.Load();
-		s.HttpPort += 9;
-		s.EdgePort += 9;
-		s.DataFolder = Path.Combine(Path.GetTempPath(), "town-server-" + Guid.NewGuid().ToString("N"));
-		string device = BootTests.NewDevice(s);
-		string[] enter = { "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 20" };
-
+		GameServer.Settings s = NewServer();
+		string device = ExistingAccounts(s, 1)[0];
 		GameServer.Program server = new GameServer.Program(s);
-		BootTests.Run(device, enter.Take(3).Concat(new[] { "wait 3" }).ToArray());
-		server.Stop();
-		GameServer.Store store = GameServer.Store.Load(s.DataFolder);
-		GameServer.Player player = Assert.Single(store.Players);
-		JsonObject warrior = (JsonObject)JsonNode.Parse(player.Attrs["warrior_basic"].ToString());
-		warrior["_levelState"] = new JsonArray(new JsonArray("village", 2));
-		player.Attrs["warrior_basic"] = warrior.ToJsonString();
-		store.Save();
-
-		server = new GameServer.Program(s);
 		try
 		{
-			string town = BootTests.Run(device, enter.Concat(new[]
+			string town = BootTests.Run(device, Enter.Concat(new[]
 			{
 				"type " + Ui + "UIProfileHandler/_nicknameInput Alice", "send " + Ui + "UIProfileHandler OnClickOK", "wait 3",
 				"show " + Ui + "UIDailyBonus", "send " + Ui + "UIDailyBonus OnClaimButtonClick", "wait 3",
@@ -47,11 +71,35 @@ public class TownTests
 			Assert.Contains("Alice: hello town", town);
 			Assert.Contains("_MB_OKCANCEL(Clone)", town);
 
-			string again = BootTests.Run(device, enter.Concat(new[] { "show " + Ui }).ToArray());
+			string again = BootTests.Run(device, Enter.Concat(new[] { "show " + Ui }).ToArray());
 			Assert.Contains(Ui + "UITownHome", again);
 			Assert.DoesNotContain(Ui + "UIDailyBonus/", again);
 		}
 		finally { server.Stop(); }
 		Assert.Contains("_dailyBonusClaimTime", GameServer.Store.Load(s.DataFolder).Players[0].Attrs["account_server"].ToString());
+	}
+
+	// Two players in town at once read each other's world chat lines; one whispers to the other from the friends screen.
+	[Fact]
+	public void TwoPlayersInTownChatInTheWorldRoomAndWhisper()
+	{
+		GameServer.Settings s = NewServer();
+		string[] devices = ExistingAccounts(s, 2);
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			string[] shown = RunAll(new[]
+			{
+				EnterTown.Concat(new[] { "type " + Ui + "UIChatHandler/_inputBox hello from A", "wait 6", "show " + Ui + "UIChatHandler",
+					"send " + Ui + "UITownHome OnClickOpenSocial", "wait 4", "click " + Ui + "UIFriendsHandler/_friendsGrid/_friendPrefab(Clone)",
+					"send " + Ui + "UIFriendsHandler OnClickChatWithFriend", "type " + Ui + "UIChatHandler/_inputBox psst", "wait 3" }).ToArray(),
+				EnterTown.Concat(new[] { "type " + Ui + "UIChatHandler/_inputBox hi from B", "wait 20", "show " + Ui + "UIChatHandler", "send " + Ui + "UIChatHandler OnPrivateChannel",
+					"show " + Ui + "UIChatHandler" }).ToArray(),
+			}, devices);
+			Assert.Contains("X: hi from B", shown[0]);
+			Assert.Contains("X: hello from A", shown[1]);
+			Assert.Contains("X: psst", shown[1]);
+		}
+		finally { server.Stop(); }
 	}
 }
