@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -41,6 +42,26 @@ public class TownTests
 		}
 		store.Save();
 		return devices;
+	}
+
+	// A copy of the stand-in's content folder for the server to serve.
+	static string CopyContent(GameServer.Settings s)
+	{
+		string content = Path.Combine(Path.GetTempPath(), "town-content-" + Guid.NewGuid().ToString("N"));
+		foreach (string file in Directory.GetFiles(s.ContentFolder, "*", SearchOption.AllDirectories))
+		{
+			string copy = Path.Combine(content, Path.GetRelativePath(s.ContentFolder, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(copy));
+			File.Copy(file, copy);
+		}
+		return s.ContentFolder = content;
+	}
+
+	// Live-ops version 1.0.1: its modification renames the gold in the text table.
+	static void PublishPatch(string content)
+	{
+		File.WriteAllText(Path.Combine(content, "ralnofen", "None", "live", "ops", "1.0", "1.0.1"),
+			"{\"coins\": {\"conditions\": {\"priority\": 1}, \"data\": {\"Language\": [{\"IDS\": \"IDS_ITEM_MONEY\", \"English\": \"Coins\"}]}}}");
 	}
 
 	// The host programs of several devices at once; what each printed.
@@ -99,6 +120,48 @@ public class TownTests
 			Assert.Contains("X: hi from B", shown[0]);
 			Assert.Contains("X: hello from A", shown[1]);
 			Assert.Contains("X: psst", shown[1]);
+		}
+		finally { server.Stop(); }
+	}
+
+	// The live-ops version the server names on entering town is downloaded and its text shows on the daily bonus.
+	[Fact]
+	public void ALiveOpsPatchFromTheServerChangesTheDailyBonusRewardText()
+	{
+		GameServer.Settings s = NewServer();
+		string device = ExistingAccounts(s, 1)[0];
+		PublishPatch(CopyContent(s));
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			string town = BootTests.Run(device, Enter.Concat(new[] { "type " + Ui + "UIProfileHandler/_nicknameInput X",
+				"send " + Ui + "UIProfileHandler OnClickOK", "wait 3", "show " + Ui + "UIDailyBonus" }).ToArray());
+			Assert.Contains("_rewardLabel  UILabel=\"500 Coins\"", town);
+		}
+		finally { server.Stop(); }
+	}
+
+	// A new live-ops version published while in town asks, on the town hub's next opening, to restart; the restart goes
+	// through Boot to the character select and on into town.
+	[Fact]
+	public void ANewLiveOpsVersionAsksToRestartAndTheRestartReturnsThroughBootToTown()
+	{
+		GameServer.Settings s = NewServer();
+		string device = ExistingAccounts(s, 1)[0];
+		string content = CopyContent(s);
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			Task<string> run = Task.Run(() => BootTests.Run(device, EnterTown.Concat(new[] { "wait 15", "send " + Ui + "UITownHome OnOpenMailbox",
+				"wait 2", "key back", "wait 4", "show /UIMessageBoxManager", "send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_OK(Clone) OnClickOK",
+				"wait 20", "show", "send /CharacterSelector StartGame", "wait 20", "show " + Ui }).ToArray()));
+			Thread.Sleep(45000);
+			PublishPatch(content);
+			string shown = run.Result;
+			int asked = shown.IndexOf("Please restart the game.");
+			Assert.True(asked > 0);
+			Assert.Contains("/CharacterSelector/buttonStart", shown.Substring(asked));
+			Assert.Contains(Ui + "UITownHome/_playerNickname", shown.Substring(asked));
 		}
 		finally { server.Stop(); }
 	}

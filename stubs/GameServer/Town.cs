@@ -46,10 +46,10 @@ namespace GameServer
 			return null;
 		}
 
-		/// <summary>Live-ops files lie under &lt;content&gt;/ralnofen/android/live/ops/&lt;folder&gt;/&lt;version&gt;; the highest version is current.</summary>
+		/// <summary>Live-ops files lie under &lt;content&gt;/ralnofen/None/live/ops/&lt;folder&gt;/&lt;version&gt;; the highest version is current.</summary>
 		string LiveOpsVersion()
 		{
-			string root = Path.Combine(settings.ContentFolder, "ralnofen", "android", "live", "ops");
+			string root = Path.Combine(settings.ContentFolder, "ralnofen", "None", "live", "ops");
 			return Directory.Exists(root)
 				? Directory.GetFiles(root, "*", SearchOption.AllDirectories).Select(Path.GetFileName).OrderBy(v => Version.Parse(v)).LastOrDefault() ?? "" : "";
 		}
@@ -64,10 +64,10 @@ namespace GameServer
 			string mid = "";
 			if (version.Length > 0)
 			{
-				string path = Path.Combine(settings.ContentFolder, "ralnofen", "android", "live", "ops", version.Substring(0, version.LastIndexOf('.')), version);
+				string path = Path.Combine(settings.ContentFolder, "ralnofen", "None", "live", "ops", version.Substring(0, version.LastIndexOf('.')), version);
 				mid = ((JsonObject)JsonNode.Parse(File.ReadAllText(path))).OrderByDescending(m => (int?)m.Value["conditions"]?["priority"] ?? 0).Select(m => m.Key).FirstOrDefault() ?? "";
 			}
-			string statusFile = Path.Combine(settings.ContentFolder, "ralnofen", "android", "live", "status.json");
+			string statusFile = Path.Combine(settings.ContentFolder, "ralnofen", "None", "live", "status.json");
 			JsonObject status = File.Exists(statusFile) ? (JsonObject)JsonNode.Parse(File.ReadAllText(statusFile)) : new JsonObject();
 			int remain = status["maintain_at"] == null ? -1
 				: Math.Max(0, (int)(DateTime.Parse((string)status["maintain_at"], CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal) - DateTime.UtcNow).TotalSeconds);
