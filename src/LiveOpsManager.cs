@@ -188,6 +188,8 @@ public class LiveOpsManager : MonoBehaviour
 
     void onAppQuitCallback(ID_BUTTON buttonID)
     {
+        // The quit waits in scaled time, which the reboot check stopped.
+        Time.timeScale = 1.0f;
         AndroidPluginsManager.Instance.AndroidQuit();
     }
 

@@ -28,6 +28,15 @@ public class SoundManager : MonoBehaviour, IRestartable
         RestartManager.Instance.RegisterRestartable(this);
     }
 
+    void Start()
+    {
+        // The music follows the kept switch from the start.
+        if (_bgmSource != null)
+        {
+            _bgmSource.enabled = EnableBGM;
+        }
+    }
+
     public void Restart()
     {
         _instance = null;

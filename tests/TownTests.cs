@@ -26,7 +26,7 @@ public class TownTests
 	}
 
 	// Devices of existing accounts (each made by a first start, all at once) whose warriors passed the village, friends of each other.
-	static string[] ExistingAccounts(GameServer.Settings s, int count)
+	static string[] ExistingAccounts(GameServer.Settings s, int count, Action<GameServer.Player> edit = null)
 	{
 		string[] devices = Enumerable.Range(0, count).Select(i => BootTests.NewDevice(s)).ToArray();
 		GameServer.Program server = new GameServer.Program(s);
@@ -39,6 +39,7 @@ public class TownTests
 			warrior["_levelState"] = new JsonArray(new JsonArray("village", 2));
 			player.Attrs["warrior_basic"] = warrior.ToJsonString();
 			player.Attrs["FriendList"] = new JsonArray(store.Players.Where(p => p != player).Select(p => (JsonNode)p.Id).ToArray()).ToJsonString();
+			edit?.Invoke(player);
 		}
 		store.Save();
 		return devices;
@@ -162,6 +163,64 @@ public class TownTests
 			Assert.True(asked > 0);
 			Assert.Contains("/CharacterSelector/buttonStart", shown.Substring(asked));
 			Assert.Contains(Ui + "UITownHome/_playerNickname", shown.Substring(asked));
+		}
+		finally { server.Stop(); }
+	}
+
+	// Settings opened in town switch music and sound off; the next start keeps them off.
+	[Fact]
+	public void SettingsSwitchMusicAndSoundOffAndTheNextStartKeepsThem()
+	{
+		GameServer.Settings s = NewServer();
+		string device = ExistingAccounts(s, 1)[0];
+		string[] open = { "send /GameLauncher/UIManager OpenUI UIGameSettings", "wait 1" };
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			string first = BootTests.Run(device, EnterTown.Concat(open).Concat(new[] { "send " + Ui + "UIGameSettings OnClickMusic",
+				"send " + Ui + "UIGameSettings OnClickSoundFX", "show " + Ui + "UIGameSettings" }).ToArray());
+			Assert.Contains("_labelMusic  UILabel=\"Music: Off\"", first);
+			string next = BootTests.Run(device, Enter.Concat(open).Concat(new[] { "show " + Ui + "UIGameSettings" }).ToArray());
+			Assert.Contains("_labelMusic  UILabel=\"Music: Off\"", next);
+			Assert.Contains("_labelSoundFX  UILabel=\"Sound: Off\"", next);
+		}
+		finally { server.Stop(); }
+	}
+
+	// Maintenance set on the server while in town counts down, then closes the game.
+	[Fact]
+	public void MaintenanceCountsDownInTownAndThenClosesTheGame()
+	{
+		GameServer.Settings s = NewServer();
+		string device = ExistingAccounts(s, 1)[0];
+		File.WriteAllText(Path.Combine(CopyContent(s), "ralnofen", "None", "live", "status.json"),
+			"{\"maintain_at\": \"" + DateTime.UtcNow.AddSeconds(75).ToString("yyyy-MM-ddTHH:mm:ssZ") + "\"}");
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			string town = BootTests.Run(device, EnterTown.Concat(new[] { "wait 35", "show /UIMessageBoxManager",
+				"send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_OK(Clone) OnClickOK", "wait 2", "show /AppLoading" }).ToArray());
+			Assert.Contains("The server goes down for maintenance in 20 seconds.", town);
+			Assert.Contains("The server is down for maintenance. The game will close.", town);
+			Assert.DoesNotContain("/AppLoading", town);
+		}
+		finally { server.Stop(); }
+	}
+
+	// A player the server flagged as a cheater is told so at login, and the box's OK opens the cheater page and quits.
+	[Fact]
+	public void AFlaggedCheaterGetsTheCheaterBoxWhichQuits()
+	{
+		GameServer.Settings s = NewServer();
+		string device = ExistingAccounts(s, 1, p => p.Attrs["cheat_flag"] = 1)[0];
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			string shown = BootTests.Run(device, "wait 15", "show /UIMessageBoxManager", "send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_OK(Clone) OnClickOK",
+				"wait 2", "show /AppLoading");
+			Assert.Contains("Unusual activity was found on your account.", shown);
+			Assert.Contains("/html/cheater/cheater_", shown);
+			Assert.DoesNotContain("/AppLoading", shown);
 		}
 		finally { server.Stop(); }
 	}

@@ -56,7 +56,7 @@ namespace GameServer
 
 		/// <summary>
 		/// The live-ops version, its modification of highest priority (mid), the CGS to use, and the maintenance state:
-		/// live/status.json may set "maintain_at" (UTC time, the countdown runs to it) and "closed_service".
+		/// live/status.json may set "maintain_at" (UTC time, the countdown runs to it; none once it has passed) and "closed_service".
 		/// </summary>
 		JsonObject CgsName(string cgsId)
 		{
@@ -70,7 +70,7 @@ namespace GameServer
 			string statusFile = Path.Combine(settings.ContentFolder, "ralnofen", "None", "live", "status.json");
 			JsonObject status = File.Exists(statusFile) ? (JsonObject)JsonNode.Parse(File.ReadAllText(statusFile)) : new JsonObject();
 			int remain = status["maintain_at"] == null ? -1
-				: Math.Max(0, (int)(DateTime.Parse((string)status["maintain_at"], CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal) - DateTime.UtcNow).TotalSeconds);
+				: Math.Max(-1, (int)(DateTime.Parse((string)status["maintain_at"], CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal) - DateTime.UtcNow).TotalSeconds);
 			return new JsonObject
 			{
 				["version"] = version, ["mid"] = mid, ["cgs_id"] = cgsId, ["remain_maintain_time"] = remain,
