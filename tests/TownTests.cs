@@ -72,7 +72,7 @@ public class TownTests
 	}
 
 	// An account whose warrior passed the village enters town: the nickname is asked once, today's bonus is claimed once,
-	// a world chat line comes back to the room, and the back key asks to quit.
+	// a world chat line comes back to the room, the back key asks to quit, and leaving schedules the idle reminder.
 	[Fact]
 	public void AnExistingAccountEntersTownClaimsTheDailyBonusOnceChatsAndIsAskedToQuit()
 	{
@@ -92,6 +92,7 @@ public class TownTests
 			Assert.Contains("_rewardLabel  UILabel=\"500 Gold\"", town);
 			Assert.Contains("Alice: hello town", town);
 			Assert.Contains("_MB_OKCANCEL(Clone)", town);
+			Assert.Contains("in 172800 s: Your hero is waiting for you.", town);
 
 			string again = BootTests.Run(device, Enter.Concat(new[] { "show " + Ui }).ToArray());
 			Assert.Contains(Ui + "UITownHome", again);
@@ -207,19 +208,22 @@ public class TownTests
 		finally { server.Stop(); }
 	}
 
-	// A player the server flagged as a cheater is told so at login, and the box's OK opens the cheater page and quits.
+	// A player the server flagged as a cheater, and one it blocked for hours, get their box at login; its OK quits.
 	[Fact]
-	public void AFlaggedCheaterGetsTheCheaterBoxWhichQuits()
+	public void ACheaterAndABlockedPlayerGetTheirBoxAtLoginWhichQuits()
 	{
 		GameServer.Settings s = NewServer();
-		string device = ExistingAccounts(s, 1, p => p.Attrs["cheat_flag"] = 1)[0];
+		int n = 0;
+		string[] devices = ExistingAccounts(s, 2, p => { if (n++ == 0) p.Attrs["cheat_flag"] = 1; else p.BlockedUntil = DateTime.UtcNow.AddHours(4.5); });
 		GameServer.Program server = new GameServer.Program(s);
 		try
 		{
-			string shown = BootTests.Run(device, "wait 15", "show /UIMessageBoxManager", "send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_OK(Clone) OnClickOK",
-				"wait 2", "show /AppLoading");
+			string[] login = { "wait 15", "show /UIMessageBoxManager", "send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_OK(Clone) OnClickOK",
+				"wait 2", "show /AppLoading" };
+			string shown = string.Join("\n", RunAll(new[] { login, login }, devices));
 			Assert.Contains("Unusual activity was found on your account.", shown);
 			Assert.Contains("/html/cheater/cheater_", shown);
+			Assert.Contains("Your account is blocked for 5.", shown);
 			Assert.DoesNotContain("/AppLoading", shown);
 		}
 		finally { server.Stop(); }
