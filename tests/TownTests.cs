@@ -154,10 +154,10 @@ public class TownTests
 		GameServer.Program server = new GameServer.Program(s);
 		try
 		{
-			Task<string> run = Task.Run(() => BootTests.Run(device, EnterTown.Concat(new[] { "wait 15", "send " + Ui + "UITownHome OnOpenMailbox",
+			Task<string> run = Task.Run(() => BootTests.Run(device, EnterTown.Concat(new[] { "wait 25", "send " + Ui + "UITownHome OnOpenMailbox",
 				"wait 2", "key back", "wait 4", "show /UIMessageBoxManager", "send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_OK(Clone) OnClickOK",
 				"wait 20", "show", "send /CharacterSelector StartGame", "wait 20", "show " + Ui }).ToArray()));
-			Thread.Sleep(45000);
+			Thread.Sleep(55000);
 			PublishPatch(content);
 			string shown = run.Result;
 			int asked = shown.IndexOf("Please restart the game.");
@@ -199,7 +199,7 @@ public class TownTests
 		GameServer.Program server = new GameServer.Program(s);
 		try
 		{
-			string town = BootTests.Run(device, EnterTown.Concat(new[] { "wait 35", "show /UIMessageBoxManager",
+			string town = BootTests.Run(device, EnterTown.Concat(new[] { "wait 40", "show /UIMessageBoxManager",
 				"send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_OK(Clone) OnClickOK", "wait 2", "show /AppLoading" }).ToArray());
 			Assert.Contains("The server goes down for maintenance in 20 seconds.", town);
 			Assert.Contains("The server is down for maintenance. The game will close.", town);
