@@ -47,6 +47,7 @@ public class UIManager : MonoBehaviour, IRestartable
         { "UITownChat", "UIChatHandler" },
         { "UIBundleDownload", "UIBundleDownloadHandler" },
         { "Daily Bonus", "UIDailyBonus" },
+        { "UIMonthCard", "UIMonthCard" },
         { "TownPlayer", "UITownPlayer" },
         { "First", "UIProfileHandler" },
         { "Nickname", "UIProfileHandler" },

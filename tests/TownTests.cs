@@ -9,6 +9,22 @@ using Xunit;
 public class TownTests
 {
 	const string Ui = "/GameLauncher/UIManager/Camera/";
+	internal static readonly string[] Enter = { "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 20" };
+
+	// The device's first start makes the account; its warrior is then stored as having passed the village.
+	internal static GameServer.Store ExistingAccount(GameServer.Settings s, string device)
+	{
+		GameServer.Program server = new GameServer.Program(s);
+		BootTests.Run(device, Enter.Take(3).Concat(new[] { "wait 3" }).ToArray());
+		server.Stop();
+		GameServer.Store store = GameServer.Store.Load(s.DataFolder);
+		GameServer.Player player = Assert.Single(store.Players);
+		JsonObject warrior = (JsonObject)JsonNode.Parse(player.Attrs["warrior_basic"].ToString());
+		warrior["_levelState"] = new JsonArray(new JsonArray("village", 2));
+		player.Attrs["warrior_basic"] = warrior.ToJsonString();
+		store.Save();
+		return store;
+	}
 
 	// An account whose warrior passed the village enters town: the nickname is asked once, today's bonus is claimed once,
 	// a world chat line comes back to the room, and the back key asks to quit.
@@ -20,22 +36,12 @@ public class TownTests
 		s.EdgePort += 9;
 		s.DataFolder = Path.Combine(Path.GetTempPath(), "town-server-" + Guid.NewGuid().ToString("N"));
 		string device = BootTests.NewDevice(s);
-		string[] enter = { "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 20" };
+		ExistingAccount(s, device);
 
 		GameServer.Program server = new GameServer.Program(s);
-		BootTests.Run(device, enter.Take(3).Concat(new[] { "wait 3" }).ToArray());
-		server.Stop();
-		GameServer.Store store = GameServer.Store.Load(s.DataFolder);
-		GameServer.Player player = Assert.Single(store.Players);
-		JsonObject warrior = (JsonObject)JsonNode.Parse(player.Attrs["warrior_basic"].ToString());
-		warrior["_levelState"] = new JsonArray(new JsonArray("village", 2));
-		player.Attrs["warrior_basic"] = warrior.ToJsonString();
-		store.Save();
-
-		server = new GameServer.Program(s);
 		try
 		{
-			string town = BootTests.Run(device, enter.Concat(new[]
+			string town = BootTests.Run(device, Enter.Concat(new[]
 			{
 				"type " + Ui + "UIProfileHandler/_nicknameInput Alice", "send " + Ui + "UIProfileHandler OnClickOK", "wait 3",
 				"show " + Ui + "UIDailyBonus", "send " + Ui + "UIDailyBonus OnClaimButtonClick", "wait 3",
@@ -47,7 +53,7 @@ public class TownTests
 			Assert.Contains("Alice: hello town", town);
 			Assert.Contains("_MB_OKCANCEL(Clone)", town);
 
-			string again = BootTests.Run(device, enter.Concat(new[] { "show " + Ui }).ToArray());
+			string again = BootTests.Run(device, Enter.Concat(new[] { "show " + Ui }).ToArray());
 			Assert.Contains(Ui + "UITownHome", again);
 			Assert.DoesNotContain(Ui + "UIDailyBonus/", again);
 		}

@@ -13,11 +13,13 @@ namespace UnityEngine
 	// - each serialized field (public or [SerializeField], not static, readonly or [NonSerialized]) left null gets:
 	//   - string: "", array: empty array (of a ScriptableObject type T with assets/T.json: that one asset), List<T>: empty list, a [Serializable] class of the game: a new instance (filled the same way);
 	//   - a Component type: a child GameObject named after the field, holding a component of that type (Transform: the child's own);
-	//   - GameObject: a child GameObject named after the field, inactive, marked as a placeholder (instantiating it gives an
-	//     active clone, as a prefab's root is active); each empty entry of a GameObject array sized in code gets one (field name + index);
+	//   - GameObject: a child GameObject named after the field, active as a screen's child widget is in its prefab, marked as a
+	//     placeholder (instantiating it gives an active clone); each empty entry of a GameObject array sized in code gets one, inactive (field name + index);
 	//   - a ScriptableObject type T: assets/T.json read into a T when the file is there (one instance per type), else an empty T;
 	// - GetComponent<T>/GetComponentInChildren<T> on a placeholder (or a clone of one) that lacks T adds T.
 	// - a Component type that keeps a static instance of itself (a singleton) gets the live one when the scene has it;
+	// - NGUI's interaction scripts and tweens ([AddComponentMenu] under "NGUI/Interaction/" or "NGUI/Tween/") get no engine-object
+	//   placeholders: each falls back itself where a reference is unset (its own object, its own sprite, or none);
 	// - other engine objects (materials, textures, clips ...) stay null. A type already being filled higher up is not filled
 	//   again (no loops); placeholders go at most 4 levels deep and 400 objects per added component.
 	internal static class Placeholders
@@ -95,7 +97,7 @@ namespace UnityEngine
 			try
 			{
 				FillPlain(c, 0);
-				if (s_Filling.Count > 4) return;
+				if (s_Filling.Count > 4 || IsNguiInteraction(c.GetType())) return;
 				foreach (FieldInfo f in SerializedFields(c.GetType()))
 				{
 					Type ft = f.FieldType;
@@ -106,9 +108,7 @@ namespace UnityEngine
 					if (!typeof(Object).IsAssignableFrom(ft) || !ReferenceEquals(f.GetValue(c), null) || s_Budget <= 0) continue;
 					if (ft == typeof(GameObject))
 					{
-						GameObject go = NewChild(c, f.Name);
-						go.m_ActiveSelf = false;
-						f.SetValue(c, go);
+						f.SetValue(c, NewChild(c, f.Name));
 					}
 					else if (ft == typeof(Transform))
 						f.SetValue(c, NewChild(c, f.Name).transform);
@@ -125,6 +125,13 @@ namespace UnityEngine
 				}
 			}
 			finally { s_Filling.RemoveAt(s_Filling.Count - 1); }
+		}
+
+		static bool IsNguiInteraction(Type type)
+		{
+			foreach (AddComponentMenu m in type.GetCustomAttributes(typeof(AddComponentMenu), true))
+				if (m.m_Menu != null && (m.m_Menu.StartsWith("NGUI/Interaction/") || m.m_Menu.StartsWith("NGUI/Tween/"))) return true;
+			return false;
 		}
 
 		static bool IsSingleton(Type type)

@@ -2,6 +2,7 @@
 using UnityEngine;
 
 /// <summary>Tints the target's widget: hover colour while over, pressed colour while pressed.</summary>
+[AddComponentMenu("NGUI/Interaction/Button Color")]
 public class UIButtonColor : MonoBehaviour
 {
 	public GameObject tweenTarget;
@@ -71,6 +72,7 @@ public class UIButtonColor : MonoBehaviour
 }
 
 /// <summary>Scales the target up while hovered or pressed.</summary>
+[AddComponentMenu("NGUI/Interaction/Button Scale")]
 public class UIButtonScale : MonoBehaviour
 {
 	public Transform tweenTarget;
@@ -109,6 +111,7 @@ public class UIButtonScale : MonoBehaviour
 /// On its trigger, calls functionName on the target (its own object when none is set) with this
 /// object as the argument.
 /// </summary>
+[AddComponentMenu("NGUI/Interaction/Button Message")]
 public class UIButtonMessage : MonoBehaviour
 {
 	public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, OnDoubleClick }
@@ -168,6 +171,7 @@ public class UIButtonMessage : MonoBehaviour
 /// Swaps the target sprite between the normal, hover, pressed and disabled images. Enabled is its
 /// collider's flag, so a disabled button takes no touches.
 /// </summary>
+[AddComponentMenu("NGUI/Interaction/Image Button")]
 public class UIImageButton : MonoBehaviour
 {
 	public UISprite target;
@@ -227,6 +231,7 @@ public class UIImageButton : MonoBehaviour
 /// A check box, or a radio button when radioButtonRoot is set (checking one unchecks the others
 /// under that root). Each change calls functionName on eventReceiver with the new state.
 /// </summary>
+[AddComponentMenu("NGUI/Interaction/Checkbox")]
 public class UICheckbox : MonoBehaviour
 {
 	public static UICheckbox current;

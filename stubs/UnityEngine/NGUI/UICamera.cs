@@ -158,6 +158,7 @@ public class UIInput : MonoBehaviour
 }
 
 /// <summary>A choice among items; choosing one calls functionName on eventReceiver with it.</summary>
+[AddComponentMenu("NGUI/Interaction/Popup List")]
 public class UIPopupList : MonoBehaviour
 {
 	public List<string> items = new List<string>();

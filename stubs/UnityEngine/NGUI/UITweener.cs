@@ -40,6 +40,7 @@ public class IgnoreTimeScale : MonoBehaviour
 /// Runs its factor from 0 to 1 (or back) over duration; at the end it samples the end value, tells
 /// eventReceiver (callWhenFinished, with itself) and disables itself.
 /// </summary>
+[AddComponentMenu("NGUI/Tween/Tweener")]
 public abstract class UITweener : IgnoreTimeScale
 {
 	public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
