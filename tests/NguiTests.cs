@@ -10,14 +10,20 @@ public class NguiTests
 {
 	const string Ui = "/GameLauncher/UIManager/Camera/";
 
-	// A player holding a month card bought yesterday finds its button in town (wired by UITownHome itself); a click opens the card.
-	[Fact]
-	public void TownMonthCardButtonOpensTheMonthCard()
+	internal static GameServer.Settings NewServer()
 	{
 		GameServer.Settings s = GameServer.Settings.Load();
 		s.HttpPort += 11;
 		s.EdgePort += 11;
 		s.DataFolder = Path.Combine(Path.GetTempPath(), "ngui-server-" + Guid.NewGuid().ToString("N"));
+		return s;
+	}
+
+	// A player holding a month card bought yesterday finds its button in town (wired by UITownHome itself); a click opens the card.
+	[Fact]
+	public void TownMonthCardButtonOpensTheMonthCard()
+	{
+		GameServer.Settings s = NewServer();
 		string device = BootTests.NewDevice(s);
 		GameServer.Store store = TownTests.ExistingAccount(s, device);
 		GameServer.Player player = store.Players[0];

@@ -1,0 +1,37 @@
+using Xunit;
+
+// The device plug-ins as the game reaches them from the start (the host program, real time), against a server stand-in of its own.
+[Collection("ngui")]
+public class PluginTests
+{
+	// The server post turns analytics on; choosing a hero is reported through the stats plug-in.
+	[Fact]
+	public void ChoosingAHeroPrintsAnAnalyticsEvent()
+	{
+		GameServer.Settings s = NguiTests.NewServer();
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			string shown = BootTests.Run(BootTests.NewDevice(s), "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 3");
+			Assert.Contains("[Kontagent] evt n=Warrior st1=PROG st2=CHARACTER_CHOSEN", shown);
+		}
+		finally { server.Stop(); }
+	}
+
+	// A store purchase goes to billing, which answers unpaid: the game says so, reports the failure, and the gold stays.
+	[Fact]
+	public void UnpaidStorePurchaseFailsAndTheGoldStays()
+	{
+		GameServer.Settings s = NguiTests.NewServer();
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			string shown = BootTests.Run(BootTests.NewDevice(s), "wait 15", "send /GameLauncher/IAPManager BuyProduct com.zenmetor.ralnofen.pack_01", "wait 8", "show /UIMessageBoxManager");
+			Assert.Contains("[billing] com.zenmetor.ralnofen.pack_01: not paid", shown);
+			Assert.Contains("st2=IAP_FAIL", shown);
+			Assert.Contains("_text  UILabel=\"Purchase failed.\"", shown);
+		}
+		finally { server.Stop(); }
+		Assert.Equal("100", GameServer.Store.Load(s.DataFolder).Players[0].Attrs["hc_current"].ToString());
+	}
+}
