@@ -34,4 +34,24 @@ public class PluginTests
 		finally { server.Stop(); }
 		Assert.Equal("100", GameServer.Store.Load(s.DataFolder).Players[0].Attrs["hc_current"].ToString());
 	}
+
+	// The gold and coins the server keeps for the account come back into the game's masked values on the next start.
+	[Fact]
+	public void SavedGoldAndCoinsComeBackOnTheNextStart()
+	{
+		GameServer.Settings s = NguiTests.NewServer();
+		string device = BootTests.NewDevice(s);
+		string[] choose = { "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 3" };
+		GameServer.Program server = new GameServer.Program(s);
+		BootTests.Run(device, choose);
+		server.Stop();
+		GameServer.Store store = GameServer.Store.Load(s.DataFolder);
+		store.Players[0].Attrs["hc_current"] = 1234;
+		store.Players[0].Attrs["warrior_sc_current"] = 567;
+		store.Save();
+
+		server = new GameServer.Program(s);
+		try { Assert.Contains(" hc=1234 sc=567 ", BootTests.Run(device, choose)); }
+		finally { server.Stop(); }
+	}
 }
