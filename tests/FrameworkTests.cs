@@ -1,7 +1,10 @@
+using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using UnityEngine;
 using Zenmetor.AssetBundles.Internal;
 using Xunit;
 
@@ -31,5 +34,14 @@ public class FrameworkTests
         Assert.True(file.Persist());
         Assert.Equal(bundle, System.IO.File.ReadAllBytes(file.localPersistedFilename));
         file.Dismiss(true);
+    }
+
+    // LevelManager reads each difficulty's level list from its asset path through AssetBundles.
+    [Fact]
+    public void LevelManagerReadsItsLevelsThroughAssetBundles()
+    {
+        EngineSettings.AssetsFolder = Path.GetFullPath(Path.Combine(System.AppContext.BaseDirectory, "../../../../assets"));
+        LevelManager levels = LevelManager.Singleton ?? new GameObject("LevelManager").AddComponent<LevelManager>();
+        Assert.Equal(new[] { "town", "village" }, levels.GetLevelConfigs(0)._levels.Select(l => l._level).Take(2));
     }
 }
