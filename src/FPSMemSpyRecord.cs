@@ -1,0 +1,7 @@
+/*
+ * A spy record: key-value pairs filled by the FPSMemSpyData sources, stored by the FPSMemStore
+ * sinks like any record.
+ */
+public class FPSMemSpyRecord : FPSMemRecord
+{
+}
