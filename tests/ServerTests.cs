@@ -6,7 +6,7 @@ using Xunit;
 using zenmetor.Telbeto;
 
 // The client's own GluonImpl against the server stand-in on loopback (the game.settings address), one service per test.
-[Collection("server")]
+[Collection("backend")]
 public class ServerTests
 {
 	static readonly GameServer.Settings settings = GameServer.Settings.Load();
@@ -14,9 +14,22 @@ public class ServerTests
 
 	static ServerTests()
 	{
+		settings.HttpPort += 13;
+		settings.EdgePort += 13;
 		settings.DataFolder = Path.Combine(Path.GetTempPath(), "server-" + Guid.NewGuid().ToString("N"));
+		// The catalog and the calendar are the maker's configuration: stored before the server starts.
+		var store = GameServer.Store.Load(settings.DataFolder);
+		store.Catalog["shop"] = new List<CatalogProduct> { new CatalogProduct("gems", 10, "hc", 9, "hc", null, 2), new CatalogProduct("sword", 5, "sc", 5, "sc", null, 1) };
+		store.Catalog["sale"] = new List<CatalogProduct> { new CatalogProduct("axe", 3, "sc", 1, "sc", null, 3) };
+		long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+		store.Calendar.Add(new CalendarEventSummary { calendarName = "events", eventName = "tower", startTime = now - 1000, endTime = now + 3600000, data = new byte[] { 7 } });
+		store.Calendar.Add(new CalendarEventSummary { calendarName = "events", eventName = "old", startTime = now - 7200000, endTime = now - 3600000 });
+		store.Save();
 		UnityEngine.EngineSettings.ServerAddress = settings.Host;
 		UnityEngine.EngineSettings.HttpPort = settings.HttpPort;
+		// A new server knows no earlier run's session or email sign-in: the client starts as a device again.
+		UnityEngine.PlayerPrefs.DeleteKey("LastLoginType");
+		UnityEngine.PlayerPrefs.DeleteKey("Session");
 	}
 
 	static void Pump(Func<bool> until)
@@ -153,5 +166,91 @@ public class ServerTests
 		Assert.True(ok);
 		Assert.Equal(me, Gluon.Instance.playerInfo.playerId);
 		Assert.Equal(LoginType.EMAIL, Gluon.Instance.loginType);
+	}
+
+	[Fact]
+	public void MatchesAreOtherPlayersWithinTheScoreRange()
+	{
+		string me = Login();
+		string mm = "arena" + Guid.NewGuid().ToString("N");
+		var scores = new List<MatchmakingScore> { new MatchmakingScore(mm, me, 100), new MatchmakingScore(mm, "near", 110), new MatchmakingScore(mm, "far", 500) };
+		Call<SetMatchmakingScoresMessage>(done => Gluon.Instance.SetMatchmakingScores(scores, m => done(m), 5f));
+		var got = Call<GetMatchesByScoreRangeMessage>(done => Gluon.Instance.GetMatchesByScoreRange(mm, PresenceType.EITHER, me, 50, 150, 5, m => done(m), 5f));
+		Assert.Equal("near", Assert.Single(got.response.entries).playerId);
+	}
+
+	[Fact]
+	public void DocumentSetByIdIsReadBackUntilDeleted()
+	{
+		Login();
+		string id = Guid.NewGuid().ToString("N");
+		Call<SetDocumentByIdMessage>(done => Gluon.Instance.SetDocumentById(new byte[] { 1, 2, 3 }, new List<string> { "save" }, id, m => done(m), 5f));
+		var got = Call<GetDocumentByIdMessage>(done => Gluon.Instance.GetDocumentById(id, m => done(m), 5f));
+		Assert.Equal(new byte[] { 1, 2, 3 }, got.response.document.data);
+		Call<DeleteDocumentByIdMessage>(done => Gluon.Instance.DeleteDocumentById(id, m => done(m), 5f));
+		Assert.True(Call<GetDocumentByIdMessage>(done => Gluon.Instance.GetDocumentById(id, m => done(m), 5f)).failed);
+	}
+
+	[Fact]
+	public void QueuedItemsAreClaimedOnce()
+	{
+		var me = new EscrowAccount(EscrowAccount.EscrowOwnerType.PLAYER, Login());
+		string queue = "gift" + Guid.NewGuid().ToString("N");
+		var items = new List<EscrowItem> { new EscrowItem(null, 1, "gift", 10, DateTime.UtcNow.AddDays(1), new List<EscrowAttribute> { new EscrowAttribute("name", "gold") }) };
+		Call<AddQueuedItemsMessage>(done => Gluon.Instance.AddQueuedItems(me, me, items, queue, 100, m => done(m), 5f));
+		EscrowItem item = Assert.Single(Call<GetQueuedItemsMessage>(done => Gluon.Instance.GetQueuedItems(me, GetQueuedItemsRequest.Filter.ALL, queue, m => done(m), 5f)).response.items);
+		Assert.Equal("gold", item.attributes[0].value);
+		var ids = new List<string> { item.itemId };
+		Assert.True(Call<ClaimQueuedItemsBeginMessage>(done => Gluon.Instance.ClaimQueuedItemsBegin(me, ids, m => done(m), 5f)).succeeded);
+		Assert.True(Call<ClaimQueuedItemsBeginMessage>(done => Gluon.Instance.ClaimQueuedItemsBegin(me, ids, m => done(m), 5f)).failed);
+		Call<ClaimQueuedItemsCommitMessage>(done => Gluon.Instance.ClaimQueuedItemsCommit(me, ids, m => done(m), 5f));
+		Assert.Empty(Call<GetQueuedItemsMessage>(done => Gluon.Instance.GetQueuedItems(me, GetQueuedItemsRequest.Filter.ALL, queue, m => done(m), 5f)).response.items);
+	}
+
+	[Fact]
+	public void CurrencyDeltaAddsToTheSetValue()
+	{
+		Login();
+		Call<SetCurrenciesMessage>(done => Gluon.Instance.SetCurrencies(new List<Currency> { new Currency(3, 40) }, m => done(m), 5f));
+		Assert.Equal(35, Call<ApplyCurrencyDeltaMessage>(done => Gluon.Instance.ApplyCurrencyDelta(3, -5, m => done(m), 5f)).response.currency.value);
+		Assert.Contains(Call<GetCurrenciesMessage>(done => Gluon.Instance.GetCurrencies(m => done(m), 5f)).response.currencies, c => c.type == 3 && c.value == 35);
+	}
+
+	[Fact]
+	public void PushTokenRegisteredIsKeptForThePlayer()
+	{
+		string me = Login();
+		Call<RegisterPushNotificationTokenMessage>(done => Gluon.Instance.RegisterPushNotification("token-" + me, null, m => done(m), 10));
+		Assert.Equal("token-" + me, GameServer.Store.Load(settings.DataFolder).ById(me).PushToken);
+	}
+
+	[Fact]
+	public void CalendarGivesTheEventsRunningInTheTimeRange()
+	{
+		Login();
+		long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+		var got = Call<GetCalendarEventsMessage>(done => Gluon.Instance.GetCalendarEvents(new List<string> { "events" }, now, now + 1000, 0, null, new List<CalendarEventState>(), m => done(m), 5f));
+		Assert.Equal("tower", Assert.Single(got.response.events).eventName);
+		Assert.Equal(new byte[] { 7 }, Call<GetCalendarEventMessage>(done => Gluon.Instance.GetCalendarEvent("events", "tower", 0, m => done(m), 5f)).response.calendarEvent.data);
+	}
+
+	[Fact]
+	public void CatalogPagesTheBaseAndVariantProductsInTheSortAsked()
+	{
+		Login();
+		var got = Call<GetCatalogMessage>(done => Gluon.Instance.GetCatalog("shop", new List<string> { "sale" }, new List<CatalogSort> { CatalogSort.PRICE_ASC }, 0, 2, m => done(m), 5f));
+		Assert.Equal(new[] { "axe", "sword" }, got.response.products.ConvertAll(p => p.name));
+		Assert.Equal(2, got.response.totalNumberOfPages);
+	}
+
+	[Fact]
+	public void GameCgsMessagesReadTheirReplyOrFailWithoutAnErrorCode()
+	{
+		Login();
+		var version = Call<CustomGameServerMessageMessage>(done => Utils.CustomGameServerMessage("{\"messageType\":\"check_version\"}", "cgs-7", m => done(m)));
+		Assert.Equal("cgs-7", ((System.Collections.Hashtable)Zenmetor.Utils.EW3Json.jsonDecode(version.response.payload.ToString()))["cgsVersion"]);
+		var unknown = Call<CustomGameServerMessageMessage>(done => Utils.CustomGameServerMessage("{\"messageType\":\"nothing\"}", "cgs-7", m => done(m)));
+		Assert.True(unknown.failed);
+		Assert.Equal("", Utils.GetCGSErrorCode(unknown.response.payload));
 	}
 }

@@ -99,6 +99,13 @@ namespace GameServer
 			{
 				var all = new[] { a.baseCatalogName }.Concat(a.variantCatalogNames ?? new List<string>())
 					.Where(n => n != null && store.Catalog.ContainsKey(n)).SelectMany(n => store.Catalog[n]).ToList();
+				// The first sort asked is the main key: sorted last, each sort keeps the order of the ones before it.
+				foreach (CatalogSort s in Enumerable.Reverse(a.sorting ?? new List<CatalogSort>()))
+				{
+					Func<CatalogProduct, object> key = s <= CatalogSort.NAME_DESC ? p => p.name : s <= CatalogSort.PRICE_DESC ? p => p.currentPrice
+						: s <= CatalogSort.CURRENCY_DESC ? p => p.currentPriceCurrency : p => p.customOrder;
+					all = (s.ToString().EndsWith("DESC") ? all.OrderByDescending(key) : all.OrderBy(key)).ToList();
+				}
 				var g = (GetCatalogResponse)r;
 				g.totalNumberOfProducts = all.Count;
 				g.totalNumberOfPages = Pages(all.Count, a.productsPerPage);
