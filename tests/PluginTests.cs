@@ -1,3 +1,4 @@
+using System.Reflection;
 using Xunit;
 
 // The device plug-ins as the game reaches them from the start (the host program, real time), against a server stand-in of its own.
@@ -35,10 +36,15 @@ public class PluginTests
 		Assert.Equal("100", GameServer.Store.Load(s.DataFolder).Players[0].Attrs["hc_current"].ToString());
 	}
 
-	// The gold and coins the server keeps for the account come back into the game's masked values on the next start.
+	// The gold and coins the server keeps for the account come back into the game's masked values on the next start;
+	// in memory the gold's fields never hold the number itself.
 	[Fact]
 	public void SavedGoldAndCoinsComeBackOnTheNextStart()
 	{
+		var account = new AccountProfile { HardCurrency = 1234 };
+		object gold = account._currentHardCurrency;
+		Assert.DoesNotContain(gold.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic), f => f.GetValue(gold).Equals(1234L));
+
 		GameServer.Settings s = NguiTests.NewServer();
 		string device = BootTests.NewDevice(s);
 		string[] choose = { "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 3" };
