@@ -20,7 +20,7 @@ namespace Host
 			"PreBoot: PreBoot",
 			"Boot: GameLauncher, EW3DownloadManager, UIMessageBoxManager, AppLoading, Localization",
 			"enterPointScene: CharacterSelector(defaultRoleLabels=mage0|warrior0|monk0; dummies=3; rayDummies=3; uiDummies=3; relativeCameraPositions=3; relativecameraRotations=3)",
-			"town: TownPlayerManager, WorldMapController",
+			"town: TownPlayerManager, WorldMapController, InputManager",
 			"village: TriggerManager, CameraController, InputManager",
 			"forest_1: TriggerManager, CameraController, InputManager",
 			"tower_1: TriggerManager, CameraController, InputManager",

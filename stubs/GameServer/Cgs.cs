@@ -17,6 +17,10 @@ namespace GameServer
 		readonly Battle battle;
 		readonly Economy economy;
 		readonly Town town;
+		readonly Friends friends;
+		readonly Guilds guilds;
+		/// <summary>Tells a mail's receiver of it (set by the edge server's services).</summary>
+		public Action<Mail> Post = m => { };
 
 		public Cgs(Store store, Settings settings)
 		{
@@ -25,6 +29,8 @@ namespace GameServer
 			battle = new Battle(settings);
 			economy = new Economy(settings);
 			town = new Town(settings);
+			friends = new Friends(store, economy, m => Post(m));
+			guilds = new Guilds(store, settings, economy, friends);
 		}
 
 		/// <summary>The reply payload (JSON text) to a message, by its messageType and op_type.</summary>
@@ -43,6 +49,8 @@ namespace GameServer
 			if (reply != null) return reply.ToJsonString();
 			JsonNode townReply = town.Handle(me, request, type, op, cgsId);
 			if (townReply != null) return townReply.ToJsonString();
+			JsonNode socialReply = friends.Handle(me, request, type, op) ?? guilds.Handle(me, request, type, op);
+			if (socialReply != null) return socialReply.ToJsonString();
 			throw new Fail(ErrorType.CGS_ERROR, "Unknown message " + type + "/" + op);
 		}
 

@@ -70,7 +70,7 @@ namespace GameServer
 		}
 
 		// Takes the price, or refuses when the player is short of either currency.
-		static void Pay(Player me, int sc, int hc)
+		internal static void Pay(Player me, int sc, int hc)
 		{
 			if (sc > Int(me, ScKey(me)) || hc > Int(me, "hc_current"))
 				throw new Fail(ErrorType.CGS_ERROR, "Not enough currency");
@@ -120,6 +120,29 @@ namespace GameServer
 			{
 				Take(Items.OfType<JsonObject>().FirstOrDefault(i => (string)i["_itemDataId"] == itemId) ?? throw new Fail(ErrorType.CGS_ERROR, "No " + itemId), count);
 			}
+		}
+
+		/// <summary>Gives the player each (item, count) of a list, as a reward reply (mail attachments, offers).</summary>
+		public JsonObject Grant(Player me, IEnumerable<(string Id, int Count)> rewards)
+		{
+			var bag = new Bag { Inventory = Inventory(me) };
+			foreach (var r in rewards) Give(me, bag, r.Id, r.Count);
+			return Reply(me, bag);
+		}
+
+		/// <summary>Takes a guild donation: the gold, and one of each relic at the positions; xp is the relics' fusion worth.</summary>
+		public JsonObject Donate(Player me, int gold, List<int> positions, out int xp)
+		{
+			Pay(me, gold, 0);
+			var bag = new Bag { Inventory = Inventory(me) };
+			xp = 0;
+			foreach (int position in positions)
+			{
+				JsonObject item = bag.At(position);
+				xp += Num(FusionRow(ItemData((string)item["_itemDataId"]), item, (int)item["_fusionLevel"])?["_outputXp"]);
+				bag.Take(item, 1);
+			}
+			return Reply(me, bag);
 		}
 
 		// ---------- the client's tables ----------

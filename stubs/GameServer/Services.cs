@@ -25,6 +25,7 @@ namespace GameServer
 		{
 			this.store = store;
 			cgs = new Cgs(store, settings);
+			cgs.Post = m => Push(m.To, new MailMessageNotification { message = Message(m) });
 		}
 
 		/// <summary>

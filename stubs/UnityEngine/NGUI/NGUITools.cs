@@ -6,17 +6,20 @@ public static class NGUITools
 	/// <summary>Instantiates the prefab under the parent, on the parent's layer, its local transform reset.</summary>
 	public static GameObject AddChild (GameObject parent, GameObject prefab)
 	{
-		return AddChild(parent, prefab, false);
+		return Place(parent, Object.Instantiate(prefab) as GameObject, false);
 	}
 
 	/// <summary>
-	/// The maker's form: keepTransform keeps the prefab's own local position, rotation and scale
-	/// under the new parent instead of resetting them.
+	/// The maker's form: true instantiates the prefab, keeping its own local position, rotation and scale
+	/// under the parent; false adds the object itself (a copy the caller made and filled) under the parent.
 	/// </summary>
-	public static GameObject AddChild (GameObject parent, GameObject prefab, bool keepTransform)
+	public static GameObject AddChild (GameObject parent, GameObject prefab, bool instantiate)
 	{
-		GameObject go = Object.Instantiate(prefab) as GameObject;
+		return Place(parent, instantiate ? Object.Instantiate(prefab) as GameObject : prefab, instantiate);
+	}
 
+	static GameObject Place (GameObject parent, GameObject go, bool keepTransform)
+	{
 		if (go != null && parent != null)
 		{
 			Transform t = go.transform;

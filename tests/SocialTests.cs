@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using Xunit;
+
+// Mail, friends, guild, leaderboard, tournaments and offers through the start command, players sharing one server stand-in.
+[Collection("social")]
+public class SocialTests
+{
+	const string Ui = "/GameLauncher/UIManager/Camera/", Box = "/UIMessageBoxManager/MessageBoxCamera/_uiCamera/";
+	static readonly string[] Enter = { "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 20" };
+
+	// Players whose warrior passed the village, named in town; edit may change the store before they enter. Returns their devices.
+	static string[] Players(GameServer.Settings s, Action<GameServer.Store> edit, params string[] names)
+	{
+		s.HttpPort += 21;
+		s.EdgePort += 21;
+		s.DataFolder = Path.Combine(Path.GetTempPath(), "social-server-" + Guid.NewGuid().ToString("N"));
+		string[] devices = names.Select(n => BootTests.NewDevice(s)).ToArray();
+		GameServer.Program server = new GameServer.Program(s);
+		foreach (string device in devices)
+			BootTests.Run(device, Enter.Take(3).Concat(new[] { "wait 3" }).ToArray());
+		server.Stop();
+		GameServer.Store store = GameServer.Store.Load(s.DataFolder);
+		foreach (GameServer.Player player in store.Players)
+		{
+			JsonObject warrior = (JsonObject)JsonNode.Parse(player.Attrs["warrior_basic"].ToString());
+			warrior["_levelState"] = new JsonArray(new JsonArray("village", 2));
+			player.Attrs["warrior_basic"] = warrior.ToJsonString();
+		}
+		edit?.Invoke(store);
+		store.Save();
+		server = new GameServer.Program(s);
+		try
+		{
+			Parallel.For(0, names.Length, i => BootTests.Run(devices[i], Enter.Concat(new[]
+				{ "type " + Ui + "UIProfileHandler/_nicknameInput " + names[i], "send " + Ui + "UIProfileHandler OnClickOK", "wait 3" }).ToArray()));
+		}
+		finally { server.Stop(); }
+		return devices;
+	}
+
+	static string Play(string device, params string[] commands) { return BootTests.Run(device, Enter.Concat(commands).ToArray()); }
+
+	// A gift mail's attachment is claimed (the gold arrives, the mail is gone), a read mail is deleted.
+	[Fact]
+	public void MailGiftIsClaimedAndReadMailDeleted()
+	{
+		GameServer.Settings s = GameServer.Settings.Load();
+		string device = Players(s, store =>
+		{
+			string me = store.Players[0].Id;
+			store.Players[0].Attrs["warrior_sc_current"] = 100;
+			store.Mails.Add(new GameServer.Mail { Id = "gift", To = me, Created = DateTime.UtcNow, Tags = { "SystemGift" },
+				Body = "{\"subject\":\"Gift\",\"from\":\"Team\",\"content\":\"For you\",\"attachments\":[{\"prop_id\":\"money\",\"count\":250}]}" });
+			store.Mails.Add(new GameServer.Mail { Id = "note", From = me, To = me, Created = DateTime.UtcNow.AddDays(-1), Subject = "Note", Body = "{}" });
+		}, "Alice")[0];
+		string row = Ui + "UIMailboxHandler/_mailsGrid/_mailItemPrefab(Clone)";
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			string shown = Play(device, "send " + Ui + "UITownHome OnOpenMailbox", "wait 2", "show " + Ui + "UIMailboxHandler",
+				"click " + row, "wait 1", "show " + Ui + "UIMailReadHandler", "send " + Ui + "UIMailReadHandler OnClickDeleteGiftMail", "wait 2",
+				"click " + row, "wait 1", "send " + Ui + "UIMailReadHandler OnClickBackToMailbox", "send " + row + " OnClickDeleteMail", "wait 1",
+				"send " + Ui + "UIMailDeleteHandler OnClickOK", "wait 2", "show " + Ui + "UIMailboxHandler");
+			Assert.Contains("_author  UILabel=\"Team\"", shown);
+			Assert.Contains("_content  UILabel=\"For you\"", shown);
+			Assert.Contains(Ui + "UIMailboxHandler/_noneMailInFilter", shown);
+		}
+		finally { server.Stop(); }
+		GameServer.Store after = GameServer.Store.Load(s.DataFolder);
+		Assert.Empty(after.Mails);
+		Assert.Equal(350, Convert.ToInt32(after.Players[0].Attrs["warrior_sc_current"]));
+	}
+}
