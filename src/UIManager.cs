@@ -52,6 +52,13 @@ public class UIManager : MonoBehaviour, IRestartable
         { "Nickname", "UIProfileHandler" },
     };
 
+    // What a screen's prefab holds besides its handler: pages in an array field of the handler, one child each, holding
+    // the page's class ("field=Class|Class..."; a page's field of the screen's class points back at the screen).
+    static readonly Dictionary<string, string> k_screenPages = new Dictionary<string, string>()
+    {
+        { "Guild", "_handlers=UIGuildTotalPanel|UIGuildMemberPanel|UIGuildTotalPanel|UIGuildDonatePanel|UIGuildTributePanel; _tabs=UICheckbox|UICheckbox|UICheckbox|UICheckbox|UICheckbox" },
+    };
+
     public GameObject _entryUI;
     public UIIndicatorManager _indicatorManager;
 
@@ -126,10 +133,44 @@ public class UIManager : MonoBehaviour, IRestartable
         screen.SetActive(false);
         if (handlerType != null)
         {
-            screen.AddComponent(handlerType);
+            Component main = screen.AddComponent(handlerType);
+            string pages;
+            if (k_screenPages.TryGetValue(name, out pages))
+            {
+                AddPages(main, pages);
+            }
         }
         _screens[name] = screen;
         return screen;
+    }
+
+    void AddPages(Component main, string pages)
+    {
+        const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+        foreach (string part in pages.Split(';'))
+        {
+            string[] pair = part.Split('=');
+            System.Reflection.FieldInfo field = main.GetType().GetField(pair[0].Trim(), all);
+            string[] classes = pair[1].Split('|');
+            System.Array array = System.Array.CreateInstance(field.FieldType.GetElementType(), classes.Length);
+            for (int i = 0; i < classes.Length; i++)
+            {
+                GameObject child = new GameObject(pair[0].Trim() + i);
+                child.transform.parent = main.transform;
+                Component page = child.AddComponent(System.Type.GetType(classes[i]));
+                foreach (System.Reflection.FieldInfo back in page.GetType().GetFields(all))
+                {
+                    if (back.FieldType == main.GetType())
+                    {
+                        Component blank = back.GetValue(page) as Component;
+                        if (blank != null) Destroy(blank.gameObject);
+                        back.SetValue(page, main);
+                    }
+                }
+                array.SetValue(page, i);
+            }
+            field.SetValue(main, array);
+        }
     }
 
     public bool IsUIOpened(string name)

@@ -10,6 +10,7 @@ using Xunit;
 public class SocialTests
 {
 	const string Ui = "/GameLauncher/UIManager/Camera/", Box = "/UIMessageBoxManager/MessageBoxCamera/_uiCamera/";
+	static readonly string Erase = new string('\b', 20);
 	static readonly string[] Enter = { "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 20" };
 
 	// Players whose warrior passed the village, named in town; edit may change the store before they enter. Returns their devices.
@@ -36,7 +37,7 @@ public class SocialTests
 		try
 		{
 			Parallel.For(0, names.Length, i => BootTests.Run(devices[i], Enter.Concat(new[]
-				{ "type " + Ui + "UIProfileHandler/_nicknameInput " + names[i], "send " + Ui + "UIProfileHandler OnClickOK", "wait 3" }).ToArray()));
+				{ "type " + Ui + "UIProfileHandler/_nicknameInput " + Erase + names[i], "send " + Ui + "UIProfileHandler OnClickOK", "wait 3" }).ToArray()));
 		}
 		finally { server.Stop(); }
 		return devices;
@@ -73,5 +74,31 @@ public class SocialTests
 		GameServer.Store after = GameServer.Store.Load(s.DataFolder);
 		Assert.Empty(after.Mails);
 		Assert.Equal(350, Convert.ToInt32(after.Players[0].Attrs["warrior_sc_current"]));
+	
+	}
+
+	// Alice invites Bobby by nickname, Bobby accepts from the mail; each lists the other; Alice deletes him.
+	[Fact]
+	public void FriendsInviteByMailAcceptListAndDelete()
+	{
+		GameServer.Settings s = GameServer.Settings.Load();
+		string[] d = Players(s, null, "Alice", "Bobby");
+		string friends = Ui + "UIFriendsHandler", cell = friends + "/_friendsGrid/_friendPrefab(Clone)";
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			Play(d[0], "send " + Ui + "UITownHome OnClickOpenSocial", "wait 2", "send " + friends + " OnClickAddFriend", "wait 1",
+				"type " + Box + "_MB_INPUT(Clone)/_input " + Erase + "Bobby", "send " + Box + "_MB_INPUT(Clone) OnInputOK", "wait 2");
+			string bob = Play(d[1], "send " + Ui + "UITownHome OnOpenMailbox", "wait 2", "click " + Ui + "UIMailboxHandler/_mailsGrid/_mailItemPrefab(Clone)",
+				"wait 1", "send " + Ui + "UIMailReadHandler OnClickAcceptAdd", "wait 2", "send " + Ui + "UIMailboxHandler OnClickBackToTown",
+				"send " + Ui + "UITownHome OnClickOpenSocial", "wait 3", "show " + friends);
+			Assert.Contains("labelNickname  UILabel=\"Alice\"", bob);
+			string alice = Play(d[0], "send " + Ui + "UITownHome OnClickOpenSocial", "wait 3", "show " + friends, "click " + cell,
+				"send " + friends + " OnClickDeleteFriend", "wait 1", "send " + Box + "_MB_OKCANCEL(Clone) OnClickOK", "wait 2", "show " + friends);
+			Assert.Contains("labelNickname  UILabel=\"Bobby\"", alice);
+			Assert.DoesNotContain(cell, alice.Substring(alice.LastIndexOf(friends + "\n")));
+		}
+		finally { server.Stop(); }
+		Assert.All(GameServer.Store.Load(s.DataFolder).Players, p => Assert.Equal("[]", p.Attrs["FriendList"]));
 	}
 }
