@@ -24,13 +24,12 @@ public class NguiTests
 	public void TownMonthCardButtonOpensTheMonthCard()
 	{
 		GameServer.Settings s = NewServer();
-		string device = BootTests.NewDevice(s);
-		GameServer.Store store = TownTests.ExistingAccount(s, device);
-		GameServer.Player player = store.Players[0];
-		JsonObject account = (JsonObject)JsonNode.Parse(player.Attrs["account_shared"].ToString());
-		account["_lastMonthCardTime"] = DateTimeOffset.UtcNow.AddDays(-1).ToUnixTimeSeconds();
-		player.Attrs["account_shared"] = account.ToJsonString();
-		store.Save();
+		string device = TownTests.ExistingAccounts(s, 1, player =>
+		{
+			JsonObject account = (JsonObject)JsonNode.Parse(player.Attrs["account_shared"].ToString());
+			account["_lastMonthCardTime"] = DateTimeOffset.UtcNow.AddDays(-1).ToUnixTimeSeconds();
+			player.Attrs["account_shared"] = account.ToJsonString();
+		})[0];
 
 		GameServer.Program server = new GameServer.Program(s);
 		try
