@@ -11,9 +11,9 @@ using Xunit;
 public class TownTests
 {
 	const string Ui = "/GameLauncher/UIManager/Camera/";
-	static readonly string[] Enter = { "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 20" };
+	internal static readonly string[] Enter = { "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 20" };
 	// Into town, past the first nickname and today's bonus.
-	static readonly string[] EnterTown = Enter.Concat(new[] { "type " + Ui + "UIProfileHandler/_nicknameInput X", "send " + Ui + "UIProfileHandler OnClickOK",
+	internal static readonly string[] EnterTown = Enter.Concat(new[] { "type " + Ui + "UIProfileHandler/_nicknameInput X", "send " + Ui + "UIProfileHandler OnClickOK",
 		"wait 3", "send " + Ui + "UIDailyBonus OnClaimButtonClick", "wait 2" }).ToArray();
 
 	static GameServer.Settings NewServer()
@@ -26,7 +26,7 @@ public class TownTests
 	}
 
 	// Devices of existing accounts (each made by a first start, all at once) whose warriors passed the village, friends of each other.
-	static string[] ExistingAccounts(GameServer.Settings s, int count, Action<GameServer.Player> edit = null)
+	internal static string[] ExistingAccounts(GameServer.Settings s, int count, Action<GameServer.Player> edit = null)
 	{
 		string[] devices = Enumerable.Range(0, count).Select(i => BootTests.NewDevice(s)).ToArray();
 		GameServer.Program server = new GameServer.Program(s);
