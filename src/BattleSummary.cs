@@ -204,6 +204,7 @@ public class BattleSummary
 			if (_isPass)
 			{
 				PlayerInfoManager.Singleton.AccountProfile.CurPlayerProfile.ChangeLevelState(LevelManager.Singleton.CurrentLevel, LevelManager.Singleton.CurrentDifficultyLevel, ChangeToLevelState(_levelRank));
+				PlayerInfoManager.Singleton.SaveGameData();
 			}
 			ShowResult();
 		}

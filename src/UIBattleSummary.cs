@@ -16,12 +16,12 @@ public class UIBattleSummary : GestureProcessor
     public GameObject _rewardRoot; //奖励显示需要花费大量时间实例化gameObject，放在不常用情况下必要情况下打开可避免，卡顿等情况首次实例化情况
     public GameObject _particleEffect;
     public UITexture _grade;
-    public Texture[] _gradeTextures;
+    public Texture[] _gradeTextures = new Texture[5]; // one a LEVEL_RANK, as the screen's prefab set them
     public UILabel _completeTime;
     public UILabel[] _standardTime;
     public UILabel _vp;
 
-    public GameObject[] shields;
+    public GameObject[] shields = new GameObject[3]; // one a difficulty, as the screen's prefab set them
 
     public GameObject boardNormalLevel;
     public GameObject boardEndlessLevel1;

@@ -33,7 +33,7 @@ public class UIEnterLevel : MonoBehaviour
 	/// <summary>
 	/// Asset path of the energy counter prefab, instantiated on demand under _energyCounterParent.
 	/// </summary>
-	public string _counterPath;
+	public string _counterPath = "Assets/UI/EnergyCounter.prefab"; // as the screen's prefab set it
 
 	/// <summary>
 	/// Created once on first need and then reused on later openings, only toggled active.
@@ -58,13 +58,13 @@ public class UIEnterLevel : MonoBehaviour
     /// <summary>
     /// Three shields indexed by difficulty (0, 1, 2); the loops here assume at least three entries.
     /// </summary>
-    public GameObject[] shields;
+    public GameObject[] shields = new GameObject[3]; // one a difficulty, as the screen's prefab set them
     public Transform shieldHolder;
 
     /// <summary>
     /// Result art indexed by the integer value of LEVEL_RANK.
     /// </summary>
-    public Texture[] _resultTextures;
+    public Texture[] _resultTextures = new Texture[5]; // one a LEVEL_RANK, as the screen's prefab set them
 
     public UITexture _texture;
 

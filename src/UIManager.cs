@@ -52,6 +52,12 @@ public class UIManager : MonoBehaviour, IRestartable
         { "Nickname", "UIProfileHandler" },
     };
 
+    // Objects a screen's prefab held inside a panel of their own, which the screen shows and hides (handler -> fields).
+    static readonly Dictionary<string, string[]> k_panelled = new Dictionary<string, string[]>()
+    {
+        { "UIEnterLevel", new string[] { "_tutorialColliderMask" } },
+    };
+
     public GameObject _entryUI;
     public UIIndicatorManager _indicatorManager;
 
@@ -126,7 +132,17 @@ public class UIManager : MonoBehaviour, IRestartable
         screen.SetActive(false);
         if (handlerType != null)
         {
-            screen.AddComponent(handlerType);
+            Component component = screen.AddComponent(handlerType);
+            string[] panelled;
+            if (k_panelled.TryGetValue(handler, out panelled))
+            {
+                foreach (string field in panelled)
+                {
+                    GameObject panel = new GameObject(field + "Panel");
+                    panel.transform.parent = screen.transform;
+                    ((GameObject)handlerType.GetField(field).GetValue(component)).transform.parent = panel.transform;
+                }
+            }
         }
         _screens[name] = screen;
         return screen;

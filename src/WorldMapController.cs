@@ -1,7 +1,7 @@
 /*
  * The world map of the town: made when the player goes to battle from the town hub (its region
  * focused) and destroyed when a level is entered. LevelName and DifficultyLevel hold the level
- * chosen on it.
+ * chosen on it (OnSelectLevel, the map's level buttons).
  */
 using UnityEngine;
 
@@ -40,6 +40,17 @@ public class WorldMapController : MonoBehaviour
 		}
 		_worldMap._region = region;
 		_worldMap.gameObject.SetActive(true);
+	}
+
+	/// <summary>
+	/// A level tapped on the map: once its content is in, the level's entry screen opens for it at the profile's difficulty.
+	/// </summary>
+	public void OnSelectLevel(string levelName)
+	{
+		if (LevelManager.Singleton.CheckDownloadAndEnterLevel(levelName, PlayerInfoManager.Singleton.AccountProfile.CurPlayerProfile._difficultyLevel))
+		{
+			UIManager.Instance.OpenUI("EnterLevel");
+		}
 	}
 
 	public void DestroyWorldMap()

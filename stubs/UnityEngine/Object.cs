@@ -303,6 +303,8 @@ namespace UnityEngine
 				if (part.Length == 0) continue;
 				Transform next = null;
 				foreach (Transform c in cur.m_Children) if (!c.m_Destroyed && c.m_GameObject.m_Name == part) { next = c; break; }
+				// a placeholder (an unset reference, a missing prefab) holds the child a name asks for, as the prefab did
+				if (next == null && cur.m_GameObject.m_Placeholder && name.IndexOf('/') < 0) next = Placeholders.NewChild(cur, part).transform;
 				if (next == null) return null;
 				cur = next;
 			}

@@ -16,7 +16,7 @@ namespace UnityEngine
 	//   - GameObject: a child GameObject named after the field, inactive, marked as a placeholder (instantiating it gives an
 	//     active clone, as a prefab's root is active); each empty entry of a GameObject array sized in code gets one (field name + index);
 	//   - a ScriptableObject type T: assets/T.json read into a T when the file is there (one instance per type), else an empty T;
-	// - GetComponent<T>/GetComponentInChildren<T> on a placeholder (or a clone of one) that lacks T adds T.
+	// - GetComponent<T>/GetComponentInChildren<T> on a placeholder (or a clone of one) that lacks T adds T; Find(name) that lacks the child adds it.
 	// - a Component type that keeps a static instance of itself (a singleton) gets the live one when the scene has it;
 	// - other engine objects (materials, textures, clips ...) stay null. A type already being filled higher up is not filled
 	//   again (no loops); placeholders go at most 4 levels deep and 400 objects per added component.
@@ -139,7 +139,7 @@ namespace UnityEngine
 			return false;
 		}
 
-		static GameObject NewChild(Component owner, string name)
+		internal static GameObject NewChild(Component owner, string name)
 		{
 			s_Budget--;
 			GameObject go = new GameObject(name, owner.gameObject.m_Prefab);
@@ -187,6 +187,13 @@ namespace UnityEngine
 							&& !(typeof(Object).IsAssignableFrom(f.FieldType) && !typeof(ScriptableObject).IsAssignableFrom(f.FieldType)))
 							l.Add(f);
 				return l;
+			}
+			// as Unity's serializer, a game class read from JSON keeps no null string, array or list where the JSON has none
+			protected override JsonObjectContract CreateObjectContract(Type objectType)
+			{
+				JsonObjectContract c = base.CreateObjectContract(objectType);
+				if (IsGameSerializable(objectType)) c.OnDeserializingCallbacks.Add((o, ctx) => FillPlain(o, 1));
+				return c;
 			}
 			protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization ms)
 			{
