@@ -23,7 +23,7 @@ namespace Host
 			"town: TownPlayerManager, WorldMapController",
 			"village: TriggerManager, CameraController, InputManager",
 			"forest_1: TriggerManager, CameraController, InputManager",
-			"tower_1: TriggerManager, CameraController, InputManager",
+			"tower_0: TriggerManager, CameraController, InputManager",
 		};
 
 		public const float FrameTime = 1f / 30f;

@@ -26,7 +26,7 @@ public class TowerManager : MonoBehaviour, IRestartable
     }
     const string TOWER_TUTORIAL_KEY = "isTTf";
     const string TOWER_TOWER_UNLOCKED_TIP = "isTUt";
-    public List<String> towerUnlockConfigList = new List<String> { "village" }; // tower_1 opens once the village is passed, as the manager's prefab set it
+    public List<String> towerUnlockConfigList = new List<String> { "village" }; // tower_0 opens once the village is passed, as the manager's prefab set it
     private ArrayList towerUnlockedTipList;
     private ArrayList battleWaveDataList;
     private Hashtable curSavepointReward;

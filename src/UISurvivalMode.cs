@@ -24,7 +24,7 @@ public class UISurvivalMode : MonoBehaviour
     GameObject[] _items;
     public GameObject[] _panels;
     public GameObject _mapParentNode;
-    public string _mapObjectPath;
+    public string _mapObjectPath = "Assets/UI/SurvivalMap.prefab"; // as the screen's prefab set it
     /// <summary>
     /// Built lazily by InitEndlessList; OnClose destroys the map root and resets both fields so the
     /// next selection rebuilds it.

@@ -1,7 +1,111 @@
+using System;
+using System.IO;
+using System.Linq;
 using Xunit;
 
+// Battles through the start command (the host program, real time), against a server stand-in of its own; and the combat rules.
+[Collection("battle")]
 public class BattleTests
 {
+	const string Ui = "/GameLauncher/UIManager/Camera/";
+	static readonly string[] Enter = { "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame" };
+	static readonly string[] Attack = Enumerable.Repeat(new[] { "tap 100 100", "wait 1" }, 12).SelectMany(c => c).ToArray();
+	// The summary is tapped away, the rewards screen's Continue leads back to town.
+	static readonly string[] Leave = { "wait 3", "show " + Ui, "send " + Ui + "UIBattleSummary OnTapToContinue", "show " + Ui,
+		"send " + Ui + "UIBattleRewardsHandler OnClickContinue", "wait 10", "show" };
+
+	static GameServer.Settings NewServer()
+	{
+		GameServer.Settings s = GameServer.Settings.Load();
+		s.HttpPort += 19;
+		s.EdgePort += 19;
+		s.DataFolder = Path.Combine(Path.GetTempPath(), "battle-server-" + Guid.NewGuid().ToString("N"));
+		return s;
+	}
+
+	static GameServer.Player Player(GameServer.Settings s)
+	{
+		return Assert.Single(GameServer.Store.Load(s.DataFolder).Players);
+	}
+
+	// A new warrior plays the village first: the skeleton takes blows until it dies, the summary and the loot follow,
+	// then the town; the server has the kill's experience and the pass is saved.
+	[Fact]
+	public void ANewAccountPlaysTheVillageFirstThenEntersTown()
+	{
+		GameServer.Settings s = NewServer();
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			string shown = BootTests.Run(BootTests.NewDevice(s), Enter.Concat(new[] { "wait 12", "tap 100 100", "wait 1", "show /Characters" })
+				.Concat(Attack.Take(10)).Concat(new[] { "show /Characters" }).Concat(Leave).ToArray());
+			int hit = shown.IndexOf("/Characters/skeleton_a");
+			Assert.True(hit >= 0);
+			Assert.DoesNotContain("/Characters/skeleton_a", shown.Substring(hit + 1));
+			Assert.Contains(Ui + "UIBattleSummary/_completeTime  UILabel=\"00:", shown);
+			Assert.Contains("_rewardsLabel  UILabel=\"money x20", shown);
+			Assert.Contains("/TownPlayerManager/warrior0", shown);
+			Assert.DoesNotContain("[exception]", shown);
+		}
+		finally { server.Stop(); }
+		Assert.Equal("10", Player(s).Attrs["warrior_xp"].ToString());
+		Assert.Contains("[\"village\",", Player(s).Attrs["warrior_basic"].ToString().Replace(" ", ""));
+	}
+
+	// From town the world map leads to the forest level's entry screen; its start asks the server for the battle (battle_start),
+	// the three enemies fall to the hero's blows, and the summary and rewards lead back to town.
+	[Fact]
+	public void AStoryLevelFromTownIsPlayedToItsEndAndBackToTown()
+	{
+		GameServer.Settings s = NewServer();
+		string device = TownTests.ExistingAccount(s);
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			string shown = BootTests.Run(device, Enter.Concat(new[] { "wait 15", "send " + Ui + "UITownHome OnStartBattle",
+				"send /WorldMapController OnSelectLevel forest_1", "wait 2", "show " + Ui + "UIEnterLevel", "send " + Ui + "UIEnterLevel OnStart",
+				"wait 10", "show /Characters" }).Concat(Attack).Concat(Leave).ToArray());
+			Assert.Contains("_name  UILabel=\"IDS_LEVEL_NAME_FOREST_1", shown);
+			Assert.Contains("/Characters/skeleton_b", shown);
+			Assert.Contains(Ui + "UIBattleSummary/_completeTime", shown);
+			Assert.Contains("/TownPlayerManager/warrior0", shown);
+			Assert.DoesNotContain("[exception]", shown);
+		}
+		finally { server.Stop(); }
+		Assert.Equal((10 + 12 + 40).ToString(), Player(s).Attrs["warrior_xp"].ToString());
+	}
+
+	// The village's skeleton, made deadly and frail by the server (its battle_start sends the enemies' stats), fells the idle hero:
+	// the revive screen opens; the revive (its gems) brings the hero back, whose next blows win the level.
+	[Fact]
+	public void AFallenHeroRevivesAndWinsTheLevel()
+	{
+		GameServer.Settings s = NewServer();
+		string device = BootTests.NewDevice(s);
+		string assets = s.AssetsFolder;
+		s.AssetsFolder = Path.Combine(Path.GetTempPath(), "battle-assets-" + Guid.NewGuid().ToString("N"));
+		foreach (string file in Directory.GetFiles(assets, "*", SearchOption.AllDirectories))
+		{
+			string copy = Path.Combine(s.AssetsFolder, Path.GetRelativePath(assets, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(copy));
+			File.Copy(file, copy);
+		}
+		string acData = Path.Combine(s.AssetsFolder, "AcDataList.json");
+		File.WriteAllText(acData, File.ReadAllText(acData).Replace("60, \"_speed\": 3, \"_attackRange\": 2, \"_physicalDamage\": 8,", "10, \"_speed\": 3, \"_attackRange\": 2, \"_physicalDamage\": 250,"));
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			string shown = BootTests.Run(device, Enter.Concat(new[] { "wait 20", "show " + Ui, "send " + Ui + "UIMessageBoxRevive OnClickRevive",
+				"show " + Ui }).Concat(Attack.Take(6)).Concat(new[] { "wait 3", "show " + Ui }).ToArray());
+			int revive = shown.IndexOf(Ui + "UIMessageBoxRevive/_reviveButton  UILabel=\"IDS_REVIVE_HC_REVIVE");
+			int back = shown.IndexOf(Ui + "HomeUI", revive);
+			Assert.True(revive >= 0 && back > revive);
+			Assert.Contains(Ui + "UIBattleSummary/_completeTime", shown.Substring(back));
+			Assert.DoesNotContain("[exception]", shown);
+		}
+		finally { server.Stop(); }
+	}
+
     // A sharp blow into a hard target stops the attacker's animation for a moment (hit-stop); a legendary edge or a soft target does not.
     [Fact]
     public void HardTargetSlowsTheBlowBriefly()

@@ -10,6 +10,22 @@ public class TownTests
 {
 	const string Ui = "/GameLauncher/UIManager/Camera/";
 
+	// A device whose account's warrior has passed the village (made with a first start, then edited in the server's store).
+	internal static string ExistingAccount(GameServer.Settings s)
+	{
+		string device = BootTests.NewDevice(s);
+		GameServer.Program server = new GameServer.Program(s);
+		BootTests.Run(device, "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 3");
+		server.Stop();
+		GameServer.Store store = GameServer.Store.Load(s.DataFolder);
+		GameServer.Player player = Assert.Single(store.Players);
+		JsonObject warrior = (JsonObject)JsonNode.Parse(player.Attrs["warrior_basic"].ToString());
+		warrior["_levelState"] = new JsonArray(new JsonArray("village", 2));
+		player.Attrs["warrior_basic"] = warrior.ToJsonString();
+		store.Save();
+		return device;
+	}
+
 	// An account whose warrior passed the village enters town: the nickname is asked once, today's bonus is claimed once,
 	// a world chat line comes back to the room, and the back key asks to quit.
 	[Fact]
@@ -19,20 +35,10 @@ public class TownTests
 		s.HttpPort += 9;
 		s.EdgePort += 9;
 		s.DataFolder = Path.Combine(Path.GetTempPath(), "town-server-" + Guid.NewGuid().ToString("N"));
-		string device = BootTests.NewDevice(s);
+		string device = ExistingAccount(s);
 		string[] enter = { "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 20" };
 
 		GameServer.Program server = new GameServer.Program(s);
-		BootTests.Run(device, enter.Take(3).Concat(new[] { "wait 3" }).ToArray());
-		server.Stop();
-		GameServer.Store store = GameServer.Store.Load(s.DataFolder);
-		GameServer.Player player = Assert.Single(store.Players);
-		JsonObject warrior = (JsonObject)JsonNode.Parse(player.Attrs["warrior_basic"].ToString());
-		warrior["_levelState"] = new JsonArray(new JsonArray("village", 2));
-		player.Attrs["warrior_basic"] = warrior.ToJsonString();
-		store.Save();
-
-		server = new GameServer.Program(s);
 		try
 		{
 			string town = BootTests.Run(device, enter.Concat(new[]

@@ -218,6 +218,7 @@ namespace UnityEngine
 		{
 			List<Component> l = new List<Component>();
 			if (includeInactive || activeInHierarchy) Collect(type, includeInactive, l);
+			if (l.Count == 0 && m_Placeholder && Engine.CanAdd(type)) l.Add(AddComponent(type));   // as GetComponent: the prefab held one
 			Array a = Array.CreateInstance(type, l.Count);
 			for (int i = 0; i < l.Count; i++) a.SetValue(l[i], i);
 			return (Component[])a;

@@ -16,7 +16,7 @@ namespace UnityEngine
 	//   - GameObject: a child GameObject named after the field, inactive, marked as a placeholder (instantiating it gives an
 	//     active clone, as a prefab's root is active); each empty entry of a GameObject array sized in code gets one (field name + index);
 	//   - a ScriptableObject type T: assets/T.json read into a T when the file is there (one instance per type), else an empty T;
-	// - GetComponent<T>/GetComponentInChildren<T> on a placeholder (or a clone of one) that lacks T adds T; Find(name) that lacks the child adds it.
+	// - GetComponent<T>/GetComponentInChildren<T>/GetComponentsInChildren<T> on a placeholder (or a clone of one) that lacks T adds T; Find(name) that lacks the child adds it.
 	// - a Component type that keeps a static instance of itself (a singleton) gets the live one when the scene has it;
 	// - other engine objects (materials, textures, clips ...) stay null. A type already being filled higher up is not filled
 	//   again (no loops); placeholders go at most 4 levels deep and 400 objects per added component.
