@@ -80,6 +80,8 @@ public class BattleSummary
 		_xp = 0;
 		_lootInfos = new Hashtable();
 		_beginTime = Time.time;
+		// The battle's counters (the hack parameters a tower battle's end reports) start again; town cleared them.
+		LevelManager.Singleton.TotalCounter = new float[(int)LevelManager.VarNeedCount.MAX];
 	}
 
 	public void OnEnemyKilled(ActionController enemy)

@@ -199,6 +199,8 @@ public class GameLauncher : MonoBehaviour, IRestartable
         GameObject cameraObject = new GameObject("MessageBoxCamera");
         cameraObject.transform.parent = UIMessageBoxManager.Instance.transform;
         cameraObject.AddComponent<MessageBoxCamera>();
+        // The tower energy box's prefab holds its handler (nothing asks the box for it, so no placeholder adds it).
+        UIMessageBoxManager.Instance._MB_TowerBuyEnergy.AddComponent<TowerBuyEnergyText>();
     }
 
     #region Server post

@@ -52,10 +52,13 @@ public class UIManager : MonoBehaviour, IRestartable
         { "Nickname", "UIProfileHandler" },
     };
 
-    // Objects a screen's prefab held inside a panel of their own, which the screen shows and hides (handler -> fields).
-    static readonly Dictionary<string, string[]> k_panelled = new Dictionary<string, string[]>()
+    // Objects a screen's prefab held inside a panel which the screen shows and hides (handler -> "object>panel"; a panel
+    // that is no object of the screen is made): they come and go with it.
+    static readonly Dictionary<string, string[]> k_nested = new Dictionary<string, string[]>()
     {
-        { "UIEnterLevel", new string[] { "_tutorialColliderMask" } },
+        { "UIEnterLevel", new string[] { "_tutorialColliderMask>TutorialPanel" } },
+        { "UISurvivalMode", new string[] { "_mapParentNode>_panels1" } },
+        { "UIBattleSummary", new string[] { "labelCheckpoint>CheckpointPanel" } },
     };
 
     public GameObject _entryUI;
@@ -132,15 +135,22 @@ public class UIManager : MonoBehaviour, IRestartable
         screen.SetActive(false);
         if (handlerType != null)
         {
-            Component component = screen.AddComponent(handlerType);
-            string[] panelled;
-            if (k_panelled.TryGetValue(handler, out panelled))
+            screen.AddComponent(handlerType);
+            string[] nested;
+            if (k_nested.TryGetValue(handler, out nested))
             {
-                foreach (string field in panelled)
+                foreach (string pair in nested)
                 {
-                    GameObject panel = new GameObject(field + "Panel");
-                    panel.transform.parent = screen.transform;
-                    ((GameObject)handlerType.GetField(field).GetValue(component)).transform.parent = panel.transform;
+                    string[] names = pair.Split('>');
+                    Transform panel = screen.transform.Find(names[1]);
+                    if (panel == null)
+                    {
+                        panel = new GameObject(names[1]).transform;
+                        panel.parent = screen.transform;
+                    }
+                    Transform child = screen.transform.Find(names[0]);
+                    child.parent = panel;
+                    child.gameObject.SetActive(true);
                 }
             }
         }

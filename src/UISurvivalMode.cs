@@ -22,7 +22,7 @@ public class UISurvivalMode : MonoBehaviour
     /// Tower card instances created by RefreshTowerList; ClearTowerList destroys them.
     /// </summary>
     GameObject[] _items;
-    public GameObject[] _panels;
+    public GameObject[] _panels = new GameObject[2]; // the tower list and the floor map, as the screen's prefab set them
     public GameObject _mapParentNode;
     public string _mapObjectPath = "Assets/UI/SurvivalMap.prefab"; // as the screen's prefab set it
     /// <summary>

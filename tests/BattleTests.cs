@@ -75,6 +75,35 @@ public class BattleTests
 		Assert.Equal((10 + 12 + 40).ToString(), Player(s).Attrs["warrior_xp"].ToString());
 	}
 
+	// From town the survival tower map opens (tower_enter); past the tower tutorial the first floor's wave battle starts (the tower's
+	// battle_start), both waves fall, the savepoint's and the battle's rewards follow; back in town a point of tower energy is bought.
+	[Fact]
+	public void TheTowerMapOpensAWaveBattleIsWonAndTowerEnergyIsBought()
+	{
+		GameServer.Settings s = NewServer();
+		string device = TownTests.ExistingAccount(s);
+		string floor = Ui + "UISurvivalMode/_panels1/_mapParentNode/SurvivalMap.prefab(Clone)", box = "/UIMessageBoxManager/MessageBoxCamera/_uiCamera/";
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			string shown = BootTests.Run(device, Enter.Concat(new[] { "wait 15", "send /GameLauncher/LevelManager OpenSurvivalMode", "wait 2",
+				"send " + Ui + "UISurvivalMode/_grid/_towerTemplete0 OnTowerSelected", "show \"" + floor + "\"", "send \"" + floor + "\" OnClickEnterLevel",
+				"send " + box + "_MB_TowerTutorial(Clone) OnClickOK", "wait 10" }).Concat(Attack).Concat(Attack.Take(8))
+				.Concat(new[] { "wait 2", "send " + Ui + "UIBattleSummary OnTapToContinue", "wait 2" }).Concat(Leave.Skip(1))
+				.Concat(new[] { "send /GameLauncher/LevelManager OpenSurvivalMode", "wait 2", "send " + Ui + "UISurvivalMode OnBuyEnergy",
+					"send " + box + "_MB_TowerBuyEnergy(Clone) OnClickBuyOne", "send " + box + "_MB_OKCANCEL(Clone) OnClickOK", "wait 2" }).ToArray());
+			Assert.Contains(floor + "/_energyCost  UILabel=\"x2\"", shown);
+			Assert.Contains("CheckpointPanel/labelCheckpoint  UILabel=\"2\"", shown);
+			Assert.Matches("_rewardsLabel  UILabel=\".*potion_hp x1", shown);
+			Assert.Contains("/TownPlayerManager/warrior0", shown);
+		}
+		finally { server.Stop(); }
+		GameServer.Player me = Player(s);
+		Assert.Equal("2", me.Attrs["tower_tower_0"].ToString());
+		Assert.Equal("9", me.Attrs["tower_energy"].ToString());
+		Assert.Equal("95", me.Attrs["hc_current"].ToString());
+	}
+
 	// The village's skeleton, made deadly and frail by the server (its battle_start sends the enemies' stats), fells the idle hero:
 	// the revive screen opens; the revive (its gems) brings the hero back, whose next blows win the level.
 	[Fact]

@@ -17,7 +17,8 @@ namespace UnityEngine
 	//     active clone, as a prefab's root is active); each empty entry of a GameObject array sized in code gets one (field name + index);
 	//   - a ScriptableObject type T: assets/T.json read into a T when the file is there (one instance per type), else an empty T;
 	// - GetComponent<T>/GetComponentInChildren<T>/GetComponentsInChildren<T> on a placeholder (or a clone of one) that lacks T adds T; Find(name) that lacks the child adds it.
-	// - a Component type that keeps a static instance of itself (a singleton) gets the live one when the scene has it;
+	// - a Component type that keeps a static instance of itself (a singleton) gets the live one when the scene has it; on a
+	//   placeholder (a prefab's stand-in), so does a type the scene holds on a real object (the screen a prefab's item refers to);
 	// - other engine objects (materials, textures, clips ...) stay null. A type already being filled higher up is not filled
 	//   again (no loops); placeholders go at most 4 levels deep and 400 objects per added component.
 	internal static class Placeholders
@@ -116,6 +117,7 @@ namespace UnityEngine
 					{
 						if (!Engine.CanAdd(ft)) continue;
 						if (IsSingleton(ft)) { Object live = Object.FindObjectOfType(ft); if (live != null) { f.SetValue(c, live); continue; } }
+						if (c.gameObject.m_Placeholder && SceneHeld(ft) != null) { f.SetValue(c, SceneHeld(ft)); continue; }
 						if (s_Filling.Contains(ft)) continue;
 						GameObject go = NewChild(c, f.Name);
 						f.SetValue(c, go.AddComponent(ft));
@@ -125,6 +127,13 @@ namespace UnityEngine
 				}
 			}
 			finally { s_Filling.RemoveAt(s_Filling.Count - 1); }
+		}
+
+		// the component of that type on a real object (not a placeholder) of the scene, if any
+		static Object SceneHeld(Type type)
+		{
+			foreach (Object o in Object.FindObjectsOfType(type)) if (!((Component)o).gameObject.m_Placeholder) return o;
+			return null;
 		}
 
 		static bool IsSingleton(Type type)
