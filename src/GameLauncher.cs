@@ -53,6 +53,7 @@ public class GameLauncher : MonoBehaviour, IRestartable
         new string[] { "UIManager" },
         new string[] { "CharacterAssembler" },
         new string[] { "EquipmentAssembler" },
+        new string[] { "FpsCounter" },
     };
 
     private enum ServerCheck

@@ -1,7 +1,8 @@
 /*
  * The loading screen between town and levels: background, level name and a tip over the scene
  * load. Once the scene is in it finishes the entry: a battle is set up (LevelManager.InitLevel),
- * the fight begun (so the first tower wave may wake) and its characters spawned, with the battle HUD ("HomeUI") open; town entry
+ * the fight begun (so the first tower wave may wake), the battle HUD ("HomeUI") opened and the characters spawned (the HUD
+ * follows the hero once it is in); town entry
  * runs LevelManager.EnterTown. The screen goes when the hero is in, or when town is entered.
  */
 using System.Collections;
@@ -92,8 +93,8 @@ public class LoadingManager : MonoBehaviour, IRestartable
 		yield return _asyncOp;
 		yield return StartCoroutine(LevelManager.Singleton.InitLevel());
 		LevelManager.Singleton.BeginGame();
-		LevelManager.Singleton.SpawnObjectsAtLevelStart();
 		UIManager.Instance.OpenUI("HomeUI", null);
+		LevelManager.Singleton.SpawnObjectsAtLevelStart();
 		_isLoading = false;
 	}
 

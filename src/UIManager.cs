@@ -14,6 +14,7 @@ public class UIManager : MonoBehaviour, IRestartable
     static readonly Dictionary<string, string> k_screenHandlers = new Dictionary<string, string>()
     {
         { "TownHome", "UITownHome" },
+        { "HomeUI", "UIHomeHandler" },
         { "Inventory", "UIInventory" },
         { "Gacha", "UIGacha" },
         { "Store", "UIStore" },

@@ -105,7 +105,7 @@ public class BattleTests
 	}
 
 	// The village's skeleton, made deadly and frail by the server (its battle_start sends the enemies' stats), fells the idle hero:
-	// the revive screen opens; the revive (its gems) brings the hero back, whose next blows win the level.
+	// the revive screen opens; the revive (its gems) brings the hero back with full hit points, whose next blows win the level.
 	[Fact]
 	public void AFallenHeroRevivesAndWinsTheLevel()
 	{
@@ -127,8 +127,9 @@ public class BattleTests
 			string shown = BootTests.Run(device, Enter.Concat(new[] { "wait 20", "show " + Ui, "send " + Ui + "UIMessageBoxRevive OnClickRevive",
 				"show " + Ui }).Concat(Attack.Take(6)).Concat(new[] { "wait 3", "show " + Ui }).ToArray());
 			int revive = shown.IndexOf(Ui + "UIMessageBoxRevive/_reviveButton  UILabel=\"IDS_REVIVE_HC_REVIVE");
-			int back = shown.IndexOf(Ui + "HomeUI", revive);
+			int back = shown.IndexOf(Ui + "UIHomeHandler", revive);
 			Assert.True(revive >= 0 && back > revive);
+			Assert.Matches(@"^[^\n]*\n[^\n]*_hpLabel  UILabel=""(\d+)/\1""", shown.Substring(back));
 			Assert.Contains(Ui + "UIBattleSummary/_completeTime", shown.Substring(back));
 			Assert.DoesNotContain("[exception]", shown);
 		}
