@@ -58,7 +58,7 @@ public class BattleTests
 	public void AStoryLevelFromTownIsPlayedToItsEndAndBackToTown()
 	{
 		GameServer.Settings s = NewServer();
-		string device = TownTests.ExistingAccount(s);
+		string device = TownTests.ExistingAccounts(s, 1)[0];
 		GameServer.Program server = new GameServer.Program(s);
 		try
 		{
@@ -81,7 +81,7 @@ public class BattleTests
 	public void TheTowerMapOpensAWaveBattleIsWonAndTowerEnergyIsBought()
 	{
 		GameServer.Settings s = NewServer();
-		string device = TownTests.ExistingAccount(s);
+		string device = TownTests.ExistingAccounts(s, 1)[0];
 		string floor = Ui + "UISurvivalMode/_panels1/_mapParentNode/SurvivalMap.prefab(Clone)", box = "/UIMessageBoxManager/MessageBoxCamera/_uiCamera/";
 		GameServer.Program server = new GameServer.Program(s);
 		try

@@ -46,17 +46,17 @@ namespace GameServer
 			return null;
 		}
 
-		/// <summary>Live-ops files lie under &lt;content&gt;/ralnofen/android/live/ops/&lt;folder&gt;/&lt;version&gt;; the highest version is current.</summary>
+		/// <summary>Live-ops files lie under &lt;content&gt;/ralnofen/None/live/ops/&lt;folder&gt;/&lt;version&gt;; the highest version is current.</summary>
 		string LiveOpsVersion()
 		{
-			string root = Path.Combine(settings.ContentFolder, "ralnofen", "android", "live", "ops");
+			string root = Path.Combine(settings.ContentFolder, "ralnofen", "None", "live", "ops");
 			return Directory.Exists(root)
 				? Directory.GetFiles(root, "*", SearchOption.AllDirectories).Select(Path.GetFileName).OrderBy(v => Version.Parse(v)).LastOrDefault() ?? "" : "";
 		}
 
 		/// <summary>
 		/// The live-ops version, its modification of highest priority (mid), the CGS to use, and the maintenance state:
-		/// live/status.json may set "maintain_at" (UTC time, the countdown runs to it) and "closed_service".
+		/// live/status.json may set "maintain_at" (UTC time, the countdown runs to it; none once it has passed) and "closed_service".
 		/// </summary>
 		JsonObject CgsName(string cgsId)
 		{
@@ -64,13 +64,13 @@ namespace GameServer
 			string mid = "";
 			if (version.Length > 0)
 			{
-				string path = Path.Combine(settings.ContentFolder, "ralnofen", "android", "live", "ops", version.Substring(0, version.LastIndexOf('.')), version);
+				string path = Path.Combine(settings.ContentFolder, "ralnofen", "None", "live", "ops", version.Substring(0, version.LastIndexOf('.')), version);
 				mid = ((JsonObject)JsonNode.Parse(File.ReadAllText(path))).OrderByDescending(m => (int?)m.Value["conditions"]?["priority"] ?? 0).Select(m => m.Key).FirstOrDefault() ?? "";
 			}
-			string statusFile = Path.Combine(settings.ContentFolder, "ralnofen", "android", "live", "status.json");
+			string statusFile = Path.Combine(settings.ContentFolder, "ralnofen", "None", "live", "status.json");
 			JsonObject status = File.Exists(statusFile) ? (JsonObject)JsonNode.Parse(File.ReadAllText(statusFile)) : new JsonObject();
 			int remain = status["maintain_at"] == null ? -1
-				: Math.Max(0, (int)(DateTime.Parse((string)status["maintain_at"], CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal) - DateTime.UtcNow).TotalSeconds);
+				: Math.Max(-1, (int)(DateTime.Parse((string)status["maintain_at"], CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal) - DateTime.UtcNow).TotalSeconds);
 			return new JsonObject
 			{
 				["version"] = version, ["mid"] = mid, ["cgs_id"] = cgsId, ["remain_maintain_time"] = remain,
