@@ -88,6 +88,9 @@ public class AndroidPluginsManager : MonoBehaviour
             AStats.Flurry.StartSession();
             Zenmetor.Plugins.AStats.AdX.Init();
             AAds_Wrapper.Init();
+            AAds_Wrapper.Instance.VideoStarted += () => PluginManager.Instance.OnVideoStarted();
+            AAds_Wrapper.Instance.VideoFinished += () => PluginManager.Instance.OnVideoFinished();
+            AAds_Wrapper.Instance.VideoRewarded += (success, name, amount) => { if (success && name == CVA.Manager.DefaultCurrencyName) PluginManager.Instance.OnReward(amount, AAds_Wrapper.RewardSourceToOpType("adcolony")); else CVA.Manager.Instance.RewardHandler(success, name, amount); };
 
             InitAIAP();
 

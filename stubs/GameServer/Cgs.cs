@@ -19,6 +19,7 @@ namespace GameServer
 		readonly Town town;
 		readonly Friends friends;
 		readonly Guilds guilds;
+		readonly Events events;
 		/// <summary>Tells a mail's receiver of it (set by the edge server's services).</summary>
 		public Action<Mail> Post = m => { };
 
@@ -31,6 +32,7 @@ namespace GameServer
 			town = new Town(settings);
 			friends = new Friends(store, economy, m => Post(m));
 			guilds = new Guilds(store, settings, economy, friends);
+			events = new Events(settings, economy);
 		}
 
 		/// <summary>The reply payload (JSON text) to a message, by its messageType and op_type.</summary>
@@ -51,6 +53,7 @@ namespace GameServer
 			if (townReply != null) return townReply.ToJsonString();
 			JsonNode socialReply = friends.Handle(me, request, type, op) ?? guilds.Handle(me, request, type, op);
 			if (socialReply != null) return socialReply.ToJsonString();
+			if (events.Handle(me, request, type, op) is JsonObject eventsReply) return eventsReply.ToJsonString();
 			throw new Fail(ErrorType.CGS_ERROR, "Unknown message " + type + "/" + op);
 		}
 

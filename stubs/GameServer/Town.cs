@@ -108,7 +108,7 @@ namespace GameServer
 		}
 
 		/// <summary>A value the client encrypted with its protocol key (Utils.DesEncrypt).</summary>
-		static string Decrypt(string text)
+		internal static string Decrypt(string text)
 		{
 			byte[] key = Encoding.ASCII.GetBytes("KEY_PLAC"), cipher = Convert.FromBase64String(text);
 			using (DES des = DES.Create())

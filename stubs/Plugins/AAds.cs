@@ -1,4 +1,4 @@
-// Stands in for the maker's Android ads plug-in (AAds: Tapjoy, PlayHaven, SponsorPay, AdColony, gifting): no ad network is reachable here, so no ad shows and no reward comes.
+// Stands in for the maker's Android ads plug-in (AAds: Tapjoy, PlayHaven, SponsorPay, AdColony, gifting): no offer wall or placement content is reachable here; a video plays for its length and rewards only when watched to the end.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -67,7 +67,26 @@ public class AAds_Wrapper
 			Instance = new AAds_Wrapper();
 	}
 
-	public void LaunchVideo(string zoneId) { Debug.Log("[ads] no video available in zone '" + zoneId + "'"); }
+	/// <summary>A video's start and end, and its reward (success, the zone's currency name, amount) once it has played.</summary>
+	public event Action VideoStarted, VideoFinished;
+	public event Action<bool, string, int> VideoRewarded;
+
+	/// <summary>Plays a video of the zone (the app's default zone, paying one "Gem", when empty; else one of the currency named as the zone).</summary>
+	public void LaunchVideo(string zoneId)
+	{
+		GameObject go = new GameObject("AdVideo(" + zoneId + ")");
+		UnityEngine.Object.DontDestroyOnLoad(go);
+		go.AddComponent<AdVideo>().Play(this, zoneId);
+	}
+
+	internal void Report(string zoneId, bool watched)
+	{
+		if (VideoFinished != null) VideoFinished();
+		if (VideoRewarded != null) VideoRewarded(watched, string.IsNullOrEmpty(zoneId) ? "Gem" : zoneId, 1);
+	}
+
+	internal void Start() { if (VideoStarted != null) VideoStarted(); }
+
 	public void LaunchFreeCredits() { Debug.Log("[ads] no offers available"); }
 	public void ShowPlacementAd(string placement) { Debug.Log("[ads] no content for placement " + placement); }
 
@@ -75,5 +94,32 @@ public class AAds_Wrapper
 	public static string RewardSourceToOpType(string source)
 	{
 		return source.ToUpperInvariant();
+	}
+}
+
+/// <summary>A video on the screen: the player watches it to its end (Length seconds) or closes it with the back key, unwatched.</summary>
+public class AdVideo : MonoBehaviour
+{
+	public const float Length = 5f;
+	AAds_Wrapper wrapper;
+	string zone;
+	float left = Length;
+
+	internal void Play(AAds_Wrapper wrapper, string zone)
+	{
+		this.wrapper = wrapper;
+		this.zone = zone;
+		Debug.Log("[ads] video of zone '" + zone + "' playing");
+		wrapper.Start();
+	}
+
+	void Update()
+	{
+		bool closed = Input.GetKeyDown(KeyCode.Escape);
+		left -= Time.unscaledDeltaTime;
+		if (!closed && left > 0) return;
+		Debug.Log("[ads] video of zone '" + zone + "' " + (closed ? "closed" : "watched"));
+		Destroy(gameObject);
+		wrapper.Report(zone, !closed);
 	}
 }

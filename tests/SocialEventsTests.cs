@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+// Offers, tournaments and events, leaderboards through the start command, against a server stand-in of their own.
+[Collection("social2")]
+public class SocialEventsTests
+{
+	const string Ui = "/GameLauncher/UIManager/Camera/";
+
+	static GameServer.Settings NewServer()
+	{
+		GameServer.Settings s = GameServer.Settings.Load();
+		s.HttpPort += 23;
+		s.EdgePort += 23;
+		s.DataFolder = Path.Combine(Path.GetTempPath(), "social2-server-" + Guid.NewGuid().ToString("N"));
+		return s;
+	}
+
+	static int Gold(GameServer.Settings s) { return Convert.ToInt32(GameServer.Store.Load(s.DataFolder).Players[0].Attrs["warrior_sc_current"].ToString()); }
+
+	// The settings' video offer pays its gold once the video has played to its end, and nothing when the player leaves it sooner.
+	[Fact]
+	public void AVideoOfferPaysItsGoldOnlyOnceWatched()
+	{
+		GameServer.Settings s = NewServer();
+		string device = TownTests.ExistingAccounts(s, 1)[0];
+		string[] offer = { "send /GameLauncher/UIManager OpenUI UIGameSettings", "wait 1", "send " + Ui + "UIGameSettings OnClickMoreGames", "wait 1",
+			"show " + Ui + "UICVA", "send " + Ui + "UICVA OnWatchVideo", "wait 2", "show /AdVideo(more_gold)" };
+		GameServer.Program server = new GameServer.Program(s);
+		string left = BootTests.Run(device, TownTests.EnterTown.Concat(offer).ToArray());
+		server.Stop();
+		Assert.Contains("Free gold", left);
+		Assert.Contains("/AdVideo(more_gold)", left);
+		int gold = Gold(s);
+		server = new GameServer.Program(s);
+		try
+		{
+			string watched = BootTests.Run(device, TownTests.Enter.Concat(offer).Concat(new[] { "wait 5", "show /UIMessageBoxManager" }).ToArray());
+			Assert.Contains("Thanks for watching!", watched);
+		}
+		finally { server.Stop(); }
+		Assert.Equal(gold + 500, Gold(s));
+	}
+}
