@@ -58,6 +58,7 @@ public class UIManager : MonoBehaviour, IRestartable
     static readonly Dictionary<string, string> k_screenPages = new Dictionary<string, string>()
     {
         { "Guild", "_handlers=UIGuildTotalPanel|UIGuildMemberPanel|UIGuildTotalPanel|UIGuildDonatePanel|UIGuildTributePanel; _tabs=UICheckbox|UICheckbox|UICheckbox|UICheckbox|UICheckbox" },
+        { "UIEventScreen", "checkBoxes=UICheckbox|UICheckbox|UICheckbox|UICheckbox|UICheckbox" },
     };
 
     public GameObject _entryUI;

@@ -43,4 +43,26 @@ public class SocialEventsTests
 		finally { server.Stop(); }
 		Assert.Equal(gold + 500, Gold(s));
 	}
+
+	// Back in town, the event HUD shows the tournament the server lists; it opens the event screen, its stages, prizes and milestones.
+	[Fact]
+	public void TheTournamentShowsInTownAndItsEventScreenOpensStagesPrizesAndMilestones()
+	{
+		GameServer.Settings s = NewServer();
+		string device = TownTests.ExistingAccounts(s, 1)[0];
+		string ev = Ui + "UIEventScreen";
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			string shown = BootTests.Run(device, TownTests.EnterTown.Concat(new[] { "send /GameLauncher/UIManager OpenUI UIGameSettings", "send " + Ui + "UIGameSettings OnClickBackToTown",
+				"wait 2", "show " + Ui + "UIHUDEvent", "click " + Ui + "UIHUDEvent/openEventCheckbox", "send " + Ui + "UIHUDEvent ShowEventScreen", "wait 3",
+				"send " + ev + " OnJoin", "wait 2", "send " + ev + " OnPrizesTab true", "send " + ev + " OnMilestonesTab true", "wait 1", "show " + ev }).ToArray());
+			Assert.Contains("UIHUDEvent/title  UILabel=\"Slayer\"", shown);
+			Assert.Contains("UIEventScreen/eventName  UILabel=\"SLAYER\"", shown);
+			Assert.Contains("stageSelectGroup/_stagesGrid/stageNamePrefab(Clone)/stageName  UILabel=\"Stage II\"", shown);
+			Assert.Contains("prizesScreen/stagesGrid/stageNamePrefab(Clone)/stageName  UILabel=\"2 - 10\"", shown);
+			Assert.Contains("milestonesScreen/stagesGrid/stageNamePrefab(Clone)/stageName  UILabel=\"500\"", shown);
+		}
+		finally { server.Stop(); }
+	}
 }

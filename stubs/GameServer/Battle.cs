@@ -201,8 +201,13 @@ namespace GameServer
 				int reached = me.Attrs.TryGetValue("tower_" + kv.Key, out object r) && r != null ? Convert.ToInt32(r) : 0;
 				var waves = new JsonArray();
 				foreach (JsonNode w in (JsonArray)kv.Value["waves"])
-					waves.Add(new JsonObject { ["waveIndex"] = (int)w["waveIndex"], ["monsters"] = new JsonArray(((JsonObject)w["enemies"]).Select(e => (JsonNode)e.Key).ToArray()),
-						["rewards"] = w["rewards"] == null ? new JsonArray() : w["rewards"].DeepClone() });
+				{
+					// Each monster as the event's stage list reads it (icon, isRare); a wave's recommended gear score when it has one.
+					var wave = new JsonObject { ["waveIndex"] = (int)w["waveIndex"], ["monsters"] = new JsonArray(((JsonObject)w["enemies"]).Select(e => (JsonNode)new JsonObject { ["icon"] = e.Key, ["isRare"] = false }).ToArray()),
+						["rewards"] = w["rewards"] == null ? new JsonArray() : w["rewards"].DeepClone() };
+					if (w["recommendedGS"] != null) wave["recommendedGS"] = (int)w["recommendedGS"];
+					waves.Add(wave);
+				}
 				towers[kv.Key] = new JsonObject { ["max_index"] = reached, ["all_role_max_index"] = reached, ["cost"] = (int)kv.Value["cost"],
 					["cp_interval"] = (int)kv.Value["cp_interval"], ["st_interval"] = (int)kv.Value["st_interval"], ["waves"] = waves };
 			}

@@ -105,6 +105,10 @@ namespace UnityEngine
 					if (ft == typeof(GameObject[]) && f.GetValue(c) is GameObject[] items)
 						for (int i = 0; i < items.Length && s_Budget > 0; i++)
 							if (ReferenceEquals(items[i], null)) { items[i] = NewChild(c, f.Name + i); items[i].m_ActiveSelf = false; }
+					// so did it for an array of components sized in code (the game shows the entries it uses)
+					if (ft.IsArray && typeof(Component).IsAssignableFrom(ft.GetElementType()) && Engine.CanAdd(ft.GetElementType()) && f.GetValue(c) is Array parts)
+						for (int i = 0; i < parts.Length && s_Budget > 0; i++)
+							if (ReferenceEquals(parts.GetValue(i), null)) { GameObject go = NewChild(c, f.Name + i); go.m_ActiveSelf = false; parts.SetValue(go.AddComponent(ft.GetElementType()), i); }
 					if (!typeof(Object).IsAssignableFrom(ft) || !ReferenceEquals(f.GetValue(c), null) || s_Budget <= 0) continue;
 					if (ft == typeof(GameObject))
 					{
