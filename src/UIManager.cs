@@ -52,6 +52,7 @@ public class UIManager : MonoBehaviour, IRestartable
         { "TownPlayer", "UITownPlayer" },
         { "First", "UIProfileHandler" },
         { "Nickname", "UIProfileHandler" },
+        { "ScoreBoard", "UILeaderBoard" },
     };
 
     // Objects a screen's prefab held inside a panel which the screen shows and hides (screen -> "object>panel"; a panel
@@ -69,6 +70,12 @@ public class UIManager : MonoBehaviour, IRestartable
     {
         { "Guild", "_handlers=UIGuildTotalPanel|UIGuildMemberPanel|UIGuildTotalPanel|UIGuildDonatePanel|UIGuildTributePanel; _tabs=UICheckbox|UICheckbox|UICheckbox|UICheckbox|UICheckbox" },
         { "UIEventScreen", "checkBoxes=UICheckbox|UICheckbox|UICheckbox|UICheckbox|UICheckbox" },
+    };
+
+    // Parts a screen's code finds by path in its prefab (screen -> "path=Class"): made under the screen, holding that class.
+    static readonly Dictionary<string, string[]> k_namedParts = new Dictionary<string, string[]>()
+    {
+        { "ScoreBoard", new string[] { "TabGroup/GSTabButton=UICheckbox" } },
     };
 
     public GameObject _entryUI;
@@ -150,6 +157,22 @@ public class UIManager : MonoBehaviour, IRestartable
             if (k_screenPages.TryGetValue(name, out pages))
             {
                 AddPages(main, pages);
+            }
+            string[] parts;
+            if (k_namedParts.TryGetValue(name, out parts))
+            {
+                foreach (string part in parts)
+                {
+                    string[] pair = part.Split('=');
+                    Transform parent = screen.transform;
+                    foreach (string step in pair[0].Split('/'))
+                    {
+                        Transform next = parent.Find(step) ?? new GameObject(step).transform;
+                        next.parent = parent;
+                        parent = next;
+                    }
+                    parent.gameObject.AddComponent(System.Type.GetType(pair[1]));
+                }
             }
             string[] nested;
             if (k_nested.TryGetValue(name, out nested))

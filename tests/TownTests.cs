@@ -66,7 +66,7 @@ public class TownTests
 	}
 
 	// The host programs of several devices at once; what each printed.
-	static string[] RunAll(string[][] commands, string[] devices)
+	internal static string[] RunAll(string[][] commands, string[] devices)
 	{
 		return Task.WhenAll(devices.Select((d, i) => Task.Run(() => BootTests.Run(d, commands[i])))).Result;
 	}

@@ -40,6 +40,7 @@ namespace GameServer
 		{
 			JsonObject request = JsonNode.Parse(payload ?? "{}") as JsonObject ?? throw new Fail(ErrorType.CGS_ERROR, "The payload is not a JSON object");
 			string type = (string)request["messageType"], op = (string)request["op_type"];
+			Boards.Post(store, me);
 			switch (type + "/" + op)
 			{
 			case "check_version/":

@@ -16,6 +16,8 @@ namespace UnityEngine
 	//   - GameObject: a child GameObject named after the field, active as a screen's child widget is in its prefab, marked as a
 	//     placeholder (instantiating it gives an active clone); each empty entry of a GameObject array sized in code gets one, inactive (field name + index);
 	//   - a ScriptableObject type T: assets/T.json read into a T when the file is there (one instance per type), else an empty T;
+	// - what the missing prefab set in a component of type T is read from assets/Prefabs/T.json when the file is there; a GameObject
+	//   an entry of its list ([Serializable] class array) refers to (a prefab of its own) gets a placeholder, inactive (field.entry field index);
 	// - GetComponent<T>/GetComponentInChildren<T>/GetComponentsInChildren<T> on a placeholder (or a clone of one) that lacks T adds T; Find(name) that lacks the child adds it.
 	// - a Component type that keeps a static instance of itself (a singleton) gets the live one when the scene has it; on a
 	//   placeholder (a prefab's stand-in), so does a type the scene holds on a real object (the screen a prefab's item refers to);
@@ -97,6 +99,8 @@ namespace UnityEngine
 			s_Filling.Add(c.GetType());
 			try
 			{
+				string prefab = Resources.FindFile("Prefabs/" + c.GetType().Name);
+				if (prefab != null) Populate(c, System.IO.File.ReadAllText(prefab));
 				FillPlain(c, 0);
 				if (s_Filling.Count > 4 || IsNguiInteraction(c.GetType())) return;
 				foreach (FieldInfo f in SerializedFields(c.GetType()))
@@ -110,6 +114,11 @@ namespace UnityEngine
 					if (ft.IsArray && typeof(Component).IsAssignableFrom(ft.GetElementType()) && Engine.CanAdd(ft.GetElementType()) && f.GetValue(c) is Array parts)
 						for (int i = 0; i < parts.Length && s_Budget > 0; i++)
 							if (ReferenceEquals(parts.GetValue(i), null)) { GameObject go = NewChild(c, f.Name + i); go.m_ActiveSelf = false; parts.SetValue(go.AddComponent(ft.GetElementType()), i); }
+					if (ft.IsArray && IsGameSerializable(ft.GetElementType()) && f.GetValue(c) is Array rows)
+						for (int i = 0; i < rows.Length; i++)
+							foreach (FieldInfo rf in SerializedFields(ft.GetElementType()))
+								if (rf.FieldType == typeof(GameObject) && rf.GetValue(rows.GetValue(i)) == null && s_Budget > 0)
+								{ GameObject go = NewChild(c, f.Name + "." + rf.Name + i); go.m_ActiveSelf = false; rf.SetValue(rows.GetValue(i), go); }
 					if (!typeof(Object).IsAssignableFrom(ft) || !ReferenceEquals(f.GetValue(c), null) || s_Budget <= 0) continue;
 					if (ft == typeof(GameObject))
 					{
