@@ -553,7 +553,7 @@ public class UIInventory : MonoBehaviour, IRestartable
 
         AnalyticManager.Instance.CalcItemFindPercentage();
 
-        UITownHome temp = transform.parent.FindChild("TownHome").GetComponent<UITownHome>();
+        UITownHome temp = UIManager.Instance.GetUI("TownHome").GetComponent<UITownHome>();
         if (temp != null)
         {
             temp.SetNewBgAndNewNumber();
@@ -2720,7 +2720,7 @@ public class UIInventory : MonoBehaviour, IRestartable
     /// Array of 21 attribute values filled from the preview list by
     /// EWPlayerInfo.HandleEquipmentData.
     /// </summary>
-    public float[] _previewAttributes = new float[21];
+    public float[] _previewAttributes = new float[EWPlayerInfo.ATT_SIZE];
 
     public void GetPreviewAttribute(float[] data)
     {
@@ -2989,7 +2989,7 @@ public class UIInventory : MonoBehaviour, IRestartable
         FillRootTransform(_equipmentRoot, ids);
         _playerPreview.PreviewModal.GetComponent<AvatarController>().RefreshEquipments(_equipmentRoot);
 
-        float[] attackInfos = new float[21];
+        float[] attackInfos = new float[EWPlayerInfo.ATT_SIZE];
         GetPreviewAttribute(attackInfos);
         UpdateWeaponEffect(_equipmentRoot.transform, attackInfos);
 

@@ -52,6 +52,12 @@ public class UIManager : MonoBehaviour, IRestartable
         { "Nickname", "UIProfileHandler" },
     };
 
+    // One part of a screen prefab serving two of its handler's fields: field, then the field whose object holds that part.
+    static readonly Dictionary<string, string[]> k_sharedParts = new Dictionary<string, string[]>()
+    {
+        { "Inventory", new[] { "_auto_grid_lineNumber", "_grid" } },
+    };
+
     public GameObject _entryUI;
     public UIIndicatorManager _indicatorManager;
 
@@ -121,12 +127,24 @@ public class UIManager : MonoBehaviour, IRestartable
         {
             handlerType = System.Type.GetType(handler);
         }
-        screen = new GameObject(handlerType != null ? handler : name);
+        // The screen's prefab is missing: its blank stand-in holds what the prefab held.
+        screen = (GameObject)Instantiate(Resources.Load("UI/" + name, typeof(GameObject)));
+        screen.name = handlerType != null ? handler : name;
         screen.transform.parent = _camera;
         screen.SetActive(false);
         if (handlerType != null)
         {
-            screen.AddComponent(handlerType);
+            Component handlerComponent = screen.AddComponent(handlerType);
+            string[] shared;
+            if (k_sharedParts.TryGetValue(name, out shared))
+            {
+                for (int i = 0; i < shared.Length; i += 2)
+                {
+                    System.Reflection.FieldInfo field = handlerType.GetField(shared[i]);
+                    GameObject holder = (GameObject)handlerType.GetField(shared[i + 1]).GetValue(handlerComponent);
+                    field.SetValue(handlerComponent, holder.GetComponent(field.FieldType));
+                }
+            }
         }
         _screens[name] = screen;
         return screen;

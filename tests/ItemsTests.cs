@@ -1,5 +1,7 @@
 using System.Collections;
 using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -81,5 +83,56 @@ public class ItemsTests
 		var config = Resources.Load<UpgradeConfigData>("UpgradeConfigData");
 		Assert.Equal(1.5f, config.GetFusionFactor(PART.weapon));
 		Assert.Equal(1f, config.GetFusionFactor(PART.necklace));
+	}
+}
+
+// Items and economy from town through the start command (the host program, real time), against a server stand-in of its own.
+[Collection("items")]
+public class ItemsTownTests
+{
+	const string Ui = "/GameLauncher/UIManager/Camera/", Inv = Ui + "UIInventory/";
+	static readonly string[] Enter = { "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 20",
+		"type " + Ui + "UIProfileHandler/_nicknameInput Alice", "send " + Ui + "UIProfileHandler OnClickOK", "wait 2" };
+
+	// A warrior past the village, holding 500 gold, enters town and plays the commands; gives what the host printed and the stored player.
+	static string InTown(out GameServer.Player player, params string[] commands)
+	{
+		GameServer.Settings s = GameServer.Settings.Load();
+		s.HttpPort += 17;
+		s.EdgePort += 17;
+		s.DataFolder = Path.Combine(Path.GetTempPath(), "items-server-" + System.Guid.NewGuid().ToString("N"));
+		string device = BootTests.NewDevice(s);
+		GameServer.Program server = new GameServer.Program(s);
+		BootTests.Run(device, Enter.Take(3).Concat(new[] { "wait 3" }).ToArray());
+		server.Stop();
+		GameServer.Store store = GameServer.Store.Load(s.DataFolder);
+		player = store.Players[0];
+		JsonObject warrior = (JsonObject)JsonNode.Parse(player.Attrs["warrior_basic"].ToString());
+		warrior["_levelState"] = new JsonArray(new JsonArray("village", 2));
+		player.Attrs["warrior_basic"] = warrior.ToJsonString();
+		player.Attrs["warrior_sc_current"] = 500;
+		store.Save();
+
+		server = new GameServer.Program(s);
+		try { return BootTests.Run(device, Enter.Concat(commands).ToArray()); }
+		finally { server.Stop(); player = GameServer.Store.Load(s.DataFolder).Players[0]; }
+	}
+
+	// Equipping the better sword raises the gear score shown; selling the spare one pays its price, kept by the server with the new gear.
+	[Fact]
+	public void InventoryEquipsTheBetterSwordAndSellsTheSpare()
+	{
+		GameServer.Player player;
+		string shown = InTown(out player, "send " + Ui + "UITownHome OnInventoryButton", "wait 3", "show " + Inv + "_gsValue",
+			"send " + Inv + "_grid/_grid/Item1 OnSelectItem", "click " + Inv + "_equipButton/_equipButton", "wait 1", "show " + Inv + "_gsValue",
+			"send " + Inv + "_grid/_grid/Item2 OnSelectItem", "click " + Inv + "_sellButton/_sellButton", "wait 1", "show " + Inv + "_scValue",
+			"click " + Inv + "_backButton/_backButton", "wait 3");
+		string[] scores = shown.Split('\n').Where(l => l.Contains("_gsValue")).ToArray();
+		Assert.Equal(2, scores.Length);
+		Assert.NotEqual(scores[0], scores[1]);
+		Assert.Contains("_scValue  UILabel=\"520\"", shown);
+		Assert.DoesNotContain("[exception]", shown);
+		Assert.Equal("[1]", player.Attrs["warrior_equipment"].ToString());
+		Assert.Equal("520", player.Attrs["warrior_sc_current"].ToString());
 	}
 }

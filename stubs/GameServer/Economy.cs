@@ -242,6 +242,7 @@ namespace GameServer
 				bag.Items.Remove(item);
 			}
 			me.Attrs[Role(me) + "_inventory"] = bag.Inventory.ToJsonString();
+			if (request["equipment_position_list"] is JsonArray equipped) me.Attrs[Role(me) + "_equipment"] = equipped.ToJsonString();
 			return Reply(me, null);
 		}
 

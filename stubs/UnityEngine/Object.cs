@@ -303,8 +303,8 @@ namespace UnityEngine
 				if (part.Length == 0) continue;
 				Transform next = null;
 				foreach (Transform c in cur.m_Children) if (!c.m_Destroyed && c.m_GameObject.m_Name == part) { next = c; break; }
-				if (next == null) return null;
-				cur = next;
+				if (next == null && !cur.m_GameObject.m_Placeholder) return null;
+				cur = next ?? Placeholders.NewChild(cur, part).transform;   // the prefab held a child of that name
 			}
 			return cur;
 		}

@@ -14,9 +14,15 @@ namespace UnityEngine
 	//   - string: "", array: empty array (of a ScriptableObject type T with assets/T.json: that one asset), List<T>: empty list, a [Serializable] class of the game: a new instance (filled the same way);
 	//   - a Component type: a child GameObject named after the field, holding a component of that type (Transform: the child's own);
 	//   - GameObject: a child GameObject named after the field, inactive, marked as a placeholder (instantiating it gives an
-	//     active clone, as a prefab's root is active); each empty entry of a GameObject array sized in code gets one (field name + index);
+	//     active clone, as a prefab's root is active), inside an active one of the same name (the part of the prefab holding it,
+	//     its transform.parent); each empty entry of a GameObject array sized in code gets one (field name + index), of a component array a child
+	//     of that name holding the component;
 	//   - a ScriptableObject type T: assets/T.json read into a T when the file is there (one instance per type), else an empty T;
-	// - GetComponent<T>/GetComponentInChildren<T> on a placeholder (or a clone of one) that lacks T adds T.
+	// - GetComponent<T>/GetComponentInChildren<T> on a placeholder (or a clone of one) that lacks T adds T; Transform.Find/FindChild
+	//   on one that lacks the named child adds it (a placeholder too, active).
+	// - what the missing prefab set in a component of type T is read from assets/Prefabs/T.json when the file is there (a number
+	//   for an array of engine objects sizes it, its entries then filled as above; true/false for a GameObject: its placeholder, active or not;
+	//   an object for a component: its placeholder, with those values);
 	// - a Component type that keeps a static instance of itself (a singleton) gets the live one when the scene has it;
 	// - other engine objects (materials, textures, clips ...) stay null. A type already being filled higher up is not filled
 	//   again (no loops); placeholders go at most 4 levels deep and 400 objects per added component.
@@ -94,6 +100,8 @@ namespace UnityEngine
 			s_Filling.Add(c.GetType());
 			try
 			{
+				string prefab = Resources.FindFile("Prefabs/" + c.GetType().Name);
+				if (prefab != null) SetPrefabValues(c, System.IO.File.ReadAllText(prefab));
 				FillPlain(c, 0);
 				if (s_Filling.Count > 4) return;
 				foreach (FieldInfo f in SerializedFields(c.GetType()))
@@ -103,10 +111,14 @@ namespace UnityEngine
 					if (ft == typeof(GameObject[]) && f.GetValue(c) is GameObject[] items)
 						for (int i = 0; i < items.Length && s_Budget > 0; i++)
 							if (ReferenceEquals(items[i], null)) { items[i] = NewChild(c, f.Name + i); items[i].m_ActiveSelf = false; }
+					// so with an array of components sized in code: each entry on a child of its own
+					if (ft.IsArray && typeof(Component).IsAssignableFrom(ft.GetElementType()) && Engine.CanAdd(ft.GetElementType()) && f.GetValue(c) is Array parts)
+						for (int i = 0; i < parts.Length && s_Budget > 0; i++)
+							if (ReferenceEquals(parts.GetValue(i), null)) parts.SetValue(NewChild(c, f.Name + i).AddComponent(ft.GetElementType()), i);
 					if (!typeof(Object).IsAssignableFrom(ft) || !ReferenceEquals(f.GetValue(c), null) || s_Budget <= 0) continue;
 					if (ft == typeof(GameObject))
 					{
-						GameObject go = NewChild(c, f.Name);
+						GameObject go = NewChild(NewChild(c, f.Name).transform, f.Name);
 						go.m_ActiveSelf = false;
 						f.SetValue(c, go);
 					}
@@ -142,11 +154,16 @@ namespace UnityEngine
 		static GameObject NewChild(Component owner, string name)
 		{
 			s_Budget--;
-			GameObject go = new GameObject(name, owner.gameObject.m_Prefab);
+			return NewChild(owner.transform, name);
+		}
+
+		internal static GameObject NewChild(Transform parent, string name)
+		{
+			GameObject go = new GameObject(name, parent.gameObject.m_Prefab);
 			go.m_Placeholder = true;
 			go.m_ActiveSelf = true;
-			go.transform.m_Parent = owner.transform;
-			owner.transform.m_Children.Add(go.transform);
+			go.transform.m_Parent = parent;
+			parent.m_Children.Add(go.transform);
 			return go;
 		}
 
@@ -201,6 +218,33 @@ namespace UnityEngine
 			ObjectCreationHandling = ObjectCreationHandling.Replace,
 			Error = (s, e) => { Debug.LogWarning("JSON: " + e.ErrorContext.Error.Message); e.ErrorContext.Handled = true; }
 		};
+
+		// assets/Prefabs/<Type>.json: the values the missing prefab set; a number for an array of engine objects is its size.
+		static void SetPrefabValues(Component c, string json)
+		{
+			Newtonsoft.Json.Linq.JObject values = Newtonsoft.Json.Linq.JObject.Parse(json);
+			foreach (FieldInfo f in SerializedFields(c.GetType()))
+				if (f.FieldType.IsArray && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()) && values[f.Name] != null)
+				{
+					f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), (int)values[f.Name]));
+					values.Remove(f.Name);
+				}
+				else if (typeof(Component).IsAssignableFrom(f.FieldType) && values[f.Name] is Newtonsoft.Json.Linq.JObject part && Engine.CanAdd(f.FieldType))
+				{
+					Component p = NewChild(c, f.Name).AddComponent(f.FieldType);
+					Populate(p, part.ToString());
+					f.SetValue(c, p);
+					values.Remove(f.Name);
+				}
+				else if (f.FieldType == typeof(GameObject) && values[f.Name] != null)
+				{
+					GameObject go = NewChild(NewChild(c, f.Name).transform, f.Name);
+					go.m_ActiveSelf = (bool)values[f.Name];
+					f.SetValue(c, go);
+					values.Remove(f.Name);
+				}
+			Populate(c, values.ToString());
+		}
 
 		internal static void Populate(object o, string json)
 		{

@@ -60,12 +60,7 @@ public static class NGUITools
 	public static T FindInParents<T> (GameObject go) where T : Component
 	{
 		if (go == null) return null;
-		for (Transform t = go.transform; t != null; t = t.parent)
-		{
-			T comp = t.GetComponent<T>();
-			if (comp != null) return comp;
-		}
-		return null;
+		return go.GetComponentInParent<T>();   // a search: it adds nothing to a placeholder
 	}
 
 	public static void SetLayer (GameObject go, int layer)
