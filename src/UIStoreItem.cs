@@ -634,9 +634,7 @@ public class UIStoreItem : MonoBehaviour
             }	
 
             Cost cost = new Cost();
-            // Only purchases with a hard-currency cost get the confirmation box and a server
-            // request; a purchase that passes with only soft-currency cost, or no cost, does
-            // nothing further here.
+            // Purchases with a hard-currency cost are confirmed first; the others are sent at once.
             if (HaveEnoughScAndHc(_myStoreData, cost, 1))
             {
                 if (cost._hardCurrency > 0)
@@ -646,6 +644,10 @@ public class UIStoreItem : MonoBehaviour
                                                                 MB_TYPE.MB_OKCANCEL,
                                                                 new UIMessageBox.OnClickCallback(OnClickBuyButton));
                     
+                }
+                else
+                {
+                    PreSendBuyRequest(_myStoreData._id, new OnBuyResult(BuyResult));
                 }
             }
             else

@@ -303,8 +303,9 @@ namespace UnityEngine
 				if (part.Length == 0) continue;
 				Transform next = null;
 				foreach (Transform c in cur.m_Children) if (!c.m_Destroyed && c.m_GameObject.m_Name == part) { next = c; break; }
-				if (next == null && !cur.m_GameObject.m_Placeholder) return null;
-				cur = next ?? Placeholders.NewChild(cur, part).transform;   // the prefab held a child of that name
+				// a placeholder's prefab held a child of that name, unless it is a clone, made at run time
+				if (next == null && (!cur.m_GameObject.m_Placeholder || part.EndsWith("(Clone)"))) return null;
+				cur = next ?? Placeholders.NewChild(cur, part).transform;
 			}
 			return cur;
 		}

@@ -19,13 +19,14 @@ namespace UnityEngine
 	//     of that name holding the component;
 	//   - a ScriptableObject type T: assets/T.json read into a T when the file is there (one instance per type), else an empty T;
 	// - GetComponent<T>/GetComponentInChildren<T> on a placeholder (or a clone of one) that lacks T adds T; Transform.Find/FindChild
-	//   on one that lacks the named child adds it (a placeholder too, active).
+	//   on one that lacks the named child adds it (a placeholder too, active), but for a
+	//   clone's name ("...(Clone)": made at run time, not held by the prefab).
 	// - what the missing prefab set in a component of type T is read from assets/Prefabs/T.json when the file is there (a number
 	//   for an array of engine objects sizes it, its entries then filled as above; true/false for a GameObject: its placeholder, active or not;
 	//   an object for a component: its placeholder, with those values);
 	// - a Component type that keeps a static instance of itself (a singleton) gets the live one when the scene has it;
 	// - other engine objects (materials, textures, clips ...) stay null. A type already being filled higher up is not filled
-	//   again (no loops); placeholders go at most 4 levels deep and 400 objects per added component.
+	//   again (no loops): the field takes that component above it; placeholders go at most 4 levels deep and 400 objects per added component.
 	internal static class Placeholders
 	{
 		const BindingFlags Inst = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -128,7 +129,13 @@ namespace UnityEngine
 					{
 						if (!Engine.CanAdd(ft)) continue;
 						if (IsSingleton(ft)) { Object live = Object.FindObjectOfType(ft); if (live != null) { f.SetValue(c, live); continue; } }
-						if (s_Filling.Contains(ft)) continue;
+						if (s_Filling.Contains(ft))
+						{
+							// a prefab's part pointing back at the component above it that is being filled: that one
+							for (Transform t = c.transform; t != null; t = t.m_Parent)
+								if (t.gameObject.GetComponents(ft).Length > 0) { f.SetValue(c, t.gameObject.GetComponents(ft)[0]); break; }
+							continue;
+						}
 						GameObject go = NewChild(c, f.Name);
 						f.SetValue(c, go.AddComponent(ft));
 					}
