@@ -155,4 +155,40 @@ public class ItemsTownTests
 		Assert.Equal("100", player.Attrs["hc_current"].ToString());
 		Assert.Contains("\"_itemDataId\":\"potion_hp\",\"_amount\":3", player.Attrs["warrior_inventory"].ToString());
 	}
+
+	// A one-gem-price draw of the wooden chest takes its gems and puts what it drew, shown on the result screen, in the bag.
+	[Fact]
+	public void GachaDrawForGemsAddsTheDrawnItem()
+	{
+		string gacha = Ui + "UIGacha/";
+		GameServer.Player player;
+		string shown = InTown(out player, "send " + Ui + "UITownHome OnClickGacha", "wait 3", "click " + gacha + "_uiGrid/GachaItem_gacha_wood", "wait 1",
+			"send " + gacha + "_uiGachaChoice OnOpen1", "send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_OKCANCEL(Clone) OnClickOK", "wait 5",
+			"send " + gacha + "_uiGachaChoice OnAlphaOver", "wait 2", "show " + gacha + "_uiGachaResult/_itemNames", "show " + gacha + "_uiTopPanel/_hcValue");
+		Assert.Matches("_uiGachaResult/_itemNames  UILabel=\"[A-Z]", shown);
+		Assert.Contains("_hcValue  UILabel=\"90\"", shown);
+		Assert.DoesNotContain("[exception]", shown);
+		Assert.Equal("90", player.Attrs["hc_current"].ToString());
+		JsonObject init = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(GameServer.Settings.Load().AssetsFolder, "InitInformation.json")));
+		int before = ((JsonArray)init["_defaultEquipment_warrior"]).Count + ((JsonArray)init["_defaultItems_warrior"]).Sum(i => (int)i["_count"]);
+		JsonArray bag = (JsonArray)JsonNode.Parse(player.Attrs["warrior_inventory"].ToString())["_inventory"];
+		Assert.True(bag.Sum(i => (int)i["_amount"]) > before);
+	}
+
+	// The upgrade panel's fusion feeds the spare sword into the better one: gold paid, the sword's fusion XP kept by the server.
+	[Fact]
+	public void FusionFeedsTheSpareSwordIntoTheBetterOne()
+	{
+		GameServer.Player player;
+		string shown = InTown(out player, "send " + Ui + "UITownHome OnInventoryButton", "wait 3", "send " + Inv + "_grid/_grid/Item1 OnSelectItem",
+			"click " + Inv + "_upgradeButton/_upgradeButton", "send " + Inv + "_upgradePanel/_upgradePanel OnClickUpgradeFusionButton",
+			"send " + Inv + "_fusionPanel/_fusionPanel OnClickAddButton", "send " + Inv + "_grid/_grid/Item2 OnSelectItem",
+			"send " + Inv.TrimEnd('/') + " OnClickFusionReadyButton", "send " + Inv + "_fusionPanel/_fusionPanel OnClickFusionButton", "wait 5",
+			"show " + Inv + "_fusionPanel/_fusionPanel/_fusionProgressValue", "show " + Inv + "_scValue");
+		Assert.Contains("_fusionProgressValue  UILabel=\"50/200 XP\"", shown);
+		Assert.Contains("_scValue  UILabel=\"425\"", shown);
+		Assert.DoesNotContain("[exception]", shown);
+		Assert.Equal("425", player.Attrs["warrior_sc_current"].ToString());
+		Assert.Matches("weapon_sword_2[^}]*\"_fusionXp\":50", player.Attrs["warrior_inventory"].ToString());
+	}
 }
