@@ -161,7 +161,7 @@ public class UISkillsHandler : MonoBehaviour
 		account.ReduceHardCurrency(next._costHc);
 		account.ReduceSoftCurrency(next._costSc);
 		account.CurPlayerProfile.UpgradeSkill(_selectedSkill._skillId);
-		PlayerInfoManager.Singleton.SaveFlag = true;
+		PlayerInfoManager.Singleton.SaveGameData();
 		GameManager.Instance.RefreshHcAndSc = true;
 		DisplaySkillInfo();
 	}

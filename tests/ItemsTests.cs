@@ -191,4 +191,26 @@ public class ItemsTownTests
 		Assert.Equal("425", player.Attrs["warrior_sc_current"].ToString());
 		Assert.Matches("weapon_sword_2[^}]*\"_fusionXp\":50", player.Attrs["warrior_inventory"].ToString());
 	}
+
+	// The better sword is drilled for gems, takes a fire rune into its socket for gold, and gives it back for gems.
+	[Fact]
+	public void ARuneGoesIntoADrilledSocketAndOutAgain()
+	{
+		string upgrade = Inv + "_upgradePanel/_upgradePanel", rune = Inv + "_insertRunePanel/_insertRunePanel";
+		GameServer.Player player;
+		string shown = InTown(out player, "send " + Ui + "UITownHome OnInventoryButton", "wait 3", "send " + Inv + "_grid/_grid/Item1 OnSelectItem",
+			"click " + Inv + "_upgradeButton/_upgradeButton", "send " + upgrade + " OnClickUpgradeInsertRune", "send " + upgrade + "/_drillHandler OnClickRichDrill",
+			"send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_OKCANCEL(Clone) OnClickOK", "wait 4",
+			"send " + upgrade + " OnClickUpgradeInsertRune", "send " + rune + " OnClickSelectRuneButton", "send " + Inv + "_grid/_grid/Item3 OnSelectItem",
+			"send " + Inv.TrimEnd('/') + " OnClickFusionReadyButton", "send " + rune + " OnClickAddRuneButton", "wait 6", "show " + rune + "/resultAttribute3",
+			"send " + rune + " OnClickBackButton", "send " + Inv + "_grid/_grid/Item1 OnSelectItem", "click " + Inv + "_upgradeButton/_upgradeButton",
+			"send " + upgrade + " OnClickUpgradeRemoveRune", "send " + upgrade + " OnConfirmRemoveRune", "wait 4", "show " + Inv + "_scValue");
+		Assert.Contains("resultAttribute3  UILabel=\"500.0% IDS_ATT_FIRE_DAMAGE\"", shown);
+		Assert.Contains("_scValue  UILabel=\"480\"", shown);
+		Assert.DoesNotContain("[exception]", shown);
+		Assert.Equal("88", player.Attrs["hc_current"].ToString());
+		JsonNode sword = ((JsonArray)JsonNode.Parse(player.Attrs["warrior_inventory"].ToString())["_inventory"]).First(i => (string)i["_itemDataId"] == "weapon_sword_2");
+		Assert.Equal(1, (int)sword["_socketState"]);
+		Assert.Equal("", (string)sword["_runeItemId"]);
+	}
 }
