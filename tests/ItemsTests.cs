@@ -213,4 +213,16 @@ public class ItemsTownTests
 		Assert.Equal(1, (int)sword["_socketState"]);
 		Assert.Equal("", (string)sword["_runeItemId"]);
 	}
+
+	// The skills screen ranks the warrior's skill up once it is confirmed; the next rank's price shows.
+	[Fact]
+	public void SkillsScreenBuysTheNextRank()
+	{
+		GameServer.Player player;
+		string shown = InTown(out player, "send " + Ui + "UITownHome OnOpenSkills", "wait 2", "click " + Ui + "UISkillsHandler/_upgradeButton",
+			"send " + Ui + "UISkillPurchaseConfirm OnPurchase", "wait 1", "show " + Ui + "UISkillsHandler");
+		Assert.Contains("_skillRank  UILabel=\"Rank 1/3\"", shown);
+		Assert.Contains("_upgradeCost  UILabel=\"200\"", shown);
+		Assert.DoesNotContain("[exception]", shown);
+	}
 }
