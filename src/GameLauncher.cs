@@ -51,6 +51,7 @@ public class GameLauncher : MonoBehaviour, IRestartable
         new string[] { "EW3DownloadManagerView" },
         new string[] { "SoundManager" },
         new string[] { "UIManager" },
+        new string[] { "UIRewardHint" },
         new string[] { "CharacterAssembler" },
         new string[] { "EquipmentAssembler" },
     };

@@ -136,7 +136,7 @@ public class ItemsTownTests
 		Assert.Equal("520", player.Attrs["warrior_sc_current"].ToString());
 	}
 
-	// The store sells a potion for gold (the bag holds one more), refuses the staff the rest of the gold cannot pay,
+	// The store sells a potion for gold (the bag holds one more, the reward hint tells it), refuses the staff the rest of the gold cannot pay,
 	// and a gold pack bought through the billing stand-in stays unpaid: no gems.
 	[Fact]
 	public void StoreSellsForGoldRefusesWhatThePlayerCannotPayAndAnUnpaidGoldPackGivesNothing()
@@ -144,10 +144,11 @@ public class ItemsTownTests
 		string grid = Ui + "UIStore/_uiGrid/StoreItem", pack = "/UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_Shortcut_IAP(Clone)/_uiGrid/StoreItem";
 		GameServer.Player player;
 		string shown = InTown(out player, "send " + Ui + "UITownHome OnStoreButton", "wait 3",
-			"click " + grid + "potion_hp_1/_buyButton/_buyButton", "wait 3", "show " + Ui + "UIStore/_scValue",
+			"click " + grid + "potion_hp_1/_buyButton/_buyButton", "wait 3", "show " + Ui + "UIStore/_scValue", "show /GameLauncher/UIRewardHint/_text",
 			"click " + grid + "weapon_staff_2_1/_buyButton/_buyButton", "send " + Ui + "UIStore OnHcButton", "wait 3",
 			"click " + pack + "gold_pack_2/_buyButton/_buyButton", "wait 3", "show /UIMessageBoxManager/MessageBoxCamera/_uiCamera");
 		Assert.Contains("_scValue  UILabel=\"450\"", shown);
+		Assert.Contains("UIRewardHint/_text  UILabel=\"+1 Health Potion\"", shown);
 		Assert.Contains("Not enough gold.", shown);
 		Assert.Contains("Purchase failed.", shown);
 		Assert.DoesNotContain("[exception]", shown);
