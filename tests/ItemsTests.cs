@@ -226,4 +226,18 @@ public class ItemsTownTests
 		Assert.Contains("_upgradeCost  UILabel=\"200\"", shown);
 		Assert.DoesNotContain("[exception]", shown);
 	}
+
+	// Three fire runes combine for gold: they are used up whether the moderate chance gives the better rune or not.
+	[Fact]
+	public void RunesCombineForGold()
+	{
+		GameServer.Player player;
+		string shown = InTown(out player, "send " + Ui + "UITownHome OnInventoryButton", "wait 3", "send " + Inv + "_grid/_grid/Item3 OnSelectItem",
+			"click " + Inv + "_combineButton/_combineButton", "send " + Inv + "_uiCombineRune OnClickCombineSCButton", "wait 5",
+			"send " + Inv + "_uiCombineRune OnClickComfirmButton", "wait 2", "show " + Inv + "_scValue");
+		Assert.Contains("_scValue  UILabel=\"400\"", shown);
+		Assert.DoesNotContain("[exception]", shown);
+		Assert.Equal("400", player.Attrs["warrior_sc_current"].ToString());
+		Assert.Matches("\"rune_fire_1\",\"_amount\":1,", player.Attrs["warrior_inventory"].ToString());
+	}
 }
