@@ -71,6 +71,12 @@ public class UIManager : MonoBehaviour, IRestartable
         { "UIEventScreen", "checkBoxes=UICheckbox|UICheckbox|UICheckbox|UICheckbox|UICheckbox" },
     };
 
+    // One part of a screen prefab serving two of its handler's fields: field, then the field whose object holds that part.
+    static readonly Dictionary<string, string[]> k_sharedParts = new Dictionary<string, string[]>()
+    {
+        { "Inventory", new[] { "_auto_grid_lineNumber", "_grid" } },
+    };
+
     public GameObject _entryUI;
     public UIIndicatorManager _indicatorManager;
 
@@ -140,7 +146,9 @@ public class UIManager : MonoBehaviour, IRestartable
         {
             handlerType = System.Type.GetType(handler);
         }
-        screen = new GameObject(handlerType != null ? handler : name);
+        // The screen's prefab is missing: its blank stand-in holds what the prefab held.
+        screen = (GameObject)Instantiate(Resources.Load("UI/" + name, typeof(GameObject)));
+        screen.name = handlerType != null ? handler : name;
         screen.transform.parent = _camera;
         screen.SetActive(false);
         if (handlerType != null)
@@ -166,6 +174,16 @@ public class UIManager : MonoBehaviour, IRestartable
                     Transform child = screen.transform.Find(names[0]);
                     child.parent = panel;
                     child.gameObject.SetActive(true);
+                }
+            }
+            string[] shared;
+            if (k_sharedParts.TryGetValue(name, out shared))
+            {
+                for (int i = 0; i < shared.Length; i += 2)
+                {
+                    System.Reflection.FieldInfo field = handlerType.GetField(shared[i]);
+                    GameObject holder = (GameObject)handlerType.GetField(shared[i + 1]).GetValue(main);
+                    field.SetValue(main, holder.GetComponent(field.FieldType));
                 }
             }
         }

@@ -82,7 +82,7 @@ public class BattleTests
 	{
 		GameServer.Settings s = NewServer();
 		string device = TownTests.ExistingAccounts(s, 1)[0];
-		string floor = Ui + "UISurvivalMode/_panels1/_mapParentNode/SurvivalMap.prefab(Clone)", box = "/UIMessageBoxManager/MessageBoxCamera/_uiCamera/";
+		string floor = Ui + "UISurvivalMode/_panels1/_mapParentNode/_mapParentNode/SurvivalMap.prefab(Clone)", box = "/UIMessageBoxManager/MessageBoxCamera/_uiCamera/";
 		GameServer.Program server = new GameServer.Program(s);
 		try
 		{

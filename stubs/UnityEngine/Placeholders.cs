@@ -14,15 +14,22 @@ namespace UnityEngine
 	//   - string: "", array: empty array (of a ScriptableObject type T with assets/T.json: that one asset), List<T>: empty list, a [Serializable] class of the game: a new instance (filled the same way);
 	//   - a Component type: a child GameObject named after the field, holding a component of that type (Transform: the child's own);
 	//   - GameObject: a child GameObject named after the field, active as a screen's child widget is in its prefab, marked as a
-	//     placeholder (instantiating it gives an active clone); each empty entry of a GameObject array sized in code gets one, inactive (field name + index);
+	//     placeholder (instantiating it gives an active clone), inside an active one of the same name (the part of the prefab
+	//     holding it, its transform.parent); each empty entry of a GameObject array sized in code gets one, inactive (field name
+	//     + index), of a component array a child of that name holding the component, inactive;
 	//   - a ScriptableObject type T: assets/T.json read into a T when the file is there (one instance per type), else an empty T;
-	// - GetComponent<T>/GetComponentInChildren<T>/GetComponentsInChildren<T> on a placeholder (or a clone of one) that lacks T adds T; Find(name) that lacks the child adds it.
+	// - GetComponent<T>/GetComponentInChildren<T>/GetComponentsInChildren<T> on a placeholder (or a clone of one) that lacks T
+	//   adds T; Transform.Find/FindChild on one that lacks the named child adds it (a placeholder too, active), but for a
+	//   clone's name ("...(Clone)": made at run time, not held by the prefab).
+	// - what the missing prefab set in a component of type T is read from assets/Prefabs/T.json when the file is there (a number
+	//   for an array of engine objects sizes it, its entries then filled as above; true/false for a GameObject: its placeholder, active or not;
+	//   an object for a component: its placeholder, with those values);
 	// - a Component type that keeps a static instance of itself (a singleton) gets the live one when the scene has it; on a
 	//   placeholder (a prefab's stand-in), so does a type the scene holds on a real object (the screen a prefab's item refers to);
 	// - NGUI's interaction scripts and tweens ([AddComponentMenu] under "NGUI/Interaction/" or "NGUI/Tween/") get no engine-object
 	//   placeholders: each falls back itself where a reference is unset (its own object, its own sprite, or none);
 	// - other engine objects (materials, textures, clips ...) stay null. A type already being filled higher up is not filled
-	//   again (no loops); placeholders go at most 4 levels deep and 400 objects per added component.
+	//   again (no loops): the field takes that component above it; placeholders go at most 4 levels deep and 400 objects per added component.
 	internal static class Placeholders
 	{
 		const BindingFlags Inst = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -97,6 +104,8 @@ namespace UnityEngine
 			s_Filling.Add(c.GetType());
 			try
 			{
+				string prefab = Resources.FindFile("Prefabs/" + c.GetType().Name);
+				if (prefab != null) SetPrefabValues(c, System.IO.File.ReadAllText(prefab));
 				FillPlain(c, 0);
 				if (s_Filling.Count > 4 || IsNguiInteraction(c.GetType())) return;
 				foreach (FieldInfo f in SerializedFields(c.GetType()))
@@ -113,7 +122,8 @@ namespace UnityEngine
 					if (!typeof(Object).IsAssignableFrom(ft) || !ReferenceEquals(f.GetValue(c), null) || s_Budget <= 0) continue;
 					if (ft == typeof(GameObject))
 					{
-						f.SetValue(c, NewChild(c, f.Name));
+						GameObject go = NewChild(NewChild(c, f.Name).transform, f.Name);
+						f.SetValue(c, go);
 					}
 					else if (ft == typeof(Transform))
 						f.SetValue(c, NewChild(c, f.Name).transform);
@@ -122,7 +132,13 @@ namespace UnityEngine
 						if (!Engine.CanAdd(ft)) continue;
 						if (IsSingleton(ft)) { Object live = Object.FindObjectOfType(ft); if (live != null) { f.SetValue(c, live); continue; } }
 						if (c.gameObject.m_Placeholder && SceneHeld(ft) != null) { f.SetValue(c, SceneHeld(ft)); continue; }
-						if (s_Filling.Contains(ft)) continue;
+						if (s_Filling.Contains(ft))
+						{
+							// a prefab's part pointing back at the component above it that is being filled: that one
+							for (Transform t = c.transform; t != null; t = t.m_Parent)
+								if (t.gameObject.GetComponents(ft).Length > 0) { f.SetValue(c, t.gameObject.GetComponents(ft)[0]); break; }
+							continue;
+						}
 						GameObject go = NewChild(c, f.Name);
 						f.SetValue(c, go.AddComponent(ft));
 					}
@@ -162,11 +178,16 @@ namespace UnityEngine
 		internal static GameObject NewChild(Component owner, string name)
 		{
 			s_Budget--;
-			GameObject go = new GameObject(name, owner.gameObject.m_Prefab);
+			return NewChild(owner.transform, name);
+		}
+
+		internal static GameObject NewChild(Transform parent, string name)
+		{
+			GameObject go = new GameObject(name, parent.gameObject.m_Prefab);
 			go.m_Placeholder = true;
 			go.m_ActiveSelf = true;
-			go.transform.m_Parent = owner.transform;
-			owner.transform.m_Children.Add(go.transform);
+			go.transform.m_Parent = parent;
+			parent.m_Children.Add(go.transform);
 			return go;
 		}
 
@@ -228,6 +249,33 @@ namespace UnityEngine
 			ObjectCreationHandling = ObjectCreationHandling.Replace,
 			Error = (s, e) => { Debug.LogWarning("JSON: " + e.ErrorContext.Error.Message); e.ErrorContext.Handled = true; }
 		};
+
+		// assets/Prefabs/<Type>.json: the values the missing prefab set; a number for an array of engine objects is its size.
+		static void SetPrefabValues(Component c, string json)
+		{
+			Newtonsoft.Json.Linq.JObject values = Newtonsoft.Json.Linq.JObject.Parse(json);
+			foreach (FieldInfo f in SerializedFields(c.GetType()))
+				if (f.FieldType.IsArray && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()) && values[f.Name] != null)
+				{
+					f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), (int)values[f.Name]));
+					values.Remove(f.Name);
+				}
+				else if (typeof(Component).IsAssignableFrom(f.FieldType) && values[f.Name] is Newtonsoft.Json.Linq.JObject part && Engine.CanAdd(f.FieldType))
+				{
+					Component p = NewChild(c, f.Name).AddComponent(f.FieldType);
+					Populate(p, part.ToString());
+					f.SetValue(c, p);
+					values.Remove(f.Name);
+				}
+				else if (f.FieldType == typeof(GameObject) && values[f.Name] != null)
+				{
+					GameObject go = NewChild(NewChild(c, f.Name).transform, f.Name);
+					go.m_ActiveSelf = (bool)values[f.Name];
+					f.SetValue(c, go);
+					values.Remove(f.Name);
+				}
+			Populate(c, values.ToString());
+		}
 
 		internal static void Populate(object o, string json)
 		{
