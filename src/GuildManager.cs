@@ -427,6 +427,7 @@ public class GuildManager : MonoBehaviour, IRestartable, CGSCallback
             _name = msg.getValue("name").ToString();
             _type = msg.getValue("type").ToString();
             _ownerId = msg.getValue("owner_id").ToString();
+            ChatManager.Instance.JoinGuildRoom(_name);
             _isOpen = (bool)msg.getValue("open");
 
             _leaderboardRank = (int)(double)msg.getValue("gs_r");
@@ -1038,8 +1039,8 @@ public class GuildManager : MonoBehaviour, IRestartable, CGSCallback
 
     /// <summary>
     /// With client checks off, every dismissal is allowed. The owner may dismiss anyone but
-    /// themselves. Otherwise the local player's stored rank value must not be below RANK_SR_MANAGER
-    /// and must be greater than the target's: 900 against 800 is allowed, and 800 against 800 is
+    /// themselves. Otherwise the local player's rank must be at least RANK_SR_MANAGER (by index)
+    /// and its stored value must be greater than the target's: 900 against 800 is allowed, and 800 against 800 is
     /// refused.
     /// </summary>
     public bool canFire(GuildMember gm)
@@ -1056,7 +1057,7 @@ public class GuildManager : MonoBehaviour, IRestartable, CGSCallback
 
         int sr = (int)SelfMember._attrs[GuildManager.ATTR_RANK];
 
-        if (sr < GuildManager.RANK_SR_MANAGER)
+        if (getRankIndex(sr) < GuildManager.RANK_SR_MANAGER)
         {
             return false;
         }

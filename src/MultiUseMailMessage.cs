@@ -68,8 +68,9 @@ using System.Collections.Generic;
 			toPlayerInfo = mm.toPlayerInfo;
 			fromPlayerInfo = mm.fromPlayerInfo;
 
-			// Every message built from a server message is shown.
+			// Every message built from a server message is shown, but an operation mail, which is acted on.
 			_shouldShow = true;
+			if(mm.tags != null && mm.tags.Contains(TAG_SYSTEM_OP)) handleSystemOp();
 
 			// A PlayerPrefs key equal to the mail id records a tournament mail the first time it
 			// is seen; it is written once and saved at once.

@@ -53,10 +53,10 @@ public class UIManager : MonoBehaviour, IRestartable
     };
 
     // What a screen's prefab holds besides its handler: pages in an array field of the handler, one child each, holding
-    // the page's class ("field=Class|Class..."; a page's field of the screen's class points back at the screen).
+    // the page's classes ("field=Class+Class|Class..."; a page's field of the screen's class points back at the screen).
     static readonly Dictionary<string, string> k_screenPages = new Dictionary<string, string>()
     {
-        { "Guild", "_handlers=UIGuildTotalPanel|UIGuildMemberPanel|UIGuildTotalPanel|UIGuildDonatePanel|UIGuildTributePanel; _tabs=UICheckbox|UICheckbox|UICheckbox|UICheckbox|UICheckbox" },
+        { "Guild", "_handlers=UIGuildTotalPanel|UIGuildMemberPanel+UIPanel+UIDraggablePanel+SpringPanel|UIGuildTotalPanel|UIGuildDonatePanel+UIPanel|UIGuildTributePanel; _tabs=UICheckbox|UICheckbox|UICheckbox|UICheckbox|UICheckbox" },
     };
 
     public GameObject _entryUI;
@@ -157,7 +157,12 @@ public class UIManager : MonoBehaviour, IRestartable
             {
                 GameObject child = new GameObject(pair[0].Trim() + i);
                 child.transform.parent = main.transform;
-                Component page = child.AddComponent(System.Type.GetType(classes[i]));
+                string[] parts = classes[i].Split('+');
+                for (int k = parts.Length - 1; k > 0; k--)
+                {
+                    child.AddComponent(System.Type.GetType(parts[k]));
+                }
+                Component page = child.AddComponent(System.Type.GetType(parts[0]));
                 foreach (System.Reflection.FieldInfo back in page.GetType().GetFields(all))
                 {
                     if (back.FieldType == main.GetType())

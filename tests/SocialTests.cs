@@ -101,4 +101,44 @@ public class SocialTests
 		finally { server.Stop(); }
 		Assert.All(GameServer.Store.Load(s.DataFolder).Players, p => Assert.Equal("[]", p.Attrs["FriendList"]));
 	}
+
+	// Alice founds a guild; Bobby finds it, applies and is approved by mail; they talk in the guild room, he donates, is promoted, then fired.
+	[Fact]
+	public void GuildFoundedJoinedByApplicationChatDonatePromoteFire()
+	{
+		GameServer.Settings s = GameServer.Settings.Load();
+		string[] d = Players(s, store => store.Players.ForEach(p => p.Attrs["warrior_sc_current"] = 1000), "Alice", "Bobby");
+		string h = Ui + "UIGuildManagementHandler", mail = Ui + "UIMailboxHandler/_mailsGrid/_mailItemPrefab(Clone)", chat = Ui + "UIChatHandler";
+		string bob = "\"" + h + "/_handlers1/entryGrid/               2\"";
+		string[] open = { "send " + Ui + "UITownHome OnClickOpenGuild", "wait 4" }, read = { "send " + Ui + "UITownHome OnOpenMailbox", "wait 2", "click " + mail, "wait 1" };
+		GameServer.Program server = new GameServer.Program(s);
+		string[] said = new string[2];
+		try
+		{
+			Play(d[0], open.Concat(new[] { "send " + h + "/_handlers0 OnCreateGuild", "wait 1", "type " + Ui + "UIGuildCreateHandler/_guildName Knights",
+				"send " + Ui + "UIGuildCreateHandler OnClickCreate", "wait 2" }).ToArray());
+			Play(d[1], open.Concat(new[] { "send " + h + "/_handlers0/_findGuildGroup OnSearchFilterSwitch", "wait 2",
+				"send \"" + h + "/_handlers0/_findGuildGroup/entryGrid/               0\" OnApply", "wait 1", "send " + Box + "_MB_OKCANCEL(Clone) OnClickOK", "wait 2" }).ToArray());
+			Play(d[0], read.Concat(new[] { "send " + Ui + "UIMailReadHandler OnClickAcceptMember", "wait 2" }).ToArray());
+			string[][] talk =
+			{
+				open.Concat(new[] { "send " + h + " OnClickClose", "send " + chat + " OnGuildChannel", "wait 16", "type " + chat + "/_inputBox hello guild", "wait 10" }).ToArray(),
+				read.Concat(new[] { "send " + Ui + "UIMailReadHandler OnClickAppAppResponceNotification", "wait 4", "send " + h + " OnClickDonate true", "wait 1",
+					"type " + h + "/_handlers3/SCDonateInput 200", "send " + h + "/_handlers3 OnSubmit", "send " + h + "/_handlers3 OnSubmitContribution", "wait 1",
+					"send " + Box + "_MB_YESNO(Clone) OnClickYes", "wait 2", "send " + h + " OnClickClose", "send " + chat + " OnGuildChannel", "wait 12", "show " + chat }).ToArray(),
+			};
+			Parallel.For(0, 2, i => said[i] = Play(d[i], talk[i]));
+			string fired = Play(d[0], open.Concat(new[] { "send " + h + " OnClickMembers true", "wait 2", "click " + bob, "wait 1",
+				"send " + h + "/_handlers1/_popup OnClickUp", "wait 2", "show " + h + "/_handlers1/entryGrid", "click " + bob, "wait 1", "send " + h + "/_handlers1/_popup OnClickDelete", "wait 1",
+				"send " + Box + "_MB_YESNO(Clone) OnClickYes", "wait 2" }).ToArray());
+			Assert.Contains("_messages  UILabel=\"Alice: hello guild", said[1]);
+			Assert.Contains("2/_post  UILabel=\"IDS_GUILD_RANK_800\"", fired);
+		}
+		finally { server.Stop(); }
+		GameServer.Store after = GameServer.Store.Load(s.DataFolder);
+		GameServer.Group guild = Assert.Single(after.Groups);
+		Assert.Equal(200, Convert.ToInt32(guild.Attrs["contributions"]));
+		Assert.Equal(new[] { after.Players[0].Id }, guild.Members.Keys);
+		Assert.Equal(800, Convert.ToInt32(after.Players[1].Attrs["warrior_sc_current"]));
+	}
 }

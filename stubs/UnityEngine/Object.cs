@@ -303,7 +303,15 @@ namespace UnityEngine
 				if (part.Length == 0) continue;
 				Transform next = null;
 				foreach (Transform c in cur.m_Children) if (!c.m_Destroyed && c.m_GameObject.m_Name == part) { next = c; break; }
-				if (next == null) return null;
+				if (next == null && !cur.m_GameObject.m_Placeholder) return null;
+				if (next == null)
+				{
+					// a placeholder prefab (or a copy of one) held the child its code looks for: a blank one
+					GameObject child = new GameObject(part);
+					child.m_Placeholder = true;
+					child.transform.parent = cur;
+					next = child.transform;
+				}
 				cur = next;
 			}
 			return cur;

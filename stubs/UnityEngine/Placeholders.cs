@@ -16,8 +16,10 @@ namespace UnityEngine
 	//   - GameObject: a child GameObject named after the field, inactive, marked as a placeholder (instantiating it gives an
 	//     active clone, as a prefab's root is active); each empty entry of a GameObject array sized in code gets one (field name + index);
 	//   - a ScriptableObject type T: assets/T.json read into a T when the file is there (one instance per type), else an empty T;
-	// - GetComponent<T>/GetComponentInChildren<T> on a placeholder (or a clone of one) that lacks T adds T.
+	// - GetComponent<T>/GetComponentInChildren<T> on a placeholder (or a clone of one) that lacks T adds T; Transform.Find of a
+	//   child it lacks adds a blank placeholder child of that name.
 	// - a Component type that keeps a static instance of itself (a singleton) gets the live one when the scene has it;
+	// - in a copy of a placeholder prefab (a row), a Component type held by an object it lies under gets that one (the row's list);
 	// - other engine objects (materials, textures, clips ...) stay null. A type already being filled higher up is not filled
 	//   again (no loops); placeholders go at most 4 levels deep and 400 objects per added component.
 	internal static class Placeholders
@@ -117,6 +119,8 @@ namespace UnityEngine
 						if (!Engine.CanAdd(ft)) continue;
 						if (IsSingleton(ft)) { Object live = Object.FindObjectOfType(ft); if (live != null) { f.SetValue(c, live); continue; } }
 						if (s_Filling.Contains(ft)) continue;
+						Component above = c.gameObject.m_Placeholder ? Above(c, ft) : null;
+						if (above != null) { f.SetValue(c, above); continue; }
 						GameObject go = NewChild(c, f.Name);
 						f.SetValue(c, go.AddComponent(ft));
 					}
@@ -125,6 +129,16 @@ namespace UnityEngine
 				}
 			}
 			finally { s_Filling.RemoveAt(s_Filling.Count - 1); }
+		}
+
+		static Component Above(Component c, Type type)
+		{
+			for (Transform t = c.transform.parent; t != null; t = t.parent)
+			{
+				Component[] found = t.gameObject.GetComponents(type);
+				if (found.Length > 0) return found[0];
+			}
+			return null;
 		}
 
 		static bool IsSingleton(Type type)
