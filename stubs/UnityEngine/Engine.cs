@@ -457,6 +457,7 @@ namespace UnityEngine
 			GameObject g = new GameObject(src.m_Name, true);
 			g.m_ActiveSelf = src.m_ActiveSelf;
 			g.m_Placeholder = src.m_Placeholder;
+			g.m_Copy = true;
 			g.layer = src.layer; g.tag = src.tag;
 			map[src] = g;
 			map[src.m_Transform] = g.m_Transform;

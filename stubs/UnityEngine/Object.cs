@@ -125,6 +125,7 @@ namespace UnityEngine
 		internal bool m_ActiveSelf = true;
 		internal bool m_Prefab;       // not in the scene: a prefab or asset (no messages)
 		internal bool m_Placeholder;  // stands for an unset serialized reference or a missing prefab: GetComponent adds what is asked
+		internal bool m_Copy;         // made by Instantiate
 		internal bool m_DontDestroy;
 
 		public GameObject() : this("New Game Object") { }
@@ -303,10 +304,10 @@ namespace UnityEngine
 				if (part.Length == 0) continue;
 				Transform next = null;
 				foreach (Transform c in cur.m_Children) if (!c.m_Destroyed && c.m_GameObject.m_Name == part) { next = c; break; }
-				if (next == null && !cur.m_GameObject.m_Placeholder) return null;
+				if (next == null && !(cur.m_GameObject.m_Placeholder && cur.m_GameObject.m_Copy)) return null;
 				if (next == null)
 				{
-					// a placeholder prefab (or a copy of one) held the child its code looks for: a blank one
+					// the placeholder prefab a copy was made of held the child its code looks for: a blank one
 					GameObject child = new GameObject(part);
 					child.m_Placeholder = true;
 					child.transform.parent = cur;

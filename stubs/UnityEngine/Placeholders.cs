@@ -17,7 +17,7 @@ namespace UnityEngine
 	//     active clone, as a prefab's root is active); each empty entry of a GameObject array sized in code gets one (field name + index);
 	//   - a ScriptableObject type T: assets/T.json read into a T when the file is there (one instance per type), else an empty T;
 	// - GetComponent<T>/GetComponentInChildren<T> on a placeholder (or a clone of one) that lacks T adds T; Transform.Find of a
-	//   child it lacks adds a blank placeholder child of that name.
+	//   child a clone lacks adds a blank placeholder child of that name.
 	// - a Component type that keeps a static instance of itself (a singleton) gets the live one when the scene has it;
 	// - in a copy of a placeholder prefab (a row), a Component type held by an object it lies under gets that one (the row's list);
 	// - other engine objects (materials, textures, clips ...) stay null. A type already being filled higher up is not filled
