@@ -14,6 +14,7 @@ public class UIManager : MonoBehaviour, IRestartable
     static readonly Dictionary<string, string> k_screenHandlers = new Dictionary<string, string>()
     {
         { "TownHome", "UITownHome" },
+        { "HomeUI", "UIHomeHandler" },
         { "Inventory", "UIInventory" },
         { "Gacha", "UIGacha" },
         { "Store", "UIStore" },
@@ -47,9 +48,19 @@ public class UIManager : MonoBehaviour, IRestartable
         { "UITownChat", "UIChatHandler" },
         { "UIBundleDownload", "UIBundleDownloadHandler" },
         { "Daily Bonus", "UIDailyBonus" },
+        { "UIMonthCard", "UIMonthCard" },
         { "TownPlayer", "UITownPlayer" },
         { "First", "UIProfileHandler" },
         { "Nickname", "UIProfileHandler" },
+    };
+
+    // Objects a screen's prefab held inside a panel which the screen shows and hides (screen -> "object>panel"; a panel
+    // that is no object of the screen is made): they come and go with it.
+    static readonly Dictionary<string, string[]> k_nested = new Dictionary<string, string[]>()
+    {
+        { "EnterLevel", new string[] { "_tutorialColliderMask>TutorialPanel" } },
+        { "UISurvivalMode", new string[] { "_mapParentNode>_panels1" } },
+        { "BattleSummary", new string[] { "labelCheckpoint>CheckpointPanel" } },
     };
 
     // What a screen's prefab holds besides its handler: pages in an array field of the handler, one child each, holding
@@ -138,6 +149,23 @@ public class UIManager : MonoBehaviour, IRestartable
             if (k_screenPages.TryGetValue(name, out pages))
             {
                 AddPages(main, pages);
+            }
+            string[] nested;
+            if (k_nested.TryGetValue(name, out nested))
+            {
+                foreach (string pair in nested)
+                {
+                    string[] names = pair.Split('>');
+                    Transform panel = screen.transform.Find(names[1]);
+                    if (panel == null)
+                    {
+                        panel = new GameObject(names[1]).transform;
+                        panel.parent = screen.transform;
+                    }
+                    Transform child = screen.transform.Find(names[0]);
+                    child.parent = panel;
+                    child.gameObject.SetActive(true);
+                }
             }
         }
         _screens[name] = screen;

@@ -22,9 +22,9 @@ public class UISurvivalMode : MonoBehaviour
     /// Tower card instances created by RefreshTowerList; ClearTowerList destroys them.
     /// </summary>
     GameObject[] _items;
-    public GameObject[] _panels;
+    public GameObject[] _panels = new GameObject[2]; // the tower list and the floor map, as the screen's prefab set them
     public GameObject _mapParentNode;
-    public string _mapObjectPath;
+    public string _mapObjectPath = "Assets/UI/SurvivalMap.prefab"; // as the screen's prefab set it
     /// <summary>
     /// Built lazily by InitEndlessList; OnClose destroys the map root and resets both fields so the
     /// next selection rebuilds it.

@@ -2,40 +2,86 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 // Town through the start command (the host program, real time), against a server stand-in of its own.
-[Collection("server")]
+[Collection("town")]
 public class TownTests
 {
 	const string Ui = "/GameLauncher/UIManager/Camera/";
+	internal static readonly string[] Enter = { "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 20" };
+	// Into town, past the first nickname and today's bonus.
+	internal static readonly string[] EnterTown = Enter.Concat(new[] { "type " + Ui + "UIProfileHandler/_nicknameInput X", "send " + Ui + "UIProfileHandler OnClickOK",
+		"wait 3", "send " + Ui + "UIDailyBonus OnClaimButtonClick", "wait 2" }).ToArray();
+
+	static GameServer.Settings NewServer()
+	{
+		GameServer.Settings s = GameServer.Settings.Load();
+		s.HttpPort += 15;
+		s.EdgePort += 15;
+		s.DataFolder = Path.Combine(Path.GetTempPath(), "town-server-" + Guid.NewGuid().ToString("N"));
+		return s;
+	}
+
+	// Devices of existing accounts (each made by a first start, all at once) whose warriors passed the village, friends of each other.
+	internal static string[] ExistingAccounts(GameServer.Settings s, int count, Action<GameServer.Player> edit = null)
+	{
+		string[] devices = Enumerable.Range(0, count).Select(i => BootTests.NewDevice(s)).ToArray();
+		GameServer.Program server = new GameServer.Program(s);
+		RunAll(devices.Select(d => Enter.Take(3).Concat(new[] { "wait 3" }).ToArray()).ToArray(), devices);
+		server.Stop();
+		GameServer.Store store = GameServer.Store.Load(s.DataFolder);
+		foreach (GameServer.Player player in store.Players)
+		{
+			JsonObject warrior = (JsonObject)JsonNode.Parse(player.Attrs["warrior_basic"].ToString());
+			warrior["_levelState"] = new JsonArray(new JsonArray("village", 2));
+			player.Attrs["warrior_basic"] = warrior.ToJsonString();
+			player.Attrs["FriendList"] = new JsonArray(store.Players.Where(p => p != player).Select(p => (JsonNode)p.Id).ToArray()).ToJsonString();
+			edit?.Invoke(player);
+		}
+		store.Save();
+		return devices;
+	}
+
+	// A copy of the stand-in's content folder for the server to serve.
+	static string CopyContent(GameServer.Settings s)
+	{
+		string content = Path.Combine(Path.GetTempPath(), "town-content-" + Guid.NewGuid().ToString("N"));
+		foreach (string file in Directory.GetFiles(s.ContentFolder, "*", SearchOption.AllDirectories))
+		{
+			string copy = Path.Combine(content, Path.GetRelativePath(s.ContentFolder, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(copy));
+			File.Copy(file, copy);
+		}
+		return s.ContentFolder = content;
+	}
+
+	// Live-ops version 1.0.1: its modification renames the gold in the text table.
+	static void PublishPatch(string content)
+	{
+		File.WriteAllText(Path.Combine(content, "ralnofen", "None", "live", "ops", "1.0", "1.0.1"),
+			"{\"coins\": {\"conditions\": {\"priority\": 1}, \"data\": {\"Language\": [{\"IDS\": \"IDS_ITEM_MONEY\", \"English\": \"Coins\"}]}}}");
+	}
+
+	// The host programs of several devices at once; what each printed.
+	static string[] RunAll(string[][] commands, string[] devices)
+	{
+		return Task.WhenAll(devices.Select((d, i) => Task.Run(() => BootTests.Run(d, commands[i])))).Result;
+	}
 
 	// An account whose warrior passed the village enters town: the nickname is asked once, today's bonus is claimed once,
-	// a world chat line comes back to the room, and the back key asks to quit.
+	// a world chat line comes back to the room, the back key asks to quit, and leaving schedules the idle reminder.
 	[Fact]
 	public void AnExistingAccountEntersTownClaimsTheDailyBonusOnceChatsAndIsAskedToQuit()
 	{
-		GameServer.Settings s = GameServer.Settings.Load();
-		s.HttpPort += 9;
-		s.EdgePort += 9;
-		s.DataFolder = Path.Combine(Path.GetTempPath(), "town-server-" + Guid.NewGuid().ToString("N"));
-		string device = BootTests.NewDevice(s);
-		string[] enter = { "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 20" };
-
+		GameServer.Settings s = NewServer();
+		string device = ExistingAccounts(s, 1)[0];
 		GameServer.Program server = new GameServer.Program(s);
-		BootTests.Run(device, enter.Take(3).Concat(new[] { "wait 3" }).ToArray());
-		server.Stop();
-		GameServer.Store store = GameServer.Store.Load(s.DataFolder);
-		GameServer.Player player = Assert.Single(store.Players);
-		JsonObject warrior = (JsonObject)JsonNode.Parse(player.Attrs["warrior_basic"].ToString());
-		warrior["_levelState"] = new JsonArray(new JsonArray("village", 2));
-		player.Attrs["warrior_basic"] = warrior.ToJsonString();
-		store.Save();
-
-		server = new GameServer.Program(s);
 		try
 		{
-			string town = BootTests.Run(device, enter.Concat(new[]
+			string town = BootTests.Run(device, Enter.Concat(new[]
 			{
 				"type " + Ui + "UIProfileHandler/_nicknameInput Alice", "send " + Ui + "UIProfileHandler OnClickOK", "wait 3",
 				"show " + Ui + "UIDailyBonus", "send " + Ui + "UIDailyBonus OnClaimButtonClick", "wait 3",
@@ -46,12 +92,140 @@ public class TownTests
 			Assert.Contains("_rewardLabel  UILabel=\"500 Gold\"", town);
 			Assert.Contains("Alice: hello town", town);
 			Assert.Contains("_MB_OKCANCEL(Clone)", town);
+			Assert.Contains("in 172800 s: Your hero is waiting for you.", town);
 
-			string again = BootTests.Run(device, enter.Concat(new[] { "show " + Ui }).ToArray());
+			string again = BootTests.Run(device, Enter.Concat(new[] { "show " + Ui }).ToArray());
 			Assert.Contains(Ui + "UITownHome", again);
 			Assert.DoesNotContain(Ui + "UIDailyBonus/", again);
 		}
 		finally { server.Stop(); }
 		Assert.Contains("_dailyBonusClaimTime", GameServer.Store.Load(s.DataFolder).Players[0].Attrs["account_server"].ToString());
+	}
+
+	// Two players in town at once read each other's world chat lines; one whispers to the other from the friends screen.
+	[Fact]
+	public void TwoPlayersInTownChatInTheWorldRoomAndWhisper()
+	{
+		GameServer.Settings s = NewServer();
+		string[] devices = ExistingAccounts(s, 2);
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			string[] shown = RunAll(new[]
+			{
+				EnterTown.Concat(new[] { "type " + Ui + "UIChatHandler/_inputBox hello from A", "wait 6", "show " + Ui + "UIChatHandler",
+					"send " + Ui + "UITownHome OnClickOpenSocial", "wait 4", "click " + Ui + "UIFriendsHandler/_friendsGrid/_friendPrefab(Clone)",
+					"send " + Ui + "UIFriendsHandler OnClickChatWithFriend", "type " + Ui + "UIChatHandler/_inputBox psst", "wait 3" }).ToArray(),
+				EnterTown.Concat(new[] { "type " + Ui + "UIChatHandler/_inputBox hi from B", "wait 20", "show " + Ui + "UIChatHandler", "send " + Ui + "UIChatHandler OnPrivateChannel",
+					"show " + Ui + "UIChatHandler" }).ToArray(),
+			}, devices);
+			Assert.Contains("X: hi from B", shown[0]);
+			Assert.Contains("X: hello from A", shown[1]);
+			Assert.Contains("X: psst", shown[1]);
+		}
+		finally { server.Stop(); }
+	}
+
+	// The live-ops version the server names on entering town is downloaded and its text shows on the daily bonus.
+	[Fact]
+	public void ALiveOpsPatchFromTheServerChangesTheDailyBonusRewardText()
+	{
+		GameServer.Settings s = NewServer();
+		string device = ExistingAccounts(s, 1)[0];
+		PublishPatch(CopyContent(s));
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			string town = BootTests.Run(device, Enter.Concat(new[] { "type " + Ui + "UIProfileHandler/_nicknameInput X",
+				"send " + Ui + "UIProfileHandler OnClickOK", "wait 3", "show " + Ui + "UIDailyBonus" }).ToArray());
+			Assert.Contains("_rewardLabel  UILabel=\"500 Coins\"", town);
+		}
+		finally { server.Stop(); }
+	}
+
+	// A new live-ops version published while in town asks, on the town hub's next opening, to restart; the restart goes
+	// through Boot to the character select and on into town.
+	[Fact]
+	public void ANewLiveOpsVersionAsksToRestartAndTheRestartReturnsThroughBootToTown()
+	{
+		GameServer.Settings s = NewServer();
+		string device = ExistingAccounts(s, 1)[0];
+		string content = CopyContent(s);
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			Task<string> run = Task.Run(() => BootTests.Run(device, EnterTown.Concat(new[] { "wait 25", "send " + Ui + "UITownHome OnOpenMailbox",
+				"wait 2", "key back", "wait 4", "show /UIMessageBoxManager", "send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_OK(Clone) OnClickOK",
+				"wait 20", "show", "send /CharacterSelector StartGame", "wait 20", "show " + Ui }).ToArray()));
+			Thread.Sleep(55000);
+			PublishPatch(content);
+			string shown = run.Result;
+			int asked = shown.IndexOf("Please restart the game.");
+			Assert.True(asked > 0);
+			Assert.Contains("/CharacterSelector/buttonStart", shown.Substring(asked));
+			Assert.Contains(Ui + "UITownHome/_playerNickname", shown.Substring(asked));
+		}
+		finally { server.Stop(); }
+	}
+
+	// Settings opened in town switch music and sound off; the next start keeps them off.
+	[Fact]
+	public void SettingsSwitchMusicAndSoundOffAndTheNextStartKeepsThem()
+	{
+		GameServer.Settings s = NewServer();
+		string device = ExistingAccounts(s, 1)[0];
+		string[] open = { "send /GameLauncher/UIManager OpenUI UIGameSettings", "wait 1" };
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			string first = BootTests.Run(device, EnterTown.Concat(open).Concat(new[] { "send " + Ui + "UIGameSettings OnClickMusic",
+				"send " + Ui + "UIGameSettings OnClickSoundFX", "show " + Ui + "UIGameSettings" }).ToArray());
+			Assert.Contains("_labelMusic  UILabel=\"Music: Off\"", first);
+			string next = BootTests.Run(device, Enter.Concat(open).Concat(new[] { "show " + Ui + "UIGameSettings" }).ToArray());
+			Assert.Contains("_labelMusic  UILabel=\"Music: Off\"", next);
+			Assert.Contains("_labelSoundFX  UILabel=\"Sound: Off\"", next);
+		}
+		finally { server.Stop(); }
+	}
+
+	// Maintenance set on the server while in town counts down, then closes the game.
+	[Fact]
+	public void MaintenanceCountsDownInTownAndThenClosesTheGame()
+	{
+		GameServer.Settings s = NewServer();
+		string device = ExistingAccounts(s, 1)[0];
+		File.WriteAllText(Path.Combine(CopyContent(s), "ralnofen", "None", "live", "status.json"),
+			"{\"maintain_at\": \"" + DateTime.UtcNow.AddSeconds(75).ToString("yyyy-MM-ddTHH:mm:ssZ") + "\"}");
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			string town = BootTests.Run(device, EnterTown.Concat(new[] { "wait 40", "show /UIMessageBoxManager",
+				"send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_OK(Clone) OnClickOK", "wait 2", "show /AppLoading" }).ToArray());
+			Assert.Contains("The server goes down for maintenance in 20 seconds.", town);
+			Assert.Contains("The server is down for maintenance. The game will close.", town);
+			Assert.DoesNotContain("/AppLoading", town);
+		}
+		finally { server.Stop(); }
+	}
+
+	// A player the server flagged as a cheater, and one it blocked for hours, get their box at login; its OK quits.
+	[Fact]
+	public void ACheaterAndABlockedPlayerGetTheirBoxAtLoginWhichQuits()
+	{
+		GameServer.Settings s = NewServer();
+		int n = 0;
+		string[] devices = ExistingAccounts(s, 2, p => { if (n++ == 0) p.Attrs["cheat_flag"] = 1; else p.BlockedUntil = DateTime.UtcNow.AddHours(4.5); });
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			string[] login = { "wait 15", "show /UIMessageBoxManager", "send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_OK(Clone) OnClickOK",
+				"wait 2", "show /AppLoading" };
+			string shown = string.Join("\n", RunAll(new[] { login, login }, devices));
+			Assert.Contains("Unusual activity was found on your account.", shown);
+			Assert.Contains("/html/cheater/cheater_", shown);
+			Assert.Contains("Your account is blocked for 5.", shown);
+			Assert.DoesNotContain("/AppLoading", shown);
+		}
+		finally { server.Stop(); }
 	}
 }

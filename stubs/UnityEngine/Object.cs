@@ -125,7 +125,6 @@ namespace UnityEngine
 		internal bool m_ActiveSelf = true;
 		internal bool m_Prefab;       // not in the scene: a prefab or asset (no messages)
 		internal bool m_Placeholder;  // stands for an unset serialized reference or a missing prefab: GetComponent adds what is asked
-		internal bool m_Copy;         // made by Instantiate
 		internal bool m_DontDestroy;
 
 		public GameObject() : this("New Game Object") { }
@@ -219,6 +218,7 @@ namespace UnityEngine
 		{
 			List<Component> l = new List<Component>();
 			if (includeInactive || activeInHierarchy) Collect(type, includeInactive, l);
+			if (l.Count == 0 && m_Placeholder && Engine.CanAdd(type)) l.Add(AddComponent(type));   // as GetComponent: the prefab held one
 			Array a = Array.CreateInstance(type, l.Count);
 			for (int i = 0; i < l.Count; i++) a.SetValue(l[i], i);
 			return (Component[])a;
@@ -304,15 +304,9 @@ namespace UnityEngine
 				if (part.Length == 0) continue;
 				Transform next = null;
 				foreach (Transform c in cur.m_Children) if (!c.m_Destroyed && c.m_GameObject.m_Name == part) { next = c; break; }
-				if (next == null && !(cur.m_GameObject.m_Placeholder && cur.m_GameObject.m_Copy)) return null;
-				if (next == null)
-				{
-					// the placeholder prefab a copy was made of held the child its code looks for: a blank one
-					GameObject child = new GameObject(part);
-					child.m_Placeholder = true;
-					child.transform.parent = cur;
-					next = child.transform;
-				}
+				// a placeholder (an unset reference, a missing prefab) holds the child a name asks for, as the prefab did
+				if (next == null && cur.m_GameObject.m_Placeholder && name.IndexOf('/') < 0) next = Placeholders.NewChild(cur, part).transform;
+				if (next == null) return null;
 				cur = next;
 			}
 			return cur;

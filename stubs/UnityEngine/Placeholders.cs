@@ -13,13 +13,14 @@ namespace UnityEngine
 	// - each serialized field (public or [SerializeField], not static, readonly or [NonSerialized]) left null gets:
 	//   - string: "", array: empty array (of a ScriptableObject type T with assets/T.json: that one asset), List<T>: empty list, a [Serializable] class of the game: a new instance (filled the same way);
 	//   - a Component type: a child GameObject named after the field, holding a component of that type (Transform: the child's own);
-	//   - GameObject: a child GameObject named after the field, inactive, marked as a placeholder (instantiating it gives an
-	//     active clone, as a prefab's root is active); each empty entry of a GameObject array sized in code gets one (field name + index);
+	//   - GameObject: a child GameObject named after the field, active as a screen's child widget is in its prefab, marked as a
+	//     placeholder (instantiating it gives an active clone); each empty entry of a GameObject array sized in code gets one, inactive (field name + index);
 	//   - a ScriptableObject type T: assets/T.json read into a T when the file is there (one instance per type), else an empty T;
-	// - GetComponent<T>/GetComponentInChildren<T> on a placeholder (or a clone of one) that lacks T adds T; Transform.Find of a
-	//   child a clone lacks adds a blank placeholder child of that name.
-	// - a Component type that keeps a static instance of itself (a singleton) gets the live one when the scene has it;
-	// - in a copy of a placeholder prefab (a row), a Component type held by an object it lies under gets that one (the row's list);
+	// - GetComponent<T>/GetComponentInChildren<T>/GetComponentsInChildren<T> on a placeholder (or a clone of one) that lacks T adds T; Find(name) that lacks the child adds it.
+	// - a Component type that keeps a static instance of itself (a singleton) gets the live one when the scene has it; on a
+	//   placeholder (a prefab's stand-in), so does a type the scene holds on a real object (the screen a prefab's item refers to);
+	// - NGUI's interaction scripts and tweens ([AddComponentMenu] under "NGUI/Interaction/" or "NGUI/Tween/") get no engine-object
+	//   placeholders: each falls back itself where a reference is unset (its own object, its own sprite, or none);
 	// - other engine objects (materials, textures, clips ...) stay null. A type already being filled higher up is not filled
 	//   again (no loops); placeholders go at most 4 levels deep and 400 objects per added component.
 	internal static class Placeholders
@@ -97,7 +98,7 @@ namespace UnityEngine
 			try
 			{
 				FillPlain(c, 0);
-				if (s_Filling.Count > 4) return;
+				if (s_Filling.Count > 4 || IsNguiInteraction(c.GetType())) return;
 				foreach (FieldInfo f in SerializedFields(c.GetType()))
 				{
 					Type ft = f.FieldType;
@@ -108,9 +109,7 @@ namespace UnityEngine
 					if (!typeof(Object).IsAssignableFrom(ft) || !ReferenceEquals(f.GetValue(c), null) || s_Budget <= 0) continue;
 					if (ft == typeof(GameObject))
 					{
-						GameObject go = NewChild(c, f.Name);
-						go.m_ActiveSelf = false;
-						f.SetValue(c, go);
+						f.SetValue(c, NewChild(c, f.Name));
 					}
 					else if (ft == typeof(Transform))
 						f.SetValue(c, NewChild(c, f.Name).transform);
@@ -118,9 +117,8 @@ namespace UnityEngine
 					{
 						if (!Engine.CanAdd(ft)) continue;
 						if (IsSingleton(ft)) { Object live = Object.FindObjectOfType(ft); if (live != null) { f.SetValue(c, live); continue; } }
+						if (c.gameObject.m_Placeholder && SceneHeld(ft) != null) { f.SetValue(c, SceneHeld(ft)); continue; }
 						if (s_Filling.Contains(ft)) continue;
-						Component above = c.gameObject.m_Placeholder ? Above(c, ft) : null;
-						if (above != null) { f.SetValue(c, above); continue; }
 						GameObject go = NewChild(c, f.Name);
 						f.SetValue(c, go.AddComponent(ft));
 					}
@@ -131,14 +129,18 @@ namespace UnityEngine
 			finally { s_Filling.RemoveAt(s_Filling.Count - 1); }
 		}
 
-		static Component Above(Component c, Type type)
+		// the component of that type on a real object (not a placeholder) of the scene, if any
+		static Object SceneHeld(Type type)
 		{
-			for (Transform t = c.transform.parent; t != null; t = t.parent)
-			{
-				Component[] found = t.gameObject.GetComponents(type);
-				if (found.Length > 0) return found[0];
-			}
+			foreach (Object o in Object.FindObjectsOfType(type)) if (!((Component)o).gameObject.m_Placeholder) return o;
 			return null;
+		}
+
+		static bool IsNguiInteraction(Type type)
+		{
+			foreach (AddComponentMenu m in type.GetCustomAttributes(typeof(AddComponentMenu), true))
+				if (m.m_Menu != null && (m.m_Menu.StartsWith("NGUI/Interaction/") || m.m_Menu.StartsWith("NGUI/Tween/"))) return true;
+			return false;
 		}
 
 		static bool IsSingleton(Type type)
@@ -153,7 +155,7 @@ namespace UnityEngine
 			return false;
 		}
 
-		static GameObject NewChild(Component owner, string name)
+		internal static GameObject NewChild(Component owner, string name)
 		{
 			s_Budget--;
 			GameObject go = new GameObject(name, owner.gameObject.m_Prefab);
@@ -201,6 +203,13 @@ namespace UnityEngine
 							&& !(typeof(Object).IsAssignableFrom(f.FieldType) && !typeof(ScriptableObject).IsAssignableFrom(f.FieldType)))
 							l.Add(f);
 				return l;
+			}
+			// as Unity's serializer, a game class read from JSON keeps no null string, array or list where the JSON has none
+			protected override JsonObjectContract CreateObjectContract(Type objectType)
+			{
+				JsonObjectContract c = base.CreateObjectContract(objectType);
+				if (IsGameSerializable(objectType)) c.OnDeserializingCallbacks.Add((o, ctx) => FillPlain(o, 1));
+				return c;
 			}
 			protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization ms)
 			{
