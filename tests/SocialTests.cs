@@ -117,8 +117,8 @@ public class SocialTests
 		{
 			Play(d[0], open.Concat(new[] { "send " + h + "/_handlers0 OnCreateGuild", "wait 1", "type " + Ui + "UIGuildCreateHandler/_guildName Knights",
 				"send " + Ui + "UIGuildCreateHandler OnClickCreate", "wait 2" }).ToArray());
-			Play(d[1], open.Concat(new[] { "send " + h + "/_handlers0/_findGuildGroup OnSearchFilterSwitch", "wait 2",
-				"send \"" + h + "/_handlers0/_findGuildGroup/entryGrid/               0\" OnApply", "wait 1", "send " + Box + "_MB_OKCANCEL(Clone) OnClickOK", "wait 2" }).ToArray());
+			Play(d[1], open.Concat(new[] { "send " + h + "/_handlers0/_findGuildGroup/_findGuildGroup OnSearchFilterSwitch", "wait 2",
+				"send \"" + h + "/_handlers0/_findGuildGroup/_findGuildGroup/entryGrid/               0\" OnApply", "wait 1", "send " + Box + "_MB_OKCANCEL(Clone) OnClickOK", "wait 2" }).ToArray());
 			Play(d[0], read.Concat(new[] { "send " + Ui + "UIMailReadHandler OnClickAcceptMember", "wait 2" }).ToArray());
 			string[][] talk =
 			{
