@@ -78,12 +78,6 @@ public class UIManager : MonoBehaviour, IRestartable
         { "Inventory", new[] { "_auto_grid_lineNumber", "_grid" } },
     };
 
-    // Parts a screen's code finds by path in its prefab (screen -> "path=Class"): made under the screen, holding that class.
-    static readonly Dictionary<string, string[]> k_namedParts = new Dictionary<string, string[]>()
-    {
-        { "ScoreBoard", new string[] { "TabGroup/GSTabButton=UICheckbox" } },
-    };
-
     public GameObject _entryUI;
     public UIIndicatorManager _indicatorManager;
 
@@ -165,22 +159,6 @@ public class UIManager : MonoBehaviour, IRestartable
             if (k_screenPages.TryGetValue(name, out pages))
             {
                 AddPages(main, pages);
-            }
-            string[] parts;
-            if (k_namedParts.TryGetValue(name, out parts))
-            {
-                foreach (string part in parts)
-                {
-                    string[] pair = part.Split('=');
-                    Transform parent = screen.transform;
-                    foreach (string step in pair[0].Split('/'))
-                    {
-                        Transform next = parent.Find(step) ?? new GameObject(step).transform;
-                        next.parent = parent;
-                        parent = next;
-                    }
-                    parent.gameObject.AddComponent(System.Type.GetType(pair[1]));
-                }
             }
             string[] nested;
             if (k_nested.TryGetValue(name, out nested))
