@@ -51,8 +51,10 @@ public class GameLauncher : MonoBehaviour, IRestartable
         new string[] { "EW3DownloadManagerView" },
         new string[] { "SoundManager" },
         new string[] { "UIManager" },
+        new string[] { "UIRewardHint" },
         new string[] { "CharacterAssembler" },
         new string[] { "EquipmentAssembler" },
+        new string[] { "FpsCounter" },
     };
 
     private enum ServerCheck
@@ -199,6 +201,8 @@ public class GameLauncher : MonoBehaviour, IRestartable
         GameObject cameraObject = new GameObject("MessageBoxCamera");
         cameraObject.transform.parent = UIMessageBoxManager.Instance.transform;
         cameraObject.AddComponent<MessageBoxCamera>();
+        // The tower energy box's prefab holds its handler (nothing asks the box for it, so no placeholder adds it).
+        UIMessageBoxManager.Instance._MB_TowerBuyEnergy.AddComponent<TowerBuyEnergyText>();
     }
 
     #region Server post

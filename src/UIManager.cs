@@ -14,6 +14,7 @@ public class UIManager : MonoBehaviour, IRestartable
     static readonly Dictionary<string, string> k_screenHandlers = new Dictionary<string, string>()
     {
         { "TownHome", "UITownHome" },
+        { "HomeUI", "UIHomeHandler" },
         { "Inventory", "UIInventory" },
         { "Gacha", "UIGacha" },
         { "Store", "UIStore" },
@@ -51,13 +52,30 @@ public class UIManager : MonoBehaviour, IRestartable
         { "TownPlayer", "UITownPlayer" },
         { "First", "UIProfileHandler" },
         { "Nickname", "UIProfileHandler" },
+        { "ScoreBoard", "UILeaderBoard" },
+    };
+
+    // Objects a screen's prefab held inside a panel which the screen shows and hides (screen -> "object>panel"; a panel
+    // that is no object of the screen is made): they come and go with it.
+    static readonly Dictionary<string, string[]> k_nested = new Dictionary<string, string[]>()
+    {
+        { "EnterLevel", new string[] { "_tutorialColliderMask>TutorialPanel" } },
+        { "UISurvivalMode", new string[] { "_mapParentNode>_panels1" } },
+        { "BattleSummary", new string[] { "labelCheckpoint>CheckpointPanel" } },
     };
 
     // What a screen's prefab holds besides its handler: pages in an array field of the handler, one child each, holding
-    // the page's class ("field=Class|Class..."; a page's field of the screen's class points back at the screen).
+    // the page's classes ("field=Class+Class|Class..."; a page's field of the screen's class points back at the screen).
     static readonly Dictionary<string, string> k_screenPages = new Dictionary<string, string>()
     {
-        { "Guild", "_handlers=UIGuildTotalPanel|UIGuildMemberPanel|UIGuildTotalPanel|UIGuildDonatePanel|UIGuildTributePanel; _tabs=UICheckbox|UICheckbox|UICheckbox|UICheckbox|UICheckbox" },
+        { "Guild", "_handlers=UIGuildTotalPanel|UIGuildMemberPanel+UIPanel+UIDraggablePanel+SpringPanel|UIGuildTotalPanel|UIGuildDonatePanel+UIPanel|UIGuildTributePanel; _tabs=UICheckbox|UICheckbox|UICheckbox|UICheckbox|UICheckbox" },
+        { "UIEventScreen", "checkBoxes=UICheckbox|UICheckbox|UICheckbox|UICheckbox|UICheckbox" },
+    };
+
+    // One part of a screen prefab serving two of its handler's fields: field, then the field whose object holds that part.
+    static readonly Dictionary<string, string[]> k_sharedParts = new Dictionary<string, string[]>()
+    {
+        { "Inventory", new[] { "_auto_grid_lineNumber", "_grid" } },
     };
 
     public GameObject _entryUI;
@@ -129,7 +147,9 @@ public class UIManager : MonoBehaviour, IRestartable
         {
             handlerType = System.Type.GetType(handler);
         }
-        screen = new GameObject(handlerType != null ? handler : name);
+        // The screen's prefab is missing: its blank stand-in holds what the prefab held.
+        screen = (GameObject)Instantiate(Resources.Load("UI/" + name, typeof(GameObject)));
+        screen.name = handlerType != null ? handler : name;
         screen.transform.parent = _camera;
         screen.SetActive(false);
         if (handlerType != null)
@@ -139,6 +159,33 @@ public class UIManager : MonoBehaviour, IRestartable
             if (k_screenPages.TryGetValue(name, out pages))
             {
                 AddPages(main, pages);
+            }
+            string[] nested;
+            if (k_nested.TryGetValue(name, out nested))
+            {
+                foreach (string pair in nested)
+                {
+                    string[] names = pair.Split('>');
+                    Transform panel = screen.transform.Find(names[1]);
+                    if (panel == null)
+                    {
+                        panel = new GameObject(names[1]).transform;
+                        panel.parent = screen.transform;
+                    }
+                    Transform child = screen.transform.Find(names[0]);
+                    child.parent = panel;
+                    child.gameObject.SetActive(true);
+                }
+            }
+            string[] shared;
+            if (k_sharedParts.TryGetValue(name, out shared))
+            {
+                for (int i = 0; i < shared.Length; i += 2)
+                {
+                    System.Reflection.FieldInfo field = handlerType.GetField(shared[i]);
+                    GameObject holder = (GameObject)handlerType.GetField(shared[i + 1]).GetValue(main);
+                    field.SetValue(main, holder.GetComponent(field.FieldType));
+                }
             }
         }
         _screens[name] = screen;
@@ -158,7 +205,12 @@ public class UIManager : MonoBehaviour, IRestartable
             {
                 GameObject child = new GameObject(pair[0].Trim() + i);
                 child.transform.parent = main.transform;
-                Component page = child.AddComponent(System.Type.GetType(classes[i]));
+                string[] parts = classes[i].Split('+');
+                for (int k = parts.Length - 1; k > 0; k--)
+                {
+                    child.AddComponent(System.Type.GetType(parts[k]));
+                }
+                Component page = child.AddComponent(System.Type.GetType(parts[0]));
                 foreach (System.Reflection.FieldInfo back in page.GetType().GetFields(all))
                 {
                     if (back.FieldType == main.GetType())

@@ -1,5 +1,7 @@
 using System.Collections;
 using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -81,5 +83,161 @@ public class ItemsTests
 		var config = Resources.Load<UpgradeConfigData>("UpgradeConfigData");
 		Assert.Equal(1.5f, config.GetFusionFactor(PART.weapon));
 		Assert.Equal(1f, config.GetFusionFactor(PART.necklace));
+	}
+}
+
+// Items and economy from town through the start command (the host program, real time), against a server stand-in of its own.
+[Collection("items")]
+public class ItemsTownTests
+{
+	const string Ui = "/GameLauncher/UIManager/Camera/", Inv = Ui + "UIInventory/";
+	static readonly string[] Enter = { "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 20",
+		"type " + Ui + "UIProfileHandler/_nicknameInput Alice", "send " + Ui + "UIProfileHandler OnClickOK", "wait 2" };
+
+	// A warrior past the village, holding 500 gold, enters town and plays the commands; gives what the host printed and the stored player.
+	static string InTown(out GameServer.Player player, params string[] commands)
+	{
+		GameServer.Settings s = GameServer.Settings.Load();
+		s.HttpPort += 17;
+		s.EdgePort += 17;
+		s.DataFolder = Path.Combine(Path.GetTempPath(), "items-server-" + System.Guid.NewGuid().ToString("N"));
+		string device = BootTests.NewDevice(s);
+		GameServer.Program server = new GameServer.Program(s);
+		BootTests.Run(device, Enter.Take(3).Concat(new[] { "wait 3" }).ToArray());
+		server.Stop();
+		GameServer.Store store = GameServer.Store.Load(s.DataFolder);
+		player = store.Players[0];
+		JsonObject warrior = (JsonObject)JsonNode.Parse(player.Attrs["warrior_basic"].ToString());
+		warrior["_levelState"] = new JsonArray(new JsonArray("village", 2));
+		player.Attrs["warrior_basic"] = warrior.ToJsonString();
+		player.Attrs["warrior_sc_current"] = 500;
+		store.Save();
+
+		server = new GameServer.Program(s);
+		try { return BootTests.Run(device, Enter.Concat(commands).ToArray()); }
+		finally { server.Stop(); player = GameServer.Store.Load(s.DataFolder).Players[0]; }
+	}
+
+	// Equipping the better sword raises the gear score shown; selling the spare one pays its price, kept by the server with the new gear.
+	[Fact]
+	public void InventoryEquipsTheBetterSwordAndSellsTheSpare()
+	{
+		GameServer.Player player;
+		string shown = InTown(out player, "send " + Ui + "UITownHome OnInventoryButton", "wait 3", "show " + Inv + "_gsValue",
+			"send " + Inv + "_grid/_grid/Item1 OnSelectItem", "click " + Inv + "_equipButton/_equipButton", "wait 1", "show " + Inv + "_gsValue",
+			"send " + Inv + "_grid/_grid/Item2 OnSelectItem", "click " + Inv + "_sellButton/_sellButton", "wait 1", "show " + Inv + "_scValue",
+			"click " + Inv + "_backButton/_backButton", "wait 3");
+		string[] scores = shown.Split('\n').Where(l => l.Contains("_gsValue")).ToArray();
+		Assert.Equal(2, scores.Length);
+		Assert.NotEqual(scores[0], scores[1]);
+		Assert.Contains("_scValue  UILabel=\"520\"", shown);
+		Assert.DoesNotContain("[exception]", shown);
+		Assert.Equal("[1]", player.Attrs["warrior_equipment"].ToString());
+		Assert.Equal("520", player.Attrs["warrior_sc_current"].ToString());
+	}
+
+	// The store sells a potion for gold (the bag holds one more, the reward hint tells it), refuses the staff the rest of the gold cannot pay,
+	// and a gold pack bought through the billing stand-in stays unpaid: no gems.
+	[Fact]
+	public void StoreSellsForGoldRefusesWhatThePlayerCannotPayAndAnUnpaidGoldPackGivesNothing()
+	{
+		string grid = Ui + "UIStore/_uiGrid/StoreItem", pack = "/UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_Shortcut_IAP(Clone)/_uiGrid/StoreItem";
+		GameServer.Player player;
+		string shown = InTown(out player, "send " + Ui + "UITownHome OnStoreButton", "wait 3",
+			"click " + grid + "potion_hp_1/_buyButton/_buyButton", "wait 3", "show " + Ui + "UIStore/_scValue", "show /GameLauncher/UIRewardHint/_text",
+			"click " + grid + "weapon_staff_2_1/_buyButton/_buyButton", "send " + Ui + "UIStore OnHcButton", "wait 3",
+			"click " + pack + "gold_pack_2/_buyButton/_buyButton", "wait 3", "show /UIMessageBoxManager/MessageBoxCamera/_uiCamera");
+		Assert.Contains("_scValue  UILabel=\"450\"", shown);
+		Assert.Contains("UIRewardHint/_text  UILabel=\"+1 Health Potion\"", shown);
+		Assert.Contains("Not enough gold.", shown);
+		Assert.Contains("Purchase failed.", shown);
+		Assert.DoesNotContain("[exception]", shown);
+		Assert.Equal("450", player.Attrs["warrior_sc_current"].ToString());
+		Assert.Equal("100", player.Attrs["hc_current"].ToString());
+		Assert.Contains("\"_itemDataId\":\"potion_hp\",\"_amount\":3", player.Attrs["warrior_inventory"].ToString());
+	}
+
+	// A one-gem-price draw of the wooden chest takes its gems and puts what it drew, shown on the result screen, in the bag.
+	[Fact]
+	public void GachaDrawForGemsAddsTheDrawnItem()
+	{
+		string gacha = Ui + "UIGacha/";
+		GameServer.Player player;
+		string shown = InTown(out player, "send " + Ui + "UITownHome OnClickGacha", "wait 3", "click " + gacha + "_uiGrid/GachaItem_gacha_wood", "wait 1",
+			"send " + gacha + "_uiGachaChoice OnOpen1", "send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_OKCANCEL(Clone) OnClickOK", "wait 5",
+			"send " + gacha + "_uiGachaChoice OnAlphaOver", "wait 2", "show " + gacha + "_uiGachaResult/_itemNames", "show " + gacha + "_uiTopPanel/_hcValue");
+		Assert.Matches("_uiGachaResult/_itemNames  UILabel=\"[A-Z]", shown);
+		Assert.Contains("_hcValue  UILabel=\"90\"", shown);
+		Assert.DoesNotContain("[exception]", shown);
+		Assert.Equal("90", player.Attrs["hc_current"].ToString());
+		JsonObject init = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(GameServer.Settings.Load().AssetsFolder, "InitInformation.json")));
+		int before = ((JsonArray)init["_defaultEquipment_warrior"]).Count + ((JsonArray)init["_defaultItems_warrior"]).Sum(i => (int)i["_count"]);
+		JsonArray bag = (JsonArray)JsonNode.Parse(player.Attrs["warrior_inventory"].ToString())["_inventory"];
+		Assert.True(bag.Sum(i => (int)i["_amount"]) > before);
+	}
+
+	// The upgrade panel's fusion feeds the spare sword into the better one: gold paid, the sword's fusion XP kept by the server.
+	[Fact]
+	public void FusionFeedsTheSpareSwordIntoTheBetterOne()
+	{
+		GameServer.Player player;
+		string shown = InTown(out player, "send " + Ui + "UITownHome OnInventoryButton", "wait 3", "send " + Inv + "_grid/_grid/Item1 OnSelectItem",
+			"click " + Inv + "_upgradeButton/_upgradeButton", "send " + Inv + "_upgradePanel/_upgradePanel OnClickUpgradeFusionButton",
+			"send " + Inv + "_fusionPanel/_fusionPanel OnClickAddButton", "send " + Inv + "_grid/_grid/Item2 OnSelectItem",
+			"send " + Inv.TrimEnd('/') + " OnClickFusionReadyButton", "send " + Inv + "_fusionPanel/_fusionPanel OnClickFusionButton", "wait 5",
+			"show " + Inv + "_fusionPanel/_fusionPanel/_fusionProgressValue", "show " + Inv + "_scValue");
+		Assert.Contains("_fusionProgressValue  UILabel=\"50/200 XP\"", shown);
+		Assert.Contains("_scValue  UILabel=\"425\"", shown);
+		Assert.DoesNotContain("[exception]", shown);
+		Assert.Equal("425", player.Attrs["warrior_sc_current"].ToString());
+		Assert.Matches("weapon_sword_2[^}]*\"_fusionXp\":50", player.Attrs["warrior_inventory"].ToString());
+	}
+
+	// The better sword is drilled for gems, takes a fire rune into its socket for gold, and gives it back for gems.
+	[Fact]
+	public void ARuneGoesIntoADrilledSocketAndOutAgain()
+	{
+		string upgrade = Inv + "_upgradePanel/_upgradePanel", rune = Inv + "_insertRunePanel/_insertRunePanel";
+		GameServer.Player player;
+		string shown = InTown(out player, "send " + Ui + "UITownHome OnInventoryButton", "wait 3", "send " + Inv + "_grid/_grid/Item1 OnSelectItem",
+			"click " + Inv + "_upgradeButton/_upgradeButton", "send " + upgrade + " OnClickUpgradeInsertRune", "send " + upgrade + "/_drillHandler OnClickRichDrill",
+			"send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_OKCANCEL(Clone) OnClickOK", "wait 4",
+			"send " + upgrade + " OnClickUpgradeInsertRune", "send " + rune + " OnClickSelectRuneButton", "send " + Inv + "_grid/_grid/Item3 OnSelectItem",
+			"send " + Inv.TrimEnd('/') + " OnClickFusionReadyButton", "send " + rune + " OnClickAddRuneButton", "wait 6", "show " + rune + "/resultAttribute3",
+			"send " + rune + " OnClickBackButton", "send " + Inv + "_grid/_grid/Item1 OnSelectItem", "click " + Inv + "_upgradeButton/_upgradeButton",
+			"send " + upgrade + " OnClickUpgradeRemoveRune", "send " + upgrade + " OnConfirmRemoveRune", "wait 4", "show " + Inv + "_scValue");
+		Assert.Contains("resultAttribute3  UILabel=\"500.0% IDS_ATT_FIRE_DAMAGE\"", shown);
+		Assert.Contains("_scValue  UILabel=\"480\"", shown);
+		Assert.DoesNotContain("[exception]", shown);
+		Assert.Equal("88", player.Attrs["hc_current"].ToString());
+		JsonNode sword = ((JsonArray)JsonNode.Parse(player.Attrs["warrior_inventory"].ToString())["_inventory"]).First(i => (string)i["_itemDataId"] == "weapon_sword_2");
+		Assert.Equal(1, (int)sword["_socketState"]);
+		Assert.Equal("", (string)sword["_runeItemId"]);
+	}
+
+	// The skills screen ranks the warrior's skill up once it is confirmed; the next rank's price shows.
+	[Fact]
+	public void SkillsScreenBuysTheNextRank()
+	{
+		GameServer.Player player;
+		string shown = InTown(out player, "send " + Ui + "UITownHome OnOpenSkills", "wait 2", "click " + Ui + "UISkillsHandler/_upgradeButton",
+			"send " + Ui + "UISkillPurchaseConfirm OnPurchase", "wait 1", "show " + Ui + "UISkillsHandler");
+		Assert.Contains("_skillRank  UILabel=\"Rank 1/3\"", shown);
+		Assert.Contains("_upgradeCost  UILabel=\"200\"", shown);
+		Assert.DoesNotContain("[exception]", shown);
+	}
+
+	// Three fire runes combine for gold: they are used up whether the moderate chance gives the better rune or not.
+	[Fact]
+	public void RunesCombineForGold()
+	{
+		GameServer.Player player;
+		string shown = InTown(out player, "send " + Ui + "UITownHome OnInventoryButton", "wait 3", "send " + Inv + "_grid/_grid/Item3 OnSelectItem",
+			"click " + Inv + "_combineButton/_combineButton", "send " + Inv + "_uiCombineRune OnClickCombineSCButton", "wait 5",
+			"send " + Inv + "_uiCombineRune OnClickComfirmButton", "wait 2", "show " + Inv + "_scValue");
+		Assert.Contains("_scValue  UILabel=\"400\"", shown);
+		Assert.DoesNotContain("[exception]", shown);
+		Assert.Equal("400", player.Attrs["warrior_sc_current"].ToString());
+		Assert.Matches("\"rune_fire_1\",\"_amount\":1,", player.Attrs["warrior_inventory"].ToString());
 	}
 }

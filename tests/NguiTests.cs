@@ -37,7 +37,7 @@ public class NguiTests
 			string town = BootTests.Run(device, TownTests.Enter.Concat(new[]
 			{
 				"type " + Ui + "UIProfileHandler/_nicknameInput Alice", "send " + Ui + "UIProfileHandler OnClickOK", "wait 3",
-				"click " + Ui + "UITownHome/_monthCardButton", "wait 1", "show " + Ui + "UIMonthCard",
+				"click " + Ui + "UITownHome/_monthCardButton/_monthCardButton", "wait 1", "show " + Ui + "UIMonthCard",
 			}).ToArray());
 			Assert.Contains(Ui + "UIMonthCard", town.Split('\n'));
 		}

@@ -218,6 +218,7 @@ namespace UnityEngine
 		{
 			List<Component> l = new List<Component>();
 			if (includeInactive || activeInHierarchy) Collect(type, includeInactive, l);
+			if (l.Count == 0 && m_Placeholder && Engine.CanAdd(type)) l.Add(AddComponent(type));   // as GetComponent: the prefab held one
 			Array a = Array.CreateInstance(type, l.Count);
 			for (int i = 0; i < l.Count; i++) a.SetValue(l[i], i);
 			return (Component[])a;
@@ -303,8 +304,9 @@ namespace UnityEngine
 				if (part.Length == 0) continue;
 				Transform next = null;
 				foreach (Transform c in cur.m_Children) if (!c.m_Destroyed && c.m_GameObject.m_Name == part) { next = c; break; }
-				if (next == null) return null;
-				cur = next;
+				// a placeholder's prefab held a child of that name, unless it is a clone, made at run time
+				if (next == null && (!cur.m_GameObject.m_Placeholder || part.EndsWith("(Clone)"))) return null;
+				cur = next ?? Placeholders.NewChild(cur, part).transform;
 			}
 			return cur;
 		}
