@@ -102,6 +102,23 @@ public class TownTests
 		Assert.Contains("_dailyBonusClaimTime", GameServer.Store.Load(s.DataFolder).Players[0].Attrs["account_server"].ToString());
 	}
 
+	// The town hub's buttons open their screens: month card, gift, daily bonus, tournament, quests.
+	[Fact]
+	public void TheTownHubsButtonsOpenTheirScreens()
+	{
+		GameServer.Settings s = NewServer();
+		string device = ExistingAccounts(s, 1)[0];
+		GameServer.Program server = new GameServer.Program(s);
+		try
+		{
+			string town = BootTests.Run(device, EnterTown.Concat(new[] { "OnMonthCard", "OnGift", "OnOpenDailyBonus", "OnOpenTournament", "OnQuestButtonClick" }
+				.Select(m => "send " + Ui + "UITownHome " + m)).Concat(new[] { "wait 1", "show " + Ui }).ToArray());
+			foreach (string screen in new[] { "UIMonthCard", "UIGift/_giftTime", "UIDailyBonus/_rewardLabel", "UITournament/_time", "Quest" })
+				Assert.Contains(Ui + screen, town);
+		}
+		finally { server.Stop(); }
+	}
+
 	// Two players in town at once read each other's world chat lines; one whispers to the other from the friends screen.
 	[Fact]
 	public void TwoPlayersInTownChatInTheWorldRoomAndWhisper()
@@ -168,19 +185,25 @@ public class TownTests
 		finally { server.Stop(); }
 	}
 
-	// Settings opened in town switch music and sound off; the next start keeps them off.
+	// Settings opened in town switch music and sound off (the next start keeps them off), open customer support and the
+	// credits (its achievement counted, unsent: no game service signed in), and change the hero: the monk enters town.
 	[Fact]
 	public void SettingsSwitchMusicAndSoundOffAndTheNextStartKeepsThem()
 	{
 		GameServer.Settings s = NewServer();
-		string device = ExistingAccounts(s, 1)[0];
+		string device = ExistingAccounts(s, 1, p => p.Attrs["monk_basic"] = p.Attrs["warrior_basic"])[0];
 		string[] open = { "send /GameLauncher/UIManager OpenUI UIGameSettings", "wait 1" };
 		GameServer.Program server = new GameServer.Program(s);
 		try
 		{
 			string first = BootTests.Run(device, EnterTown.Concat(open).Concat(new[] { "send " + Ui + "UIGameSettings OnClickMusic",
-				"send " + Ui + "UIGameSettings OnClickSoundFX", "show " + Ui + "UIGameSettings" }).ToArray());
+				"send " + Ui + "UIGameSettings OnClickSoundFX", "show " + Ui + "UIGameSettings", "send " + Ui + "UIGameSettings OnClickHelpShift",
+				"send " + Ui + "UIGameSettings OnClickCredits", "show " + Ui }).Concat(open).Concat(new[] { "send " + Ui + "UIGameSettings OnClickChangeCharacter",
+				"wait 15", "send /CharacterSelector SelectChar3", "send /CharacterSelector StartGame", "wait 20", "show" }).ToArray());
 			Assert.Contains("_labelMusic  UILabel=\"Music: Off\"", first);
+			Assert.Contains("[support] conversation screen for ", first);
+			Assert.Contains(Ui + "Panel(Credits)", first);
+			Assert.Contains("/TownPlayerManager/monk0", first);
 			string next = BootTests.Run(device, Enter.Concat(open).Concat(new[] { "show " + Ui + "UIGameSettings" }).ToArray());
 			Assert.Contains("_labelMusic  UILabel=\"Music: Off\"", next);
 			Assert.Contains("_labelSoundFX  UILabel=\"Sound: Off\"", next);
