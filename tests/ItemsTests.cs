@@ -97,6 +97,12 @@ public class ItemsTownTests
 	// A warrior past the village, holding 500 gold, enters town and plays the commands; gives what the host printed and the stored player.
 	static string InTown(out GameServer.Player player, params string[] commands)
 	{
+		return InTown(out player, null, commands);
+	}
+
+	// The same, with the stored player changed first.
+	static string InTown(out GameServer.Player player, System.Action<GameServer.Player> edit, params string[] commands)
+	{
 		GameServer.Settings s = GameServer.Settings.Load();
 		s.HttpPort += 17;
 		s.EdgePort += 17;
@@ -111,6 +117,7 @@ public class ItemsTownTests
 		warrior["_levelState"] = new JsonArray(new JsonArray("village", 2));
 		player.Attrs["warrior_basic"] = warrior.ToJsonString();
 		player.Attrs["warrior_sc_current"] = 500;
+		edit?.Invoke(player);
 		store.Save();
 
 		server = new GameServer.Program(s);
@@ -225,6 +232,34 @@ public class ItemsTownTests
 		Assert.Contains("_skillRank  UILabel=\"Rank 1/3\"", shown);
 		Assert.Contains("_upgradeCost  UILabel=\"200\"", shown);
 		Assert.DoesNotContain("[exception]", shown);
+	}
+
+	// The better sword at its last fusion level evolves from town: its three gems are used up, fusion starts again. The rate prompt
+	// follows once; its yes opens the store page, and the fusion after it asks no more.
+	[Fact]
+	public void EvolutionTakesTheGemsAndRaisesTheSword()
+	{
+		string mb = "/UIMessageBoxManager/MessageBoxCamera/_uiCamera", evo = Inv + "Panel(Evolution)";
+		GameServer.Player player;
+		string shown = InTown(out player, p => {
+			JsonNode bag = JsonNode.Parse(p.Attrs["warrior_inventory"].ToString());
+			((JsonArray)bag["_inventory"]).First(i => (string)i["_itemDataId"] == "weapon_sword_2")["_fusionLevel"] = 2;
+			p.Attrs["warrior_inventory"] = bag.ToJsonString(); },
+			"send " + Ui + "UITownHome OnInventoryButton", "wait 3", "send " + Inv + "_grid/_grid/Item1 OnSelectItem",
+			"click " + Inv + "_upgradeButton/_upgradeButton", "send " + Inv + "_upgradePanel/_upgradePanel OnClickUpgradeEvolutionButton",
+			"show " + evo + "/matAmountLabels0", "send " + evo + " OnButtonEvolutionClick", "wait 6", "show " + evo + "/resultFusionLevel",
+			"show " + mb, "send " + mb + "/_MB_YESNO(Clone) OnClickYes", "send " + evo + " OnBackButtonClick", "send " + Inv + "_grid/_grid/Item1 OnSelectItem",
+			"click " + Inv + "_upgradeButton/_upgradeButton", "send " + Inv + "_upgradePanel/_upgradePanel OnClickUpgradeFusionButton",
+			"send " + Inv + "_fusionPanel/_fusionPanel OnClickAddButton", "send " + Inv + "_grid/_grid/Item2 OnSelectItem",
+			"send " + Inv.TrimEnd('/') + " OnClickFusionReadyButton", "send " + Inv + "_fusionPanel/_fusionPanel OnClickFusionButton", "wait 5", "show " + mb);
+		Assert.Contains("matAmountLabels0  UILabel=\"[00ff00]1/1\"", shown);
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(shown, "_text  UILabel=\"Enjoying the game"));
+		Assert.Contains("OpenURL: market://", shown);
+		Assert.DoesNotContain("[exception]", shown);
+		JsonNode sword = ((JsonArray)JsonNode.Parse(player.Attrs["warrior_inventory"].ToString())["_inventory"]).First(i => (string)i["_itemDataId"] == "weapon_sword_2");
+		Assert.Equal(1, (int)sword["_evolutionLevel"]);
+		Assert.Equal(50, (int)sword["_fusionXp"]);
+		Assert.DoesNotContain("gem_red", player.Attrs["warrior_inventory"].ToString());
 	}
 
 	// Three fire runes combine for gold: they are used up whether the moderate chance gives the better rune or not.

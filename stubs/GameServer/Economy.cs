@@ -314,12 +314,12 @@ namespace GameServer
 			return reply;
 		}
 
-		// The next evolution stage takes its materials and coins; fusion starts again from 0.
+		// The stage reached takes the materials and coins the client showed (its row); fusion starts again from 0.
 		JsonObject Evolve(Player me, int position)
 		{
 			var bag = new Bag { Inventory = Inventory(me) };
 			JsonObject item = bag.At(position);
-			JsonObject row = EvolutionRow(ItemData((string)item["_itemDataId"]), (int)item["_evolutionLevel"] + 1);
+			JsonObject row = EvolutionRow(ItemData((string)item["_itemDataId"]), (int)item["_evolutionLevel"]);
 			foreach (JsonObject need in ((JsonArray)row["_needList"]).OfType<JsonObject>())
 				bag.Take((string)need["_itemId"], Num(need["_count"]));
 			Pay(me, Num(row["_costSc"]), 0);
