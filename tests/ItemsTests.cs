@@ -143,8 +143,8 @@ public class ItemsTownTests
 		Assert.Equal("520", player.Attrs["warrior_sc_current"].ToString());
 	}
 
-	// The store sells a potion for gold (the bag holds one more, the reward hint tells it), refuses the staff the rest of the gold cannot pay,
-	// and a gold pack bought through the billing stand-in stays unpaid: no gems.
+	// The store sells a potion for gold (the bag holds one more, the reward hint tells it) and five for gems once confirmed, refuses the staff
+	// the rest of the gold cannot pay, and a gold pack bought through the billing stand-in stays unpaid: no gems.
 	[Fact]
 	public void StoreSellsForGoldRefusesWhatThePlayerCannotPayAndAnUnpaidGoldPackGivesNothing()
 	{
@@ -152,16 +152,19 @@ public class ItemsTownTests
 		GameServer.Player player;
 		string shown = InTown(out player, "send " + Ui + "UITownHome OnStoreButton", "wait 3",
 			"click " + grid + "potion_hp_1/_buyButton/_buyButton", "wait 3", "show " + Ui + "UIStore/_scValue", "show /GameLauncher/UIRewardHint/_text",
+			"click " + grid + "potion_hp_hc_1/_buyButton/_buyButton", "send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_OKCANCEL(Clone) OnClickOK", "wait 3",
+			"show " + Ui + "UIStore/_hcValue",
 			"click " + grid + "weapon_staff_2_1/_buyButton/_buyButton", "send " + Ui + "UIStore OnHcButton", "wait 3",
-			"click " + pack + "gold_pack_2/_buyButton/_buyButton", "wait 3", "show /UIMessageBoxManager/MessageBoxCamera/_uiCamera");
+			"click " + pack + "gold_pack_2/_buyButton/_buyButton", "wait 7", "show /UIMessageBoxManager/MessageBoxCamera/_uiCamera");
 		Assert.Contains("_scValue  UILabel=\"450\"", shown);
 		Assert.Contains("UIRewardHint/_text  UILabel=\"+1 Health Potion\"", shown);
 		Assert.Contains("Not enough gold.", shown);
 		Assert.Contains("Purchase failed.", shown);
 		Assert.DoesNotContain("[exception]", shown);
 		Assert.Equal("450", player.Attrs["warrior_sc_current"].ToString());
-		Assert.Equal("100", player.Attrs["hc_current"].ToString());
-		Assert.Contains("\"_itemDataId\":\"potion_hp\",\"_amount\":3", player.Attrs["warrior_inventory"].ToString());
+		Assert.Contains("_hcValue  UILabel=\"90\"", shown);
+		Assert.Equal("90", player.Attrs["hc_current"].ToString());
+		Assert.Contains("\"_itemDataId\":\"potion_hp\",\"_amount\":8", player.Attrs["warrior_inventory"].ToString());
 	}
 
 	// A one-gem-price draw of the wooden chest takes its gems and puts what it drew, shown on the result screen, in the bag.
