@@ -90,7 +90,7 @@ public class ItemsTests
 [Collection("items")]
 public class ItemsTownTests
 {
-	const string Ui = "/GameLauncher/UIManager/Camera/", Inv = Ui + "UIInventory/";
+	const string Ui = "/GameLauncher/UIManager/Camera/", Inv = Ui + "UIInventory/", Mb = "/UIMessageBoxManager/MessageBoxCamera/_uiCamera";
 	static readonly string[] Enter = { "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 20",
 		"type " + Ui + "UIProfileHandler/_nicknameInput Alice", "send " + Ui + "UIProfileHandler OnClickOK", "wait 2" };
 
@@ -186,7 +186,7 @@ public class ItemsTownTests
 		Assert.True(bag.Sum(i => (int)i["_amount"]) > before);
 	}
 
-	// The upgrade panel's fusion feeds the spare sword into the better one: gold paid, the sword's fusion XP kept by the server.
+	// The upgrade panel's fusion feeds the spare sword into the better one: gold paid, the sword's fusion XP kept by the server; the rate prompt's no closes it.
 	[Fact]
 	public void FusionFeedsTheSpareSwordIntoTheBetterOne()
 	{
@@ -195,8 +195,9 @@ public class ItemsTownTests
 			"click " + Inv + "_upgradeButton/_upgradeButton", "send " + Inv + "_upgradePanel/_upgradePanel OnClickUpgradeFusionButton",
 			"send " + Inv + "_fusionPanel/_fusionPanel OnClickAddButton", "send " + Inv + "_grid/_grid/Item2 OnSelectItem",
 			"send " + Inv.TrimEnd('/') + " OnClickFusionReadyButton", "send " + Inv + "_fusionPanel/_fusionPanel OnClickFusionButton", "wait 5",
-			"show " + Inv + "_fusionPanel/_fusionPanel/_fusionProgressValue", "show " + Inv + "_scValue");
+			"show " + Inv + "_fusionPanel/_fusionPanel/_fusionProgressValue", "show " + Inv + "_scValue", "show " + Mb, "send " + Mb + "/_MB_YESNO(Clone) OnClickNo", "show " + Mb);
 		Assert.Contains("_fusionProgressValue  UILabel=\"50/200 XP\"", shown);
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(shown, "_text  UILabel=\"Enjoying the game"));
 		Assert.Contains("_scValue  UILabel=\"425\"", shown);
 		Assert.DoesNotContain("[exception]", shown);
 		Assert.Equal("425", player.Attrs["warrior_sc_current"].ToString());
@@ -242,7 +243,7 @@ public class ItemsTownTests
 	[Fact]
 	public void EvolutionTakesTheGemsAndRaisesTheSword()
 	{
-		string mb = "/UIMessageBoxManager/MessageBoxCamera/_uiCamera", evo = Inv + "Panel(Evolution)";
+		string mb = Mb, evo = Inv + "Panel(Evolution)";
 		GameServer.Player player;
 		string shown = InTown(out player, p => {
 			JsonNode bag = JsonNode.Parse(p.Attrs["warrior_inventory"].ToString());
