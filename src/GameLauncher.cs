@@ -203,6 +203,8 @@ public class GameLauncher : MonoBehaviour, IRestartable
         cameraObject.AddComponent<MessageBoxCamera>();
         // The tower energy box's prefab holds its handler (nothing asks the box for it, so no placeholder adds it).
         UIMessageBoxManager.Instance._MB_TowerBuyEnergy.AddComponent<TowerBuyEnergyText>();
+        // So does the refill-item handler beside it (its close goes through this box's TowerBuyEnergyText).
+        UIMessageBoxManager.Instance._MB_TowerBuyEnergy.AddComponent<EnergyRefillHandler>();
     }
 
     #region Server post

@@ -266,6 +266,23 @@ public class ItemsTownTests
 		Assert.DoesNotContain("gem_red", player.Attrs["warrior_inventory"].ToString());
 	}
 
+	// The tower's energy box uses an energy refill from the bag: the item goes, the tower's energy is full again.
+	[Fact]
+	public void AnEnergyRefillFromTheBagFillsTheTowerEnergy()
+	{
+		GameServer.Player player;
+		string shown = InTown(out player, p => {
+			p.Attrs["tower_energy"] = 3;
+			JsonNode bag = JsonNode.Parse(p.Attrs["warrior_inventory"].ToString());
+			((JsonArray)bag["_inventory"]).Add(new JsonObject { ["_inventoryPos"] = 99, ["_itemDataId"] = "energyrefill_1", ["_amount"] = 1, ["_isNew"] = 0, ["_fusionLevel"] = 0, ["_evolutionLevel"] = 0, ["_fusionXp"] = 0 });
+			p.Attrs["warrior_inventory"] = bag.ToJsonString(); },
+			"send /GameLauncher/LevelManager OpenSurvivalMode", "wait 2", "send " + Ui + "UISurvivalMode OnBuyEnergy", "show " + Mb,
+			"send " + Mb + "/_MB_TowerBuyEnergy(Clone) OnClickRestoreOne", "send " + Mb + "/_MB_OKCANCEL(Clone) OnClickOK", "wait 3");
+		Assert.DoesNotContain("[exception]", shown);
+		Assert.Equal("10", player.Attrs["tower_energy"].ToString());
+		Assert.DoesNotContain("energyrefill_1", player.Attrs["warrior_inventory"].ToString());
+	}
+
 	// Three fire runes combine for gold: they are used up whether the moderate chance gives the better rune or not.
 	[Fact]
 	public void RunesCombineForGold()
