@@ -90,12 +90,18 @@ public class ItemsTests
 [Collection("items")]
 public class ItemsTownTests
 {
-	const string Ui = "/GameLauncher/UIManager/Camera/", Inv = Ui + "UIInventory/";
+	const string Ui = "/GameLauncher/UIManager/Camera/", Inv = Ui + "UIInventory/", Mb = "/UIMessageBoxManager/MessageBoxCamera/_uiCamera";
 	static readonly string[] Enter = { "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 20",
 		"type " + Ui + "UIProfileHandler/_nicknameInput Alice", "send " + Ui + "UIProfileHandler OnClickOK", "wait 2" };
 
 	// A warrior past the village, holding 500 gold, enters town and plays the commands; gives what the host printed and the stored player.
 	static string InTown(out GameServer.Player player, params string[] commands)
+	{
+		return InTown(out player, null, commands);
+	}
+
+	// The same, with the stored player changed first.
+	static string InTown(out GameServer.Player player, System.Action<GameServer.Player> edit, params string[] commands)
 	{
 		GameServer.Settings s = GameServer.Settings.Load();
 		s.HttpPort += 17;
@@ -111,6 +117,7 @@ public class ItemsTownTests
 		warrior["_levelState"] = new JsonArray(new JsonArray("village", 2));
 		player.Attrs["warrior_basic"] = warrior.ToJsonString();
 		player.Attrs["warrior_sc_current"] = 500;
+		edit?.Invoke(player);
 		store.Save();
 
 		server = new GameServer.Program(s);
@@ -136,8 +143,8 @@ public class ItemsTownTests
 		Assert.Equal("520", player.Attrs["warrior_sc_current"].ToString());
 	}
 
-	// The store sells a potion for gold (the bag holds one more, the reward hint tells it), refuses the staff the rest of the gold cannot pay,
-	// and a gold pack bought through the billing stand-in stays unpaid: no gems.
+	// The store sells a potion for gold (the bag holds one more, the reward hint tells it) and five for gems once confirmed, refuses the staff
+	// the rest of the gold cannot pay, and a gold pack bought through the billing stand-in stays unpaid: no gems.
 	[Fact]
 	public void StoreSellsForGoldRefusesWhatThePlayerCannotPayAndAnUnpaidGoldPackGivesNothing()
 	{
@@ -145,16 +152,19 @@ public class ItemsTownTests
 		GameServer.Player player;
 		string shown = InTown(out player, "send " + Ui + "UITownHome OnStoreButton", "wait 3",
 			"click " + grid + "potion_hp_1/_buyButton/_buyButton", "wait 3", "show " + Ui + "UIStore/_scValue", "show /GameLauncher/UIRewardHint/_text",
+			"click " + grid + "potion_hp_hc_1/_buyButton/_buyButton", "send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_OKCANCEL(Clone) OnClickOK", "wait 3",
+			"show " + Ui + "UIStore/_hcValue",
 			"click " + grid + "weapon_staff_2_1/_buyButton/_buyButton", "send " + Ui + "UIStore OnHcButton", "wait 3",
-			"click " + pack + "gold_pack_2/_buyButton/_buyButton", "wait 3", "show /UIMessageBoxManager/MessageBoxCamera/_uiCamera");
+			"click " + pack + "gold_pack_2/_buyButton/_buyButton", "wait 7", "show /UIMessageBoxManager/MessageBoxCamera/_uiCamera");
 		Assert.Contains("_scValue  UILabel=\"450\"", shown);
 		Assert.Contains("UIRewardHint/_text  UILabel=\"+1 Health Potion\"", shown);
 		Assert.Contains("Not enough gold.", shown);
 		Assert.Contains("Purchase failed.", shown);
 		Assert.DoesNotContain("[exception]", shown);
 		Assert.Equal("450", player.Attrs["warrior_sc_current"].ToString());
-		Assert.Equal("100", player.Attrs["hc_current"].ToString());
-		Assert.Contains("\"_itemDataId\":\"potion_hp\",\"_amount\":3", player.Attrs["warrior_inventory"].ToString());
+		Assert.Contains("_hcValue  UILabel=\"90\"", shown);
+		Assert.Equal("90", player.Attrs["hc_current"].ToString());
+		Assert.Contains("\"_itemDataId\":\"potion_hp\",\"_amount\":8", player.Attrs["warrior_inventory"].ToString());
 	}
 
 	// A one-gem-price draw of the wooden chest takes its gems and puts what it drew, shown on the result screen, in the bag.
@@ -176,7 +186,7 @@ public class ItemsTownTests
 		Assert.True(bag.Sum(i => (int)i["_amount"]) > before);
 	}
 
-	// The upgrade panel's fusion feeds the spare sword into the better one: gold paid, the sword's fusion XP kept by the server.
+	// The upgrade panel's fusion feeds the spare sword into the better one: gold paid, the sword's fusion XP kept by the server; the rate prompt's no closes it.
 	[Fact]
 	public void FusionFeedsTheSpareSwordIntoTheBetterOne()
 	{
@@ -185,8 +195,9 @@ public class ItemsTownTests
 			"click " + Inv + "_upgradeButton/_upgradeButton", "send " + Inv + "_upgradePanel/_upgradePanel OnClickUpgradeFusionButton",
 			"send " + Inv + "_fusionPanel/_fusionPanel OnClickAddButton", "send " + Inv + "_grid/_grid/Item2 OnSelectItem",
 			"send " + Inv.TrimEnd('/') + " OnClickFusionReadyButton", "send " + Inv + "_fusionPanel/_fusionPanel OnClickFusionButton", "wait 5",
-			"show " + Inv + "_fusionPanel/_fusionPanel/_fusionProgressValue", "show " + Inv + "_scValue");
+			"show " + Inv + "_fusionPanel/_fusionPanel/_fusionProgressValue", "show " + Inv + "_scValue", "show " + Mb, "send " + Mb + "/_MB_YESNO(Clone) OnClickNo", "show " + Mb);
 		Assert.Contains("_fusionProgressValue  UILabel=\"50/200 XP\"", shown);
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(shown, "_text  UILabel=\"Enjoying the game"));
 		Assert.Contains("_scValue  UILabel=\"425\"", shown);
 		Assert.DoesNotContain("[exception]", shown);
 		Assert.Equal("425", player.Attrs["warrior_sc_current"].ToString());
@@ -225,6 +236,51 @@ public class ItemsTownTests
 		Assert.Contains("_skillRank  UILabel=\"Rank 1/3\"", shown);
 		Assert.Contains("_upgradeCost  UILabel=\"200\"", shown);
 		Assert.DoesNotContain("[exception]", shown);
+	}
+
+	// The better sword at its last fusion level evolves from town: its three gems are used up, fusion starts again. The rate prompt
+	// follows once; its yes opens the store page, and the fusion after it asks no more.
+	[Fact]
+	public void EvolutionTakesTheGemsAndRaisesTheSword()
+	{
+		string mb = Mb, evo = Inv + "Panel(Evolution)";
+		GameServer.Player player;
+		string shown = InTown(out player, p => {
+			JsonNode bag = JsonNode.Parse(p.Attrs["warrior_inventory"].ToString());
+			((JsonArray)bag["_inventory"]).First(i => (string)i["_itemDataId"] == "weapon_sword_2")["_fusionLevel"] = 2;
+			p.Attrs["warrior_inventory"] = bag.ToJsonString(); },
+			"send " + Ui + "UITownHome OnInventoryButton", "wait 3", "send " + Inv + "_grid/_grid/Item1 OnSelectItem",
+			"click " + Inv + "_upgradeButton/_upgradeButton", "send " + Inv + "_upgradePanel/_upgradePanel OnClickUpgradeEvolutionButton",
+			"show " + evo + "/matAmountLabels0", "send " + evo + " OnButtonEvolutionClick", "wait 6", "show " + evo + "/resultFusionLevel",
+			"show " + mb, "send " + mb + "/_MB_YESNO(Clone) OnClickYes", "send " + evo + " OnBackButtonClick", "send " + Inv + "_grid/_grid/Item1 OnSelectItem",
+			"click " + Inv + "_upgradeButton/_upgradeButton", "send " + Inv + "_upgradePanel/_upgradePanel OnClickUpgradeFusionButton",
+			"send " + Inv + "_fusionPanel/_fusionPanel OnClickAddButton", "send " + Inv + "_grid/_grid/Item2 OnSelectItem",
+			"send " + Inv.TrimEnd('/') + " OnClickFusionReadyButton", "send " + Inv + "_fusionPanel/_fusionPanel OnClickFusionButton", "wait 5", "show " + mb);
+		Assert.Contains("matAmountLabels0  UILabel=\"[00ff00]1/1\"", shown);
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(shown, "_text  UILabel=\"Enjoying the game"));
+		Assert.Contains("OpenURL: market://", shown);
+		Assert.DoesNotContain("[exception]", shown);
+		JsonNode sword = ((JsonArray)JsonNode.Parse(player.Attrs["warrior_inventory"].ToString())["_inventory"]).First(i => (string)i["_itemDataId"] == "weapon_sword_2");
+		Assert.Equal(1, (int)sword["_evolutionLevel"]);
+		Assert.Equal(50, (int)sword["_fusionXp"]);
+		Assert.DoesNotContain("gem_red", player.Attrs["warrior_inventory"].ToString());
+	}
+
+	// The tower's energy box uses an energy refill from the bag: the item goes, the tower's energy is full again.
+	[Fact]
+	public void AnEnergyRefillFromTheBagFillsTheTowerEnergy()
+	{
+		GameServer.Player player;
+		string shown = InTown(out player, p => {
+			p.Attrs["tower_energy"] = 3;
+			JsonNode bag = JsonNode.Parse(p.Attrs["warrior_inventory"].ToString());
+			((JsonArray)bag["_inventory"]).Add(new JsonObject { ["_inventoryPos"] = 99, ["_itemDataId"] = "energyrefill_1", ["_amount"] = 1, ["_isNew"] = 0, ["_fusionLevel"] = 0, ["_evolutionLevel"] = 0, ["_fusionXp"] = 0 });
+			p.Attrs["warrior_inventory"] = bag.ToJsonString(); },
+			"send /GameLauncher/LevelManager OpenSurvivalMode", "wait 2", "send " + Ui + "UISurvivalMode OnBuyEnergy", "show " + Mb,
+			"send " + Mb + "/_MB_TowerBuyEnergy(Clone) OnClickRestoreOne", "send " + Mb + "/_MB_OKCANCEL(Clone) OnClickOK", "wait 3");
+		Assert.DoesNotContain("[exception]", shown);
+		Assert.Equal("10", player.Attrs["tower_energy"].ToString());
+		Assert.DoesNotContain("energyrefill_1", player.Attrs["warrior_inventory"].ToString());
 	}
 
 	// Three fire runes combine for gold: they are used up whether the moderate chance gives the better rune or not.
