@@ -201,10 +201,12 @@ public class GameLauncher : MonoBehaviour, IRestartable
         GameObject cameraObject = new GameObject("MessageBoxCamera");
         cameraObject.transform.parent = UIMessageBoxManager.Instance.transform;
         cameraObject.AddComponent<MessageBoxCamera>();
-        // The tower energy box's prefab holds its handler (nothing asks the box for it, so no placeholder adds it).
-        UIMessageBoxManager.Instance._MB_TowerBuyEnergy.AddComponent<TowerBuyEnergyText>();
-        // So does the refill-item handler beside it (its close goes through this box's TowerBuyEnergyText).
-        UIMessageBoxManager.Instance._MB_TowerBuyEnergy.AddComponent<EnergyRefillHandler>();
+        // The tower energy box is a prefab (the box shown is a copy); it holds its handler (nothing asks the box for it,
+        // so no placeholder adds it) and the refill-item handler beside it (its close goes through TowerBuyEnergyText).
+        GameObject towerBuyEnergy = (GameObject)Resources.Load("_MB_TowerBuyEnergy", typeof(GameObject));
+        towerBuyEnergy.AddComponent<TowerBuyEnergyText>();
+        towerBuyEnergy.AddComponent<EnergyRefillHandler>();
+        UIMessageBoxManager.Instance._MB_TowerBuyEnergy = towerBuyEnergy;
     }
 
     #region Server post
