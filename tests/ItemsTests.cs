@@ -113,9 +113,7 @@ public class ItemsTownTests
 		server.Stop();
 		GameServer.Store store = GameServer.Store.Load(s.DataFolder);
 		player = store.Players[0];
-		JsonObject warrior = (JsonObject)JsonNode.Parse(player.Attrs["warrior_basic"].ToString());
-		warrior["_levelState"] = new JsonArray(new JsonArray("village", 2));
-		player.Attrs["warrior_basic"] = warrior.ToJsonString();
+		TownTests.PassVillage(player);
 		player.Attrs["warrior_sc_current"] = 500;
 		edit?.Invoke(player);
 		store.Save();

@@ -25,12 +25,7 @@ public class SocialTests
 			BootTests.Run(device, Enter.Take(3).Concat(new[] { "wait 3" }).ToArray());
 		server.Stop();
 		GameServer.Store store = GameServer.Store.Load(s.DataFolder);
-		foreach (GameServer.Player player in store.Players)
-		{
-			JsonObject warrior = (JsonObject)JsonNode.Parse(player.Attrs["warrior_basic"].ToString());
-			warrior["_levelState"] = new JsonArray(new JsonArray("village", 2));
-			player.Attrs["warrior_basic"] = warrior.ToJsonString();
-		}
+		store.Players.ForEach(TownTests.PassVillage);
 		edit?.Invoke(store);
 		store.Save();
 		server = new GameServer.Program(s);

@@ -25,6 +25,14 @@ public class TownTests
 		return s;
 	}
 
+	// The stored player's warrior has passed the village (rank 2), as after a first battle.
+	internal static void PassVillage(GameServer.Player player)
+	{
+		JsonObject warrior = (JsonObject)JsonNode.Parse(player.Attrs["warrior_basic"].ToString());
+		warrior["_levelState"] = new JsonArray(new JsonArray("village", 2));
+		player.Attrs["warrior_basic"] = warrior.ToJsonString();
+	}
+
 	// Devices of existing accounts (each made by a first start, all at once) whose warriors passed the village, friends of each other.
 	internal static string[] ExistingAccounts(GameServer.Settings s, int count, Action<GameServer.Player> edit = null)
 	{
@@ -35,9 +43,7 @@ public class TownTests
 		GameServer.Store store = GameServer.Store.Load(s.DataFolder);
 		foreach (GameServer.Player player in store.Players)
 		{
-			JsonObject warrior = (JsonObject)JsonNode.Parse(player.Attrs["warrior_basic"].ToString());
-			warrior["_levelState"] = new JsonArray(new JsonArray("village", 2));
-			player.Attrs["warrior_basic"] = warrior.ToJsonString();
+			PassVillage(player);
 			player.Attrs["FriendList"] = new JsonArray(store.Players.Where(p => p != player).Select(p => (JsonNode)p.Id).ToArray()).ToJsonString();
 			edit?.Invoke(player);
 		}
