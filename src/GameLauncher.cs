@@ -203,10 +203,20 @@ public class GameLauncher : MonoBehaviour, IRestartable
         cameraObject.AddComponent<MessageBoxCamera>();
         // The tower energy box is a prefab (the box shown is a copy); it holds its handler (nothing asks the box for it,
         // so no placeholder adds it) and the refill-item handler beside it (its close goes through TowerBuyEnergyText).
-        GameObject towerBuyEnergy = (GameObject)Resources.Load("_MB_TowerBuyEnergy", typeof(GameObject));
+        GameObject towerBuyEnergy = (GameObject)Resources.Load("Messagebox(TowerBuyEnergy)", typeof(GameObject));
         towerBuyEnergy.AddComponent<TowerBuyEnergyText>();
         towerBuyEnergy.AddComponent<EnergyRefillHandler>();
-        UIMessageBoxManager.Instance._MB_TowerBuyEnergy = towerBuyEnergy;
+        UIMessageBoxManager boxes = UIMessageBoxManager.Instance;
+        boxes._MB_TowerBuyEnergy = towerBuyEnergy;
+        // The box prefabs' names, which the back key reads (AndroidBackKeyManager.HandleBackKeyBox).
+        boxes._MB_OK.name = "MessageBox(OK)";
+        boxes._MB_YESNO.name = "Messagebox(YesNo)";
+        boxes._MB_OKCANCEL.name = "Messagebox(OKCancel)";
+        boxes._MB_INPUT.name = "Messagebox(Input)";
+        boxes._MB_BuyEnergy.name = "Messagebox(BuyEnergy)";
+        boxes._MB_RuneTutorial.name = "Messagebox(RuneTutorial)";
+        boxes._MB_Shortcut_IAP.name = "Panel(ShortcutIAP)";
+        boxes._MB_EventList.name = "Panel(event list)";
     }
 
     #region Server post

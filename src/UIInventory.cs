@@ -553,7 +553,7 @@ public class UIInventory : MonoBehaviour, IRestartable
 
         AnalyticManager.Instance.CalcItemFindPercentage();
 
-        UITownHome temp = UIManager.Instance.GetUI("TownHome").GetComponent<UITownHome>();
+        UITownHome temp = transform.parent.FindChild("TownHome").GetComponent<UITownHome>();
         if (temp != null)
         {
             temp.SetNewBgAndNewNumber();

@@ -101,6 +101,7 @@ public class UIManager : MonoBehaviour, IRestartable
             GameObject cameraObject = new GameObject("Camera");
             cameraObject.transform.parent = transform;
             cameraObject.AddComponent<Camera>();
+            cameraObject.AddComponent<UICamera>();
             _camera = cameraObject.transform;
         }
     }
@@ -149,7 +150,7 @@ public class UIManager : MonoBehaviour, IRestartable
         }
         // The screen's prefab is missing: its blank stand-in holds what the prefab held.
         screen = (GameObject)Instantiate(Resources.Load("UI/" + name, typeof(GameObject)));
-        screen.name = handlerType != null ? handler : name;
+        screen.name = name;
         screen.transform.parent = _camera;
         screen.SetActive(false);
         if (handlerType != null)

@@ -11,8 +11,8 @@ public class BattleTests
 	static readonly string[] Enter = { "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame" };
 	static readonly string[] Attack = Enumerable.Repeat(new[] { "tap 100 100", "wait 1" }, 12).SelectMany(c => c).ToArray();
 	// The summary is tapped away, the rewards screen's Continue leads back to town.
-	static readonly string[] Leave = { "wait 3", "show " + Ui, "send " + Ui + "UIBattleSummary OnTapToContinue", "show " + Ui,
-		"send " + Ui + "UIBattleRewardsHandler OnClickContinue", "wait 10", "show" };
+	static readonly string[] Leave = { "wait 3", "show " + Ui, "send " + Ui + "BattleSummary OnTapToContinue", "show " + Ui,
+		"send " + Ui + "BattleRewardsUI OnClickContinue", "wait 10", "show" };
 
 	static GameServer.Settings NewServer()
 	{
@@ -42,7 +42,7 @@ public class BattleTests
 			int hit = shown.IndexOf("/Characters/skeleton_a");
 			Assert.True(hit >= 0);
 			Assert.DoesNotContain("/Characters/skeleton_a", shown.Substring(hit + 1));
-			Assert.Contains(Ui + "UIBattleSummary/_completeTime  UILabel=\"00:", shown);
+			Assert.Contains(Ui + "BattleSummary/_completeTime  UILabel=\"00:", shown);
 			Assert.Contains("_rewardsLabel  UILabel=\"money x20", shown);
 			Assert.Contains("/TownPlayerManager/warrior0", shown);
 			Assert.DoesNotContain("[exception]", shown);
@@ -62,12 +62,12 @@ public class BattleTests
 		GameServer.Program server = new GameServer.Program(s);
 		try
 		{
-			string shown = BootTests.Run(device, Enter.Concat(new[] { "wait 15", "send " + Ui + "UITownHome OnStartBattle",
-				"send /WorldMapController OnSelectLevel forest_1", "wait 2", "show " + Ui + "UIEnterLevel", "send " + Ui + "UIEnterLevel OnStart",
+			string shown = BootTests.Run(device, Enter.Concat(new[] { "wait 15", "send " + Ui + "TownHome OnStartBattle",
+				"send /WorldMapController OnSelectLevel forest_1", "wait 2", "show " + Ui + "EnterLevel", "send " + Ui + "EnterLevel OnStart",
 				"wait 10", "show /Characters" }).Concat(Attack).Concat(Leave).ToArray());
 			Assert.Contains("_name  UILabel=\"IDS_LEVEL_NAME_FOREST_1", shown);
 			Assert.Contains("/Characters/skeleton_b", shown);
-			Assert.Contains(Ui + "UIBattleSummary/_completeTime", shown);
+			Assert.Contains(Ui + "BattleSummary/_completeTime", shown);
 			Assert.Contains("/TownPlayerManager/warrior0", shown);
 			Assert.DoesNotContain("[exception]", shown);
 		}
@@ -89,9 +89,9 @@ public class BattleTests
 			string shown = BootTests.Run(device, Enter.Concat(new[] { "wait 15", "send /GameLauncher/LevelManager OpenSurvivalMode", "wait 2",
 				"send " + Ui + "UISurvivalMode/_grid/_towerTemplete0 OnTowerSelected", "show \"" + floor + "\"", "send \"" + floor + "\" OnClickEnterLevel",
 				"send " + box + "_MB_TowerTutorial(Clone) OnClickOK", "wait 10" }).Concat(Attack).Concat(Attack.Take(8))
-				.Concat(new[] { "wait 2", "send " + Ui + "UIBattleSummary OnTapToContinue", "wait 2" }).Concat(Leave.Skip(1))
+				.Concat(new[] { "wait 2", "send " + Ui + "BattleSummary OnTapToContinue", "wait 2" }).Concat(Leave.Skip(1))
 				.Concat(new[] { "send /GameLauncher/LevelManager OpenSurvivalMode", "wait 2", "send " + Ui + "UISurvivalMode OnBuyEnergy",
-					"send " + box + "_MB_TowerBuyEnergy(Clone) OnClickBuyOne", "send " + box + "_MB_OKCANCEL(Clone) OnClickOK", "wait 2" }).ToArray());
+					"send " + box + "Messagebox(TowerBuyEnergy)(Clone) OnClickBuyOne", "send " + box + "Messagebox(OKCancel)(Clone) OnClickOK", "wait 2" }).ToArray());
 			Assert.Contains(floor + "/_energyCost  UILabel=\"x2\"", shown);
 			Assert.Contains("CheckpointPanel/labelCheckpoint  UILabel=\"2\"", shown);
 			Assert.Matches("_rewardsLabel  UILabel=\".*potion_hp x1", shown);
@@ -124,13 +124,13 @@ public class BattleTests
 		GameServer.Program server = new GameServer.Program(s);
 		try
 		{
-			string shown = BootTests.Run(device, Enter.Concat(new[] { "wait 20", "show " + Ui, "send " + Ui + "UIMessageBoxRevive OnClickRevive",
+			string shown = BootTests.Run(device, Enter.Concat(new[] { "wait 20", "show " + Ui, "send " + Ui + "BattleReviveUI OnClickRevive",
 				"show " + Ui }).Concat(Attack.Take(6)).Concat(new[] { "wait 3", "show " + Ui }).ToArray());
-			int revive = shown.IndexOf(Ui + "UIMessageBoxRevive/_reviveButton  UILabel=\"IDS_REVIVE_HC_REVIVE");
-			int back = shown.IndexOf(Ui + "UIHomeHandler", revive);
+			int revive = shown.IndexOf(Ui + "BattleReviveUI/_reviveButton  UILabel=\"IDS_REVIVE_HC_REVIVE");
+			int back = shown.IndexOf(Ui + "HomeUI", revive);
 			Assert.True(revive >= 0 && back > revive);
 			Assert.Matches(@"^[^\n]*\n[^\n]*_hpLabel  UILabel=""(\d+)/\1""", shown.Substring(back));
-			Assert.Contains(Ui + "UIBattleSummary/_completeTime", shown.Substring(back));
+			Assert.Contains(Ui + "BattleSummary/_completeTime", shown.Substring(back));
 			Assert.DoesNotContain("[exception]", shown);
 		}
 		finally { server.Stop(); }

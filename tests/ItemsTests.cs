@@ -90,9 +90,9 @@ public class ItemsTests
 [Collection("items")]
 public class ItemsTownTests
 {
-	const string Ui = "/GameLauncher/UIManager/Camera/", Inv = Ui + "UIInventory/", Mb = "/UIMessageBoxManager/MessageBoxCamera/_uiCamera";
+	const string Ui = "/GameLauncher/UIManager/Camera/", Inv = Ui + "Inventory/", Mb = "/UIMessageBoxManager/MessageBoxCamera/_uiCamera";
 	static readonly string[] Enter = { "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 20",
-		"type " + Ui + "UIProfileHandler/_nicknameInput Alice", "send " + Ui + "UIProfileHandler OnClickOK", "wait 2" };
+		"type " + Ui + "First/_nicknameInput Alice", "send " + Ui + "First OnClickOK", "wait 2" };
 
 	// A warrior past the village, holding 500 gold, enters town and plays the commands; gives what the host printed and the stored player.
 	static string InTown(out GameServer.Player player, params string[] commands)
@@ -128,7 +128,7 @@ public class ItemsTownTests
 	public void InventoryEquipsTheBetterSwordAndSellsTheSpare()
 	{
 		GameServer.Player player;
-		string shown = InTown(out player, "send " + Ui + "UITownHome OnInventoryButton", "wait 3", "show " + Inv + "_gsValue",
+		string shown = InTown(out player, "send " + Ui + "TownHome OnInventoryButton", "wait 3", "show " + Inv + "_gsValue",
 			"send " + Inv + "_grid/_grid/Item1 OnSelectItem", "click " + Inv + "_equipButton/_equipButton", "wait 1", "show " + Inv + "_gsValue",
 			"send " + Inv + "_grid/_grid/Item2 OnSelectItem", "click " + Inv + "_sellButton/_sellButton", "wait 1", "show " + Inv + "_scValue",
 			"click " + Inv + "_backButton/_backButton", "wait 3");
@@ -146,13 +146,13 @@ public class ItemsTownTests
 	[Fact]
 	public void StoreSellsForGoldRefusesWhatThePlayerCannotPayAndAnUnpaidGoldPackGivesNothing()
 	{
-		string grid = Ui + "UIStore/_uiGrid/StoreItem", pack = "/UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_Shortcut_IAP(Clone)/_uiGrid/StoreItem";
+		string grid = Ui + "Store/_uiGrid/StoreItem", pack = "/UIMessageBoxManager/MessageBoxCamera/_uiCamera/Panel(ShortcutIAP)(Clone)/_uiGrid/StoreItem";
 		GameServer.Player player;
-		string shown = InTown(out player, "send " + Ui + "UITownHome OnStoreButton", "wait 3",
-			"click " + grid + "potion_hp_1/_buyButton/_buyButton", "wait 3", "show " + Ui + "UIStore/_scValue", "show /GameLauncher/UIRewardHint/_text",
-			"click " + grid + "potion_hp_hc_1/_buyButton/_buyButton", "send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_OKCANCEL(Clone) OnClickOK", "wait 3",
-			"show " + Ui + "UIStore/_hcValue",
-			"click " + grid + "weapon_staff_2_1/_buyButton/_buyButton", "send " + Ui + "UIStore OnHcButton", "wait 3",
+		string shown = InTown(out player, "send " + Ui + "TownHome OnStoreButton", "wait 3",
+			"click " + grid + "potion_hp_1/_buyButton/_buyButton", "wait 3", "show " + Ui + "Store/_scValue", "show /GameLauncher/UIRewardHint/_text",
+			"click " + grid + "potion_hp_hc_1/_buyButton/_buyButton", "send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/Messagebox(OKCancel)(Clone) OnClickOK", "wait 3",
+			"show " + Ui + "Store/_hcValue",
+			"click " + grid + "weapon_staff_2_1/_buyButton/_buyButton", "send " + Ui + "Store OnHcButton", "wait 3",
 			"click " + pack + "gold_pack_2/_buyButton/_buyButton", "wait 7", "show /UIMessageBoxManager/MessageBoxCamera/_uiCamera");
 		Assert.Contains("_scValue  UILabel=\"450\"", shown);
 		Assert.Contains("UIRewardHint/_text  UILabel=\"+1 Health Potion\"", shown);
@@ -169,10 +169,10 @@ public class ItemsTownTests
 	[Fact]
 	public void GachaDrawForGemsAddsTheDrawnItem()
 	{
-		string gacha = Ui + "UIGacha/";
+		string gacha = Ui + "Gacha/";
 		GameServer.Player player;
-		string shown = InTown(out player, "send " + Ui + "UITownHome OnClickGacha", "wait 3", "click " + gacha + "_uiGrid/GachaItem_gacha_wood", "wait 1",
-			"send " + gacha + "_uiGachaChoice OnOpen1", "send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_OKCANCEL(Clone) OnClickOK", "wait 5",
+		string shown = InTown(out player, "send " + Ui + "TownHome OnClickGacha", "wait 3", "click " + gacha + "_uiGrid/GachaItem_gacha_wood", "wait 1",
+			"send " + gacha + "_uiGachaChoice OnOpen1", "send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/Messagebox(OKCancel)(Clone) OnClickOK", "wait 5",
 			"send " + gacha + "_uiGachaChoice OnAlphaOver", "wait 2", "show " + gacha + "_uiGachaResult/_itemNames", "show " + gacha + "_uiTopPanel/_hcValue");
 		Assert.Matches("_uiGachaResult/_itemNames  UILabel=\"[A-Z]", shown);
 		Assert.Contains("_hcValue  UILabel=\"90\"", shown);
@@ -189,11 +189,11 @@ public class ItemsTownTests
 	public void FusionFeedsTheSpareSwordIntoTheBetterOne()
 	{
 		GameServer.Player player;
-		string shown = InTown(out player, "send " + Ui + "UITownHome OnInventoryButton", "wait 3", "send " + Inv + "_grid/_grid/Item1 OnSelectItem",
+		string shown = InTown(out player, "send " + Ui + "TownHome OnInventoryButton", "wait 3", "send " + Inv + "_grid/_grid/Item1 OnSelectItem",
 			"click " + Inv + "_upgradeButton/_upgradeButton", "send " + Inv + "_upgradePanel/_upgradePanel OnClickUpgradeFusionButton",
 			"send " + Inv + "_fusionPanel/_fusionPanel OnClickAddButton", "send " + Inv + "_grid/_grid/Item2 OnSelectItem",
 			"send " + Inv.TrimEnd('/') + " OnClickFusionReadyButton", "send " + Inv + "_fusionPanel/_fusionPanel OnClickFusionButton", "wait 5",
-			"show " + Inv + "_fusionPanel/_fusionPanel/_fusionProgressValue", "show " + Inv + "_scValue", "show " + Mb, "send " + Mb + "/_MB_YESNO(Clone) OnClickNo", "show " + Mb);
+			"show " + Inv + "_fusionPanel/_fusionPanel/_fusionProgressValue", "show " + Inv + "_scValue", "show " + Mb, "send " + Mb + "/Messagebox(YesNo)(Clone) OnClickNo", "show " + Mb);
 		Assert.Contains("_fusionProgressValue  UILabel=\"50/200 XP\"", shown);
 		Assert.Single(System.Text.RegularExpressions.Regex.Matches(shown, "_text  UILabel=\"Enjoying the game"));
 		Assert.Contains("_scValue  UILabel=\"425\"", shown);
@@ -208,9 +208,9 @@ public class ItemsTownTests
 	{
 		string upgrade = Inv + "_upgradePanel/_upgradePanel", rune = Inv + "_insertRunePanel/_insertRunePanel";
 		GameServer.Player player;
-		string shown = InTown(out player, "send " + Ui + "UITownHome OnInventoryButton", "wait 3", "send " + Inv + "_grid/_grid/Item1 OnSelectItem",
+		string shown = InTown(out player, "send " + Ui + "TownHome OnInventoryButton", "wait 3", "send " + Inv + "_grid/_grid/Item1 OnSelectItem",
 			"click " + Inv + "_upgradeButton/_upgradeButton", "send " + upgrade + " OnClickUpgradeInsertRune", "send " + upgrade + "/_drillHandler OnClickRichDrill",
-			"send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_OKCANCEL(Clone) OnClickOK", "wait 4",
+			"send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/Messagebox(OKCancel)(Clone) OnClickOK", "wait 4",
 			"send " + upgrade + " OnClickUpgradeInsertRune", "send " + rune + " OnClickSelectRuneButton", "send " + Inv + "_grid/_grid/Item3 OnSelectItem",
 			"send " + Inv.TrimEnd('/') + " OnClickFusionReadyButton", "send " + rune + " OnClickAddRuneButton", "wait 6", "show " + rune + "/resultAttribute3",
 			"send " + rune + " OnClickBackButton", "send " + Inv + "_grid/_grid/Item1 OnSelectItem", "click " + Inv + "_upgradeButton/_upgradeButton",
@@ -229,8 +229,8 @@ public class ItemsTownTests
 	public void SkillsScreenBuysTheNextRank()
 	{
 		GameServer.Player player;
-		string shown = InTown(out player, "send " + Ui + "UITownHome OnOpenSkills", "wait 2", "click " + Ui + "UISkillsHandler/_upgradeButton",
-			"send " + Ui + "UISkillPurchaseConfirm OnPurchase", "wait 1", "show " + Ui + "UISkillsHandler");
+		string shown = InTown(out player, "send " + Ui + "TownHome OnOpenSkills", "wait 2", "click " + Ui + "Skills/_upgradeButton",
+			"send " + Ui + "SkillPurchaseConfirm OnPurchase", "wait 1", "show " + Ui + "Skills");
 		Assert.Contains("_skillRank  UILabel=\"Rank 1/3\"", shown);
 		Assert.Contains("_upgradeCost  UILabel=\"200\"", shown);
 		Assert.DoesNotContain("[exception]", shown);
@@ -247,10 +247,10 @@ public class ItemsTownTests
 			JsonNode bag = JsonNode.Parse(p.Attrs["warrior_inventory"].ToString());
 			((JsonArray)bag["_inventory"]).First(i => (string)i["_itemDataId"] == "weapon_sword_2")["_fusionLevel"] = 2;
 			p.Attrs["warrior_inventory"] = bag.ToJsonString(); },
-			"send " + Ui + "UITownHome OnInventoryButton", "wait 3", "send " + Inv + "_grid/_grid/Item1 OnSelectItem",
+			"send " + Ui + "TownHome OnInventoryButton", "wait 3", "send " + Inv + "_grid/_grid/Item1 OnSelectItem",
 			"click " + Inv + "_upgradeButton/_upgradeButton", "send " + Inv + "_upgradePanel/_upgradePanel OnClickUpgradeEvolutionButton",
 			"show " + evo + "/matAmountLabels0", "send " + evo + " OnButtonEvolutionClick", "wait 6", "show " + evo + "/resultFusionLevel",
-			"show " + mb, "send " + mb + "/_MB_YESNO(Clone) OnClickYes", "send " + evo + " OnBackButtonClick", "send " + Inv + "_grid/_grid/Item1 OnSelectItem",
+			"show " + mb, "send " + mb + "/Messagebox(YesNo)(Clone) OnClickYes", "send " + evo + " OnBackButtonClick", "send " + Inv + "_grid/_grid/Item1 OnSelectItem",
 			"click " + Inv + "_upgradeButton/_upgradeButton", "send " + Inv + "_upgradePanel/_upgradePanel OnClickUpgradeFusionButton",
 			"send " + Inv + "_fusionPanel/_fusionPanel OnClickAddButton", "send " + Inv + "_grid/_grid/Item2 OnSelectItem",
 			"send " + Inv.TrimEnd('/') + " OnClickFusionReadyButton", "send " + Inv + "_fusionPanel/_fusionPanel OnClickFusionButton", "wait 5", "show " + mb);
@@ -275,7 +275,7 @@ public class ItemsTownTests
 			((JsonArray)bag["_inventory"]).Add(new JsonObject { ["_inventoryPos"] = 99, ["_itemDataId"] = "energyrefill_1", ["_amount"] = 1, ["_isNew"] = 0, ["_fusionLevel"] = 0, ["_evolutionLevel"] = 0, ["_fusionXp"] = 0 });
 			p.Attrs["warrior_inventory"] = bag.ToJsonString(); },
 			"send /GameLauncher/LevelManager OpenSurvivalMode", "wait 2", "send " + Ui + "UISurvivalMode OnBuyEnergy", "show " + Mb,
-			"send " + Mb + "/_MB_TowerBuyEnergy(Clone) OnClickRestoreOne", "send " + Mb + "/_MB_OKCANCEL(Clone) OnClickOK", "wait 3");
+			"send " + Mb + "/Messagebox(TowerBuyEnergy)(Clone) OnClickRestoreOne", "send " + Mb + "/Messagebox(OKCancel)(Clone) OnClickOK", "wait 3");
 		Assert.DoesNotContain("[exception]", shown);
 		Assert.Equal("10", player.Attrs["tower_energy"].ToString());
 		Assert.DoesNotContain("energyrefill_1", player.Attrs["warrior_inventory"].ToString());
@@ -286,7 +286,7 @@ public class ItemsTownTests
 	public void RunesCombineForGold()
 	{
 		GameServer.Player player;
-		string shown = InTown(out player, "send " + Ui + "UITownHome OnInventoryButton", "wait 3", "send " + Inv + "_grid/_grid/Item3 OnSelectItem",
+		string shown = InTown(out player, "send " + Ui + "TownHome OnInventoryButton", "wait 3", "send " + Inv + "_grid/_grid/Item3 OnSelectItem",
 			"click " + Inv + "_combineButton/_combineButton", "send " + Inv + "_uiCombineRune OnClickCombineSCButton", "wait 5",
 			"send " + Inv + "_uiCombineRune OnClickComfirmButton", "wait 2", "show " + Inv + "_scValue");
 		Assert.Contains("_scValue  UILabel=\"400\"", shown);

@@ -22,8 +22,8 @@ public class LeaderboardTests
 		GameServer.Program server = new GameServer.Program(s);
 		try
 		{
-			string[] open = TownTests.EnterTown.Concat(new[] { "wait 2", "send " + Ui + "UITownHome OnOpenLeaderboard",
-				"send " + Ui + "UILeaderBoard OnGSTab true", "wait 3", "show " + Ui + "UILeaderBoard" }).ToArray();
+			string[] open = TownTests.EnterTown.Concat(new[] { "wait 2", "send " + Ui + "TownHome OnOpenLeaderboard",
+				"send " + Ui + "ScoreBoard OnGSTab true", "wait 3", "show " + Ui + "ScoreBoard" }).ToArray();
 			foreach (string seen in TownTests.RunAll(new[] { open, open }, devices))
 			{
 				Assert.Contains("_rankLbl  UILabel=\"#2\"", seen);

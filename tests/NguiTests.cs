@@ -36,8 +36,8 @@ public class NguiTests
 		{
 			string town = BootTests.Run(device, TownTests.Enter.Concat(new[]
 			{
-				"type " + Ui + "UIProfileHandler/_nicknameInput Alice", "send " + Ui + "UIProfileHandler OnClickOK", "wait 3",
-				"click " + Ui + "UITownHome/_monthCardButton/_monthCardButton", "wait 1", "show " + Ui + "UIMonthCard",
+				"type " + Ui + "First/_nicknameInput Alice", "send " + Ui + "First OnClickOK", "wait 3",
+				"click " + Ui + "TownHome/_monthCardButton/_monthCardButton", "wait 1", "show " + Ui + "UIMonthCard",
 			}).ToArray());
 			Assert.Contains(Ui + "UIMonthCard", town.Split('\n'));
 		}

@@ -27,7 +27,7 @@ public class SocialEventsTests
 		GameServer.Settings s = NewServer();
 		string device = TownTests.ExistingAccounts(s, 1)[0];
 		string[] offer = { "send /GameLauncher/UIManager OpenUI UIGameSettings", "wait 1", "send " + Ui + "UIGameSettings OnClickMoreGames", "wait 1",
-			"show " + Ui + "UICVA", "send " + Ui + "UICVA OnWatchVideo", "wait 2", "show /AdVideo(more_gold)" };
+			"show " + Ui + "CVA", "send " + Ui + "CVA OnWatchVideo", "wait 2", "show /AdVideo(more_gold)" };
 		GameServer.Program server = new GameServer.Program(s);
 		string left = BootTests.Run(device, TownTests.EnterTown.Concat(offer).ToArray());
 		server.Stop();

@@ -32,7 +32,7 @@ public class SocialTests
 		try
 		{
 			Parallel.For(0, names.Length, i => BootTests.Run(devices[i], Enter.Concat(new[]
-				{ "type " + Ui + "UIProfileHandler/_nicknameInput " + Erase + names[i], "send " + Ui + "UIProfileHandler OnClickOK", "wait 3" }).ToArray()));
+				{ "type " + Ui + "First/_nicknameInput " + Erase + names[i], "send " + Ui + "First OnClickOK", "wait 3" }).ToArray()));
 		}
 		finally { server.Stop(); }
 		return devices;
@@ -53,17 +53,17 @@ public class SocialTests
 				Body = "{\"subject\":\"Gift\",\"from\":\"Team\",\"content\":\"For you\",\"attachments\":[{\"prop_id\":\"money\",\"count\":250}]}" });
 			store.Mails.Add(new GameServer.Mail { Id = "note", From = me, To = me, Created = DateTime.UtcNow.AddDays(-1), Subject = "Note", Body = "{}" });
 		}, "Alice")[0];
-		string row = Ui + "UIMailboxHandler/_mailsGrid/_mailItemPrefab(Clone)";
+		string row = Ui + "Mailbox/_mailsGrid/_mailItemPrefab(Clone)";
 		GameServer.Program server = new GameServer.Program(s);
 		try
 		{
-			string shown = Play(device, "send " + Ui + "UITownHome OnOpenMailbox", "wait 2", "show " + Ui + "UIMailboxHandler",
-				"click " + row, "wait 1", "show " + Ui + "UIMailReadHandler", "send " + Ui + "UIMailReadHandler OnClickDeleteGiftMail", "wait 2",
-				"click " + row, "wait 1", "send " + Ui + "UIMailReadHandler OnClickBackToMailbox", "send " + row + " OnClickDeleteMail", "wait 1",
-				"send " + Ui + "UIMailDeleteHandler OnClickOK", "wait 2", "show " + Ui + "UIMailboxHandler");
+			string shown = Play(device, "send " + Ui + "TownHome OnOpenMailbox", "wait 2", "show " + Ui + "Mailbox",
+				"click " + row, "wait 1", "show " + Ui + "ReadMail_Friend", "send " + Ui + "ReadMail_Friend OnClickDeleteGiftMail", "wait 2",
+				"click " + row, "wait 1", "send " + Ui + "ReadMail_Friend OnClickBackToMailbox", "send " + row + " OnClickDeleteMail", "wait 1",
+				"send " + Ui + "DeleteMail OnClickOK", "wait 2", "show " + Ui + "Mailbox");
 			Assert.Contains("_author  UILabel=\"Team\"", shown);
 			Assert.Contains("_content  UILabel=\"For you\"", shown);
-			Assert.Contains(Ui + "UIMailboxHandler/_noneMailInFilter", shown);
+			Assert.Contains(Ui + "Mailbox/_noneMailInFilter", shown);
 		}
 		finally { server.Stop(); }
 		GameServer.Store after = GameServer.Store.Load(s.DataFolder);
@@ -78,18 +78,18 @@ public class SocialTests
 	{
 		GameServer.Settings s = GameServer.Settings.Load();
 		string[] d = Players(s, null, "Alice", "Bobby");
-		string friends = Ui + "UIFriendsHandler", cell = friends + "/_friendsGrid/_friendPrefab(Clone)";
+		string friends = Ui + "SocialFriend", cell = friends + "/_friendsGrid/_friendPrefab(Clone)";
 		GameServer.Program server = new GameServer.Program(s);
 		try
 		{
-			Play(d[0], "send " + Ui + "UITownHome OnClickOpenSocial", "wait 2", "send " + friends + " OnClickAddFriend", "wait 1",
-				"type " + Box + "_MB_INPUT(Clone)/_input " + Erase + "Bobby", "send " + Box + "_MB_INPUT(Clone) OnInputOK", "wait 2");
-			string bob = Play(d[1], "send " + Ui + "UITownHome OnOpenMailbox", "wait 2", "click " + Ui + "UIMailboxHandler/_mailsGrid/_mailItemPrefab(Clone)",
-				"wait 1", "send " + Ui + "UIMailReadHandler OnClickAcceptAdd", "wait 2", "send " + Ui + "UIMailboxHandler OnClickBackToTown",
-				"send " + Ui + "UITownHome OnClickOpenSocial", "wait 3", "show " + friends);
+			Play(d[0], "send " + Ui + "TownHome OnClickOpenSocial", "wait 2", "send " + friends + " OnClickAddFriend", "wait 1",
+				"type " + Box + "Messagebox(Input)(Clone)/_input " + Erase + "Bobby", "send " + Box + "Messagebox(Input)(Clone) OnInputOK", "wait 2");
+			string bob = Play(d[1], "send " + Ui + "TownHome OnOpenMailbox", "wait 2", "click " + Ui + "Mailbox/_mailsGrid/_mailItemPrefab(Clone)",
+				"wait 1", "send " + Ui + "ReadMail_Friend OnClickAcceptAdd", "wait 2", "send " + Ui + "Mailbox OnClickBackToTown",
+				"send " + Ui + "TownHome OnClickOpenSocial", "wait 3", "show " + friends);
 			Assert.Contains("labelNickname  UILabel=\"Alice\"", bob);
-			string alice = Play(d[0], "send " + Ui + "UITownHome OnClickOpenSocial", "wait 3", "show " + friends, "click " + cell,
-				"send " + friends + " OnClickDeleteFriend", "wait 1", "send " + Box + "_MB_OKCANCEL(Clone) OnClickOK", "wait 2", "show " + friends);
+			string alice = Play(d[0], "send " + Ui + "TownHome OnClickOpenSocial", "wait 3", "show " + friends, "click " + cell,
+				"send " + friends + " OnClickDeleteFriend", "wait 1", "send " + Box + "Messagebox(OKCancel)(Clone) OnClickOK", "wait 2", "show " + friends);
 			Assert.Contains("labelNickname  UILabel=\"Bobby\"", alice);
 			Assert.DoesNotContain(cell, alice.Substring(alice.LastIndexOf(friends + "\n")));
 		}
@@ -103,29 +103,29 @@ public class SocialTests
 	{
 		GameServer.Settings s = GameServer.Settings.Load();
 		string[] d = Players(s, store => store.Players.ForEach(p => p.Attrs["warrior_sc_current"] = 1000), "Alice", "Bobby");
-		string h = Ui + "UIGuildManagementHandler", mail = Ui + "UIMailboxHandler/_mailsGrid/_mailItemPrefab(Clone)", chat = Ui + "UIChatHandler";
+		string h = Ui + "Guild", mail = Ui + "Mailbox/_mailsGrid/_mailItemPrefab(Clone)", chat = Ui + "UITownChat";
 		string bob = "\"" + h + "/_handlers1/entryGrid/               2\"";
-		string[] open = { "send " + Ui + "UITownHome OnClickOpenGuild", "wait 4" }, read = { "send " + Ui + "UITownHome OnOpenMailbox", "wait 2", "click " + mail, "wait 1" };
+		string[] open = { "send " + Ui + "TownHome OnClickOpenGuild", "wait 4" }, read = { "send " + Ui + "TownHome OnOpenMailbox", "wait 2", "click " + mail, "wait 1" };
 		GameServer.Program server = new GameServer.Program(s);
 		string[] said = new string[2];
 		try
 		{
-			Play(d[0], open.Concat(new[] { "send " + h + "/_handlers0 OnCreateGuild", "wait 1", "type " + Ui + "UIGuildCreateHandler/_guildName Knights",
-				"send " + Ui + "UIGuildCreateHandler OnClickCreate", "wait 2" }).ToArray());
+			Play(d[0], open.Concat(new[] { "send " + h + "/_handlers0 OnCreateGuild", "wait 1", "type " + Ui + "CreateGuild/_guildName Knights",
+				"send " + Ui + "CreateGuild OnClickCreate", "wait 2" }).ToArray());
 			Play(d[1], open.Concat(new[] { "send " + h + "/_handlers0/_findGuildGroup/_findGuildGroup OnSearchFilterSwitch", "wait 2",
-				"send \"" + h + "/_handlers0/_findGuildGroup/_findGuildGroup/entryGrid/               0\" OnApply", "wait 1", "send " + Box + "_MB_OKCANCEL(Clone) OnClickOK", "wait 2" }).ToArray());
-			Play(d[0], read.Concat(new[] { "send " + Ui + "UIMailReadHandler OnClickAcceptMember", "wait 2" }).ToArray());
+				"send \"" + h + "/_handlers0/_findGuildGroup/_findGuildGroup/entryGrid/               0\" OnApply", "wait 1", "send " + Box + "Messagebox(OKCancel)(Clone) OnClickOK", "wait 2" }).ToArray());
+			Play(d[0], read.Concat(new[] { "send " + Ui + "ReadMail_Friend OnClickAcceptMember", "wait 2" }).ToArray());
 			string[][] talk =
 			{
 				open.Concat(new[] { "send " + h + " OnClickClose", "send " + chat + " OnGuildChannel", "wait 16", "type " + chat + "/_inputBox hello guild", "wait 10" }).ToArray(),
-				read.Concat(new[] { "send " + Ui + "UIMailReadHandler OnClickAppAppResponceNotification", "wait 4", "send " + h + " OnClickDonate true", "wait 1",
+				read.Concat(new[] { "send " + Ui + "ReadMail_Friend OnClickAppAppResponceNotification", "wait 4", "send " + h + " OnClickDonate true", "wait 1",
 					"type " + h + "/_handlers3/SCDonateInput 200", "send " + h + "/_handlers3 OnSubmit", "send " + h + "/_handlers3 OnSubmitContribution", "wait 1",
-					"send " + Box + "_MB_YESNO(Clone) OnClickYes", "wait 2", "send " + h + " OnClickClose", "send " + chat + " OnGuildChannel", "wait 12", "show " + chat }).ToArray(),
+					"send " + Box + "Messagebox(YesNo)(Clone) OnClickYes", "wait 2", "send " + h + " OnClickClose", "send " + chat + " OnGuildChannel", "wait 12", "show " + chat }).ToArray(),
 			};
 			Parallel.For(0, 2, i => said[i] = Play(d[i], talk[i]));
 			string fired = Play(d[0], open.Concat(new[] { "send " + h + " OnClickMembers true", "wait 2", "click " + bob, "wait 1",
 				"send " + h + "/_handlers1/_popup OnClickUp", "wait 2", "show " + h + "/_handlers1/entryGrid", "click " + bob, "wait 1", "send " + h + "/_handlers1/_popup OnClickDelete", "wait 1",
-				"send " + Box + "_MB_YESNO(Clone) OnClickYes", "wait 2" }).ToArray());
+				"send " + Box + "Messagebox(YesNo)(Clone) OnClickYes", "wait 2" }).ToArray());
 			Assert.Contains("_messages  UILabel=\"Alice: hello guild", said[1]);
 			Assert.Contains("2/_post  UILabel=\"IDS_GUILD_RANK_800\"", fired);
 		}

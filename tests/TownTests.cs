@@ -13,8 +13,8 @@ public class TownTests
 	const string Ui = "/GameLauncher/UIManager/Camera/";
 	internal static readonly string[] Enter = { "wait 15", "send /CharacterSelector SelectChar2", "send /CharacterSelector StartGame", "wait 20" };
 	// Into town, past the first nickname and today's bonus.
-	internal static readonly string[] EnterTown = Enter.Concat(new[] { "type " + Ui + "UIProfileHandler/_nicknameInput X", "send " + Ui + "UIProfileHandler OnClickOK",
-		"wait 3", "send " + Ui + "UIDailyBonus OnClaimButtonClick", "wait 2" }).ToArray();
+	internal static readonly string[] EnterTown = Enter.Concat(new[] { "type " + Ui + "First/_nicknameInput X", "send " + Ui + "First OnClickOK",
+		"wait 3", "send \"" + Ui + "Daily Bonus\" OnClaimButtonClick", "wait 2" }).ToArray();
 
 	static GameServer.Settings NewServer()
 	{
@@ -89,20 +89,20 @@ public class TownTests
 		{
 			string town = BootTests.Run(device, Enter.Concat(new[]
 			{
-				"type " + Ui + "UIProfileHandler/_nicknameInput Alice", "send " + Ui + "UIProfileHandler OnClickOK", "wait 3",
-				"show " + Ui + "UIDailyBonus", "send " + Ui + "UIDailyBonus OnClaimButtonClick", "wait 3",
-				"type " + Ui + "UIChatHandler/_inputBox hello town", "wait 3", "show " + Ui,
+				"type " + Ui + "First/_nicknameInput Alice", "send " + Ui + "First OnClickOK", "wait 3",
+				"show \"" + Ui + "Daily Bonus\"", "send \"" + Ui + "Daily Bonus\" OnClaimButtonClick", "wait 3",
+				"type " + Ui + "UITownChat/_inputBox hello town", "wait 3", "show " + Ui,
 				"key back", "show /UIMessageBoxManager",
 			}).ToArray());
-			Assert.Contains(Ui + "UITownHome/_playerNickname  UILabel=\"Player", town);
+			Assert.Contains(Ui + "TownHome/_playerNickname  UILabel=\"Player", town);
 			Assert.Contains("_rewardLabel  UILabel=\"500 Gold\"", town);
 			Assert.Contains("Alice: hello town", town);
-			Assert.Contains("_MB_OKCANCEL(Clone)", town);
+			Assert.Contains("Messagebox(OKCancel)(Clone)", town);
 			Assert.Contains("in 172800 s: Your hero is waiting for you.", town);
 
 			string again = BootTests.Run(device, Enter.Concat(new[] { "show " + Ui }).ToArray());
-			Assert.Contains(Ui + "UITownHome", again);
-			Assert.DoesNotContain(Ui + "UIDailyBonus/", again);
+			Assert.Contains(Ui + "TownHome", again);
+			Assert.DoesNotContain(Ui + "Daily Bonus/", again);
 		}
 		finally { server.Stop(); }
 		Assert.Contains("_dailyBonusClaimTime", GameServer.Store.Load(s.DataFolder).Players[0].Attrs["account_server"].ToString());
@@ -118,8 +118,8 @@ public class TownTests
 		try
 		{
 			string town = BootTests.Run(device, EnterTown.Concat(new[] { "OnMonthCard", "OnGift", "OnOpenDailyBonus", "OnOpenTournament", "OnQuestButtonClick" }
-				.Select(m => "send " + Ui + "UITownHome " + m)).Concat(new[] { "wait 1", "show " + Ui }).ToArray());
-			foreach (string screen in new[] { "UIMonthCard", "UIGift/_giftTime", "UIDailyBonus/_rewardLabel", "UITournament/_time", "Quest" })
+				.Select(m => "send " + Ui + "TownHome " + m)).Concat(new[] { "wait 1", "show " + Ui }).ToArray());
+			foreach (string screen in new[] { "UIMonthCard", "UIGift/_giftTime", "Daily Bonus/_rewardLabel", "UITournament/_time", "Quest" })
 				Assert.Contains(Ui + screen, town);
 		}
 		finally { server.Stop(); }
@@ -136,11 +136,11 @@ public class TownTests
 		{
 			string[] shown = RunAll(new[]
 			{
-				EnterTown.Concat(new[] { "type " + Ui + "UIChatHandler/_inputBox hello from A", "wait 6", "show " + Ui + "UIChatHandler",
-					"send " + Ui + "UITownHome OnClickOpenSocial", "wait 4", "click " + Ui + "UIFriendsHandler/_friendsGrid/_friendPrefab(Clone)",
-					"send " + Ui + "UIFriendsHandler OnClickChatWithFriend", "type " + Ui + "UIChatHandler/_inputBox psst", "wait 3" }).ToArray(),
-				EnterTown.Concat(new[] { "type " + Ui + "UIChatHandler/_inputBox hi from B", "wait 20", "show " + Ui + "UIChatHandler", "send " + Ui + "UIChatHandler OnPrivateChannel",
-					"show " + Ui + "UIChatHandler" }).ToArray(),
+				EnterTown.Concat(new[] { "type " + Ui + "UITownChat/_inputBox hello from A", "wait 6", "show " + Ui + "UITownChat",
+					"send " + Ui + "TownHome OnClickOpenSocial", "wait 4", "click " + Ui + "SocialFriend/_friendsGrid/_friendPrefab(Clone)",
+					"send " + Ui + "SocialFriend OnClickChatWithFriend", "type " + Ui + "UITownChat/_inputBox psst", "wait 3" }).ToArray(),
+				EnterTown.Concat(new[] { "type " + Ui + "UITownChat/_inputBox hi from B", "wait 20", "show " + Ui + "UITownChat", "send " + Ui + "UITownChat OnPrivateChannel",
+					"show " + Ui + "UITownChat" }).ToArray(),
 			}, devices);
 			Assert.Contains("X: hi from B", shown[0]);
 			Assert.Contains("X: hello from A", shown[1]);
@@ -159,8 +159,8 @@ public class TownTests
 		GameServer.Program server = new GameServer.Program(s);
 		try
 		{
-			string town = BootTests.Run(device, Enter.Concat(new[] { "type " + Ui + "UIProfileHandler/_nicknameInput X",
-				"send " + Ui + "UIProfileHandler OnClickOK", "wait 3", "show " + Ui + "UIDailyBonus" }).ToArray());
+			string town = BootTests.Run(device, Enter.Concat(new[] { "type " + Ui + "First/_nicknameInput X",
+				"send " + Ui + "First OnClickOK", "wait 3", "show \"" + Ui + "Daily Bonus\"" }).ToArray());
 			Assert.Contains("_rewardLabel  UILabel=\"500 Coins\"", town);
 		}
 		finally { server.Stop(); }
@@ -177,8 +177,8 @@ public class TownTests
 		GameServer.Program server = new GameServer.Program(s);
 		try
 		{
-			Task<string> run = Task.Run(() => BootTests.Run(device, EnterTown.Concat(new[] { "wait 25", "send " + Ui + "UITownHome OnOpenMailbox",
-				"wait 2", "key back", "wait 4", "show /UIMessageBoxManager", "send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_OK(Clone) OnClickOK",
+			Task<string> run = Task.Run(() => BootTests.Run(device, EnterTown.Concat(new[] { "wait 25", "send " + Ui + "TownHome OnOpenMailbox",
+				"wait 2", "key back", "wait 4", "show /UIMessageBoxManager", "send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/MessageBox(OK)(Clone) OnClickOK",
 				"wait 20", "show", "send /CharacterSelector StartGame", "wait 20", "show " + Ui }).ToArray()));
 			Thread.Sleep(55000);
 			PublishPatch(content);
@@ -186,7 +186,7 @@ public class TownTests
 			int asked = shown.IndexOf("Please restart the game.");
 			Assert.True(asked > 0);
 			Assert.Contains("/CharacterSelector/buttonStart", shown.Substring(asked));
-			Assert.Contains(Ui + "UITownHome/_playerNickname", shown.Substring(asked));
+			Assert.Contains(Ui + "TownHome/_playerNickname", shown.Substring(asked));
 		}
 		finally { server.Stop(); }
 	}
@@ -229,7 +229,7 @@ public class TownTests
 		try
 		{
 			string town = BootTests.Run(device, EnterTown.Concat(new[] { "wait 40", "show /UIMessageBoxManager",
-				"send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_OK(Clone) OnClickOK", "wait 2", "show /AppLoading" }).ToArray());
+				"send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/MessageBox(OK)(Clone) OnClickOK", "wait 2", "show /AppLoading" }).ToArray());
 			Assert.Contains("The server goes down for maintenance in 20 seconds.", town);
 			Assert.Contains("The server is down for maintenance. The game will close.", town);
 			Assert.DoesNotContain("/AppLoading", town);
@@ -247,7 +247,7 @@ public class TownTests
 		GameServer.Program server = new GameServer.Program(s);
 		try
 		{
-			string[] login = { "wait 15", "show /UIMessageBoxManager", "send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/_MB_OK(Clone) OnClickOK",
+			string[] login = { "wait 15", "show /UIMessageBoxManager", "send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/MessageBox(OK)(Clone) OnClickOK",
 				"wait 2", "show /AppLoading" };
 			string shown = string.Join("\n", RunAll(new[] { login, login }, devices));
 			Assert.Contains("Unusual activity was found on your account.", shown);
