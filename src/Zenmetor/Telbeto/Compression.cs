@@ -72,7 +72,7 @@ namespace zenmetor.Telbeto
                 }
                 else
                 {
-                    float compressionRatio = ((float)input.Length / (float)compressor.CalculateMaxCompressedLength(input.Length));
+                    float compressionRatio = ((float)input.Length / (float)compressor.Compress(input).Length);
 
                     if (compressionRatio < Constants.MinimumCompressionRatio)
                     {
