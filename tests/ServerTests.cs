@@ -55,7 +55,6 @@ public class ServerTests
 		if (server == null)
 		{
 			server = new GameServer.Program(settings);
-			GluonClient.Instance.allowEncryption = false;
 			Gluon.Instance.TestSetLoadBalancerUrl("http://127.0.0.1:" + settings.HttpPort + "/edgeServer");
 			Gluon.Instance.InitGluon("com.zenmetor.ralnofen-and", null, null, null, null, Endpoint.PROD, 2, "GOOGLE_PLAY", true, true);
 		}
@@ -85,9 +84,13 @@ public class ServerTests
 	public void AttributesSetAreReadBack()
 	{
 		string me = Login();
-		Call<SetAttributesMessage>(done => Gluon.Instance.SetAttributes(me, new List<PlayerAttribute> { new PlayerAttribute("level", 7) }, m => done(m), 5f));
-		var got = Call<GetAttributesMessage>(done => Gluon.Instance.GetAttributes(me, new List<string> { "level", "none" }, m => done(m), 5f));
-		Assert.Equal(7, Convert.ToInt32(Assert.Single(got.response.attributes).value));
+		// The connect's key exchange kept encryption and compression on: the long value goes both ways compressed and encrypted.
+		Assert.True(Gluon.Instance.encryption && Gluon.Instance.compression);
+		string note = new string('x', 500);
+		Call<SetAttributesMessage>(done => Gluon.Instance.SetAttributes(me, new List<PlayerAttribute> { new PlayerAttribute("level", 7), new PlayerAttribute("note", note) }, m => done(m), 5f));
+		var got = Call<GetAttributesMessage>(done => Gluon.Instance.GetAttributes(me, new List<string> { "level", "none", "note" }, m => done(m), 5f));
+		Assert.Equal(7, Convert.ToInt32(got.response.attributes.Find(a => a.name == "level").value));
+		Assert.Equal(note, got.response.attributes.Find(a => a.name == "note").value);
 	}
 
 	[Fact]

@@ -116,9 +116,14 @@ namespace GameServer
 			{
 			// Connection and time
 			case GetPublicKeyRequest _:
-			case NewSessionRequest _:
-				// No key: the client keeps protocol 1, unencrypted and uncompressed.
-				r.status = GluonResponseStatus.FAILURE;
+				Set(r, "p", Conn.PublicKey);
+				break;
+			case NewSessionRequest a:
+				// The session key opens protocol 2 on this connection, encryption and compression allowed.
+				c.SessionKey = Conn.OpenSessionKey(a.s);
+				Set(r, "t", DateTime.UtcNow);
+				Set(r, "e", true);
+				Set(r, "c", true);
 				break;
 			case GetCurrentUTCTimeRequest _:
 				Set(r, "time", DateTime.UtcNow);
