@@ -28,12 +28,9 @@ namespace Zenmetor.Plugins.AInAppPurchase
 		public string Sku, Token, Data;
 		public ItemType Type;
 
-		internal bool confirmed;
-
-		/// <summary>Tells the store the item was delivered; it stays owned until the server consumes it.</summary>
+		/// <summary>Tells the store the item was delivered (no item is ever paid here).</summary>
 		public void Confirm()
 		{
-			confirmed = true;
 		}
 	}
 
@@ -62,13 +59,6 @@ namespace Zenmetor.Plugins.AInAppPurchase
 		public static event EventHandler<PurchasePendingEventArgs> PurchasePending;
 		public static event EventHandler<StoreItemsReceivedEventArgs> StoreItemsReceived;
 
-		/// <summary>
-		/// The store's answer to a purchase request: a receipt when paid, null when not. No store
-		/// account pays here; only a test sets this.
-		/// </summary>
-		public static Func<string, ItemType, Receipt> Store = (sku, type) => null;
-
-		internal static readonly List<Receipt> Owned = new List<Receipt>();
 		public static void Init(InAppPurchaseProperties props)
 		{
 			Debug.Log("[billing] " + props.BuildType + " store");
@@ -84,34 +74,24 @@ namespace Zenmetor.Plugins.AInAppPurchase
 				StoreItemsReceived(null, new StoreItemsReceivedEventArgs { Status = ResponseStatus.Success, Items = items });
 		}
 
-		/// <summary>Re-sends the receipts of items paid and not yet confirmed delivered.</summary>
+		/// <summary>Re-sends the receipts of items paid and not yet delivered: none is ever paid here.</summary>
 		public static void QueryOwnedItems()
 		{
-			foreach (Receipt r in Owned.FindAll(r => !r.confirmed))
-				if (ReceiptReceived != null)
-					ReceiptReceived(null, new ReceiptReceivedEventArgs { Receipt = r, ResponseOrigin = ResponseOrigin.OwnedItemsQuery });
 		}
 
+		/// <summary>No store account pays here: every purchase fails unpaid.</summary>
 		public static void RequestPurchase(string sku, ItemType type)
 		{
 			if (PurchasePending != null)
 				PurchasePending(null, new PurchasePendingEventArgs { ResponseOrigin = ResponseOrigin.PurchaseRequest });
-			Receipt receipt = Store(sku, type);
-			if (receipt == null)
-			{
-				Debug.Log("[billing] " + sku + ": not paid");
-				if (PurchaseFailed != null)
-					PurchaseFailed(null, new ReceiptReceivedEventArgs { Receipt = new Receipt { Sku = sku, Type = type }, ResponseOrigin = ResponseOrigin.PurchaseRequest });
-				return;
-			}
-			Owned.Add(receipt);
-			if (ReceiptReceived != null)
-				ReceiptReceived(null, new ReceiptReceivedEventArgs { Receipt = receipt, ResponseOrigin = ResponseOrigin.PurchaseRequest });
+			Debug.Log("[billing] " + sku + ": not paid");
+			if (PurchaseFailed != null)
+				PurchaseFailed(null, new ReceiptReceivedEventArgs { Receipt = new Receipt { Sku = sku, Type = type }, ResponseOrigin = ResponseOrigin.PurchaseRequest });
 		}
 
 		public static Receipt GetReceiptBySku(string sku)
 		{
-			return Owned.Find(r => r.Sku == sku);
+			return null;
 		}
 
 		public static void Destroy()
