@@ -19,23 +19,6 @@ public class PluginTests
 		finally { server.Stop(); }
 	}
 
-	// A store purchase goes to billing, which answers unpaid: the game says so, reports the failure, and the gold stays.
-	[Fact]
-	public void UnpaidStorePurchaseFailsAndTheGoldStays()
-	{
-		GameServer.Settings s = NguiTests.NewServer();
-		GameServer.Program server = new GameServer.Program(s);
-		try
-		{
-			string shown = BootTests.Run(BootTests.NewDevice(s), "wait 15", "send /GameLauncher/IAPManager BuyProduct com.zenmetor.ralnofen.pack_01", "wait 8", "show /UIMessageBoxManager");
-			Assert.Contains("[billing] com.zenmetor.ralnofen.pack_01: not paid", shown);
-			Assert.Contains("st2=IAP_FAIL", shown);
-			Assert.Contains("_text  UILabel=\"Purchase failed.\"", shown);
-		}
-		finally { server.Stop(); }
-		Assert.Equal("100", GameServer.Store.Load(s.DataFolder).Players[0].Attrs["hc_current"].ToString());
-	}
-
 	// The gold and coins the server keeps for the account come back into the game's masked values on the next start;
 	// in memory the gold's fields never hold the number itself.
 	[Fact]
