@@ -193,6 +193,7 @@ public class TownTests
 
 	// Settings opened in town switch music and sound off (the next start keeps them off), open customer support and the
 	// credits (its achievement counted, unsent: no game service signed in), and change the hero: the monk enters town.
+	// Yes to changing the server relaunches the game through Boot to the character select.
 	[Fact]
 	public void SettingsSwitchMusicAndSoundOffAndTheNextStartKeepsThem()
 	{
@@ -210,9 +211,11 @@ public class TownTests
 			Assert.Contains("[support] conversation screen for ", first);
 			Assert.Contains(Ui + "Panel(Credits)", first);
 			Assert.Contains("/TownPlayerManager/monk0", first);
-			string next = BootTests.Run(device, Enter.Concat(open).Concat(new[] { "show " + Ui + "UIGameSettings" }).ToArray());
+			string next = BootTests.Run(device, Enter.Concat(open).Concat(new[] { "show " + Ui + "UIGameSettings", "send " + Ui + "UIGameSettings OnClickChangeServer",
+				"send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/Messagebox(YesNo)(Clone) OnClickYes", "wait 20", "show " + Ui }).ToArray());
 			Assert.Contains("_labelMusic  UILabel=\"Music: Off\"", next);
 			Assert.Contains("_labelSoundFX  UILabel=\"Sound: Off\"", next);
+			Assert.Contains(Ui + "CharacterSelection", next.Substring(next.IndexOf("[AJavaTools] relaunch in 2000 ms")));
 		}
 		finally { server.Stop(); }
 	}

@@ -1,4 +1,4 @@
-// Stands in for the maker's Android Java bridge (AJavaTools): build properties, native alerts and strings, device info, APK signature check, web views.
+// Stands in for the maker's Android Java bridge (AJavaTools): build properties, native alerts and strings, device info, APK signature check, web views, relaunch.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -93,11 +93,29 @@ namespace AJavaTools
 			return false;
 		}
 
-		/// <summary>Closes the app to be started again after delayMs.</summary>
+		/// <summary>Closes the app (its objects end, inactive, as the process does) to be started again after delayMs from the first scene.</summary>
 		public static void RelaunchGame(int delayMs)
 		{
 			Debug.Log("[AJavaTools] relaunch in " + delayMs + " ms");
-			Application.Quit();
+			foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+				if (t.parent == null) { t.gameObject.SetActive(false); UnityEngine.Object.Destroy(t.gameObject); }
+			GameObject go = new GameObject("Relaunch");
+			UnityEngine.Object.DontDestroyOnLoad(go);
+			go.AddComponent<Relaunch>().left = delayMs / 1000f;
+		}
+	}
+
+	/// <summary>Waits out a relaunch's delay, then starts the game again from its first scene.</summary>
+	public class Relaunch : MonoBehaviour
+	{
+		internal float left;
+
+		void Update()
+		{
+			left -= Time.unscaledDeltaTime;
+			if (left > 0) return;
+			Destroy(gameObject);
+			Application.LoadLevel(0);
 		}
 	}
 
