@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
+using System.Text.RegularExpressions;
 using Host;
 using Xunit;
 
@@ -48,10 +51,16 @@ public class BootTests
 		}
 	}
 
+	// The content host publishes a bundle whose English text table changes the character select's prompt: the first start
+	// downloads it, the next start (the bundle gone from the host) uses the kept copy.
 	[Fact]
 	public void FirstStartCreatesTheAccountAndTheNextStartFindsItAndItsHero()
 	{
 		GameServer.Settings s = NewServer(null);
+		string bundles = Path.Combine(TownTests.CopyContent(s), "ralnofen", "None", "Release", "bundles", "200", "AssetBundles", "200");
+		string table = Regex.Replace(File.ReadAllText(Path.Combine(s.AssetsFolder, "Localization", "English.txt")), "(?m)^IDS_TEXT_PLEASE_CHOOSE =.*$", "IDS_TEXT_PLEASE_CHOOSE = Pick a hero");
+		File.WriteAllText(Path.Combine(bundles, "extra_text.bundle"), "UnityRaw" + JsonSerializer.Serialize(new Dictionary<string, string> { { "Assets/Localization/English", table } }));
+		File.WriteAllText(Path.Combine(bundles, "index.version"), "{\"assetBundles\": [{\"name\": \"extra_text.bundle\", \"size\": 1}]}");
 		GameServer.Program server = new GameServer.Program(s);
 		string device = NewDevice(s);
 		try
@@ -61,9 +70,12 @@ public class BootTests
 			Assert.Contains("/CharacterSelector/dummies1/warrior0", first);
 			Assert.Contains("/CharacterSelector/dummies2/monk0", first);
 			Assert.Contains("/CharacterSelection", first);
+			Assert.Contains("stage3NickName  UILabel=\"Pick a hero\"", first);
 
+			File.Delete(Path.Combine(bundles, "extra_text.bundle"));
 			string next = Run(device, "wait 15", "show");
 			Assert.Contains("/CharacterSelection", next);
+			Assert.Contains("stage3NickName  UILabel=\"Pick a hero\"", next);
 		}
 		finally { server.Stop(); }
 

@@ -52,7 +52,7 @@ public class TownTests
 	}
 
 	// A copy of the stand-in's content folder for the server to serve.
-	static string CopyContent(GameServer.Settings s)
+	internal static string CopyContent(GameServer.Settings s)
 	{
 		string content = Path.Combine(Path.GetTempPath(), "town-content-" + Guid.NewGuid().ToString("N"));
 		foreach (string file in Directory.GetFiles(s.ContentFolder, "*", SearchOption.AllDirectories))

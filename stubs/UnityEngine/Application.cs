@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application, Time, Screen, SystemInfo, Debug, PlayerPrefs (kept in a file), Resources (read from the assets folder), TextAsset and Caching.
+// Stand-in for Unity's Application, Time, Screen, SystemInfo, Debug, PlayerPrefs (kept in a file), Resources (read from the assets folder), TextAsset, Caching and AssetBundle.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -260,5 +260,41 @@ namespace UnityEngine
 	{
 		public static bool CleanCache() { return true; }
 		public static bool enabled { get { return true; } }
+	}
+
+	// An uncompressed asset bundle read from a file: the 8-byte header "UnityRaw", then a JSON object naming each asset
+	// ({"Assets/.../name": text, or a JSON object for a ScriptableObject's fields or a text asset's JSON}).
+	public class AssetBundle : Object
+	{
+		readonly JObject m_Assets;
+		AssetBundle(JObject assets) { m_Assets = assets; }
+
+		/// <summary>The bundle in the file; null when it is missing or not an uncompressed bundle.</summary>
+		public static AssetBundle CreateFromFile(string path)
+		{
+			if (!File.Exists(path)) return null;
+			string text = File.ReadAllText(path);
+			if (!text.StartsWith("UnityRaw")) return null;
+			JObject assets;
+			try { assets = JObject.Parse(text.Substring(8)); } catch (Newtonsoft.Json.JsonException) { return null; }
+			return new AssetBundle(assets) { m_Name = Path.GetFileName(path) };
+		}
+
+		public bool Contains(string name) { return m_Assets != null && m_Assets[name] != null; }
+		public Object Load(string name) { return Load(name, typeof(Object)); }
+		public Object Load(string name, Type type)
+		{
+			JToken asset = m_Assets != null ? m_Assets[name] : null;
+			if (asset == null) return null;
+			string text = asset.Type == JTokenType.String ? (string)asset : asset.ToString();
+			Object o = null;
+			if (type != null && typeof(ScriptableObject).IsAssignableFrom(type) && type != typeof(ScriptableObject))
+				o = Engine.CreateScriptable(type, text);
+			else if (type == null || type.IsAssignableFrom(typeof(TextAsset)))
+				o = new TextAsset(null, System.Text.Encoding.UTF8.GetBytes(text));
+			if (o != null) o.m_Name = Path.GetFileNameWithoutExtension(name);
+			return o;
+		}
+		public void Unload(bool unloadAllLoadedObjects) { m_Destroyed = true; }
 	}
 }

@@ -1,14 +1,16 @@
 /*
  * Content updates from the content host: StartContentUpdate fetches one asset-bundle index named in
  * the content info ({"assetBundles":[{"name", "size"}]}) and then each bundle it lists (beside the
- * index), reporting progress in AssetBundlesIndexInfo, and ends with OnSuccess or OnFail. Also holds
- * the build's content settings (Impl) and the A/B test resolution in force.
+ * index) into a PrefetchedFile kept on the device (a kept copy is not fetched again), loads it into
+ * AssetBundles, reports progress in AssetBundlesIndexInfo, and ends with OnSuccess or OnFail. Also
+ * holds the build's content settings (Impl) and the A/B test resolution in force.
  */
 using System;
 using System.Collections;
 using UnityEngine;
 using Zenmetor.ABTesting;
 using Zenmetor.AssetBundles.DownloadManager;
+using Zenmetor.AssetBundles.Internal;
 using Zenmetor.AsyncOperations.Coroutines;
 using Zenmetor.UnityBuildSystem;
 using Zenmetor.Utils;
@@ -24,6 +26,9 @@ namespace Zenmetor.DynamicContentPipeline
 			public static string BuildTag = BuildInfo.buildTag;
 			public static string AssetBundleUploadTag = BuildInfo.buildTag;
 		}
+
+		/// <summary>Silence after which a bundle download gives up.</summary>
+		private const int BundleTimeoutMs = 30000;
 
 		public static Action OnSuccess;
 		public static Action OnFail;
@@ -69,14 +74,18 @@ namespace Zenmetor.DynamicContentPipeline
 			string folder = indexUrl.Substring(0, indexUrl.LastIndexOf('/') + 1);
 			foreach (AssetBundleInfo bundle in info.assetBundleInfo)
 			{
-				WWW www = new WWW(folder + bundle.name);
+				PrefetchedFile file = new PrefetchedFile(EngineSettings.RewriteUrl(folder + bundle.name), BundleTimeoutMs, null);
+				file.Prefetch();
+				bundle.downloadInfo.CurDownloadSource = file.result == PrefetchedFile.Result.Ready ? Download.DownloadSource.Cache : Download.DownloadSource.Online;
 				bundle.downloadInfo.state = Info.State.Receiving;
-				while (!www.isDone)
+				while (file.result == PrefetchedFile.Result.Prefetching || file.result == PrefetchedFile.Result.Checking)
 				{
-					bundle.downloadInfo.ReceivingProgress = www.progress;
+					bundle.downloadInfo.ReceivingProgress = file.progress;
 					yield return null;
 				}
-				if (!string.IsNullOrEmpty(www.error))
+				bool kept = file.result == PrefetchedFile.Result.Ready && file.Persist() && AssetBundles.AssetBundles.Add(file.localPersistedFilename);
+				file.Dismiss();
+				if (!kept)
 				{
 					bundle.downloadInfo.state = Info.State.Failed;
 					Fail();
