@@ -53,6 +53,7 @@ public class UIManager : MonoBehaviour, IRestartable
         { "First", "UIProfileHandler" },
         { "Nickname", "UIProfileHandler" },
         { "ScoreBoard", "UILeaderBoard" },
+        { "Quest", "UIQuest" },
     };
 
     // Objects a screen's prefab held inside a panel which the screen shows and hides (screen -> "object>panel"; a panel
@@ -62,6 +63,7 @@ public class UIManager : MonoBehaviour, IRestartable
         { "EnterLevel", new string[] { "_tutorialColliderMask>TutorialPanel" } },
         { "UISurvivalMode", new string[] { "_mapParentNode>_panels1" } },
         { "BattleSummary", new string[] { "labelCheckpoint>CheckpointPanel" } },
+        { "UIEventScreen", new string[] { "leaderBoard>leaderBoardGroup" } },
     };
 
     // What a screen's prefab holds besides its handler: pages in an array field of the handler, one child each, holding

@@ -108,7 +108,8 @@ public class TownTests
 		Assert.Contains("_dailyBonusClaimTime", GameServer.Store.Load(s.DataFolder).Players[0].Attrs["account_server"].ToString());
 	}
 
-	// The town hub's buttons open their screens: month card, gift, daily bonus, tournament, quests.
+	// The town hub's buttons open their screens: month card, gift, daily bonus, tournament, quests (the hero's, with their progress);
+	// the back key closes the quests back to the hub, and so does the gift's close.
 	[Fact]
 	public void TheTownHubsButtonsOpenTheirScreens()
 	{
@@ -118,9 +119,13 @@ public class TownTests
 		try
 		{
 			string town = BootTests.Run(device, EnterTown.Concat(new[] { "OnMonthCard", "OnGift", "OnOpenDailyBonus", "OnOpenTournament", "OnQuestButtonClick" }
-				.Select(m => "send " + Ui + "TownHome " + m)).Concat(new[] { "wait 1", "show " + Ui }).ToArray());
-			foreach (string screen in new[] { "UIMonthCard", "UIGift/_giftTime", "Daily Bonus/_rewardLabel", "UITournament/_time", "Quest" })
+				.Select(m => "send " + Ui + "TownHome " + m)).Concat(new[] { "wait 1", "show " + Ui, "key back", "send " + Ui + "UIGift OnClose", "wait 1", "show " + Ui }).ToArray());
+			foreach (string screen in new[] { "UIMonthCard", "UIGift/_giftTime", "Daily Bonus/_rewardLabel", "UITournament/_time", "Quest/_questGrid/Quest1/_progress  UILabel=\"0/3\"" })
 				Assert.Contains(Ui + screen, town);
+			string back = town.Substring(town.LastIndexOf(Ui + "TownHome\n"));
+			Assert.DoesNotContain(Ui + "Quest", back);
+			Assert.DoesNotContain(Ui + "UIGift", back);
+			Assert.DoesNotContain("[exception]", town);
 		}
 		finally { server.Stop(); }
 	}
@@ -137,7 +142,7 @@ public class TownTests
 			string[] shown = RunAll(new[]
 			{
 				EnterTown.Concat(new[] { "type " + Ui + "UITownChat/_inputBox hello from A", "wait 6", "show " + Ui + "UITownChat",
-					"send " + Ui + "TownHome OnClickOpenSocial", "wait 4", "click " + Ui + "SocialFriend/_friendsGrid/_friendPrefab(Clone)",
+					"send " + Ui + "TownHome OnClickOpenSocial", "wait 4", "show " + Ui + "SocialFriend/_friendsGrid", "click " + Ui + "SocialFriend/_friendsGrid/_friendPrefab(Clone)",
 					"send " + Ui + "SocialFriend OnClickChatWithFriend", "type " + Ui + "UITownChat/_inputBox psst", "wait 3" }).ToArray(),
 				EnterTown.Concat(new[] { "type " + Ui + "UITownChat/_inputBox hi from B", "wait 20", "show " + Ui + "UITownChat", "send " + Ui + "UITownChat OnPrivateChannel",
 					"show " + Ui + "UITownChat" }).ToArray(),
@@ -145,6 +150,8 @@ public class TownTests
 			Assert.Contains("X: hi from B", shown[0]);
 			Assert.Contains("X: hello from A", shown[1]);
 			Assert.Contains("X: psst", shown[1]);
+			Assert.Matches("_friendPrefab\\(Clone\\)/labelNickname  UILabel=\"Player\\d+X\"", shown[0]);
+			Assert.Contains("_friendPrefab(Clone)/friendCellInfos.labelLevel2  UILabel=\"1\"", shown[0]);
 		}
 		finally { server.Stop(); }
 	}
