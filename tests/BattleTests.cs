@@ -75,8 +75,8 @@ public class BattleTests
 		Assert.Equal((10 + 12 + 40).ToString(), Player(s).Attrs["warrior_xp"].ToString());
 	}
 
-	// From town the survival tower map opens (tower_enter); past the tower tutorial the first floor's wave battle starts (the tower's
-	// battle_start), both waves fall, the savepoint's and the battle's rewards follow; back in town a point of tower energy is bought.
+	// From town the survival tower map opens (tower_enter) with its energy count; past the tower tutorial the first floor's wave
+	// battle starts (the tower's battle_start), both waves fall, the savepoint's and the battle's rewards follow; back in town a point of tower energy is bought.
 	[Fact]
 	public void TheTowerMapOpensAWaveBattleIsWonAndTowerEnergyIsBought()
 	{
@@ -87,12 +87,14 @@ public class BattleTests
 		try
 		{
 			string shown = BootTests.Run(device, Enter.Concat(new[] { "wait 15", "send /GameLauncher/LevelManager OpenSurvivalMode", "wait 2",
-				"send " + Ui + "UISurvivalMode/_grid/_towerTemplete0 OnTowerSelected", "show \"" + floor + "\"", "send \"" + floor + "\" OnClickEnterLevel",
+				"send " + Ui + "UISurvivalMode/_grid/_towerTemplete0 OnTowerSelected", "wait 2", "show " + Ui + "UISurvivalMode/_energyUIParents0", "show \"" + floor + "\"", "send \"" + floor + "\" OnClickEnterLevel",
 				"send " + box + "_MB_TowerTutorial(Clone) OnClickOK", "wait 10" }).Concat(Attack).Concat(Attack.Take(8))
 				.Concat(new[] { "wait 2", "send " + Ui + "BattleSummary OnTapToContinue", "wait 2" }).Concat(Leave.Skip(1))
 				.Concat(new[] { "send /GameLauncher/LevelManager OpenSurvivalMode", "wait 2", "send " + Ui + "UISurvivalMode OnBuyEnergy",
 					"send " + box + "Messagebox(TowerBuyEnergy)(Clone) OnClickBuyOne", "send " + box + "Messagebox(OKCancel)(Clone) OnClickOK", "wait 2" }).ToArray());
 			Assert.Contains(floor + "/_energyCost  UILabel=\"x2\"", shown);
+			Assert.Contains("_energyUIParents0/EnergyUI.prefab(Clone)/Count  UILabel=\"10\"", shown);
+			Assert.DoesNotContain("[exception]", shown);
 			Assert.Contains("CheckpointPanel/labelCheckpoint  UILabel=\"2\"", shown);
 			Assert.Matches("_rewardsLabel  UILabel=\".*potion_hp x1", shown);
 			Assert.Contains("/TownPlayerManager/warrior0", shown);

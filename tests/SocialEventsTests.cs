@@ -44,7 +44,7 @@ public class SocialEventsTests
 		Assert.Equal(gold + 500, Gold(s));
 	}
 
-	// Back in town, the event HUD shows the tournament the server lists; it opens the event screen, its stages, prizes and milestones.
+	// Back in town, the event HUD shows the tournament the server lists; it opens the event screen, its stages, leaderboard, prizes and milestones.
 	[Fact]
 	public void TheTournamentShowsInTownAndItsEventScreenOpensStagesPrizesAndMilestones()
 	{
@@ -56,12 +56,14 @@ public class SocialEventsTests
 		{
 			string shown = BootTests.Run(device, TownTests.EnterTown.Concat(new[] { "send /GameLauncher/UIManager OpenUI UIGameSettings", "send " + Ui + "UIGameSettings OnClickBackToTown",
 				"wait 2", "show " + Ui + "UIHUDEvent", "click " + Ui + "UIHUDEvent/openEventCheckbox", "send " + Ui + "UIHUDEvent ShowEventScreen", "wait 3",
-				"send " + ev + " OnJoin", "wait 2", "send " + ev + " OnPrizesTab true", "send " + ev + " OnMilestonesTab true", "wait 1", "show " + ev }).ToArray());
+				"send " + ev + " OnJoin", "wait 2", "send " + ev + " OnLBTab true", "wait 2", "send " + ev + " OnPrizesTab true", "send " + ev + " OnMilestonesTab true", "wait 1", "show " + ev }).ToArray());
 			Assert.Contains("UIHUDEvent/title  UILabel=\"Slayer\"", shown);
 			Assert.Contains("UIEventScreen/eventName  UILabel=\"SLAYER\"", shown);
 			Assert.Contains("stageSelectGroup/_stagesGrid/stageNamePrefab(Clone)/stageName  UILabel=\"Stage II\"", shown);
 			Assert.Contains("prizesScreen/stagesGrid/stageNamePrefab(Clone)/stageName  UILabel=\"2 - 10\"", shown);
 			Assert.Contains("milestonesScreen/stagesGrid/stageNamePrefab(Clone)/stageName  UILabel=\"500\"", shown);
+			Assert.Contains("leaderBoard/leaderboardSwitch/optionName", shown);
+			Assert.DoesNotContain("[exception]", shown);
 		}
 		finally { server.Stop(); }
 	}

@@ -16,14 +16,16 @@ namespace UnityEngine
 	//   - GameObject: a child GameObject named after the field, active as a screen's child widget is in its prefab, marked as a
 	//     placeholder (instantiating it gives an active clone), inside an active one of the same name (the part of the prefab
 	//     holding it, its transform.parent); each empty entry of a GameObject array sized in code gets one, inactive (field name
-	//     + index), of a component array a child of that name holding the component, inactive;
+	//     + index), of a component array a child of that name holding the component, inactive, of a Transform array that
+	//     child's own transform, active; in an array of a [Serializable] class of the game, each row's GameObject field gets
+	//     one, inactive, and each component field a child holding the component (field.rowfield + index);
 	//   - a ScriptableObject type T: assets/T.json read into a T when the file is there (one instance per type), else an empty T;
 	// - GetComponent<T>/GetComponentInChildren<T>/GetComponentsInChildren<T> on a placeholder (or a clone of one) that lacks T
 	//   adds T; Transform.Find/FindChild on one that lacks the named child adds it (a placeholder too, active), but for a
 	//   clone's name ("...(Clone)": made at run time, not held by the prefab).
 	// - what the missing prefab set in a component of type T is read from assets/Prefabs/T.json when the file is there (a number
 	//   for an array of engine objects sizes it, its entries then filled as above; true/false for a GameObject: its placeholder, active or not;
-	//   an object for a component: its placeholder, with those values);
+	//   an object for a component: its placeholder, with those values; null for an engine object: none, the code sets it);
 	// - a Component type that keeps a static instance of itself (a singleton) gets the live one when the scene has it; on a
 	//   placeholder (a prefab's stand-in), so does a type the scene holds on a real object (the screen a prefab's item refers to);
 	// - NGUI's interaction scripts and tweens ([AddComponentMenu] under "NGUI/Interaction/" or "NGUI/Tween/") get no engine-object
@@ -105,7 +107,7 @@ namespace UnityEngine
 			try
 			{
 				string prefab = Resources.FindFile("Prefabs/" + c.GetType().Name);
-				if (prefab != null) SetPrefabValues(c, System.IO.File.ReadAllText(prefab));
+				HashSet<string> unset = prefab != null ? SetPrefabValues(c, System.IO.File.ReadAllText(prefab)) : null;
 				FillPlain(c, 0);
 				if (s_Filling.Count > 4 || IsNguiInteraction(c.GetType())) return;
 				foreach (FieldInfo f in SerializedFields(c.GetType()))
@@ -119,12 +121,18 @@ namespace UnityEngine
 					if (ft.IsArray && typeof(Component).IsAssignableFrom(ft.GetElementType()) && Engine.CanAdd(ft.GetElementType()) && f.GetValue(c) is Array parts)
 						for (int i = 0; i < parts.Length && s_Budget > 0; i++)
 							if (ReferenceEquals(parts.GetValue(i), null)) { GameObject go = NewChild(c, f.Name + i); go.m_ActiveSelf = false; parts.SetValue(go.AddComponent(ft.GetElementType()), i); }
+					// an array of places (Transforms) sized in code: a child each, active (the code puts things under them)
+					if (ft == typeof(Transform[]) && f.GetValue(c) is Transform[] places)
+						for (int i = 0; i < places.Length && s_Budget > 0; i++)
+							if (ReferenceEquals(places[i], null)) places[i] = NewChild(c, f.Name + i).transform;
 					if (ft.IsArray && IsGameSerializable(ft.GetElementType()) && f.GetValue(c) is Array rows)
 						for (int i = 0; i < rows.Length; i++)
 							foreach (FieldInfo rf in SerializedFields(ft.GetElementType()))
 								if (rf.FieldType == typeof(GameObject) && rf.GetValue(rows.GetValue(i)) == null && s_Budget > 0)
 								{ GameObject go = NewChild(c, f.Name + "." + rf.Name + i); go.m_ActiveSelf = false; rf.SetValue(rows.GetValue(i), go); }
-					if (!typeof(Object).IsAssignableFrom(ft) || !ReferenceEquals(f.GetValue(c), null) || s_Budget <= 0) continue;
+								else if (typeof(Component).IsAssignableFrom(rf.FieldType) && Engine.CanAdd(rf.FieldType) && rf.GetValue(rows.GetValue(i)) == null && s_Budget > 0)
+									rf.SetValue(rows.GetValue(i), NewChild(c, f.Name + "." + rf.Name + i).AddComponent(rf.FieldType));
+					if (!typeof(Object).IsAssignableFrom(ft) || !ReferenceEquals(f.GetValue(c), null) || s_Budget <= 0 || unset != null && unset.Contains(f.Name)) continue;
 					if (ft == typeof(GameObject))
 					{
 						GameObject go = NewChild(NewChild(c, f.Name).transform, f.Name);
@@ -256,11 +264,18 @@ namespace UnityEngine
 		};
 
 		// assets/Prefabs/<Type>.json: the values the missing prefab set; a number for an array of engine objects is its size.
-		static void SetPrefabValues(Component c, string json)
+		// A null for an engine-object field: the prefab left it unset (the code sets it); their names are returned.
+		static HashSet<string> SetPrefabValues(Component c, string json)
 		{
 			Newtonsoft.Json.Linq.JObject values = Newtonsoft.Json.Linq.JObject.Parse(json);
+			HashSet<string> unset = new HashSet<string>();
 			foreach (FieldInfo f in SerializedFields(c.GetType()))
-				if (f.FieldType.IsArray && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()) && values[f.Name] != null)
+				if (typeof(Object).IsAssignableFrom(f.FieldType) && values[f.Name] != null && values[f.Name].Type == Newtonsoft.Json.Linq.JTokenType.Null)
+				{
+					unset.Add(f.Name);
+					values.Remove(f.Name);
+				}
+				else if (f.FieldType.IsArray && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()) && values[f.Name] != null)
 				{
 					f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), (int)values[f.Name]));
 					values.Remove(f.Name);
@@ -280,6 +295,7 @@ namespace UnityEngine
 					values.Remove(f.Name);
 				}
 			Populate(c, values.ToString());
+			return unset;
 		}
 
 		internal static void Populate(object o, string json)
