@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -32,5 +34,33 @@ public class LanguageSelectionTests
         loc.Mode = Localization.EnumResourcePath.language_bundle;
         loc.Reset();
         Assert.Equal("Start", Localization.Localize("IDS_BUTTON_START"));
+    }
+
+    // Every text key src, the data assets and the server stand-in name has an English line, and a key src formats
+    // carries the placeholders up to the last value the code fills in.
+    [Fact]
+    public void EveryNamedKeyHasEnglishTextWithThePlaceholdersTheCodeFills()
+    {
+        string root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
+        var english = File.ReadAllLines(Path.Combine(root, "assets/Localization/English.txt")).Where(l => l.Contains('=') && !l.StartsWith("//"))
+            .ToDictionary(l => l.Substring(0, l.IndexOf('=')).Trim(), l => l.Substring(l.IndexOf('=') + 1));
+        foreach (string file in new[] { "src", "assets", "stubs/GameServer" }.SelectMany(d => Directory.GetFiles(Path.Combine(root, d), "*.*", SearchOption.AllDirectories))
+            .Where(f => (f.EndsWith(".cs") || f.EndsWith(".json")) && !f.Contains("/bin/") && !f.Contains("/obj/")))
+        {
+            string code = File.ReadAllText(file);
+            foreach (Match m in Regex.Matches(code, "\"(IDS_[A-Z0-9_]*[A-Z0-9])\""))
+                Assert.True(english.ContainsKey(m.Groups[1].Value), m.Groups[1].Value + " (" + file + ") has no English line");
+            foreach (Match m in Regex.Matches(code, @"Format\(\s*Localization\.instance\.Get\(\s*""(IDS_\w+)""\s*\)"))
+            {
+                int depth = 1, values = 0;
+                for (int i = m.Index + m.Length; depth > 0; i++)
+                {
+                    depth += "({".Contains(code[i]) ? 1 : ")}".Contains(code[i]) ? -1 : 0;
+                    values += code[i] == ',' && depth == 1 ? 1 : 0;
+                }
+                string text = english[m.Groups[1].Value];
+                Assert.True(text.Contains("{" + (values - 1) + "}") && !text.Contains("{" + values + "}"), m.Groups[1].Value + " = " + text);
+            }
+        }
     }
 }
