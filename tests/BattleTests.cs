@@ -65,7 +65,7 @@ public class BattleTests
 			string shown = BootTests.Run(device, Enter.Concat(new[] { "wait 15", "send " + Ui + "TownHome OnStartBattle",
 				"send /WorldMapController OnSelectLevel forest_1", "wait 2", "show " + Ui + "EnterLevel", "send " + Ui + "EnterLevel OnStart",
 				"wait 10", "show /Characters" }).Concat(Attack).Concat(Leave).ToArray());
-			Assert.Contains("_name  UILabel=\"IDS_LEVEL_NAME_FOREST_1", shown);
+			Assert.Contains("_name  UILabel=\"Forest I\"", shown);
 			Assert.Contains("/Characters/skeleton_b", shown);
 			Assert.Contains(Ui + "BattleSummary/_completeTime", shown);
 			Assert.Contains("/TownPlayerManager/warrior0", shown);
@@ -126,7 +126,7 @@ public class BattleTests
 		{
 			string shown = BootTests.Run(device, Enter.Concat(new[] { "wait 20", "show " + Ui, "send " + Ui + "BattleReviveUI OnClickRevive",
 				"show " + Ui }).Concat(Attack.Take(6)).Concat(new[] { "wait 3", "show " + Ui }).ToArray());
-			int revive = shown.IndexOf(Ui + "BattleReviveUI/_reviveButton  UILabel=\"IDS_REVIVE_HC_REVIVE");
+			int revive = shown.IndexOf(Ui + "BattleReviveUI/_reviveButton  UILabel=\"Revive for 3\"");
 			int back = shown.IndexOf(Ui + "HomeUI", revive);
 			Assert.True(revive >= 0 && back > revive);
 			Assert.Matches(@"^[^\n]*\n[^\n]*_hpLabel  UILabel=""(\d+)/\1""", shown.Substring(back));

@@ -215,7 +215,7 @@ public class ItemsTownTests
 			"send " + Inv.TrimEnd('/') + " OnClickFusionReadyButton", "send " + rune + " OnClickAddRuneButton", "wait 6", "show " + rune + "/resultAttribute3",
 			"send " + rune + " OnClickBackButton", "send " + Inv + "_grid/_grid/Item1 OnSelectItem", "click " + Inv + "_upgradeButton/_upgradeButton",
 			"send " + upgrade + " OnClickUpgradeRemoveRune", "send " + upgrade + " OnConfirmRemoveRune", "wait 4", "show " + Inv + "_scValue");
-		Assert.Contains("resultAttribute3  UILabel=\"500.0% IDS_ATT_FIRE_DAMAGE\"", shown);
+		Assert.Contains("resultAttribute3  UILabel=\"5.0% Fire damage\"", shown);
 		Assert.Contains("_scValue  UILabel=\"480\"", shown);
 		Assert.DoesNotContain("[exception]", shown);
 		Assert.Equal("88", player.Attrs["hc_current"].ToString());

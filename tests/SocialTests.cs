@@ -127,7 +127,7 @@ public class SocialTests
 				"send " + h + "/_handlers1/_popup OnClickUp", "wait 2", "show " + h + "/_handlers1/entryGrid", "click " + bob, "wait 1", "send " + h + "/_handlers1/_popup OnClickDelete", "wait 1",
 				"send " + Box + "Messagebox(YesNo)(Clone) OnClickYes", "wait 2" }).ToArray());
 			Assert.Contains("_messages  UILabel=\"Alice: hello guild", said[1]);
-			Assert.Contains("2/_post  UILabel=\"IDS_GUILD_RANK_800\"", fired);
+			Assert.Contains("2/_post  UILabel=\"Manager\"", fired);
 		}
 		finally { server.Stop(); }
 		GameServer.Store after = GameServer.Store.Load(s.DataFolder);
