@@ -65,7 +65,7 @@ public class BattleTests
 			string shown = BootTests.Run(device, Enter.Concat(new[] { "wait 15", "send " + Ui + "TownHome OnStartBattle",
 				"send /WorldMapController OnSelectLevel forest_1", "wait 2", "show " + Ui + "EnterLevel", "send " + Ui + "EnterLevel OnStart",
 				"wait 10", "show /Characters" }).Concat(Attack).Concat(Leave).ToArray());
-			Assert.Contains("_name  UILabel=\"Forest I\"", shown);
+			Assert.Contains("_name  UILabel=\"Forest I (level 2 suggested)\"", shown);
 			Assert.Contains("/Characters/skeleton_b", shown);
 			Assert.Contains(Ui + "BattleSummary/_completeTime", shown);
 			Assert.Contains("/TownPlayerManager/warrior0", shown);
