@@ -97,27 +97,30 @@ public class AAds_Wrapper
 	}
 }
 
-/// <summary>A video on the screen: the player watches it to its end (Length seconds) or closes it with the back key, unwatched.</summary>
+/// <summary>A video on the screen, in front of the game: the player watches it to its end (Length seconds) or closes it with
+/// the back key (on its release, as Android's back), unwatched; the key goes to the video, not to the game.</summary>
 public class AdVideo : MonoBehaviour
 {
 	public const float Length = 5f;
 	AAds_Wrapper wrapper;
 	string zone;
 	float left = Length;
+	bool closed;
 
 	internal void Play(AAds_Wrapper wrapper, string zone)
 	{
 		this.wrapper = wrapper;
 		this.zone = zone;
 		Debug.Log("[ads] video of zone '" + zone + "' playing");
+		EngineLoop.KeyTaker = (key, down) => closed |= key == KeyCode.Escape && !down;
 		wrapper.Start();
 	}
 
 	void Update()
 	{
-		bool closed = Input.GetKeyDown(KeyCode.Escape);
 		left -= Time.unscaledDeltaTime;
 		if (!closed && left > 0) return;
+		EngineLoop.KeyTaker = null;
 		Debug.Log("[ads] video of zone '" + zone + "' " + (closed ? "closed" : "watched"));
 		Destroy(gameObject);
 		wrapper.Report(zone, !closed);

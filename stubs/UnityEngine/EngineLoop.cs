@@ -63,6 +63,7 @@ namespace UnityEngine
 		{
 			Engine.Reset();
 			s_QuitRequested = false;
+			KeyTaker = null;
 			Time.frameCount = 0; Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = 0f; Time.timeScale = 1f;
 			Input.s_Touches.Clear(); Input.s_Held.Clear(); Input.s_Down.Clear(); Input.s_Up.Clear();
 			PlayerPrefs.Reload();
@@ -73,8 +74,10 @@ namespace UnityEngine
 		public static IEnumerable<GameObject> Objects { get { return Engine.LiveObjects(); } }
 
 		// ---- input for the next frame ----
-		public static void KeyDown(KeyCode key) { Input.s_Held.Add(key); Input.s_Down.Add(key); }
-		public static void KeyUp(KeyCode key) { Input.s_Held.Remove(key); Input.s_Up.Add(key); }
+		// A plug-in's own screen in front of the game (a video ad's activity) takes the keys while it shows: the game sees none.
+		public static Action<KeyCode, bool> KeyTaker;
+		public static void KeyDown(KeyCode key) { if (KeyTaker != null) { KeyTaker(key, true); return; } Input.s_Held.Add(key); Input.s_Down.Add(key); }
+		public static void KeyUp(KeyCode key) { if (KeyTaker != null) { KeyTaker(key, false); return; } Input.s_Held.Remove(key); Input.s_Up.Add(key); }
 		public static void MouseMove(Vector2 position) { Input.s_Mouse = new Vector3(position.x, position.y, 0); }
 		public static void Touch(int fingerId, Vector2 position, TouchPhase phase)
 		{
