@@ -22,7 +22,8 @@ namespace UnityEngine
 	//   adds T; Transform.Find/FindChild on one that lacks the named child adds it (a placeholder too, active), but for a
 	//   clone's name ("...(Clone)": made at run time, not held by the prefab).
 	// - what the missing prefab set in a component of type T is read from assets/Prefabs/T.json when the file is there (a number
-	//   for an array of engine objects sizes it, its entries then filled as above; true/false for a GameObject: its placeholder, active or not;
+	//   for an array of engine objects sizes it, its entries then filled as above; true/false for a GameObject: its placeholder, active or not,
+	//   an object {"<component type>": {values}} for a GameObject: its placeholder, active, holding those components with those values;
 	//   an object for a component: its placeholder, with those values);
 	// - a Component type that keeps a static instance of itself (a singleton) gets the live one when the scene has it; on a
 	//   placeholder (a prefab's stand-in), so does a type the scene holds on a real object (the screen a prefab's item refers to);
@@ -275,8 +276,12 @@ namespace UnityEngine
 				else if (f.FieldType == typeof(GameObject) && values[f.Name] != null)
 				{
 					GameObject go = NewChild(NewChild(c, f.Name).transform, f.Name);
-					go.m_ActiveSelf = (bool)values[f.Name];
+					Newtonsoft.Json.Linq.JObject held = values[f.Name] as Newtonsoft.Json.Linq.JObject;
+					go.m_ActiveSelf = held != null || (bool)values[f.Name];
 					f.SetValue(c, go);
+					if (held != null)
+						foreach (KeyValuePair<string, Newtonsoft.Json.Linq.JToken> held1 in held)
+							Populate(go.AddComponent(c.GetType().Assembly.GetType(held1.Key)), held1.Value.ToString());
 					values.Remove(f.Name);
 				}
 			Populate(c, values.ToString());
