@@ -128,6 +128,7 @@ public class SocialTests
 				"send " + Box + "Messagebox(YesNo)(Clone) OnClickYes", "wait 2" }).ToArray());
 			Assert.Contains("_messages  UILabel=\"Alice: hello guild", said[1]);
 			Assert.Contains("2/_post  UILabel=\"IDS_GUILD_RANK_800\"", fired);
+			Assert.DoesNotContain("[exception]", fired);
 		}
 		finally { server.Stop(); }
 		GameServer.Store after = GameServer.Store.Load(s.DataFolder);

@@ -43,8 +43,12 @@ public class UICamera : MonoBehaviour
 		Collider[] cols = go.GetComponents<Collider>();
 		if (cols.Length > 0 && !cols[0].enabled) return false;
 
+		// the press is a touch of the engine's (Input.touches) from OnPress(true) to its release
+		Vector2 at = new Vector2(go.transform.position.x, go.transform.position.y);
+		EngineLoop.Touch(0, at, TouchPhase.Began);
 		Notify(go, "OnPress", true);
 		selectedObject = go;
+		EngineLoop.Touch(0, at, TouchPhase.Ended);
 		Notify(go, "OnPress", false);
 		Notify(go, "OnClick", null);
 		return true;
