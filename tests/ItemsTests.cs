@@ -153,11 +153,12 @@ public class ItemsTownTests
 			"click " + grid + "potion_hp_hc_1/_buyButton/_buyButton", "send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/Messagebox(OKCancel)(Clone) OnClickOK", "wait 3",
 			"show " + Ui + "Store/_hcValue",
 			"click " + grid + "weapon_staff_2_1/_buyButton/_buyButton", "send " + Ui + "Store OnHcButton", "wait 3",
-			"click " + pack + "gold_pack_2/_buyButton/_buyButton", "wait 7", "show /UIMessageBoxManager/MessageBoxCamera/_uiCamera");
+			"click " + pack + "gold_pack_2/_buyButton/_buyButton", "wait 7", "show /UIMessageBoxManager/MessageBoxCamera/_uiCamera", "key back", "wait 1",
+			"show /UIMessageBoxManager/MessageBoxCamera/_uiCamera");
 		Assert.Contains("_scValue  UILabel=\"450\"", shown);
 		Assert.Contains("UIRewardHint/_text  UILabel=\"+1 Health Potion\"", shown);
 		Assert.Contains("Not enough gold.", shown);
-		Assert.Contains("Purchase failed.", shown);
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(shown, "Purchase failed."));
 		Assert.DoesNotContain("[exception]", shown);
 		Assert.Equal("450", player.Attrs["warrior_sc_current"].ToString());
 		Assert.Contains("_hcValue  UILabel=\"90\"", shown);
@@ -274,8 +275,9 @@ public class ItemsTownTests
 			JsonNode bag = JsonNode.Parse(p.Attrs["warrior_inventory"].ToString());
 			((JsonArray)bag["_inventory"]).Add(new JsonObject { ["_inventoryPos"] = 99, ["_itemDataId"] = "energyrefill_1", ["_amount"] = 1, ["_isNew"] = 0, ["_fusionLevel"] = 0, ["_evolutionLevel"] = 0, ["_fusionXp"] = 0 });
 			p.Attrs["warrior_inventory"] = bag.ToJsonString(); },
-			"send /GameLauncher/LevelManager OpenSurvivalMode", "wait 2", "send " + Ui + "UISurvivalMode OnBuyEnergy", "show " + Mb,
-			"send " + Mb + "/Messagebox(TowerBuyEnergy)(Clone) OnClickRestoreOne", "send " + Mb + "/Messagebox(OKCancel)(Clone) OnClickOK", "wait 3");
+			"send /GameLauncher/LevelManager OpenSurvivalMode", "wait 2", "send " + Ui + "UISurvivalMode OnBuyEnergy", "key back", "show " + Mb,
+			"send " + Ui + "UISurvivalMode OnBuyEnergy", "send " + Mb + "/Messagebox(TowerBuyEnergy)(Clone) OnClickRestoreOne", "send " + Mb + "/Messagebox(OKCancel)(Clone) OnClickOK", "wait 3");
+		Assert.DoesNotContain(Mb + "/", shown);
 		Assert.DoesNotContain("[exception]", shown);
 		Assert.Equal("10", player.Attrs["tower_energy"].ToString());
 		Assert.DoesNotContain("energyrefill_1", player.Attrs["warrior_inventory"].ToString());

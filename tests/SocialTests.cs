@@ -97,14 +97,15 @@ public class SocialTests
 		Assert.All(GameServer.Store.Load(s.DataFolder).Players, p => Assert.Equal("[]", p.Attrs["FriendList"]));
 	}
 
-	// Alice founds a guild; Bobby finds it, applies and is approved by mail; they talk in the guild room, he donates, is promoted, then fired.
+	// Alice founds a guild; Bobby finds it, applies and is approved by mail; they talk in the guild room, he donates, is promoted (a click on
+	// him opens his menu), then fired; her guild's tribute draws.
 	[Fact]
 	public void GuildFoundedJoinedByApplicationChatDonatePromoteFire()
 	{
 		GameServer.Settings s = GameServer.Settings.Load();
 		string[] d = Players(s, store => store.Players.ForEach(p => p.Attrs["warrior_sc_current"] = 1000), "Alice", "Bobby");
 		string h = Ui + "Guild", mail = Ui + "Mailbox/_mailsGrid/_mailItemPrefab(Clone)", chat = Ui + "UITownChat";
-		string bob = "\"" + h + "/_handlers1/entryGrid/               2\"";
+		string bob = "\"" + h + "/_handlers1/entryGrid/               2\"", gacha = h + "/_handlers4/guildGacha/";
 		string[] open = { "send " + Ui + "TownHome OnClickOpenGuild", "wait 4" }, read = { "send " + Ui + "TownHome OnOpenMailbox", "wait 2", "click " + mail, "wait 1" };
 		GameServer.Program server = new GameServer.Program(s);
 		string[] said = new string[2];
@@ -125,9 +126,11 @@ public class SocialTests
 			Parallel.For(0, 2, i => said[i] = Play(d[i], talk[i]));
 			string fired = Play(d[0], open.Concat(new[] { "send " + h + " OnClickMembers true", "wait 2", "click " + bob, "wait 1",
 				"send " + h + "/_handlers1/_popup OnClickUp", "wait 2", "show " + h + "/_handlers1/entryGrid", "click " + bob, "wait 1", "send " + h + "/_handlers1/_popup OnClickDelete", "wait 1",
-				"send " + Box + "Messagebox(YesNo)(Clone) OnClickYes", "wait 2" }).ToArray());
+				"send " + Box + "Messagebox(YesNo)(Clone) OnClickYes", "wait 2", "send " + h + " OnClickTribute true", "wait 3", "send " + gacha + "_uiGachaChoice OnOpen1",
+				"send " + Box + "Messagebox(OKCancel)(Clone) OnClickOK", "wait 5", "send " + gacha + "_uiGachaChoice OnAlphaOver", "wait 2", "show " + gacha + "_uiGachaResult" }).ToArray());
 			Assert.Contains("_messages  UILabel=\"Alice: hello guild", said[1]);
 			Assert.Contains("2/_post  UILabel=\"IDS_GUILD_RANK_800\"", fired);
+			Assert.Matches("guildGacha/_uiGachaResult/_itemNames  UILabel=\"[A-Z]", fired);
 			Assert.DoesNotContain("[exception]", fired);
 		}
 		finally { server.Stop(); }
