@@ -182,6 +182,7 @@ public class BattleSummary
 		data.Add("time", (int)_timeConsumed);
 		data.Add("exp", _xp);
 		data.Add("items", _lootInfos);
+		data.Add("revive", ReviveUsed);
 		data.Add("sign", Utils.Md5Encryt(string.Empty + LevelManager.Singleton.CurrentLevel + (_isPass ? 1 : 0) + GluonCGSManager.Instance.BattleToken));
 		Hashtable ht = new Hashtable();
 		ht.Add("messageType", "battle");

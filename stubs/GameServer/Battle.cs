@@ -13,6 +13,8 @@ namespace GameServer
 	public class Battle
 	{
 		static readonly string[] Roles = { "mage", "warrior", "monk" };
+		// The level entry's difficulties by index (LevelManager's difficulty level).
+		static readonly string[] Difficulties = { "Normal", "Hard" };
 		// The client's protocol key for the battle data it sends (Utils.DesEncrypt).
 		static readonly byte[] DesKey = Encoding.ASCII.GetBytes("KEY_PLAC");
 		readonly Settings settings;
@@ -29,10 +31,17 @@ namespace GameServer
 			switch (type + "/" + op)
 			{
 			case "battle/battle_enter":
-				var cost = new JsonObject { ["energyCost"] = 0, ["energyType"] = "normal" };
-				return new JsonObject { ["level_id"] = (string)request["level_id"], ["Normal"] = cost, ["Hard"] = cost.DeepClone() };
+				var costs = new JsonObject { ["level_id"] = (string)request["level_id"] };
+				for (int d = 0; d < Difficulties.Length; d++)
+					costs[Difficulties[d]] = new JsonObject { ["energyCost"] = LevelCost((string)request["level_id"], d), ["energyType"] = "normal" };
+				return costs;
 			case "battle/battle_start":
-				return Start(me, new JsonObject { ["enemyData"] = Wave(0, 0, (JsonObject)Data(request)["enemyIds"], 0) });
+				JsonObject start = Data(request);
+				int left = Energy(me) - LevelCost((string)start["level_id"], (int)start["difficulty"]);
+				if (left < 0)
+					throw new Fail(ErrorType.CGS_ERROR, "Not enough energy", "1001");
+				me.Attrs["tower_energy"] = left;
+				return Start(me, new JsonObject { ["enemyData"] = Wave(0, 0, (JsonObject)start["enemyIds"], 0) });
 			case "battle/battle_end":
 				return End(me, Data(request), (string)Data(request)["level_id"]);
 			case "tower/tower_enter":
@@ -44,13 +53,16 @@ namespace GameServer
 			case "energy/get_energy_value":
 				return new JsonObject { ["energy_value"] = Energy(me), ["max_point"] = TowerInt("max_energy"), ["price"] = TowerInt("energy_price") };
 			case "energy/get_info":
-				return new JsonObject { ["normal"] = new JsonObject { ["next_point"] = 0, ["energy_value"] = Energy(me), ["max_point"] = TowerInt("max_energy"), ["one_price"] = TowerInt("energy_price") } };
+				return new JsonObject { ["normal"] = new JsonObject { ["next_point"] = NextPoint(), ["energy_value"] = Energy(me), ["max_point"] = TowerInt("max_energy"), ["one_price"] = TowerInt("energy_price") } };
 			case "energy/buy_energy_value":
 				return BuyEnergy(me, (int)request["value"]);
 			case "energy/consumeEnergyItem":
 				return ConsumeEnergyItem(me, (int)request["itemPos"]);
 			case "detect/":
-				return new JsonObject { ["cheat_record"] = 0 };
+				// A binary mark other than the game's own is recorded as the player's cheat flag.
+				if ((string)request["detection"]?["hack_13"] != HackValidator.Instance.BinValidtionMark)
+					me.Attrs["cheat_flag"] = 1;
+				return new JsonObject { ["cheat_record"] = me.Attrs.TryGetValue("cheat_flag", out object flag) && flag != null ? Convert.ToInt32(flag) : 0 };
 			case "heartbeat/":
 				return new JsonObject();
 			}
@@ -130,7 +142,7 @@ namespace GameServer
 			return new JsonArray(waveIndex, finishTime, enemies, killCount);
 		}
 
-		/// <summary>The battle's result: a signed pass earns the experience and the loot items (money stays with the client's soft currency).</summary>
+		/// <summary>The battle's result: its revives are paid in gems; a signed pass earns the experience, the gold and the loot items.</summary>
 		JsonObject End(Player me, JsonObject data, string signed)
 		{
 			int pass = (int)data["pass"];
@@ -139,9 +151,13 @@ namespace GameServer
 				throw new Fail(ErrorType.CGS_ERROR, "Bad battle signature");
 			tokens.Remove(me.Id);
 			var reply = new JsonObject();
+			if (data["revive"] != null)
+				reply["hc_current"] = (int)(me.Attrs["hc_current"] = Math.Max(0, Int(me, "hc_current") - (int)data["revive"] * ReviveHc(me)));
 			if (pass == 0)
 				return reply;
 			string role = Role(me);
+			if (data["items"]?["money"] != null)
+				reply["sc_current"] = (int)(me.Attrs[role + "_sc_current"] = Int(me, role + "_sc_current") + (int)data["items"]["money"]);
 			int xp = (me.Attrs.TryGetValue(role + "_xp", out object x) && x != null ? Convert.ToInt32(x) : 0) + (int)data["exp"];
 			me.Attrs[role + "_xp"] = xp;
 			reply["exp"] = xp;
@@ -181,15 +197,67 @@ namespace GameServer
 			return File.Exists(file) ? (JsonObject)JsonNode.Parse(File.ReadAllText(file)) : new JsonObject { ["towers"] = new JsonObject() };
 		}
 
+		static int Int(Player me, string key)
+		{
+			return me.Attrs.TryGetValue(key, out object v) && v != null ? Convert.ToInt32(v.ToString()) : 0;
+		}
+
+		/// <summary>A revive's gems at the role's level (PlayerLevelDataList by list position, the level counted from the experience as PlayerProfile.AddXP counts it).</summary>
+		int ReviveHc(Player me)
+		{
+			string file = Path.Combine(settings.AssetsFolder, "PlayerLevelDataList.json");
+			JsonArray rows = File.Exists(file) ? (JsonArray)JsonNode.Parse(File.ReadAllText(file))["_dataList"] : new JsonArray();
+			int level = 1, rest = Int(me, Role(me) + "_xp");
+			while (level < rows.Count - 1 && rest >= (int)rows[level]["_xp"])
+				rest -= (int)rows[level++]["_xp"];
+			return rows.Count > level ? (int)rows[level]["_reviveHc"] : 0;
+		}
+
+		/// <summary>A level's energy cost at a difficulty, from content/levels.json (none when the level or difficulty is not listed).</summary>
+		int LevelCost(string levelId, int difficulty)
+		{
+			string file = Path.Combine(settings.ContentFolder, "levels.json");
+			JsonNode level = File.Exists(file) ? JsonNode.Parse(File.ReadAllText(file))[levelId ?? ""] : null;
+			return difficulty < Difficulties.Length && level?[Difficulties[difficulty]] != null ? (int)level[Difficulties[difficulty]] : 0;
+		}
+
 		int TowerInt(string key)
 		{
 			JsonNode v = Towers()[key];
 			return v == null ? 0 : (int)v;
 		}
 
+		/// <summary>
+		/// The player's energy: what is stored, with what the recovery table (the client's EnergyRecoverConfig: UTC minutes after
+		/// midnight and the points each gives) adds for each recovery time passed since the stored time, never above the maximum.
+		/// </summary>
 		int Energy(Player me)
 		{
-			return me.Attrs.TryGetValue("tower_energy", out object v) && v != null ? Convert.ToInt32(v) : TowerInt("max_energy");
+			int energy = me.Attrs.TryGetValue("tower_energy", out object v) && v != null ? Convert.ToInt32(v) : TowerInt("max_energy");
+			DateTime now = DateTime.UtcNow, since = me.Attrs.TryGetValue("tower_energy_time", out object t) && t != null ? DateTime.Parse(t.ToString()).ToUniversalTime() : now;
+			for (DateTime day = since.Date; day <= now; day = day.AddDays(1))
+				foreach (JsonNode point in Recovery())
+				{
+					DateTime at = day.AddMinutes((int)point["recoverTime"]);
+					if (at > since && at <= now)
+						energy = Math.Max(energy, Math.Min(TowerInt("max_energy"), energy + (int)point["recoverCount"]));
+				}
+			me.Attrs["tower_energy_time"] = now.ToString("o");
+			return (int)(me.Attrs["tower_energy"] = energy);
+		}
+
+		JsonArray Recovery()
+		{
+			string file = Path.Combine(settings.AssetsFolder, "EnergyRecoverConfig.json");
+			return File.Exists(file) ? (JsonArray)JsonNode.Parse(File.ReadAllText(file))["energyRecoverConfigList"] : new JsonArray();
+		}
+
+		/// <summary>Seconds to the next recovery time.</summary>
+		int NextPoint()
+		{
+			DateTime now = DateTime.UtcNow;
+			var times = Recovery().Select(p => now.Date.AddMinutes((int)p["recoverTime"])).SelectMany(at => new[] { at, at.AddDays(1) }).Where(at => at > now);
+			return times.Any() ? (int)Math.Ceiling((times.Min() - now).TotalSeconds) : 0;
 		}
 
 		/// <summary>The tower map: energy, and each tower's cost, intervals, the player's farthest wave and its waves' monsters and rewards.</summary>
@@ -273,16 +341,22 @@ namespace GameServer
 			return new JsonObject { ["energy"] = Energy(me), ["hc_current"] = hc - price };
 		}
 
-		/// <summary>An energy refill item used up: the tower's energy is full again.</summary>
+		/// <summary>One energy refill item of the bag used up: the energy rises by its item data's first effect, never above the maximum.</summary>
 		JsonObject ConsumeEnergyItem(Player me, int itemPos)
 		{
 			JsonObject inventory = Inventory(me);
 			JsonArray all = (JsonArray)inventory["_inventory"];
 			JsonNode item = all.FirstOrDefault(i => (int)i["_inventoryPos"] == itemPos) ?? throw new Fail(ErrorType.CGS_ERROR, "No item at " + itemPos);
-			all.Remove(item);
+			string file = Path.Combine(settings.AssetsFolder, "ItemDataList.json");
+			JsonNode data = ((JsonArray)JsonNode.Parse(File.ReadAllText(file))["_dataList"]).FirstOrDefault(r => (string)r["_id"] == (string)item["_itemDataId"]);
+			if ((string)data?["_type"] != "EnergyRefill")
+				throw new Fail(ErrorType.CGS_ERROR, "Not an energy refill: " + (string)item["_itemDataId"]);
+			int energy = Math.Min(TowerInt("max_energy"), Energy(me) + (data["_effect1"] == null ? 0 : (int)(double)data["_effect1"]));
+			item["_amount"] = (int)item["_amount"] - 1;
+			if ((int)item["_amount"] <= 0) all.Remove(item);
 			me.Attrs[Role(me) + "_inventory"] = inventory.ToJsonString();
-			me.Attrs["tower_energy"] = TowerInt("max_energy");
-			return new JsonObject { ["energy"] = Energy(me) };
+			me.Attrs["tower_energy"] = energy;
+			return new JsonObject { ["energy"] = energy };
 		}
 	}
 }

@@ -87,7 +87,54 @@ namespace GameServer
 				me.Attrs[Role(me) + "_inventory"] = bag.Inventory.ToJsonString();
 				reply["items"] = new JsonArray(bag.Changed.Select(i => i.DeepClone()).ToArray());
 			}
+			reply["gs"] = GearScores(me);
 			return reply;
+		}
+
+		/// <summary>
+		/// Each role's gear score as the client counts it (UIInventory.RecalculateGearScore, ItemInventory.GetScore): for each equipped item
+		/// (whole points), each attribute raised by the item's fusion and evolution effects, times its weight (UpgradeConfigData), at least 1,
+		/// and a socketed rune's; then the item sets' bonuses. Kept in the gearscore attribute with each role's best; gives the current role's.
+		/// </summary>
+		public int GearScores(Player me)
+		{
+			JsonObject gs = Attr(me, "gearscore") is string text ? (JsonObject)JsonNode.Parse(text) : new JsonObject();
+			JsonArray weights = (JsonArray)JsonNode.Parse(File.ReadAllText(Path.Combine(settings.AssetsFolder, "UpgradeConfigData.json")))["_attributeDataList"]["_dataList"];
+			Func<string, double, double> score = (type, value) => value <= 0 ? 0 : Math.Max(1, value * (weights.FirstOrDefault(w => (string)w["_type"] == type)?["_value"] is JsonNode weight ? Real(weight) : 1));
+			foreach (string role in Roles)
+			{
+				JsonArray bag = Attr(me, role + "_inventory") is string b ? (JsonArray)JsonNode.Parse(b)["_inventory"] : new JsonArray();
+				List<JsonNode> equipped = ((JsonArray)JsonNode.Parse(Attr(me, role + "_equipment") as string ?? "[]")).Select(p => bag.FirstOrDefault(i => (int)i["_inventoryPos"] == (int)p)).Where(i => i != null).ToList();
+				double total = 0;
+				foreach (JsonNode item in equipped)
+				{
+					JsonObject data = ItemData((string)item["_itemDataId"]);
+					int level = Num(data["_level"]), rare = Num(data["_rareLevel"]), evolution = Num(item["_evolutionLevel"]), fusion = Num(item["_fusionLevel"]);
+					List<JsonObject> effects = Table("FusionDataList").OfType<JsonObject>().Where(r => Num(r["_level"]) == level && Num(r["_rareLevel"]) == rare && Num(r["_fusionLevel"]) > 0
+						&& (Num(r["_evolutionLevel"]) < evolution || Num(r["_evolutionLevel"]) == evolution && Num(r["_fusionLevel"]) <= fusion))
+						.Concat(Table("EvolutionDataList").OfType<JsonObject>().Where(r => Num(r["_level"]) == level && Num(r["_rareLevel"]) == rare && Num(r["_evolutionLevel"]) >= 1 && Num(r["_evolutionLevel"]) <= evolution)).ToList();
+					double itemScore = 0;
+					foreach (JsonNode att in item["_equipAttList"]?["_list"] as JsonArray ?? new JsonArray())
+					{
+						double value = Real(att["value"]);
+						if (Num(att["nature"]) == 1)
+							value = (string)att["type"] == "CRITICAL_STRIKE_CHANCE" ? value + effects.Sum(r => Real(r["_crit_damage"])) : value * (1 + effects.Sum(r => Real(r["_outputEffect"])));
+						itemScore += score((string)att["type"], value);
+					}
+					if (Num(item["_socketState"]) == 2 && Row("RuneDataList", r => (string)r["_id"] == (string)item["_runeItemId"]) is JsonObject rune)
+						itemScore += score((string)rune["_attributeType"], Real(rune["_attributeValue"]));
+					total += (int)itemScore;
+				}
+				foreach (JsonObject set in Table("ItemSetsData").OfType<JsonObject>())
+				{
+					int pieces = ((JsonArray)set["_itemsIDs"]).Count(id => equipped.Any(i => (string)i["_itemDataId"] == (string)id));
+					total += ((JsonArray)set["_bonuses"]).TakeWhile(bonus => pieces >= Num(bonus["bonusReq"])).Sum(bonus => Real(bonus["bonusGS"]));
+				}
+				gs[role] = (int)total;
+				gs[role + "_max"] = Math.Max(Num(gs[role + "_max"]), (int)total);
+			}
+			me.Attrs["gearscore"] = gs.ToJsonString();
+			return (int)gs[Role(me)];
 		}
 
 		class Bag
@@ -231,6 +278,7 @@ namespace GameServer
 				}
 				me.Attrs[role + "_inventory"] = bag.Inventory.ToJsonString();
 			}
+			GearScores(me);
 			return reply;
 		}
 

@@ -11,7 +11,9 @@ namespace GameServer
 	public class Fail : Exception
 	{
 		public readonly ErrorType Type;
-		public Fail(ErrorType type, string description = null) : base(description ?? type.ToString()) { Type = type; }
+		// A custom game server refusal's error code, which the client reads from the reply payload ({"error_code": ...}).
+		public readonly string Code;
+		public Fail(ErrorType type, string description = null, string code = null) : base(description ?? type.ToString()) { Type = type; Code = code; }
 	}
 
 	public partial class Services
@@ -62,6 +64,8 @@ namespace GameServer
 					r.status = GluonResponseStatus.FAILURE;
 					r.errorType = e is Fail f ? f.Type : ErrorType.INVALID_REQUEST_PARAMETERS;
 					r.description = e.Message;
+					if (e is Fail { Code: not null } coded && r is CustomGameServerMessageResponse cgsReply)
+						cgsReply.payload = new System.Text.Json.Nodes.JsonObject { ["error_code"] = coded.Code }.ToJsonString();
 				}
 				if (!(q is GetCurrentUTCTimeRequest)) store.Save();
 			}
