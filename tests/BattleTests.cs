@@ -52,27 +52,35 @@ public class BattleTests
 		Assert.Contains("[\"village\",", Player(s).Attrs["warrior_basic"].ToString().Replace(" ", ""));
 	}
 
-	// From town the world map leads to the forest level's entry screen; its start asks the server for the battle (battle_start),
-	// the three enemies fall to the hero's blows, and the summary and rewards lead back to town.
+	// From town the world map leads to the forest level's entry screen (its energy cost, 2 of the player's 3); its start asks the server
+	// for the battle (battle_start), the three enemies fall to the hero's blows, and the summary and rewards lead back to town with the
+	// gold loot. The energy left, 1, is short: the entry's start is refused with the error box, its counter opens the energy box.
 	[Fact]
 	public void AStoryLevelFromTownIsPlayedToItsEndAndBackToTown()
 	{
 		GameServer.Settings s = NewServer();
-		string device = TownTests.ExistingAccounts(s, 1)[0];
+		string device = TownTests.ExistingAccounts(s, 1, p => { p.Attrs["warrior_sc_current"] = 100; p.Attrs["tower_energy"] = 3; })[0];
+		string[] entry = { "send " + Ui + "TownHome OnStartBattle", "send /WorldMapController OnSelectLevel forest_1", "wait 2", "show " + Ui + "EnterLevel", "send " + Ui + "EnterLevel OnStart" };
 		GameServer.Program server = new GameServer.Program(s);
+		string shown;
 		try
 		{
-			string shown = BootTests.Run(device, Enter.Concat(new[] { "wait 15", "send " + Ui + "TownHome OnStartBattle",
-				"send /WorldMapController OnSelectLevel forest_1", "wait 2", "show " + Ui + "EnterLevel", "send " + Ui + "EnterLevel OnStart",
-				"wait 10", "show /Characters" }).Concat(Attack).Concat(Leave).ToArray());
+			shown = BootTests.Run(device, Enter.Concat(new[] { "wait 15" }).Concat(entry).Concat(new[] { "wait 10", "show /Characters" }).Concat(Attack).Concat(Leave)
+				.Concat(entry).Concat(new[] { "wait 3", "send " + Ui + "EnterLevel OnBuyEnergy", "show /UIMessageBoxManager" }).ToArray());
 			Assert.Contains("_name  UILabel=\"IDS_LEVEL_NAME_FOREST_1", shown);
 			Assert.Contains("/Characters/skeleton_b", shown);
 			Assert.Contains(Ui + "BattleSummary/_completeTime", shown);
 			Assert.Contains("/TownPlayerManager/warrior0", shown);
 			Assert.DoesNotContain("[exception]", shown);
+			Assert.Equal(new[] { "3", "1" }, System.Text.RegularExpressions.Regex.Matches(shown, "_energyNeeded  UILabel=\"X2\"\n.*\n.*\n.*/Count  UILabel=\"(\\d+)\"").Select(m => m.Groups[1].Value));
+			Assert.Contains("_text  UILabel=\"1001 : Not enough energy.\"", shown);
+			Assert.Contains("Messagebox(TowerBuyEnergy)(Clone)", shown);
 		}
 		finally { server.Stop(); }
 		Assert.Equal((10 + 12 + 40).ToString(), Player(s).Attrs["warrior_xp"].ToString());
+		Assert.Equal("1", Player(s).Attrs["tower_energy"].ToString());
+		System.Text.RegularExpressions.Match gold = System.Text.RegularExpressions.Regex.Match(shown, "_rewardsLabel  UILabel=\"[^\"]*money x(\\d+)");
+		Assert.Equal((100 + (gold.Success ? int.Parse(gold.Groups[1].Value) : 0)).ToString(), Player(s).Attrs["warrior_sc_current"].ToString());
 	}
 
 	// From town the survival tower map opens (tower_enter); past the tower tutorial the first floor's wave battle starts (the tower's
@@ -134,6 +142,7 @@ public class BattleTests
 			Assert.DoesNotContain("[exception]", shown);
 		}
 		finally { server.Stop(); }
+		Assert.Equal("97", Player(s).Attrs["hc_current"].ToString());
 	}
 
     // A sharp blow into a hard target stops the attacker's animation for a moment (hit-stop); a legendary edge or a soft target does not.

@@ -264,20 +264,20 @@ public class ItemsTownTests
 		Assert.DoesNotContain("gem_red", player.Attrs["warrior_inventory"].ToString());
 	}
 
-	// The tower's energy box uses an energy refill from the bag: the item goes, the tower's energy is full again.
+	// Energy comes back by the recovery table: half a day since the stored time gives one recovery time's 5 points. An energy refill bought
+	// in the store is used from the tower's energy box: the item goes, its one point is added.
 	[Fact]
-	public void AnEnergyRefillFromTheBagFillsTheTowerEnergy()
+	public void AnEnergyRefillBoughtInTheStoreAddsItsEnergy()
 	{
 		GameServer.Player player;
-		string shown = InTown(out player, p => {
-			p.Attrs["tower_energy"] = 3;
-			JsonNode bag = JsonNode.Parse(p.Attrs["warrior_inventory"].ToString());
-			((JsonArray)bag["_inventory"]).Add(new JsonObject { ["_inventoryPos"] = 99, ["_itemDataId"] = "energyrefill_1", ["_amount"] = 1, ["_isNew"] = 0, ["_fusionLevel"] = 0, ["_evolutionLevel"] = 0, ["_fusionXp"] = 0 });
-			p.Attrs["warrior_inventory"] = bag.ToJsonString(); },
+		string shown = InTown(out player, p => { p.Attrs["tower_energy"] = 0; p.Attrs["tower_energy_time"] = System.DateTime.UtcNow.AddHours(-12).ToString("o"); },
+			"send " + Ui + "TownHome OnStoreButton", "wait 3", "click " + Ui + "Store/_uiGrid/StoreItemenergyrefill_1/_buyButton/_buyButton", "wait 3", "send " + Ui + "Store OnBack",
 			"send /GameLauncher/LevelManager OpenSurvivalMode", "wait 2", "send " + Ui + "UISurvivalMode OnBuyEnergy", "show " + Mb,
 			"send " + Mb + "/Messagebox(TowerBuyEnergy)(Clone) OnClickRestoreOne", "send " + Mb + "/Messagebox(OKCancel)(Clone) OnClickOK", "wait 3");
 		Assert.DoesNotContain("[exception]", shown);
-		Assert.Equal("10", player.Attrs["tower_energy"].ToString());
+		Assert.Contains("_buyAllButtonTip  UILabel=\"x25\"", shown);
+		Assert.Equal("6", player.Attrs["tower_energy"].ToString());
+		Assert.Equal("400", player.Attrs["warrior_sc_current"].ToString());
 		Assert.DoesNotContain("energyrefill_1", player.Attrs["warrior_inventory"].ToString());
 	}
 
