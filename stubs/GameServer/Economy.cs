@@ -358,7 +358,6 @@ namespace GameServer
 			bag.Touch(item);
 			JsonObject reply = Reply(me, bag);
 			reply["xp_sum"] = xp;
-			reply["gs"] = Int(me, "gearscore");
 			return reply;
 		}
 
