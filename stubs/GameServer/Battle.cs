@@ -15,8 +15,6 @@ namespace GameServer
 		static readonly string[] Roles = { "mage", "warrior", "monk" };
 		// The level entry's difficulties by index (LevelManager's difficulty level).
 		static readonly string[] Difficulties = { "Normal", "Hard" };
-		// The client's protocol key for the battle data it sends (Utils.DesEncrypt).
-		static readonly byte[] DesKey = Encoding.ASCII.GetBytes("KEY_PLAC");
 		readonly Settings settings;
 		readonly Dictionary<string, string> tokens = new Dictionary<string, string>();
 
@@ -71,9 +69,7 @@ namespace GameServer
 
 		JsonObject Data(JsonObject request)
 		{
-			byte[] cipher = Convert.FromBase64String((string)request["data"]);
-			using (DES des = DES.Create())
-				return (JsonObject)JsonNode.Parse(Encoding.UTF8.GetString(des.CreateDecryptor(DesKey, DesKey).TransformFinalBlock(cipher, 0, cipher.Length)));
+			return (JsonObject)JsonNode.Parse(Town.Decrypt((string)request["data"]));
 		}
 
 		static string Md5(string text)

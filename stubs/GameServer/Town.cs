@@ -1,4 +1,4 @@
-// Stands in for the custom game server's town replies: the level energy, the tournament list, gift mail, the config version, the live-ops version and maintenance (get_cgs_name), the daily bonus.
+// Stands in for the custom game server's town replies: the tournament list, gift mail, the config version, the live-ops version and maintenance (get_cgs_name), the daily bonus.
 using System;
 using System.Globalization;
 using System.IO;
@@ -13,8 +13,6 @@ namespace GameServer
 	public class Town
 	{
 		static readonly string[] Roles = { "mage", "warrior", "monk" };
-		// The level energy ("normal", the type battle_enter names): its most, and its price a point in gems.
-		const int NormalEnergyMax = 30, NormalEnergyPrice = 1;
 		readonly Settings settings;
 
 		public Town(Settings settings)
@@ -37,9 +35,6 @@ namespace GameServer
 				return new JsonObject { ["uuid"] = LiveOpsVersion() };
 			case "get_cgs_name/":
 				return CgsName(cgsId);
-			case "energy/get_info":
-				int energy = me.Attrs.TryGetValue("normal_energy", out object e) && e != null ? Convert.ToInt32(e) : NormalEnergyMax;
-				return new JsonObject { ["normal"] = new JsonObject { ["next_point"] = 0, ["energy_value"] = energy, ["max_point"] = NormalEnergyMax, ["one_price"] = NormalEnergyPrice } };
 			case "daily_bonus/claim":
 				return ClaimDailyBonus(me, request);
 			}
