@@ -2,8 +2,8 @@
  * The skills screen ("Skills"): the class's skills in a list, the three equipped slots (filled by
  * dragging a learned active skill onto them), and the selected skill's rank and next-rank price.
  * A skill ranks up when the hero's level reaches the next rank's unlock level, the skill it needs
- * has the rank it needs, and the coins and gems are there: a confirmation box, then the price is
- * paid and the rank kept in the profile (saved with it). New skills (unranked but learnable now)
+ * has the rank it needs, and the coins and gems are there: a confirmation box, then the game server
+ * takes the price and keeps the rank. New skills (unranked but learnable now)
  * are counted for the town's badge.
  */
 using UnityEngine;
@@ -154,15 +154,26 @@ public class UISkillsHandler : MonoBehaviour
 		confirm.SetSkillData(_selectedSkill, DoUpgrade, false, cost._hardCurrency == 0 && cost._softCurrency == 0);
 	}
 
+	// The game server takes the price and keeps the rank (<role>_skill); its reply's currencies replace ours.
 	void DoUpgrade()
 	{
-		UpgradeData next = GetNextRank(_selectedSkill);
-		AccountProfile account = PlayerInfoManager.Singleton.AccountProfile;
-		account.ReduceHardCurrency(next._costHc);
-		account.ReduceSoftCurrency(next._costSc);
-		account.CurPlayerProfile.UpgradeSkill(_selectedSkill._skillId);
+		System.Collections.Hashtable ht = new System.Collections.Hashtable();
+		ht["messageType"] = "skill";
+		ht["op_type"] = "upgrade_skill";
+		ht["skill_id"] = _selectedSkill._skillId;
+		Utils.CustomGameServerMessage(Zenmetor.Utils.EW3Json.jsonEncode(ht), GameManager.Instance.CGSID, OnUpgradeResponse);
+	}
+
+	void OnUpgradeResponse(zenmetor.Telbeto.CustomGameServerMessageMessage cgsmm)
+	{
+		if (cgsmm.response.status != zenmetor.Telbeto.GluonResponseStatus.SUCCESS)
+		{
+			UIMessageBoxManager.Instance.ShowCGSErrorMessageBox(Utils.GetCGSErrorCode(cgsmm.response.payload));
+			return;
+		}
+		GameManager.Instance.ParseCommonReward((System.Collections.Hashtable)Zenmetor.Utils.EW3Json.jsonDecode(cgsmm.response.payload.ToString()));
+		PlayerInfoManager.Singleton.AccountProfile.CurPlayerProfile.UpgradeSkill(_selectedSkill._skillId);
 		PlayerInfoManager.Singleton.SaveGameData();
-		GameManager.Instance.RefreshHcAndSc = true;
 		DisplaySkillInfo();
 	}
 

@@ -165,19 +165,24 @@ public class ItemsTownTests
 		Assert.Contains("\"_itemDataId\":\"potion_hp\",\"_amount\":8", player.Attrs["warrior_inventory"].ToString());
 	}
 
-	// A one-gem-price draw of the wooden chest takes its gems and puts what it drew, shown on the result screen, in the bag.
+	// A one-gem-price draw of the wooden chest takes its gems and puts what it drew, shown on the result screen, in the bag; a ten-draw
+	// after it shows its ten. The server counts the role's draws of the chest (gacha_info).
 	[Fact]
 	public void GachaDrawForGemsAddsTheDrawnItem()
 	{
 		string gacha = Ui + "Gacha/";
+		string[] draw = { "send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/Messagebox(OKCancel)(Clone) OnClickOK", "wait 5",
+			"send " + gacha + "_uiGachaChoice OnAlphaOver", "wait 12", "show " + gacha + "_uiGachaResult/_itemNames", "show " + gacha + "_uiTopPanel/_hcValue" };
 		GameServer.Player player;
-		string shown = InTown(out player, "send " + Ui + "TownHome OnClickGacha", "wait 3", "click " + gacha + "_uiGrid/GachaItem_gacha_wood", "wait 1",
-			"send " + gacha + "_uiGachaChoice OnOpen1", "send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/Messagebox(OKCancel)(Clone) OnClickOK", "wait 5",
-			"send " + gacha + "_uiGachaChoice OnAlphaOver", "wait 2", "show " + gacha + "_uiGachaResult/_itemNames", "show " + gacha + "_uiTopPanel/_hcValue");
+		string shown = InTown(out player, new[] { "send " + Ui + "TownHome OnClickGacha", "wait 3", "click " + gacha + "_uiGrid/GachaItem_gacha_wood", "wait 1",
+			"send " + gacha + "_uiGachaChoice OnOpen1" }.Concat(draw).Concat(new[] { "send " + gacha + "_uiGachaResult OnBack", "wait 1", "send " + gacha + "_uiGachaChoice OnOpen10" }).Concat(draw).ToArray());
 		Assert.Matches("_uiGachaResult/_itemNames  UILabel=\"[A-Z]", shown);
 		Assert.Contains("_hcValue  UILabel=\"90\"", shown);
+		Assert.Matches("_itemNames  UILabel=\"([^\"\\n]+\\\\n){9}[^\"\\n]+\"", shown);
+		Assert.Contains("_hcValue  UILabel=\"0\"", shown);
 		Assert.DoesNotContain("[exception]", shown);
-		Assert.Equal("90", player.Attrs["hc_current"].ToString());
+		Assert.Equal("0", player.Attrs["hc_current"].ToString());
+		Assert.Contains("\"gacha_wood\":11", player.Attrs["gacha_info"].ToString());
 		JsonObject init = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(GameServer.Settings.Load().AssetsFolder, "InitInformation.json")));
 		int before = ((JsonArray)init["_defaultEquipment_warrior"]).Count + ((JsonArray)init["_defaultItems_warrior"]).Sum(i => (int)i["_count"]);
 		JsonArray bag = (JsonArray)JsonNode.Parse(player.Attrs["warrior_inventory"].ToString())["_inventory"];
@@ -224,16 +229,21 @@ public class ItemsTownTests
 		Assert.Equal("", (string)sword["_runeItemId"]);
 	}
 
-	// The skills screen ranks the warrior's skill up once it is confirmed; the next rank's price shows.
+	// The skills screen ranks the warrior's skill up once it is confirmed, the server keeping the rank and the gold paid; the next rank's
+	// price shows. The town's gift is bought for its gems.
 	[Fact]
 	public void SkillsScreenBuysTheNextRank()
 	{
 		GameServer.Player player;
 		string shown = InTown(out player, "send " + Ui + "TownHome OnOpenSkills", "wait 2", "click " + Ui + "Skills/_upgradeButton",
-			"send " + Ui + "SkillPurchaseConfirm OnPurchase", "wait 1", "show " + Ui + "Skills");
+			"send " + Ui + "SkillPurchaseConfirm OnPurchase", "wait 1", "show " + Ui + "Skills", "send " + Ui + "Skills OnClickBackToTown", "wait 1",
+			"send " + Ui + "TownHome OnGift", "wait 1", "send " + Ui + "UIGift OnGift1", "send " + Mb + "/Messagebox(OKCancel)(Clone) OnClickOK", "wait 2");
 		Assert.Contains("_skillRank  UILabel=\"Rank 1/3\"", shown);
 		Assert.Contains("_upgradeCost  UILabel=\"200\"", shown);
 		Assert.DoesNotContain("[exception]", shown);
+		Assert.Equal("[[\"Whirlwind\",1]]", player.Attrs["warrior_skill"].ToString());
+		Assert.Equal("400", player.Attrs["warrior_sc_current"].ToString());
+		Assert.Equal("80", player.Attrs["hc_current"].ToString());
 	}
 
 	// The better sword at its last fusion level evolves from town: its three gems are used up, fusion starts again. The rate prompt

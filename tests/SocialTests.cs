@@ -72,22 +72,27 @@ public class SocialTests
 	
 	}
 
-	// Alice invites Bobby by nickname, Bobby accepts from the mail; each lists the other; Alice deletes him.
+	// Alice invites a nickname no one has (the server's refusal shows once), then Bobby, who accepts from the mail; each lists the other
+	// (Alice's last login a few minutes ago); Alice deletes him.
 	[Fact]
 	public void FriendsInviteByMailAcceptListAndDelete()
 	{
 		GameServer.Settings s = GameServer.Settings.Load();
 		string[] d = Players(s, null, "Alice", "Bobby");
 		string friends = Ui + "SocialFriend", cell = friends + "/_friendsGrid/_friendPrefab(Clone)";
+		Func<string, string[]> invite = name => new[] { "send " + friends + " OnClickAddFriend", "wait 1",
+			"type " + Box + "Messagebox(Input)(Clone)/_input " + Erase + name, "send " + Box + "Messagebox(Input)(Clone) OnInputOK", "wait 2" };
 		GameServer.Program server = new GameServer.Program(s);
 		try
 		{
-			Play(d[0], "send " + Ui + "TownHome OnClickOpenSocial", "wait 2", "send " + friends + " OnClickAddFriend", "wait 1",
-				"type " + Box + "Messagebox(Input)(Clone)/_input " + Erase + "Bobby", "send " + Box + "Messagebox(Input)(Clone) OnInputOK", "wait 2");
+			string refused = Play(d[0], new[] { "send " + Ui + "TownHome OnClickOpenSocial", "wait 2" }.Concat(invite("Nobody"))
+				.Concat(new[] { "show " + Box, "send " + Box + "MessageBox(OK)(Clone) OnClickOK" }).Concat(invite("Bobby")).ToArray());
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(refused, "_text  UILabel=\"103 : The server turned the request down.\""));
 			string bob = Play(d[1], "send " + Ui + "TownHome OnOpenMailbox", "wait 2", "click " + Ui + "Mailbox/_mailsGrid/_mailItemPrefab(Clone)",
 				"wait 1", "send " + Ui + "ReadMail_Friend OnClickAcceptAdd", "wait 2", "send " + Ui + "Mailbox OnClickBackToTown",
 				"send " + Ui + "TownHome OnClickOpenSocial", "wait 3", "show " + friends);
 			Assert.Contains("labelNickname  UILabel=\"Alice\"", bob);
+			Assert.Matches("labelLastLogin  UILabel=\"\\dm ago\"", bob);
 			string alice = Play(d[0], "send " + Ui + "TownHome OnClickOpenSocial", "wait 3", "show " + friends, "click " + cell,
 				"send " + friends + " OnClickDeleteFriend", "wait 1", "send " + Box + "Messagebox(OKCancel)(Clone) OnClickOK", "wait 2", "show " + friends);
 			Assert.Contains("labelNickname  UILabel=\"Bobby\"", alice);

@@ -77,8 +77,8 @@ public class TownTests
 		return Task.WhenAll(devices.Select((d, i) => Task.Run(() => BootTests.Run(d, commands[i])))).Result;
 	}
 
-	// An account whose warrior passed the village enters town: the nickname is asked once, today's bonus is claimed once,
-	// a world chat line comes back to the room, the back key asks to quit, and leaving schedules the idle reminder.
+	// An account whose warrior passed the village enters town: the nickname is asked once, today's bonus is claimed once (its gold on top of
+	// the 100 the account started with), a world chat line comes back to the room, the back key asks to quit, and leaving schedules the idle reminder.
 	[Fact]
 	public void AnExistingAccountEntersTownClaimsTheDailyBonusOnceChatsAndIsAskedToQuit()
 	{
@@ -105,7 +105,9 @@ public class TownTests
 			Assert.DoesNotContain(Ui + "Daily Bonus/", again);
 		}
 		finally { server.Stop(); }
-		Assert.Contains("_dailyBonusClaimTime", GameServer.Store.Load(s.DataFolder).Players[0].Attrs["account_server"].ToString());
+		GameServer.Player player = GameServer.Store.Load(s.DataFolder).Players[0];
+		Assert.Contains("_dailyBonusClaimTime", player.Attrs["account_server"].ToString());
+		Assert.Equal("600", player.Attrs["warrior_sc_current"].ToString());
 	}
 
 	// The town hub's buttons open their screens: month card, gift, daily bonus, tournament, quests.

@@ -69,7 +69,8 @@ namespace GameServer
 
 		/// <summary>
 		/// The default account of a new player, written as its attributes: the client's own start data
-		/// (the InitInformation asset) names the account template and each role's equipment and bag items.
+		/// (the InitInformation asset) names the account template and each role's equipment and bag items; each role's gold is its
+		/// profile's there, else a new profile's (PlayerProfile).
 		/// The reply names the player.
 		/// </summary>
 		JsonObject CreateDefault(Player me)
@@ -105,6 +106,7 @@ namespace GameServer
 				attrs[role + "_equipment"] = equipped.ToJsonString();
 				attrs[role + "_inventory"] = new JsonObject { ["_incrementId"] = items.Count, ["_inventory"] = items }.ToJsonString();
 				attrs[role + "_xp"] = 0;
+				attrs[role + "_sc_current"] = Number(init["_accountProfile"]?["_playerProfiles"]?[Array.IndexOf(Roles, role)]?["_currentSC"]) ?? new PlayerProfile().CurrentSC;
 			}
 			return new JsonObject { ["name"] = me.Nick };
 		}

@@ -1,4 +1,4 @@
-// Stands in for the custom game server's store, sell, fusion, evolution, rune socket, medallion and gacha replies: prices and tables from the client's own assets, the player's currencies and bag from its attributes.
+// Stands in for the custom game server's store (gifts too), sell, fusion, evolution, rune socket, medallion, skill rank and gacha replies: prices and tables from the client's own assets, the player's currencies and bag from its attributes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,6 +28,12 @@ namespace GameServer
 			{
 			case "store/buy":
 				return Buy(me, request);
+			case "store/buy_gift":
+				JsonObject gift = Row("GiftDataList", r => (string)r["_id"] == (string)request["id"]) ?? throw new Fail(ErrorType.CGS_ERROR, "Unknown gift " + (string)request["id"]);
+				Pay(me, Num(gift["_priceSc"]), Num(gift["_priceHc"]));
+				return Reply(me, null);
+			case "skill/upgrade_skill":
+				return UpgradeSkill(me, (string)request["skill_id"]);
 			case "store/sell":
 				return Sell(me, request);
 			case "fusion/do_fusion":
@@ -271,6 +277,22 @@ namespace GameServer
 
 		// ---------- upgrades ----------
 
+		// The role's skill takes its next rank (<role>_skill, as the client reads it: [[id, rank]...]) for that rank's price in the client's table.
+		JsonObject UpgradeSkill(Player me, string id)
+		{
+			JsonArray skills = (JsonArray)JsonNode.Parse(Attr(me, Role(me) + "_skill") as string ?? "[]");
+			JsonArray skill = skills.OfType<JsonArray>().FirstOrDefault(e => (string)e[0] == id);
+			int rank = skill == null ? 0 : Num(skill[1]);
+			JsonArray ranks = (JsonArray)Row("SkillUpgradeDataList", r => (string)r["_skillId"] == id && ((string)r["_enemyId"]).StartsWith(Role(me)))?["_upgradeDataList"]
+				?? throw new Fail(ErrorType.CGS_ERROR, "Unknown skill " + id);
+			if (rank + 1 >= ranks.Count) throw new Fail(ErrorType.CGS_ERROR, "The skill is at its top rank");
+			Pay(me, Num(ranks[rank + 1]["_costSc"]), Num(ranks[rank + 1]["_costHc"]));
+			if (skill == null) skills.Add(skill = new JsonArray(id, 0));
+			skill[1] = rank + 1;
+			me.Attrs[Role(me) + "_skill"] = skills.ToJsonString();
+			return Reply(me, null);
+		}
+
 		JsonObject FusionRow(JsonObject data, JsonObject item, int fusionLevel)
 		{
 			return Row("FusionDataList", r => Num(r["_level"]) == Num(data["_level"]) && Num(r["_rareLevel"]) == Num(data["_rareLevel"])
@@ -397,6 +419,7 @@ namespace GameServer
 		// ---------- gacha ----------
 
 		// cost_type: 2 tokens, 3 coins, 4 gems; count -1 draws as many as the tokens, the bag and ten allow.
+		// The player's gacha_info (as the client reads it) keeps its discount list and each role's draws of each gacha (current_times).
 		JsonObject Gacha(Player me, int count, int costType, string id)
 		{
 			JsonObject gacha = Row("GachaItemList", r => (string)r["_id"] == id) ?? throw new Fail(ErrorType.CGS_ERROR, "Unknown gacha " + id);
@@ -423,10 +446,15 @@ namespace GameServer
 				Give(me, bag, (string)won["_itemId"], Math.Max(1, Num(won["_count"])));
 				result.Add(new JsonObject { ["prop_id"] = (string)won["_itemId"], ["count"] = Math.Max(1, Num(won["_count"])) });
 			}
+			JsonObject info = Attr(me, "gacha_info") is string text ? (JsonObject)JsonNode.Parse(text) : new JsonObject { ["discount"] = new JsonArray() };
+			JsonObject times = info[Role(me)] as JsonObject ?? (JsonObject)(info[Role(me)] = new JsonObject());
+			int drawn = Num(times[id]) + count;
+			times[id] = drawn;
+			me.Attrs["gacha_info"] = info.ToJsonString();
 			JsonObject reply = Reply(me, bag);
 			reply["result"] = result;
-			reply["gacha_info"] = new JsonObject();
-			reply["current_times"] = 0;
+			reply["gacha_info"] = info;
+			reply["current_times"] = drawn;
 			return reply;
 		}
 	}

@@ -7,7 +7,7 @@ using zenmetor.Telbeto;
 
 namespace GameServer
 {
-	/// <summary>A request the server refuses: the response goes back with FAILURE and this error type.</summary>
+	/// <summary>A request the server refuses: the response goes back with FAILURE and this error type (a game server reply's payload names its code).</summary>
 	public class Fail : Exception
 	{
 		public readonly ErrorType Type;
@@ -62,6 +62,7 @@ namespace GameServer
 					r.status = GluonResponseStatus.FAILURE;
 					r.errorType = e is Fail f ? f.Type : ErrorType.INVALID_REQUEST_PARAMETERS;
 					r.description = e.Message;
+					if (r is CustomGameServerMessageResponse cgsReply) cgsReply.payload = "{\"error_code\": " + (int)r.errorType + "}";
 				}
 				if (!(q is GetCurrentUTCTimeRequest)) store.Save();
 			}
@@ -337,6 +338,7 @@ namespace GameServer
 			c.PlayerId = p.Id;
 			online[p.Id] = c;
 			p.Session = store.NewId();
+			p.Attrs["loginTime"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			Set(r, "playerInfo", store.Info(p.Id));
 			Set(r, "session", p.Session);
 			Set(r, "zenmetorId", p.Id);
