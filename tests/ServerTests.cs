@@ -244,13 +244,13 @@ public class ServerTests
 	}
 
 	[Fact]
-	public void GameCgsMessagesReadTheirReplyOrFailWithoutAnErrorCode()
+	public void GameCgsMessagesReadTheirReplyOrFailWithTheirErrorCode()
 	{
 		Login();
 		var version = Call<CustomGameServerMessageMessage>(done => Utils.CustomGameServerMessage("{\"messageType\":\"check_version\"}", "cgs-7", m => done(m)));
 		Assert.Equal("cgs-7", ((System.Collections.Hashtable)Zenmetor.Utils.EW3Json.jsonDecode(version.response.payload.ToString()))["cgsVersion"]);
 		var unknown = Call<CustomGameServerMessageMessage>(done => Utils.CustomGameServerMessage("{\"messageType\":\"nothing\"}", "cgs-7", m => done(m)));
 		Assert.True(unknown.failed);
-		Assert.Equal("", Utils.GetCGSErrorCode(unknown.response.payload));
+		Assert.Equal("103", Utils.GetCGSErrorCode(unknown.response.payload));
 	}
 }
