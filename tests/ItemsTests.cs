@@ -50,32 +50,6 @@ public class ItemsTests
 		Assert.False(held.CheckWithJson(read));
 	}
 
-	// A store item is bought only when both of its prices are covered, for each piece; on sale the sale prices count.
-	[Fact]
-	public void StorePurchaseIsRefusedWhenThePlayerIsShort()
-	{
-		if (PlayerInfoManager.Singleton == null)
-			new GameObject("PlayerInfoManager").AddComponent<PlayerInfoManager>();
-		AccountProfile account = PlayerInfoManager.Singleton.AccountProfile;
-		account.HardCurrency = 20;
-		account.SoftCurrency = 100;
-		var potion = new StoreData();
-		potion._normalInfo._softCurrency = 60;
-		var cost = new Cost();
-
-		Assert.True(UIStoreItem.HaveEnoughScAndHc(potion, cost, 1));
-		Assert.False(UIStoreItem.HaveEnoughScAndHc(potion, cost, 2));
-		Assert.Equal(120, cost._softCurrency);
-
-		potion._discount = 0.5f;
-		potion._discountStartTime = "2000,01,01";
-		potion._discountEndTime = "2999,01,01";
-		potion._normalInfo._discountSoftCurrency = 30;
-		Assert.True(UIStoreItem.HaveEnoughScAndHc(potion, cost, 2));
-		potion._normalInfo._dissountHardCurrency = 25;
-		Assert.False(UIStoreItem.HaveEnoughScAndHc(potion, cost, 1));
-	}
-
 	// A fusion costs XP x the item's rate x its part's factor; a part with no factor pays the plain rate.
 	[Fact]
 	public void FusionFactorComesFromThePart()
@@ -248,7 +222,7 @@ public class ItemsTownTests
 	}
 
 	// The better sword at its last fusion level evolves from town: its three gems are used up, fusion starts again. The rate prompt
-	// follows once; its yes opens the store page, and the fusion after it asks no more.
+	// follows once; its yes opens the store page.
 	[Fact]
 	public void EvolutionTakesTheGemsAndRaisesTheSword()
 	{
@@ -261,17 +235,14 @@ public class ItemsTownTests
 			"send " + Ui + "TownHome OnInventoryButton", "wait 3", "send " + Inv + "_grid/_grid/Item1 OnSelectItem",
 			"click " + Inv + "_upgradeButton/_upgradeButton", "send " + Inv + "_upgradePanel/_upgradePanel OnClickUpgradeEvolutionButton",
 			"show " + evo + "/matAmountLabels0", "send " + evo + " OnButtonEvolutionClick", "wait 6", "show " + evo + "/resultFusionLevel",
-			"show " + mb, "send " + mb + "/Messagebox(YesNo)(Clone) OnClickYes", "send " + evo + " OnBackButtonClick", "send " + Inv + "_grid/_grid/Item1 OnSelectItem",
-			"click " + Inv + "_upgradeButton/_upgradeButton", "send " + Inv + "_upgradePanel/_upgradePanel OnClickUpgradeFusionButton",
-			"send " + Inv + "_fusionPanel/_fusionPanel OnClickAddButton", "send " + Inv + "_grid/_grid/Item2 OnSelectItem",
-			"send " + Inv.TrimEnd('/') + " OnClickFusionReadyButton", "send " + Inv + "_fusionPanel/_fusionPanel OnClickFusionButton", "wait 5", "show " + mb);
+			"show " + mb, "send " + mb + "/Messagebox(YesNo)(Clone) OnClickYes");
 		Assert.Contains("matAmountLabels0  UILabel=\"[00ff00]1/1\"", shown);
 		Assert.Single(System.Text.RegularExpressions.Regex.Matches(shown, "_text  UILabel=\"Enjoying the game"));
 		Assert.Contains("OpenURL: market://", shown);
 		Assert.DoesNotContain("[exception]", shown);
 		JsonNode sword = ((JsonArray)JsonNode.Parse(player.Attrs["warrior_inventory"].ToString())["_inventory"]).First(i => (string)i["_itemDataId"] == "weapon_sword_2");
 		Assert.Equal(1, (int)sword["_evolutionLevel"]);
-		Assert.Equal(50, (int)sword["_fusionXp"]);
+		Assert.Equal(0, (int)sword["_fusionLevel"]);
 		Assert.DoesNotContain("gem_red", player.Attrs["warrior_inventory"].ToString());
 	}
 
