@@ -255,5 +255,12 @@ public class ServerTests
 		var unknown = Call<CustomGameServerMessageMessage>(done => Utils.CustomGameServerMessage("{\"messageType\":\"nothing\"}", "cgs-7", m => done(m)));
 		Assert.True(unknown.failed);
 		Assert.Equal("103", Utils.GetCGSErrorCode(unknown.response.payload));
+
+		// The cheat check: the game's own binary mark passes; another is recorded, and the flag stays.
+		Func<string, object> detect = mark => ((System.Collections.Hashtable)Zenmetor.Utils.EW3Json.jsonDecode(Call<CustomGameServerMessageMessage>(done => Utils.CustomGameServerMessage(
+			"{\"messageType\":\"detect\",\"detection\":{\"hack_13\":\"" + mark + "\"}}", "cgs-7", m => done(m))).response.payload.ToString()))["cheat_record"];
+		Assert.Equal("0", detect(HackValidator.Instance.BinValidtionMark).ToString());
+		Assert.Equal("1", detect("patched").ToString());
+		Assert.Equal("1", detect(HackValidator.Instance.BinValidtionMark).ToString());
 	}
 }
