@@ -60,7 +60,7 @@ namespace GameServer
 				// A binary mark other than the game's own is recorded as the player's cheat flag.
 				if ((string)request["detection"]?["hack_13"] != HackValidator.Instance.BinValidtionMark)
 					me.Attrs["cheat_flag"] = 1;
-				return new JsonObject { ["cheat_record"] = me.Attrs.TryGetValue("cheat_flag", out object flag) && flag != null ? Convert.ToInt32(flag) : 0 };
+				return new JsonObject { ["cheat_record"] = Economy.Int(me, "cheat_flag") };
 			case "heartbeat/":
 				return new JsonObject();
 			}
@@ -148,12 +148,12 @@ namespace GameServer
 			tokens.Remove(me.Id);
 			var reply = new JsonObject();
 			if (data["revive"] != null)
-				reply["hc_current"] = (int)(me.Attrs["hc_current"] = Math.Max(0, Int(me, "hc_current") - (int)data["revive"] * ReviveHc(me)));
+				reply["hc_current"] = (int)(me.Attrs["hc_current"] = Math.Max(0, Economy.Int(me, "hc_current") - (int)data["revive"] * ReviveHc(me)));
 			if (pass == 0)
 				return reply;
 			string role = Role(me);
 			if (data["items"]?["money"] != null)
-				reply["sc_current"] = (int)(me.Attrs[role + "_sc_current"] = Int(me, role + "_sc_current") + (int)data["items"]["money"]);
+				reply["sc_current"] = (int)(me.Attrs[role + "_sc_current"] = Economy.Int(me, role + "_sc_current") + (int)data["items"]["money"]);
 			int xp = (me.Attrs.TryGetValue(role + "_xp", out object x) && x != null ? Convert.ToInt32(x) : 0) + (int)data["exp"];
 			me.Attrs[role + "_xp"] = xp;
 			reply["exp"] = xp;
@@ -193,17 +193,11 @@ namespace GameServer
 			return File.Exists(file) ? (JsonObject)JsonNode.Parse(File.ReadAllText(file)) : new JsonObject { ["towers"] = new JsonObject() };
 		}
 
-		static int Int(Player me, string key)
-		{
-			return me.Attrs.TryGetValue(key, out object v) && v != null ? Convert.ToInt32(v.ToString()) : 0;
-		}
-
 		/// <summary>A revive's gems at the role's level (PlayerLevelDataList by list position, the level counted from the experience as PlayerProfile.AddXP counts it).</summary>
 		int ReviveHc(Player me)
 		{
-			string file = Path.Combine(settings.AssetsFolder, "PlayerLevelDataList.json");
-			JsonArray rows = File.Exists(file) ? (JsonArray)JsonNode.Parse(File.ReadAllText(file))["_dataList"] : new JsonArray();
-			int level = 1, rest = Int(me, Role(me) + "_xp");
+			JsonArray rows = Economy.Table(settings, "PlayerLevelDataList");
+			int level = 1, rest = Economy.Int(me, Role(me) + "_xp");
 			while (level < rows.Count - 1 && rest >= (int)rows[level]["_xp"])
 				rest -= (int)rows[level++]["_xp"];
 			return rows.Count > level ? (int)rows[level]["_reviveHc"] : 0;
@@ -229,14 +223,14 @@ namespace GameServer
 		/// </summary>
 		int Energy(Player me)
 		{
-			int energy = me.Attrs.TryGetValue("tower_energy", out object v) && v != null ? Convert.ToInt32(v) : TowerInt("max_energy");
+			int max = TowerInt("max_energy"), energy = me.Attrs.TryGetValue("tower_energy", out object v) && v != null ? Convert.ToInt32(v) : max;
 			DateTime now = DateTime.UtcNow, since = me.Attrs.TryGetValue("tower_energy_time", out object t) && t != null ? DateTime.Parse(t.ToString()).ToUniversalTime() : now;
 			for (DateTime day = since.Date; day <= now; day = day.AddDays(1))
 				foreach (JsonNode point in Recovery())
 				{
 					DateTime at = day.AddMinutes((int)point["recoverTime"]);
 					if (at > since && at <= now)
-						energy = Math.Max(energy, Math.Min(TowerInt("max_energy"), energy + (int)point["recoverCount"]));
+						energy = Math.Max(energy, Math.Min(max, energy + (int)point["recoverCount"]));
 				}
 			me.Attrs["tower_energy_time"] = now.ToString("o");
 			return (int)(me.Attrs["tower_energy"] = energy);
@@ -343,8 +337,7 @@ namespace GameServer
 			JsonObject inventory = Inventory(me);
 			JsonArray all = (JsonArray)inventory["_inventory"];
 			JsonNode item = all.FirstOrDefault(i => (int)i["_inventoryPos"] == itemPos) ?? throw new Fail(ErrorType.CGS_ERROR, "No item at " + itemPos);
-			string file = Path.Combine(settings.AssetsFolder, "ItemDataList.json");
-			JsonNode data = ((JsonArray)JsonNode.Parse(File.ReadAllText(file))["_dataList"]).FirstOrDefault(r => (string)r["_id"] == (string)item["_itemDataId"]);
+			JsonNode data = Economy.Table(settings, "ItemDataList").FirstOrDefault(r => (string)r["_id"] == (string)item["_itemDataId"]);
 			if ((string)data?["_type"] != "EnergyRefill")
 				throw new Fail(ErrorType.CGS_ERROR, "Not an energy refill: " + (string)item["_itemDataId"]);
 			int energy = Math.Min(TowerInt("max_energy"), Energy(me) + (data["_effect1"] == null ? 0 : (int)(double)data["_effect1"]));

@@ -61,7 +61,7 @@ namespace GameServer
 		// ---------- the player's attributes ----------
 
 		static object Attr(Player me, string key) { return me.Attrs.TryGetValue(key, out object v) ? v : null; }
-		static int Int(Player me, string key) { object v = Attr(me, key); return v == null ? 0 : Convert.ToInt32(v.ToString()); }
+		internal static int Int(Player me, string key) { object v = Attr(me, key); return v == null ? 0 : Convert.ToInt32(v.ToString()); }
 		static string Role(Player me) { return Roles[Int(me, "role_current")]; }
 		static string ScKey(Player me) { return Role(me) + "_sc_current"; }
 
@@ -201,6 +201,11 @@ namespace GameServer
 		// ---------- the client's tables ----------
 
 		JsonArray Table(string asset)
+		{
+			return Table(settings, asset);
+		}
+
+		internal static JsonArray Table(Settings settings, string asset)
 		{
 			string file = Path.Combine(settings.AssetsFolder, asset + ".json");
 			return File.Exists(file) ? (JsonArray)JsonNode.Parse(File.ReadAllText(file))["_dataList"] : new JsonArray();
