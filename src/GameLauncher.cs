@@ -215,6 +215,8 @@ public class GameLauncher : MonoBehaviour, IRestartable
         boxes._MB_INPUT.name = "Messagebox(Input)";
         boxes._MB_BuyEnergy.name = "Messagebox(BuyEnergy)";
         boxes._MB_RuneTutorial.name = "Messagebox(RuneTutorial)";
+        // The rune tutorial box's prefab holds its handler, which its OK and the back key reach.
+        boxes._MB_RuneTutorial.AddComponent<UIRuneTutorial>();
         boxes._MB_Shortcut_IAP.name = "Panel(ShortcutIAP)";
         boxes._MB_EventList.name = "Panel(event list)";
     }

@@ -97,15 +97,18 @@ public class ItemsTownTests
 		finally { server.Stop(); player = GameServer.Store.Load(s.DataFolder).Players[0]; }
 	}
 
-	// Equipping the better sword raises the gear score shown; selling the spare one pays its price, kept by the server with the new gear.
+	// The first visit's rune tutorial box closes by the back key. Equipping the better sword raises the gear score shown; selling the spare
+	// one pays its price, kept by the server with the new gear. The back key then closes the inventory.
 	[Fact]
 	public void InventoryEquipsTheBetterSwordAndSellsTheSpare()
 	{
 		GameServer.Player player;
-		string shown = InTown(out player, "send " + Ui + "TownHome OnInventoryButton", "wait 3", "show " + Inv + "_gsValue",
+		string shown = InTown(out player, "send " + Ui + "TownHome OnInventoryButton", "wait 3", "show " + Mb, "key back", "wait 1", "show " + Inv + "_gsValue",
 			"send " + Inv + "_grid/_grid/Item1 OnSelectItem", "click " + Inv + "_equipButton/_equipButton", "wait 1", "show " + Inv + "_gsValue",
 			"send " + Inv + "_grid/_grid/Item2 OnSelectItem", "click " + Inv + "_sellButton/_sellButton", "wait 1", "show " + Inv + "_scValue",
-			"click " + Inv + "_backButton/_backButton", "wait 3");
+			"key back", "wait 3", "show " + Mb, "show " + Ui);
+		Assert.Single(shown.Split('\n'), l => l == Mb + "/Messagebox(RuneTutorial)(Clone)");
+		Assert.DoesNotContain(Inv, shown.Substring(shown.LastIndexOf(Mb)));
 		string[] scores = shown.Split('\n').Where(l => l.Contains("_gsValue")).ToArray();
 		Assert.Equal(2, scores.Length);
 		Assert.NotEqual(scores[0], scores[1]);
