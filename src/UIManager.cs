@@ -24,6 +24,7 @@ public class UIManager : MonoBehaviour, IRestartable
         { "UIActivityLevel", "UIEnterActivityLevel" },
         { "UISurvivalMode", "UISurvivalMode" },
         { "UIGameSettings", "UIGameSettings" },
+        { "Panel(Credits)", "UICredits" },
         { "UIGift", "UIGift" },
         { "UIEventScreen", "UIEventScreen" },
         { "UITournament", "UITournament" },
