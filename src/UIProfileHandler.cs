@@ -50,10 +50,11 @@ public class UIProfileHandler : MonoBehaviour
 		}
 		PlayerInfoManager.Singleton.AccountProfile._haveChangeNickname = true;
 		PlayerInfoManager.Singleton.SaveGameData();
-		OnClickBack();
+		UITownHome._hasChangeNickname = true;
+		OnCancel();
 	}
 
-	void OnClickBack()
+	void OnCancel()
 	{
 		UIManager.Instance.CloseUI("First");
 		UIManager.Instance.CloseUI("Nickname");

@@ -945,6 +945,12 @@ public class UITownHome : MonoBehaviour
         UpdateGuildAndLeaderboardState();
         UpdateMonthCardButton();
 
+        if (_hasChangeNickname)
+        {
+            _hasChangeNickname = false;
+            _playerNickname.text = Gluon.Instance.playerInfo.nickName;
+        }
+
         if (TournamentManager.Instance.GetCurrentTournament(TournamentTypes.Spender) != null)
         {
             UpdateSpenderButton();

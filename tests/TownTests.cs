@@ -201,8 +201,9 @@ public class TownTests
 	}
 
 	// Settings opened in town switch music and sound off (the next start keeps them off), open customer support and the
-	// credits (its achievement counted, unsent: no game service signed in), and change the hero: the monk enters town.
-	// Yes to changing the server relaunches the game through Boot to the character select.
+	// credits (its achievement counted, unsent: no game service signed in; the back key closes them), and change the hero: the monk
+	// enters town. The next start renames the player from the settings (the hub shows the new name; the back key closes the
+	// nickname screen); yes to changing the server relaunches the game through Boot to the character select.
 	[Fact]
 	public void SettingsSwitchMusicAndSoundOffAndTheNextStartKeepsThem()
 	{
@@ -214,16 +215,20 @@ public class TownTests
 		{
 			string first = BootTests.Run(device, EnterTown.Concat(open).Concat(new[] { "send " + Ui + "UIGameSettings OnClickMusic",
 				"send " + Ui + "UIGameSettings OnClickSoundFX", "show " + Ui + "UIGameSettings", "send " + Ui + "UIGameSettings OnClickHelpShift",
-				"send " + Ui + "UIGameSettings OnClickCredits", "show " + Ui }).Concat(open).Concat(new[] { "send " + Ui + "UIGameSettings OnClickChangeCharacter",
+				"send " + Ui + "UIGameSettings OnClickCredits", "show " + Ui, "key back", "wait 1", "show " + Ui }).Concat(open).Concat(new[] { "send " + Ui + "UIGameSettings OnClickChangeCharacter",
 				"wait 15", "send /CharacterSelector SelectChar3", "send /CharacterSelector StartGame", "wait 20", "show" }).ToArray());
 			Assert.Contains("_labelMusic  UILabel=\"Music: Off\"", first);
 			Assert.Contains("[support] conversation screen for ", first);
-			Assert.Contains(Ui + "Panel(Credits)", first);
+			Assert.Single(first.Split('\n'), l => l == Ui + "Panel(Credits)");
 			Assert.Contains("/TownPlayerManager/monk0", first);
-			string next = BootTests.Run(device, Enter.Concat(open).Concat(new[] { "show " + Ui + "UIGameSettings", "send " + Ui + "UIGameSettings OnClickChangeServer",
+			string[] rename = { "send " + Ui + "UIGameSettings OnClickAccountSetting", "type " + Ui + "Nickname/_nicknameInput Y", "send " + Ui + "Nickname OnClickOK", "wait 3" };
+			string next = BootTests.Run(device, Enter.Concat(open).Concat(rename).Concat(open).Concat(new[] { "send " + Ui + "UIGameSettings OnClickAccountSetting", "key back",
+				"wait 1", "show " + Ui }).Concat(open).Concat(new[] { "show " + Ui + "UIGameSettings", "send " + Ui + "UIGameSettings OnClickChangeServer",
 				"send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/Messagebox(YesNo)(Clone) OnClickYes", "wait 20", "show " + Ui }).ToArray());
 			Assert.Contains("_labelMusic  UILabel=\"Music: Off\"", next);
 			Assert.Contains("_labelSoundFX  UILabel=\"Sound: Off\"", next);
+			Assert.Matches("_playerNickname  UILabel=\"Player\\d+XY\"", next);
+			Assert.DoesNotContain(Ui + "Nickname", next);
 			Assert.Contains(Ui + "CharacterSelection", next.Substring(next.IndexOf("[AJavaTools] relaunch in 2000 ms")));
 		}
 		finally { server.Stop(); }
