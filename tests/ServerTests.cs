@@ -249,12 +249,18 @@ public class ServerTests
 	[Fact]
 	public void GameCgsMessagesReadTheirReplyOrFailWithTheirErrorCode()
 	{
-		Login();
+		string me = Login();
 		var version = Call<CustomGameServerMessageMessage>(done => Utils.CustomGameServerMessage("{\"messageType\":\"check_version\"}", "cgs-7", m => done(m)));
 		Assert.Equal("cgs-7", ((System.Collections.Hashtable)Zenmetor.Utils.EW3Json.jsonDecode(version.response.payload.ToString()))["cgsVersion"]);
 		var unknown = Call<CustomGameServerMessageMessage>(done => Utils.CustomGameServerMessage("{\"messageType\":\"nothing\"}", "cgs-7", m => done(m)));
 		Assert.True(unknown.failed);
 		Assert.Equal("103", Utils.GetCGSErrorCode(unknown.response.payload));
+
+		// A purchase the full bag refuses keeps the gold it would have cost.
+		Call<SetAttributesMessage>(done => Gluon.Instance.SetAttributes(me, new List<PlayerAttribute> { new PlayerAttribute("role_current", 0), new PlayerAttribute("bagsize", 0), new PlayerAttribute("mage_sc_current", 100) }, m => done(m), 5f));
+		Assert.True(Call<CustomGameServerMessageMessage>(done => Utils.CustomGameServerMessage("{\"messageType\":\"store\",\"op_type\":\"buy\",\"id\":\"potion_mp_1\"}", "cgs-7", m => done(m))).failed);
+		var gold = Call<GetAttributesMessage>(done => Gluon.Instance.GetAttributes(me, new List<string> { "mage_sc_current" }, m => done(m), 5f));
+		Assert.Equal(100, Convert.ToInt32(gold.response.attributes[0].value));
 
 		// The cheat check: the game's own binary mark passes; another is recorded, and the flag stays.
 		Func<string, object> detect = mark => ((System.Collections.Hashtable)Zenmetor.Utils.EW3Json.jsonDecode(Call<CustomGameServerMessageMessage>(done => Utils.CustomGameServerMessage(

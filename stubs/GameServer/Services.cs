@@ -49,6 +49,9 @@ namespace GameServer
 			}
 			lock (store)
 			{
+				// A refused request changes nothing stored: the player's attributes go back to what they were.
+				Player me = Me(c);
+				var kept = me == null ? null : new Dictionary<string, object>(me.Attrs);
 				try
 				{
 					if (c.PlayerId == null && !(q is GetPublicKeyRequest || q is NewSessionRequest || q is GetCurrentUTCTimeRequest
@@ -61,6 +64,7 @@ namespace GameServer
 				}
 				catch (Exception e)
 				{
+					if (me != null) me.Attrs = kept;
 					r.status = GluonResponseStatus.FAILURE;
 					r.errorType = e is Fail f ? f.Type : ErrorType.INVALID_REQUEST_PARAMETERS;
 					r.description = e.Message;
