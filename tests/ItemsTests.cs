@@ -265,15 +265,18 @@ public class ItemsTownTests
 		Assert.DoesNotContain("energyrefill_1", player.Attrs["warrior_inventory"].ToString());
 	}
 
-	// Three fire runes combine for gold: they are used up whether the moderate chance gives the better rune or not.
+	// Three fire runes combine for gold: they are used up whether the moderate chance gives the better rune or not. The medallions'
+	// combine panel shows their flat damage.
 	[Fact]
 	public void RunesCombineForGold()
 	{
 		GameServer.Player player;
 		string shown = InTown(out player, "send " + Ui + "TownHome OnInventoryButton", "wait 3", "send " + Inv + "_grid/_grid/Item3 OnSelectItem",
 			"click " + Inv + "_combineButton/_combineButton", "send " + Inv + "_uiCombineRune OnClickCombineSCButton", "wait 5",
-			"send " + Inv + "_uiCombineRune OnClickComfirmButton", "wait 2", "show " + Inv + "_scValue");
+			"send " + Inv + "_uiCombineRune OnClickComfirmButton", "wait 2", "show " + Inv + "_scValue",
+			"send " + Inv + "_grid/_grid/Item7 OnSelectItem", "click " + Inv + "_combineButton/_combineButton", "show " + Inv + "_uiCombineMedallion/_leftAtt");
 		Assert.Contains("_scValue  UILabel=\"400\"", shown);
+		Assert.Contains("_leftAtt  UILabel=\"5.0 Physical damage\"", shown);
 		Assert.DoesNotContain("[exception]", shown);
 		Assert.Equal("400", player.Attrs["warrior_sc_current"].ToString());
 		Assert.Matches("\"rune_fire_1\",\"_amount\":1,", player.Attrs["warrior_inventory"].ToString());
