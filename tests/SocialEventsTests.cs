@@ -51,20 +51,22 @@ public class SocialEventsTests
 		Assert.Equal(gold + 500, Gold(s));
 	}
 
-	// Back in town, the event HUD shows the tournament the server lists; it opens the event screen, its stages, leaderboard, prizes and milestones;
-	// its first stage is entered and played to its summary.
+	// Back in town, the event HUD shows the tournament the server lists; it opens the event screen, its stages, prizes and milestones;
+	// its first stage is entered and played to its summary. The kills earn the event's points: on the next start the HUD and the event
+	// screen show them and its leaderboard lists the player with them.
 	[Fact]
 	public void TheTournamentShowsInTownAndItsEventScreenOpensStagesPrizesAndMilestones()
 	{
 		GameServer.Settings s = NewServer();
 		string device = TownTests.ExistingAccounts(s, 1)[0];
 		string ev = Ui + "UIEventScreen";
+		string[] eventScreen = { "send /GameLauncher/UIManager OpenUI UIGameSettings", "send " + Ui + "UIGameSettings OnClickBackToTown",
+			"wait 2", "show " + Ui + "UIHUDEvent", "click " + Ui + "UIHUDEvent/openEventCheckbox", "send " + Ui + "UIHUDEvent ShowEventScreen", "wait 3" };
 		GameServer.Program server = new GameServer.Program(s);
 		try
 		{
-			string shown = BootTests.Run(device, TownTests.EnterTown.Concat(new[] { "send /GameLauncher/UIManager OpenUI UIGameSettings", "send " + Ui + "UIGameSettings OnClickBackToTown",
-				"wait 2", "show " + Ui + "UIHUDEvent", "click " + Ui + "UIHUDEvent/openEventCheckbox", "send " + Ui + "UIHUDEvent ShowEventScreen", "wait 3",
-				"send " + ev + " OnJoin", "wait 2", "send " + ev + " OnLBTab true", "wait 2", "send " + ev + " OnPrizesTab true", "send " + ev + " OnMilestonesTab true", "wait 1", "show " + ev,
+			string shown = BootTests.Run(device, TownTests.EnterTown.Concat(eventScreen).Concat(new[] {
+				"send " + ev + " OnJoin", "wait 2", "send " + ev + " OnPrizesTab true", "send " + ev + " OnMilestonesTab true", "wait 1", "show " + ev,
 				"send " + ev + " OnJoin", "send " + ev + "/stageSelectGroup/stageSelectGroup OnStartStageBattle", "wait 12" })
 				.Concat(Enumerable.Repeat(new[] { "tap 100 100", "wait 1" }, 20).SelectMany(c => c)).Concat(new[] { "wait 3", "show " + Ui + "BattleSummary" }).ToArray());
 			Assert.Contains("UIHUDEvent/title  UILabel=\"Slayer\"", shown);
@@ -72,9 +74,14 @@ public class SocialEventsTests
 			Assert.Contains("stageSelectGroup/_stagesGrid/stageNamePrefab(Clone)/stageName  UILabel=\"Stage II\"", shown);
 			Assert.Contains("prizesScreen/stagesGrid/stageNamePrefab(Clone)/stageName  UILabel=\"2 - 10\"", shown);
 			Assert.Contains("milestonesScreen/stagesGrid/stageNamePrefab(Clone)/stageName  UILabel=\"500\"", shown);
-			Assert.Contains("leaderBoard/leaderboardSwitch/optionName", shown);
 			Assert.DoesNotContain("[exception]", shown);
 			Assert.Contains(Ui + "BattleSummary/_completeTime  UILabel=\"00:", shown);
+			string points = System.Text.Json.Nodes.JsonNode.Parse(GameServer.Store.Load(s.DataFolder).Players[0].Attrs["tournament_vp"].ToString())["slayer_1"].ToString();
+			Assert.NotEqual("0", points);
+			shown = BootTests.Run(device, TownTests.Enter.Concat(eventScreen).Concat(new[] { "send " + ev + " OnLBTab true", "wait 2", "show " + ev }).ToArray());
+			Assert.Contains("UIHUDEvent/vpValue  UILabel=\"" + points + "\"", shown);
+			Assert.Contains("UIEventScreen/playerPoints  UILabel=\"Points " + points + "\"", shown);
+			Assert.Matches("entryGrid/ +1/score  UILabel=\"" + points + "\"\n.*/tagName  UILabel=\"You\"", shown);
 		}
 		finally { server.Stop(); }
 	}

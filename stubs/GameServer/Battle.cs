@@ -17,6 +17,8 @@ namespace GameServer
 		static readonly string[] Difficulties = { "Normal", "Hard" };
 		readonly Settings settings;
 		readonly Dictionary<string, string> tokens = new Dictionary<string, string>();
+		// Each player's battle start (its vp_action and what that counts), until the battle's end.
+		readonly Dictionary<string, JsonObject> vpStarts = new Dictionary<string, JsonObject>();
 
 		public Battle(Settings settings)
 		{
@@ -39,6 +41,7 @@ namespace GameServer
 				if (left < 0)
 					throw new Fail(ErrorType.CGS_ERROR, "Not enough energy", "1001");
 				me.Attrs["tower_energy"] = left;
+				vpStarts[me.Id] = start;
 				return Start(me, new JsonObject { ["enemyData"] = Wave(0, 0, (JsonObject)start["enemyIds"], 0) });
 			case "battle/battle_end":
 				return End(me, Data(request), (string)Data(request)["level_id"]);
@@ -149,6 +152,7 @@ namespace GameServer
 			var reply = new JsonObject();
 			if (data["revive"] != null)
 				reply["hc_current"] = (int)(me.Attrs["hc_current"] = Math.Max(0, Economy.Int(me, "hc_current") - (int)data["revive"] * ReviveHc(me)));
+			Points(me, data);
 			if (pass == 0)
 				return reply;
 			string role = Role(me);
@@ -165,6 +169,48 @@ namespace GameServer
 			if (gained.Count > 0)
 				reply["items"] = gained;
 			return reply;
+		}
+
+		/// <summary>
+		/// The points the battle earns in the running event its start counted for (vp_action, content/tournaments.json), at the role's
+		/// factor: when passed, the level's enemies the event lists (`enemys`, at least 1 each as TournamentManager counts them) or
+		/// the level itself (FINISH_LEVEL) or the tower wave (its vp); a tower battle's kills (`killed`) at each enemy's _lootVp.
+		/// They add up in tournament_vp, the event's id to its points.
+		/// </summary>
+		void Points(Player me, JsonObject end)
+		{
+			if (!vpStarts.Remove(me.Id, out JsonObject start) || Boards.Running(settings, (string)start["vp_action"]) is not JsonNode ev)
+				return;
+			double factor = (double)ev[Role(me) + "Factor"];
+			int pass = (int)end["pass"], points = 0;
+			switch ((string)start["vp_action"])
+			{
+			case "KILL_ENEMY":
+				foreach (var kv in (JsonObject)start["enemys"])
+				{
+					JsonNode kill = ((JsonArray)ev["KILL_ENEMY"]).LastOrDefault(k => (string)k["enemyId"] == kv.Key && ((string)k["levelId"] == "all" || (string)k["levelId"] == (string)start["level_id"]));
+					points += kill == null ? 0 : pass * (int)kv.Value * Math.Max(1, (int)((int)kill["vpValue"] * factor));
+				}
+				break;
+			case "FINISH_LEVEL":
+				JsonNode level = ((JsonArray)ev["FINISH_LEVEL"]).FirstOrDefault(f => (string)f["levelId"] == (string)start["level_id"] && (int)f["difficulty"] == (int)start["difficulty"]);
+				points = level == null ? 0 : pass * (int)((int)level["vpValue"] * factor);
+				break;
+			case "SURVIVAL_KILL":
+				foreach (var kv in end["killed"] as JsonObject ?? new JsonObject())
+					points += (int)kv.Value * (int)((int)(Economy.Table(settings, "AcDataList").FirstOrDefault(r => (string)r["_id"] == kv.Key)?["_lootVp"] ?? 0) * factor);
+				break;
+			case "SURVIVAL_WAVE":
+				JsonNode wave = ((JsonArray)Towers()["towers"][(string)start["tower_id"]]["waves"]).FirstOrDefault(w => (int)w["waveIndex"] == (int)end["wave_index"]);
+				points = pass * (int)((int)(wave?["vp"] ?? 0) * factor);
+				break;
+			}
+			if (points == 0)
+				return;
+			string id = (string)ev["tournamentId"];
+			JsonObject all = me.Attrs.TryGetValue("tournament_vp", out object v) && v is string text ? (JsonObject)JsonNode.Parse(text) : new JsonObject();
+			all[id] = (all[id] == null ? 0 : (int)all[id]) + points;
+			me.Attrs["tournament_vp"] = all.ToJsonString();
 		}
 
 		/// <summary>New items in the current role's bag, one a piece; the new entries are returned.</summary>
@@ -284,12 +330,13 @@ namespace GameServer
 				throw new Fail(ErrorType.CGS_ERROR, "Not enough energy");
 			me.Attrs["tower_energy"] = energy;
 			me.Attrs["tower_battle"] = towerId;
+			vpStarts[me.Id] = data;
 			var waves = new JsonArray();
 			foreach (JsonNode w in (JsonArray)tower["waves"])
 				if ((int)w["waveIndex"] >= wave && (int)w["waveIndex"] < wave + (int)tower["cp_interval"])
 				{
 					JsonArray one = Wave((int)w["waveIndex"], (int)w["finishTime"], (JsonObject)w["enemies"], (int)w["successKillCount"]);
-					one.Add(0);
+					one.Add(w["vp"] == null ? 0 : (int)w["vp"]);
 					one.Add((int)w["maxSimultaneous"]);
 					one.Add(new JsonArray());
 					waves.Add(one);

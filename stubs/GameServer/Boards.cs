@@ -1,4 +1,6 @@
-// Stands in for the custom game server's part in the gear score board: it keeps each player it serves on it.
+// Stands in for the custom game server's part in the gear score and event boards: it keeps each player it serves on them.
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -8,14 +10,32 @@ namespace GameServer
 	{
 		/// <summary>
 		/// The player's entry on the gear score board: the sum of each role's best gear score (the gearscore attribute's
-		/// "&lt;role&gt;_max", none yet for a new player), named by the player's nickname.
+		/// "&lt;role&gt;_max", none yet for a new player), named by the player's nickname; on each event's board its points
+		/// (tournament_vp).
 		/// </summary>
 		public static void Post(Store store, Player me)
 		{
 			JsonObject gs = me.Attrs.TryGetValue("gearscore", out object v) && v != null ? JsonNode.Parse(v.ToString()) as JsonObject : null;
 			long total = new[] { "mage", "warrior", "monk" }.Sum(r => gs?[r + "_max"] is JsonValue n ? (long)n.GetValue<double>() : 0);
-			if (!store.Boards.ContainsKey("player_gs_leaderboard")) store.Boards["player_gs_leaderboard"] = new System.Collections.Generic.Dictionary<string, Entry>();
-			store.Boards["player_gs_leaderboard"][me.Id] = new Entry { Value = total, Extra = me.Nick };
+			Board(store, "gs")[me.Id] = new Entry { Value = total, Extra = me.Nick };
+			if (me.Attrs.TryGetValue("tournament_vp", out object vp) && vp is string points)
+				foreach (var kv in (JsonObject)JsonNode.Parse(points))
+					Board(store, kv.Key)[me.Id] = new Entry { Value = (int)kv.Value, Extra = me.Nick };
+		}
+
+		static Dictionary<string, Entry> Board(Store store, string id)
+		{
+			string name = string.Format(EW_CONST.PLAYER_LEADERBOARD_NAME_TEMPLATE, id);
+			if (!store.Boards.ContainsKey(name)) store.Boards[name] = new Dictionary<string, Entry>();
+			return store.Boards[name];
+		}
+
+		/// <summary>The first event of the tournament list (content/tournaments.json) counting the action that runs now on the game's clock, or null.</summary>
+		public static JsonNode Running(Settings settings, string action)
+		{
+			string file = Path.Combine(settings.ContentFolder, "tournaments.json");
+			return !File.Exists(file) ? null : ((JsonArray)JsonNode.Parse(File.ReadAllText(file))).FirstOrDefault(t => (string)t["vpAction"] == action
+				&& TimeUtils.IsBetweenTime(TimeUtils.GetPSTDateTime(), (string)t["beginTime"], (string)t["endTime"]));
 		}
 	}
 }

@@ -35,12 +35,19 @@ namespace GameServer
 			events = new Events(settings, economy);
 		}
 
-		/// <summary>The reply payload (JSON text) to a message, by its messageType and op_type.</summary>
+		/// <summary>The reply payload (JSON text) to a message; the player's board entries follow what it changed.</summary>
 		public string Handle(Player me, string payload, string cgsId)
+		{
+			string reply = Reply(me, payload, cgsId);
+			Boards.Post(store, me);
+			return reply;
+		}
+
+		/// <summary>The reply payload (JSON text) to a message, by its messageType and op_type.</summary>
+		string Reply(Player me, string payload, string cgsId)
 		{
 			JsonObject request = JsonNode.Parse(payload ?? "{}") as JsonObject ?? throw new Fail(ErrorType.CGS_ERROR, "The payload is not a JSON object");
 			string type = (string)request["messageType"], op = (string)request["op_type"];
-			Boards.Post(store, me);
 			switch (type + "/" + op)
 			{
 			case "check_version/":
