@@ -205,20 +205,22 @@ public class ItemsTownTests
 	}
 
 	// The skills screen ranks the warrior's skill up once it is confirmed, the server keeping the rank and the gold paid; the next rank's
-	// price shows. The town's gift is bought for its gems.
+	// price shows. The town's gift is bought for its gems, which the running spender event's screen counts.
 	[Fact]
 	public void SkillsScreenBuysTheNextRank()
 	{
 		GameServer.Player player;
 		string shown = InTown(out player, "send " + Ui + "TownHome OnOpenSkills", "wait 2", "click " + Ui + "Skills/_upgradeButton",
 			"send " + Ui + "SkillPurchaseConfirm OnPurchase", "wait 1", "show " + Ui + "Skills", "send " + Ui + "Skills OnClickBackToTown", "wait 1",
-			"send " + Ui + "TownHome OnGift", "wait 1", "send " + Ui + "UIGift OnGift1", "send " + Mb + "/Messagebox(OKCancel)(Clone) OnClickOK", "wait 2");
+			"send " + Ui + "TownHome OnGift", "wait 1", "send " + Ui + "UIGift OnGift1", "send " + Mb + "/Messagebox(OKCancel)(Clone) OnClickOK", "wait 2",
+			"send " + Ui + "UIGift OnClose", "send " + Ui + "TownHome OnSpenderButtonClick", "wait 2", "show " + Ui + "TieredSpender/totalGems");
 		Assert.Contains("_skillRank  UILabel=\"Rank 1/3\"", shown);
 		Assert.Contains("_upgradeCost  UILabel=\"200\"", shown);
 		Assert.DoesNotContain("[exception]", shown);
 		Assert.Equal("[[\"Whirlwind\",1]]", player.Attrs["warrior_skill"].ToString());
 		Assert.Equal("400", player.Attrs["warrior_sc_current"].ToString());
 		Assert.Equal("80", player.Attrs["hc_current"].ToString());
+		Assert.Contains("TieredSpender/totalGems  UILabel=\"20\"", shown);
 	}
 
 	// The better sword at its last fusion level evolves from town: its three gems are used up, fusion starts again. The rate prompt

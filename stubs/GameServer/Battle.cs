@@ -151,7 +151,10 @@ namespace GameServer
 			tokens.Remove(me.Id);
 			var reply = new JsonObject();
 			if (data["revive"] != null)
-				reply["hc_current"] = (int)(me.Attrs["hc_current"] = Math.Max(0, Economy.Int(me, "hc_current") - (int)data["revive"] * ReviveHc(me)));
+			{
+				Economy.Pay(me, 0, Math.Min(Economy.Int(me, "hc_current"), (int)data["revive"] * ReviveHc(me)));
+				reply["hc_current"] = Economy.Int(me, "hc_current");
+			}
 			Points(me, data);
 			if (pass == 0)
 				return reply;
@@ -373,7 +376,7 @@ namespace GameServer
 			int price = points * TowerInt("energy_price");
 			if (points <= 0 || price > hc)
 				throw new Fail(ErrorType.CGS_ERROR, "Energy cannot be bought");
-			me.Attrs["hc_current"] = hc - price;
+			Economy.Pay(me, 0, price);
 			me.Attrs["tower_energy"] = Energy(me) + points;
 			return new JsonObject { ["energy"] = Energy(me), ["hc_current"] = hc - price };
 		}

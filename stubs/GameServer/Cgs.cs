@@ -38,8 +38,9 @@ namespace GameServer
 		/// <summary>The reply payload (JSON text) to a message; the player's board entries follow what it changed.</summary>
 		public string Handle(Player me, string payload, string cgsId)
 		{
+			me.Spent = 0;
 			string reply = Reply(me, payload, cgsId);
-			Boards.Post(store, me);
+			Boards.Post(store, settings, me);
 			return reply;
 		}
 

@@ -82,6 +82,7 @@ namespace GameServer
 				throw new Fail(ErrorType.CGS_ERROR, "Not enough currency");
 			me.Attrs[ScKey(me)] = Int(me, ScKey(me)) - sc;
 			me.Attrs["hc_current"] = Int(me, "hc_current") - hc;
+			me.Spent += hc;
 		}
 
 		// What the client reads back: both currencies, and the bag positions that changed (amount 0 when gone).

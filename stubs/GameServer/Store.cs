@@ -17,6 +17,8 @@ namespace GameServer
 		public Dictionary<string, object> Attrs = new Dictionary<string, object>();
 		public Dictionary<int, long> Currencies = new Dictionary<int, long>();
 		public List<string> Receipts = new List<string>();
+		/// <summary>Gems taken while the current custom game server message is answered (not stored).</summary>
+		[System.Text.Json.Serialization.JsonIgnore] public int Spent;
 	}
 
 	public class Mail
