@@ -1,6 +1,6 @@
 /*
- * Drives the post-battle result screen. Start fills in the grade, the completion time and the
- * target time for each rank. OnInitialize releases held input, shows the difficulty shield and VP,
+ * Drives the post-battle result screen. Each opening (OnInitialize) fills in the grade, the completion
+ * time and the target time for each rank, releases held input, shows the difficulty shield and VP,
  * and picks the normal or endless board. When an endless checkpoint is reached, the savepoint
  * rewards temporarily replace the combat inventory and are browsed in a cover flow that the
  * gesture overrides scroll. A tap then first restores the inventory and plays the unlock
@@ -58,6 +58,7 @@ public class UIBattleSummary : GestureProcessor
     void OnInitialize()
     {
         MessageController.Instance.Reset();
+        ShowSummary();
 
         // Without an InputManager the method stops here, so the shields, VP label and boards keep
         // whatever state they had.
@@ -183,7 +184,7 @@ public class UIBattleSummary : GestureProcessor
         return false;
     }
 
-    void Start()
+    void ShowSummary()
     {
         // The bool overload of ProcessGesture divides by this controller's amplitude, so it has to
         // be fetched before gestures arrive.
