@@ -232,6 +232,11 @@ public class EnergyManager : MonoBehaviour,IRestartable
 
     void Update()
     {
-
+        // timer is the time passed since the counter's last server update (next_point - timer is
+        // the countdown the entry screen shows).
+        foreach (EnergyCounter ec in _energyCounter)
+        {
+            ec.timer += Time.deltaTime;
+        }
     }
 }
