@@ -52,39 +52,45 @@ public class BattleTests
 		Assert.Contains("[\"village\",", Player(s).Attrs["warrior_basic"].ToString().Replace(" ", ""));
 	}
 
-	// From town the world map leads to the forest level's entry screen (its energy cost, 2 of the player's 3); its start asks the server
-	// for the battle (battle_start), the three enemies fall to the hero's blows, and the summary and rewards lead back to town with the
-	// gold loot. The energy left, 1, is short: the entry's start is refused with the error box, its counter opens the energy box.
+	// From town the world map leads to the forest level's entry screen (its energy cost, 2 of the player's 5, its countdown to the next
+	// point running); its start asks the server for the battle (battle_start), the three enemies fall to the hero's blows, and the summary
+	// and rewards lead back to town with the gold loot. A second, slower battle's summary shows its own time. The energy left, 1, is
+	// short: the entry's start is refused with the error box, its counter opens the energy box.
 	[Fact]
 	public void AStoryLevelFromTownIsPlayedToItsEndAndBackToTown()
 	{
 		GameServer.Settings s = NewServer();
-		string device = TownTests.ExistingAccounts(s, 1, p => { p.Attrs["warrior_sc_current"] = 100; p.Attrs["tower_energy"] = 3; })[0];
+		string device = TownTests.ExistingAccounts(s, 1, p => { p.Attrs["warrior_sc_current"] = 100; p.Attrs["tower_energy"] = 5; })[0];
 		string[] entry = { "send " + Ui + "TownHome OnStartBattle", "send /WorldMapController OnSelectLevel forest_1", "wait 2", "show " + Ui + "EnterLevel", "send " + Ui + "EnterLevel OnStart" };
 		GameServer.Program server = new GameServer.Program(s);
 		string shown;
 		try
 		{
-			shown = BootTests.Run(device, Enter.Concat(new[] { "wait 15" }).Concat(entry).Concat(new[] { "wait 10", "show /Characters" }).Concat(Attack).Concat(Leave)
+			shown = BootTests.Run(device, Enter.Concat(new[] { "wait 15" }).Concat(entry.Take(4)).Concat(new[] { "wait 5", "show " + Ui + "EnterLevel/_energyCounterParent" })
+				.Concat(entry.Skip(4)).Concat(new[] { "wait 10", "show /Characters" }).Concat(Attack).Concat(Leave).Concat(entry).Concat(new[] { "wait 15" }).Concat(Attack).Concat(Leave)
 				.Concat(entry).Concat(new[] { "wait 3", "send " + Ui + "EnterLevel OnBuyEnergy", "show /UIMessageBoxManager" }).ToArray());
 			Assert.Contains("_name  UILabel=\"Forest I (level 2 suggested)\"", shown);
 			Assert.Contains("/Characters/skeleton_b", shown);
-			Assert.Contains(Ui + "BattleSummary/_completeTime", shown);
+			string[] times = System.Text.RegularExpressions.Regex.Matches(shown, "BattleSummary/_completeTime  UILabel=\"(.*)\"").Select(m => m.Groups[1].Value).ToArray();
+			Assert.Equal(2, times.Distinct().Count());
+			int[] countdown = System.Text.RegularExpressions.Regex.Matches(shown, "/Timer  UILabel=\"(\\d+):(\\d+)\"").Take(2).Select(m => int.Parse(m.Groups[1].Value) * 60 + int.Parse(m.Groups[2].Value)).ToArray();
+			Assert.InRange(countdown[0] - countdown[1], 4, 6);
 			Assert.Contains("/TownPlayerManager/warrior0", shown);
 			Assert.DoesNotContain("[exception]", shown);
-			Assert.Equal(new[] { "3", "1" }, System.Text.RegularExpressions.Regex.Matches(shown, "_energyNeeded  UILabel=\"X2\"\n.*\n.*\n.*/Count  UILabel=\"(\\d+)\"").Select(m => m.Groups[1].Value));
+			Assert.Equal(new[] { "5", "3", "1" }, System.Text.RegularExpressions.Regex.Matches(shown, "_energyNeeded  UILabel=\"X2\"\n.*\n.*\n.*/Count  UILabel=\"(\\d+)\"").Select(m => m.Groups[1].Value));
 			Assert.Contains("_text  UILabel=\"1001 : Not enough energy.\"", shown);
 			Assert.Contains("Messagebox(TowerBuyEnergy)(Clone)", shown);
 		}
 		finally { server.Stop(); }
-		Assert.Equal((10 + 12 + 40).ToString(), Player(s).Attrs["warrior_xp"].ToString());
+		Assert.Equal((2 * (10 + 12 + 40)).ToString(), Player(s).Attrs["warrior_xp"].ToString());
 		Assert.Equal("1", Player(s).Attrs["tower_energy"].ToString());
-		System.Text.RegularExpressions.Match gold = System.Text.RegularExpressions.Regex.Match(shown, "_rewardsLabel  UILabel=\"[^\"]*money x(\\d+)");
-		Assert.Equal((100 + (gold.Success ? int.Parse(gold.Groups[1].Value) : 0)).ToString(), Player(s).Attrs["warrior_sc_current"].ToString());
+		int gold = System.Text.RegularExpressions.Regex.Matches(shown, "_rewardsLabel  UILabel=\"[^\"]*money x(\\d+)").Sum(m => int.Parse(m.Groups[1].Value));
+		Assert.Equal((100 + gold).ToString(), Player(s).Attrs["warrior_sc_current"].ToString());
 	}
 
-	// From town the survival tower map opens (tower_enter) with its energy count; past the tower tutorial the first floor's wave
-	// battle starts (the tower's battle_start), both waves fall, the savepoint's and the battle's rewards follow; back in town a point of tower energy is bought.
+	// From town the survival tower map opens (tower_enter) with its energy count and the chosen tower's name; past the tower tutorial the
+	// first floor's wave battle starts (the tower's battle_start), both waves fall, the savepoint's and the battle's rewards follow; back in
+	// town a point of tower energy is bought.
 	[Fact]
 	public void TheTowerMapOpensAWaveBattleIsWonAndTowerEnergyIsBought()
 	{
@@ -95,13 +101,14 @@ public class BattleTests
 		try
 		{
 			string shown = BootTests.Run(device, Enter.Concat(new[] { "wait 15", "send /GameLauncher/LevelManager OpenSurvivalMode", "wait 2",
-				"send " + Ui + "UISurvivalMode/_grid/_towerTemplete0 OnTowerSelected", "wait 2", "show " + Ui + "UISurvivalMode/_energyUIParents0", "show \"" + floor + "\"", "send \"" + floor + "\" OnClickEnterLevel",
+				"send " + Ui + "UISurvivalMode/_grid/_towerTemplete0 OnTowerSelected", "wait 2", "show " + Ui + "UISurvivalMode/_energyUIParents0", "show " + Ui + "UISurvivalMode/_towerName", "show \"" + floor + "\"", "send \"" + floor + "\" OnClickEnterLevel",
 				"send " + box + "_MB_TowerTutorial(Clone) OnClickOK", "wait 10" }).Concat(Attack).Concat(Attack.Take(8))
 				.Concat(new[] { "wait 2", "send " + Ui + "BattleSummary OnTapToContinue", "wait 2" }).Concat(Leave.Skip(1))
 				.Concat(new[] { "send /GameLauncher/LevelManager OpenSurvivalMode", "wait 2", "send " + Ui + "UISurvivalMode OnBuyEnergy",
 					"send " + box + "Messagebox(TowerBuyEnergy)(Clone) OnClickBuyOne", "send " + box + "Messagebox(OKCancel)(Clone) OnClickOK", "wait 2" }).ToArray());
 			Assert.Contains(floor + "/_energyCost  UILabel=\"x2\"", shown);
 			Assert.Contains("_energyUIParents0/EnergyUI.prefab(Clone)/Count  UILabel=\"10\"", shown);
+			Assert.Contains(Ui + "UISurvivalMode/_towerName  UILabel=\"Tower I\"", shown);
 			Assert.DoesNotContain("[exception]", shown);
 			Assert.Contains("CheckpointPanel/labelCheckpoint  UILabel=\"2\"", shown);
 			Assert.Matches("_rewardsLabel  UILabel=\".*potion_hp x1", shown);
