@@ -208,6 +208,20 @@ public class GameLauncher : MonoBehaviour, IRestartable
         towerBuyEnergy.AddComponent<EnergyRefillHandler>();
         UIMessageBoxManager boxes = UIMessageBoxManager.Instance;
         boxes._MB_TowerBuyEnergy = towerBuyEnergy;
+        // So is the alert text: its scale tween, then its alpha tween (which LIveOpsManagerHandler starts), report to that
+        // handler on the text, whose end has LiveOpsManagerViewer remove the copy.
+        GameObject alertText = (GameObject)Resources.Load("Label(AlertText)", typeof(GameObject));
+        alertText.AddComponent<LIveOpsManagerHandler>();
+        TweenScale alertScale = alertText.AddComponent<TweenScale>();
+        alertScale.eventReceiver = alertText;
+        alertScale.callWhenFinished = "OnAlertTextScaleFinished";
+        TweenAlpha alertAlpha = alertText.AddComponent<TweenAlpha>();
+        alertAlpha.to = 0f;
+        alertAlpha.duration = 2f;
+        alertAlpha.eventReceiver = alertText;
+        alertAlpha.callWhenFinished = "OnAlertTextAlphaFinished";
+        alertAlpha.enabled = false;
+        boxes._MB_AlertText = alertText;
         // The box prefabs' names, which the back key reads (AndroidBackKeyManager.HandleBackKeyBox).
         boxes._MB_OK.name = "MessageBox(OK)";
         boxes._MB_YESNO.name = "Messagebox(YesNo)";

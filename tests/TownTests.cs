@@ -229,7 +229,7 @@ public class TownTests
 		finally { server.Stop(); }
 	}
 
-	// Maintenance set on the server while in town counts down, then closes the game.
+	// Maintenance set on the server while in town counts down (each text fades and goes), then closes the game.
 	[Fact]
 	public void MaintenanceCountsDownInTownAndThenClosesTheGame()
 	{
@@ -240,9 +240,11 @@ public class TownTests
 		GameServer.Program server = new GameServer.Program(s);
 		try
 		{
-			string town = BootTests.Run(device, EnterTown.Concat(new[] { "wait 40", "show /UIMessageBoxManager",
+			string[] watch = Enumerable.Repeat(new[] { "wait 1", "show /UIMessageBoxManager/MessageBoxCamera" }, 20).SelectMany(c => c).ToArray();
+			string town = BootTests.Run(device, EnterTown.Concat(new[] { "wait 6" }).Concat(watch).Concat(new[] { "wait 14", "show /UIMessageBoxManager",
 				"send /UIMessageBoxManager/MessageBoxCamera/_uiCamera/MessageBox(OK)(Clone) OnClickOK", "wait 2", "show /AppLoading" }).ToArray());
 			Assert.Contains("The server goes down for maintenance in 20 seconds.", town);
+			Assert.DoesNotContain("maintenance in 20 seconds.", town.Substring(town.LastIndexOf("/UIMessageBoxManager\n")));
 			Assert.Contains("The server is down for maintenance. The game will close.", town);
 			Assert.DoesNotContain("/AppLoading", town);
 		}
