@@ -40,7 +40,7 @@ public class SocialTests
 
 	static string Play(string device, params string[] commands) { return BootTests.Run(device, Enter.Concat(commands).ToArray()); }
 
-	// A gift mail's attachment is claimed (the gold arrives, the mail is gone), a read mail is deleted.
+	// A gift mail lists its attachment, which is claimed (the gold arrives with its hint, the mail is gone), a read mail is deleted.
 	[Fact]
 	public void MailGiftIsClaimedAndReadMailDeleted()
 	{
@@ -58,11 +58,13 @@ public class SocialTests
 		try
 		{
 			string shown = Play(device, "send " + Ui + "TownHome OnOpenMailbox", "wait 2", "show " + Ui + "Mailbox",
-				"click " + row, "wait 1", "show " + Ui + "ReadMail_Friend", "send " + Ui + "ReadMail_Friend OnClickDeleteGiftMail", "wait 2",
-				"click " + row, "wait 1", "send " + Ui + "ReadMail_Friend OnClickBackToMailbox", "send " + row + " OnClickDeleteMail", "wait 1",
+				"click " + row, "wait 1", "show " + Ui + "ReadMail_Friend", "send " + Ui + "ReadMail_Friend OnClickDeleteGiftMail", "wait 1",
+				"show /GameLauncher/UIRewardHint/_text", "wait 1", "click " + row, "wait 1", "send " + Ui + "ReadMail_Friend OnClickBackToMailbox", "send " + row + " OnClickDeleteMail", "wait 1",
 				"send " + Ui + "DeleteMail OnClickOK", "wait 2", "show " + Ui + "Mailbox");
 			Assert.Contains("_author  UILabel=\"Team\"", shown);
 			Assert.Contains("_content  UILabel=\"For you\"", shown);
+			Assert.Contains("ReadMail_Friend/_attachItems0/_count  UILabel=\"x250\"", shown);
+			Assert.Contains("UIRewardHint/_text  UILabel=\"+250 Gold\"", shown);
 			Assert.Contains(Ui + "Mailbox/_noneMailInFilter", shown);
 		}
 		finally { server.Stop(); }
