@@ -128,7 +128,7 @@ public class SocialTests
 				open.Concat(new[] { "send " + h + " OnClickClose", "send " + chat + " OnGuildChannel", "wait 16", "type " + chat + "/_inputBox hello guild", "wait 10" }).ToArray(),
 				read.Concat(new[] { "send " + Ui + "ReadMail_Friend OnClickAppAppResponceNotification", "wait 4", "send " + h + " OnClickDonate true", "wait 1",
 					"type " + h + "/_handlers3/SCDonateInput 200", "send " + h + "/_handlers3 OnSubmit", "send " + h + "/_handlers3 OnSubmitContribution", "wait 1",
-					"send " + Box + "Messagebox(YesNo)(Clone) OnClickYes", "wait 2", "send " + h + " OnClickClose", "send " + chat + " OnGuildChannel", "wait 12", "show " + chat }).ToArray(),
+					"send " + Box + "Messagebox(YesNo)(Clone) OnClickYes", "wait 2", "send " + h + " OnClickClose", "send " + chat + " OnGuildChannel", "wait 12", "show " + chat }).Concat(open).Concat(new[] { "show " + h }).ToArray(),
 			};
 			Parallel.For(0, 2, i => said[i] = Play(d[i], talk[i]));
 			string fired = Play(d[0], open.Concat(new[] { "send " + h + " OnClickMembers true", "wait 2", "click " + bob, "wait 1",
@@ -136,6 +136,7 @@ public class SocialTests
 				"send " + Box + "Messagebox(YesNo)(Clone) OnClickYes", "wait 2", "send " + h + " OnClickTribute true", "wait 3", "send " + gacha + "_uiGachaChoice OnOpen1",
 				"send " + Box + "Messagebox(OKCancel)(Clone) OnClickOK", "wait 5", "send " + gacha + "_uiGachaChoice OnAlphaOver", "wait 2", "show " + gacha + "_uiGachaResult" }).ToArray());
 			Assert.Contains("_messages  UILabel=\"Alice: hello guild", said[1]);
+			Assert.DoesNotContain(h + "/entryGrid", said[1]);
 			Assert.Contains("2/_post  UILabel=\"Manager\"", fired);
 			Assert.Matches("guildGacha/_uiGachaResult/_itemNames  UILabel=\"[A-Z]", fired);
 			Assert.DoesNotContain("[exception]", fired);

@@ -21,7 +21,8 @@ namespace UnityEngine
 	//     one, inactive, and each component field a child holding the component (field.rowfield + index);
 	//   - a ScriptableObject type T: assets/T.json read into a T when the file is there (one instance per type), else an empty T;
 	// - GetComponent<T>/GetComponentInChildren<T>/GetComponentsInChildren<T> on a placeholder (or a clone of one) that lacks T
-	//   adds T; Transform.Find/FindChild on one that lacks the named child adds it (a placeholder too, active), but for a
+	//   adds T (GetComponentInChildren not when its tree holds T under an inactive child: null, as in Unity);
+	//   Transform.Find/FindChild on one that lacks the named child adds it (a placeholder too, active), but for a
 	//   clone's name ("...(Clone)": made at run time, not held by the prefab).
 	// - what the missing prefab set in a component of type T is read from assets/Prefabs/T.json when the file is there (a number
 	//   for an array of engine objects sizes it, its entries then filled as above; true/false for a GameObject: its placeholder, active or not,
