@@ -40,7 +40,7 @@ public class SocialTests
 
 	static string Play(string device, params string[] commands) { return BootTests.Run(device, Enter.Concat(commands).ToArray()); }
 
-	// A gift mail's attachment is claimed (the gold arrives, the mail is gone), a read mail is deleted.
+	// A gift mail lists its attachment, which is claimed (the gold arrives with its hint, the mail is gone), a read mail is deleted.
 	[Fact]
 	public void MailGiftIsClaimedAndReadMailDeleted()
 	{
@@ -58,11 +58,13 @@ public class SocialTests
 		try
 		{
 			string shown = Play(device, "send " + Ui + "TownHome OnOpenMailbox", "wait 2", "show " + Ui + "Mailbox",
-				"click " + row, "wait 1", "show " + Ui + "ReadMail_Friend", "send " + Ui + "ReadMail_Friend OnClickDeleteGiftMail", "wait 2",
-				"click " + row, "wait 1", "send " + Ui + "ReadMail_Friend OnClickBackToMailbox", "send " + row + " OnClickDeleteMail", "wait 1",
+				"click " + row, "wait 1", "show " + Ui + "ReadMail_Friend", "send " + Ui + "ReadMail_Friend OnClickDeleteGiftMail", "wait 1",
+				"show /GameLauncher/UIRewardHint/_text", "wait 1", "click " + row, "wait 1", "send " + Ui + "ReadMail_Friend OnClickBackToMailbox", "send " + row + " OnClickDeleteMail", "wait 1",
 				"send " + Ui + "DeleteMail OnClickOK", "wait 2", "show " + Ui + "Mailbox");
 			Assert.Contains("_author  UILabel=\"Team\"", shown);
 			Assert.Contains("_content  UILabel=\"For you\"", shown);
+			Assert.Contains("ReadMail_Friend/_attachItems0/_count  UILabel=\"x250\"", shown);
+			Assert.Contains("UIRewardHint/_text  UILabel=\"+250 Gold\"", shown);
 			Assert.Contains(Ui + "Mailbox/_noneMailInFilter", shown);
 		}
 		finally { server.Stop(); }
@@ -126,7 +128,7 @@ public class SocialTests
 				open.Concat(new[] { "send " + h + " OnClickClose", "send " + chat + " OnGuildChannel", "wait 16", "type " + chat + "/_inputBox hello guild", "wait 10" }).ToArray(),
 				read.Concat(new[] { "send " + Ui + "ReadMail_Friend OnClickAppAppResponceNotification", "wait 4", "send " + h + " OnClickDonate true", "wait 1",
 					"type " + h + "/_handlers3/SCDonateInput 200", "send " + h + "/_handlers3 OnSubmit", "send " + h + "/_handlers3 OnSubmitContribution", "wait 1",
-					"send " + Box + "Messagebox(YesNo)(Clone) OnClickYes", "wait 2", "send " + h + " OnClickClose", "send " + chat + " OnGuildChannel", "wait 12", "show " + chat }).ToArray(),
+					"send " + Box + "Messagebox(YesNo)(Clone) OnClickYes", "wait 2", "send " + h + " OnClickClose", "send " + chat + " OnGuildChannel", "wait 12", "show " + chat }).Concat(open).Concat(new[] { "show " + h }).ToArray(),
 			};
 			Parallel.For(0, 2, i => said[i] = Play(d[i], talk[i]));
 			string fired = Play(d[0], open.Concat(new[] { "send " + h + " OnClickMembers true", "wait 2", "click " + bob, "wait 1",
@@ -134,6 +136,7 @@ public class SocialTests
 				"send " + Box + "Messagebox(YesNo)(Clone) OnClickYes", "wait 2", "send " + h + " OnClickTribute true", "wait 3", "send " + gacha + "_uiGachaChoice OnOpen1",
 				"send " + Box + "Messagebox(OKCancel)(Clone) OnClickOK", "wait 5", "send " + gacha + "_uiGachaChoice OnAlphaOver", "wait 2", "show " + gacha + "_uiGachaResult" }).ToArray());
 			Assert.Contains("_messages  UILabel=\"Alice: hello guild", said[1]);
+			Assert.DoesNotContain(h + "/entryGrid", said[1]);
 			Assert.Contains("2/_post  UILabel=\"Manager\"", fired);
 			Assert.Matches("guildGacha/_uiGachaResult/_itemNames  UILabel=\"[A-Z]", fired);
 			Assert.DoesNotContain("[exception]", fired);
