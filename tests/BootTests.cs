@@ -39,15 +39,16 @@ public class BootTests
 	{
 		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(GameHost).Assembly.Location + "\"")
 		{
-			WorkingDirectory = device, RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false,
+			WorkingDirectory = device, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
 		};
 		using (Process host = Process.Start(start))
 		{
+			System.Threading.Tasks.Task<string> log = host.StandardError.ReadToEndAsync();
 			foreach (string command in commands.Concat(new[] { "quit" }))
 				host.StandardInput.WriteLine(command);
 			string output = host.StandardOutput.ReadToEnd();
 			host.WaitForExit();
-			return output;
+			return output + log.Result;
 		}
 	}
 
