@@ -200,8 +200,9 @@ namespace GameServer
 				points = level == null ? 0 : pass * (int)((int)level["vpValue"] * factor);
 				break;
 			case "SURVIVAL_KILL":
+				JsonArray enemies = Economy.Table(settings, "AcDataList");
 				foreach (var kv in end["killed"] as JsonObject ?? new JsonObject())
-					points += (int)kv.Value * (int)((int)(Economy.Table(settings, "AcDataList").FirstOrDefault(r => (string)r["_id"] == kv.Key)?["_lootVp"] ?? 0) * factor);
+					points += (int)kv.Value * (int)((int)(enemies.FirstOrDefault(r => (string)r["_id"] == kv.Key)?["_lootVp"] ?? 0) * factor);
 				break;
 			case "SURVIVAL_WAVE":
 				JsonNode wave = ((JsonArray)Towers()["towers"][(string)start["tower_id"]]["waves"]).FirstOrDefault(w => (int)w["waveIndex"] == (int)end["wave_index"]);
@@ -371,7 +372,7 @@ namespace GameServer
 		/// <summary>Energy bought with gems, at the tower's price a point, never above the maximum.</summary>
 		JsonObject BuyEnergy(Player me, int value)
 		{
-			int hc = me.Attrs.TryGetValue("hc_current", out object h) && h != null ? Convert.ToInt32(h) : 0;
+			int hc = Economy.Int(me, "hc_current");
 			int points = Math.Min(value, TowerInt("max_energy") - Energy(me));
 			int price = points * TowerInt("energy_price");
 			if (points <= 0 || price > hc)

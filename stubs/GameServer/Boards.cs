@@ -1,6 +1,5 @@
 // Stands in for the custom game server's part in the gear score and event boards: it keeps each player it serves on them.
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -38,8 +37,7 @@ namespace GameServer
 		/// <summary>The first event of the tournament list (content/tournaments.json) counting the action that runs now on the game's clock, or null.</summary>
 		public static JsonNode Running(Settings settings, string action)
 		{
-			string file = Path.Combine(settings.ContentFolder, "tournaments.json");
-			return !File.Exists(file) ? null : ((JsonArray)JsonNode.Parse(File.ReadAllText(file))).FirstOrDefault(t => (string)t["vpAction"] == action
+			return Town.Tournaments(settings).FirstOrDefault(t => (string)t["vpAction"] == action
 				&& TimeUtils.IsBetweenTime(TimeUtils.GetPSTDateTime(), (string)t["beginTime"], (string)t["endTime"]));
 		}
 	}

@@ -20,15 +20,20 @@ namespace GameServer
 			this.settings = settings;
 		}
 
+		/// <summary>The tournaments running, as the content folder's tournaments.json lists them.</summary>
+		internal static JsonArray Tournaments(Settings settings)
+		{
+			string file = Path.Combine(settings.ContentFolder, "tournaments.json");
+			return File.Exists(file) ? (JsonArray)JsonNode.Parse(File.ReadAllText(file)) : new JsonArray();
+		}
+
 		/// <summary>The reply to a town message, or null when it is none of them.</summary>
 		public JsonNode Handle(Player me, JsonObject request, string type, string op, string cgsId)
 		{
 			switch (type + "/" + op)
 			{
 			case "tournament/get_tournament_list":
-				// The tournaments running, as the content folder's tournaments.json lists them.
-				string file = Path.Combine(settings.ContentFolder, "tournaments.json");
-				return File.Exists(file) ? JsonNode.Parse(File.ReadAllText(file)) : new JsonArray();
+				return Tournaments(settings);
 			case "gift/refresh_gift_mail":
 				return new JsonObject();
 			case "status/configVersion":

@@ -196,9 +196,12 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type type)
 		{
 			Component c = FindInChildren(type);
-			List<Component> held = new List<Component>();
-			if (c == null && m_Placeholder) Collect(type, true, held);   // one under an inactive child: not found, not added
-			if (c == null && m_Placeholder && Engine.CanAdd(type) && held.Count == 0) c = AddComponent(type);
+			if (c == null && m_Placeholder && Engine.CanAdd(type))
+			{
+				List<Component> held = new List<Component>();
+				Collect(type, true, held);   // one under an inactive child: not found, not added
+				if (held.Count == 0) c = AddComponent(type);
+			}
 			return c;
 		}
 		Component FindInChildren(Type type)
