@@ -101,7 +101,7 @@ public class BattleTests
 		try
 		{
 			string shown = BootTests.Run(device, Enter.Concat(new[] { "wait 15", "send /GameLauncher/LevelManager OpenSurvivalMode", "wait 2",
-				"send " + Ui + "UISurvivalMode/_grid/_towerTemplete0 OnTowerSelected", "wait 2", "show " + Ui + "UISurvivalMode/_energyUIParents0", "show " + Ui + "UISurvivalMode/_towerName", "show \"" + floor + "\"", "send \"" + floor + "\" OnClickEnterLevel",
+				"send " + Ui + "UISurvivalMode/_grid/_towerTemplete0 OnTowerSelected", "wait 2", "show " + Ui + "UISurvivalMode/_energyUIParents0", "show " + Ui + "UISurvivalMode/_towerName", "show " + Ui + "UISurvivalMode/_grid/_towerTemplete0", "show \"" + floor + "\"", "send \"" + floor + "\" OnClickEnterLevel",
 				"send " + box + "_MB_TowerTutorial(Clone) OnClickOK", "wait 10" }).Concat(Attack).Concat(Attack.Take(8))
 				.Concat(new[] { "wait 2", "send " + Ui + "BattleSummary OnTapToContinue", "wait 2" }).Concat(Leave.Skip(1))
 				.Concat(new[] { "send /GameLauncher/LevelManager OpenSurvivalMode", "wait 2", "send " + Ui + "UISurvivalMode OnBuyEnergy",
@@ -109,6 +109,8 @@ public class BattleTests
 			Assert.Contains(floor + "/_energyCost  UILabel=\"x2\"", shown);
 			Assert.Contains("_energyUIParents0/EnergyUI.prefab(Clone)/Count  UILabel=\"10\"", shown);
 			Assert.Contains(Ui + "UISurvivalMode/_towerName  UILabel=\"Tower I\"", shown);
+			Assert.Contains("_towerTemplete0/_towerName  UILabel=\"Tower I\"", shown);
+			Assert.Contains("_towerTemplete0/_towerDesc  UILabel=\"Climb", shown);
 			Assert.DoesNotContain("[exception]", shown);
 			Assert.Contains("CheckpointPanel/labelCheckpoint  UILabel=\"2\"", shown);
 			Assert.Matches("_rewardsLabel  UILabel=\".*potion_hp x1", shown);

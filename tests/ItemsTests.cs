@@ -118,6 +118,29 @@ public class ItemsTownTests
 		Assert.Equal("520", player.Attrs["warrior_sc_current"].ToString());
 	}
 
+	// The item details show a rune's attribute, a potion's description and, after them, a weapon's stars; the character details list the
+	// hero's stats. A worn medallion passes the inventory check, and the mission events name it.
+	[Fact]
+	public void InventoryDetailsShowEachItemAndTheHeroAndNameTheWornMedallion()
+	{
+		GameServer.Player player;
+		string detail = Inv + "_detailPanel/_detailPanel";
+		string shown = InTown(out player, "send " + Ui + "TownHome OnInventoryButton", "wait 3", "key back", "wait 1",
+			"send " + Inv + "_grid/_grid/Item3 OnSelectItem", "show " + detail, "send " + Inv + "_grid/_grid/Item13 OnSelectItem", "show " + detail,
+			"send " + Inv + "_grid/_grid/Item1 OnSelectItem", "show " + detail,
+			"click " + Inv + "_playerInfoButton/_playerInfoButton", "wait 1", "show " + Inv + "_detailPlayerInfoPanel",
+			"send " + Inv + "_grid/_grid/Item7 OnSelectItem", "click " + Inv + "_equipButton/_equipButton", "wait 1",
+			"send " + Inv + "_grid/_grid/Item2 OnSelectItem", "click " + Inv + "_sellButton/_sellButton", "wait 1", "key back", "wait 3");
+		Assert.Contains(detail + "/_attributes/_attributes0  UILabel=\"5.0% Fire damage\"", shown);
+		Assert.Contains(detail + "/_description  UILabel=\"An item for your adventures.\"", shown);
+		Assert.Contains(detail + "/_stars/_stars2", shown);
+		Assert.Contains("_lines/_lines0  UILabel=\"Hit points:", shown);
+		Assert.Contains("_lines/_lines1  UILabel=\"Physical damage:", shown);
+		Assert.Contains("med1=damage, medallion_damage_1, 0", shown);
+		Assert.DoesNotContain("[exception]", shown);
+		Assert.Equal("[0,7]", player.Attrs["warrior_equipment"].ToString());
+	}
+
 	// The store sells a potion for gold (the bag holds one more, the reward hint tells it) and five for gems once confirmed, refuses the staff
 	// the rest of the gold cannot pay, and a gold pack bought through the billing stand-in stays unpaid: no gems.
 	[Fact]
@@ -239,7 +262,7 @@ public class ItemsTownTests
 			p.Attrs["warrior_inventory"] = bag.ToJsonString(); },
 			"send " + Ui + "TownHome OnInventoryButton", "wait 3", "send " + Inv + "_grid/_grid/Item1 OnSelectItem",
 			"click " + Inv + "_upgradeButton/_upgradeButton", "send " + Inv + "_upgradePanel/_upgradePanel OnClickUpgradeEvolutionButton",
-			"show " + evo + "/matAmountLabels0", "send " + evo + " OnButtonEvolutionClick", "wait 6", "show " + evo + "/resultFusionLevel",
+			"show " + evo + "/matAmountLabels/matAmountLabels0", "send " + evo + " OnButtonEvolutionClick", "wait 6", "show " + evo + "/resultFusionLevel",
 			"show " + mb, "send " + mb + "/Messagebox(YesNo)(Clone) OnClickYes");
 		Assert.Contains("matAmountLabels0  UILabel=\"[00ff00]1/1\"", shown);
 		Assert.Single(System.Text.RegularExpressions.Regex.Matches(shown, "_text  UILabel=\"Enjoying the game"));

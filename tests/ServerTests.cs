@@ -256,9 +256,11 @@ public class ServerTests
 		Assert.True(unknown.failed);
 		Assert.Equal("103", Utils.GetCGSErrorCode(unknown.response.payload));
 
-		// A purchase the full bag refuses keeps the gold it would have cost.
+		// A purchase the full bag refuses says so (the client's code 148) and keeps the gold it would have cost.
 		Call<SetAttributesMessage>(done => Gluon.Instance.SetAttributes(me, new List<PlayerAttribute> { new PlayerAttribute("role_current", 0), new PlayerAttribute("bagsize", 0), new PlayerAttribute("mage_sc_current", 100) }, m => done(m), 5f));
-		Assert.True(Call<CustomGameServerMessageMessage>(done => Utils.CustomGameServerMessage("{\"messageType\":\"store\",\"op_type\":\"buy\",\"id\":\"potion_mp_1\"}", "cgs-7", m => done(m))).failed);
+		var full = Call<CustomGameServerMessageMessage>(done => Utils.CustomGameServerMessage("{\"messageType\":\"store\",\"op_type\":\"buy\",\"id\":\"energyrefill_1\"}", "cgs-7", m => done(m)));
+		Assert.True(full.failed);
+		Assert.Equal("148", Utils.GetCGSErrorCode(full.response.payload));
 		var gold = Call<GetAttributesMessage>(done => Gluon.Instance.GetAttributes(me, new List<string> { "mage_sc_current" }, m => done(m), 5f));
 		Assert.Equal(100, Convert.ToInt32(gold.response.attributes[0].value));
 

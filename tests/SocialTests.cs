@@ -63,7 +63,7 @@ public class SocialTests
 				"send " + Ui + "DeleteMail OnClickOK", "wait 2", "show " + Ui + "Mailbox");
 			Assert.Contains("_author  UILabel=\"Team\"", shown);
 			Assert.Contains("_content  UILabel=\"For you\"", shown);
-			Assert.Contains("ReadMail_Friend/_attachItems0/_count  UILabel=\"x250\"", shown);
+			Assert.Contains("ReadMail_Friend/_attachItems/_attachItems0/_count  UILabel=\"x250\"", shown);
 			Assert.Contains("UIRewardHint/_text  UILabel=\"+250 Gold\"", shown);
 			Assert.Contains(Ui + "Mailbox/_noneMailInFilter", shown);
 		}

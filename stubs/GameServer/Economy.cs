@@ -243,7 +243,7 @@ namespace GameServer
 			{
 				if (stack == null)
 				{
-					if (bag.Items.Count >= Int(me, "bagsize")) throw new Fail(ErrorType.CGS_ERROR, "The bag is full");
+					if (bag.Items.Count >= Int(me, "bagsize")) throw new Fail(ErrorType.CGS_ERROR, "The bag is full", "148");
 					int position = (int)bag.Inventory["_incrementId"];
 					bag.Inventory["_incrementId"] = position + 1;
 					stack = new JsonObject { ["_inventoryPos"] = position, ["_itemDataId"] = itemId, ["_amount"] = 0, ["_isNew"] = 1,

@@ -16,7 +16,7 @@ namespace UnityEngine
 	//   - GameObject: a child GameObject named after the field, active as a screen's child widget is in its prefab, marked as a
 	//     placeholder (instantiating it gives an active clone), inside an active one of the same name (the part of the prefab
 	//     holding it, its transform.parent); each empty entry of a GameObject array sized in code gets one, inactive (field name
-	//     + index), of a component array a child of that name holding the component, inactive, of a Transform array that
+	//     + index), of a component array a child of that name holding the component, inactive, inside an active part of the field's name, of a Transform array that
 	//     child's own transform, active; in an array of a [Serializable] class of the game, each row's GameObject field gets
 	//     one, inactive, and each component field a child holding the component (field.rowfield + index);
 	//   - a ScriptableObject type T: assets/T.json read into a T when the file is there (one instance per type), else an empty T;
@@ -25,7 +25,8 @@ namespace UnityEngine
 	//   Transform.Find/FindChild on one that lacks the named child adds it (a placeholder too, active), but for a
 	//   clone's name ("...(Clone)": made at run time, not held by the prefab).
 	// - what the missing prefab set in a component of type T is read from assets/Prefabs/T.json when the file is there (a number
-	//   for an array of engine objects sizes it, its entries then filled as above; true/false for a GameObject: its placeholder, active or not,
+	//   for an array of engine objects sizes it, its entries then filled as above; a list of true/false for an array of components sizes it
+	//   and tells which entries are active; true/false for a GameObject: its placeholder, active or not,
 	//   an object {"<component type>": {values}} for a GameObject: its placeholder, active, holding those components with those values;
 	//   an object for a component: its placeholder, with those values; null for an engine object: none, the code sets it);
 	// - a Component type that keeps a static instance of itself (a singleton) gets the live one when the scene has it; on a
@@ -109,7 +110,8 @@ namespace UnityEngine
 			try
 			{
 				string prefab = Resources.FindFile("Prefabs/" + c.GetType().Name);
-				HashSet<string> unset = prefab != null ? SetPrefabValues(c, System.IO.File.ReadAllText(prefab)) : null;
+				Dictionary<string, Newtonsoft.Json.Linq.JArray> shown = new Dictionary<string, Newtonsoft.Json.Linq.JArray>();
+				HashSet<string> unset = prefab != null ? SetPrefabValues(c, System.IO.File.ReadAllText(prefab), shown) : null;
 				FillPlain(c, 0);
 				if (s_Filling.Count > 4 || IsNguiInteraction(c.GetType())) return;
 				foreach (FieldInfo f in SerializedFields(c.GetType()))
@@ -119,10 +121,19 @@ namespace UnityEngine
 					if (ft == typeof(GameObject[]) && f.GetValue(c) is GameObject[] items)
 						for (int i = 0; i < items.Length && s_Budget > 0; i++)
 							if (ReferenceEquals(items[i], null)) { items[i] = NewChild(c, f.Name + i); items[i].m_ActiveSelf = false; }
-					// so did it for an array of components sized in code (the game shows the entries it uses)
+					// so did it for an array of components sized in code (the game shows the entries it uses), in a part of its own
 					if (ft.IsArray && typeof(Component).IsAssignableFrom(ft.GetElementType()) && Engine.CanAdd(ft.GetElementType()) && f.GetValue(c) is Array parts)
+					{
+						Transform holder = null;
 						for (int i = 0; i < parts.Length && s_Budget > 0; i++)
-							if (ReferenceEquals(parts.GetValue(i), null)) { GameObject go = NewChild(c, f.Name + i); go.m_ActiveSelf = false; parts.SetValue(go.AddComponent(ft.GetElementType()), i); }
+							if (ReferenceEquals(parts.GetValue(i), null))
+							{
+								if (holder == null) holder = NewChild(c, f.Name).transform;
+								GameObject go = NewChild((Component)holder, f.Name + i);
+								go.m_ActiveSelf = shown.TryGetValue(f.Name, out Newtonsoft.Json.Linq.JArray active) && (bool)active[i];
+								parts.SetValue(go.AddComponent(ft.GetElementType()), i);
+							}
+					}
 					// an array of places (Transforms) sized in code: a child each, active (the code puts things under them)
 					if (ft == typeof(Transform[]) && f.GetValue(c) is Transform[] places)
 						for (int i = 0; i < places.Length && s_Budget > 0; i++)
@@ -266,8 +277,9 @@ namespace UnityEngine
 		};
 
 		// assets/Prefabs/<Type>.json: the values the missing prefab set; a number for an array of engine objects is its size.
+		// A list of true/false for one sizes it too and tells which entries are active (kept in shown).
 		// A null for an engine-object field: the prefab left it unset (the code sets it); their names are returned.
-		static HashSet<string> SetPrefabValues(Component c, string json)
+		static HashSet<string> SetPrefabValues(Component c, string json, Dictionary<string, Newtonsoft.Json.Linq.JArray> shown)
 		{
 			Newtonsoft.Json.Linq.JObject values = Newtonsoft.Json.Linq.JObject.Parse(json);
 			HashSet<string> unset = new HashSet<string>();
@@ -279,7 +291,9 @@ namespace UnityEngine
 				}
 				else if (f.FieldType.IsArray && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()) && values[f.Name] != null)
 				{
-					f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), (int)values[f.Name]));
+					Newtonsoft.Json.Linq.JArray active = values[f.Name] as Newtonsoft.Json.Linq.JArray;
+					if (active != null) shown[f.Name] = active;
+					f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), active != null ? active.Count : (int)values[f.Name]));
 					values.Remove(f.Name);
 				}
 				else if (typeof(Component).IsAssignableFrom(f.FieldType) && values[f.Name] is Newtonsoft.Json.Linq.JObject part && Engine.CanAdd(f.FieldType))
