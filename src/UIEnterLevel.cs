@@ -223,11 +223,10 @@ public class UIEnterLevel : MonoBehaviour
 		// started before its cost is known.
 		_startButton.SetActive(false);
 		_startButtonWithEnergy.SetActive(false);
-		EnergyManager.Instance.GetLevelEnergyInfo(_levelName, OnGetEnergyInfo);
-		
 		string text = Localization.instance.Get("IDS_GLUON_MSGBOX_RECONNECT_WAIT");
 		// Waiting box that OnGetEnergyInfo closes once the energy info arrives.
 		_waitingScreen = UIMessageBoxManager.Instance.ShowMessageBox(text, text, MB_TYPE.MB_WAITING);
+		EnergyManager.Instance.GetLevelEnergyInfo(_levelName, OnGetEnergyInfo);
 		
 		TowerManager.Instance.UpdateEnergyPoint();
     }

@@ -55,7 +55,7 @@ public class BattleTests
 	// From town the world map leads to the forest level's entry screen (its energy cost, 2 of the player's 5, its countdown to the next
 	// point running); its start asks the server for the battle (battle_start), the three enemies fall to the hero's blows, and the summary
 	// and rewards lead back to town with the gold loot. A second, slower battle's summary shows its own time. The energy left, 1, is
-	// short: the entry's start is refused with the error box, its counter opens the energy box.
+	// short: the entry's start is refused with the error box, its counter opens the energy box. No entry leaves its waiting box open.
 	[Fact]
 	public void AStoryLevelFromTownIsPlayedToItsEndAndBackToTown()
 	{
@@ -80,6 +80,7 @@ public class BattleTests
 			Assert.Equal(new[] { "5", "3", "1" }, System.Text.RegularExpressions.Regex.Matches(shown, "_energyNeeded  UILabel=\"X2\"\n.*\n.*\n.*/Count  UILabel=\"(\\d+)\"").Select(m => m.Groups[1].Value));
 			Assert.Contains("_text  UILabel=\"1001 : Not enough energy.\"", shown);
 			Assert.Contains("Messagebox(TowerBuyEnergy)(Clone)", shown);
+			Assert.DoesNotContain("_MB_Waiting(Clone)", shown);
 		}
 		finally { server.Stop(); }
 		Assert.Equal((2 * (10 + 12 + 40)).ToString(), Player(s).Attrs["warrior_xp"].ToString());
