@@ -736,9 +736,9 @@ public class AccountProfile
             // time left until it, as seen from the server clock.
             TimeSpan relativeTime = TimeUtils.ConvertFromStringWithSplit(ss, " -:") - GluonManager.Instance.serverTime;
             int seconds = (int)(relativeTime.TotalSeconds);
-            // The config value is multiplied by 60 and compared with seconds. For example, a
-            // config of 2 gives 120, so a moment 121 seconds ahead passes.
-            if (seconds > (int)DataManager.Instance.CurGlobalConfig.getConfig("gacha_discount_cooldown_hour") * 60)
+            // The config value in hours is multiplied by 3600 and compared with seconds. For example, a
+            // config of 2 gives 7200, so a moment 7201 seconds ahead passes.
+            if (seconds > (int)DataManager.Instance.CurGlobalConfig.getConfig("gacha_discount_cooldown_hour") * 3600)
             {
                 result = true;
             }
