@@ -1158,6 +1158,9 @@ public class AnalyticManager : MonoBehaviour, IRestartable
             if (hash["unauthRoleArn"] != null) {
                 unauthRoleArn = hash["unauthRoleArn"] as string;
             }
+            if (hash["authRoleArn"] != null) {
+                authRoleArn = hash["authRoleArn"] as string;
+            }
             if (hash["streamName"] != null) {
                 streamName = hash["streamName"] as string;
             }
