@@ -141,7 +141,7 @@ public class AndroidBackKeyManager : MonoBehaviour
 
         BattleUI_backFuncDic.Add("CVA", "OnClose");
 
-        BattleUI_backFuncDic.Add("CVAReward", "backFunc = ");
+        BattleUI_backFuncDic.Add("CVAReward", "OnClose");
     }
 
     /// <summary>
