@@ -239,7 +239,8 @@ public class AuthenticatePlayerFlow
 			case ErrorType.AUTHENTICATION_FAILURE:
 			case ErrorType.GLUID_DISABLED:
 				// This group does not disconnect. The connection stays usable for a retry, and
-				// authenticationInProgress stays true.
+				// authenticationInProgress is cleared because failure is reported directly here.
+				authenticationInProgress = false;
 				m_state = AuthenticatePlayerFlowState.NotAuthenticated;
 
 				GluonClient.Instance.LogMessage("[AuthenticatePlayerFlow] Session Invalid/Expired! ConnectionState: " + m_connection_state
