@@ -439,7 +439,7 @@ namespace CVA
 				offerSave.lastShow = currentTime;
 			}
 
-			PluginManager.Instance.ShowAdColonyVideoAvailableByZone(offer.offerId);
+			PluginManager.Instance.ShowAdColonyVideoAvailableByZone(offer.adZoneId);
 
             Guid guid = offer.guid;
             string offerType = offer.analyticTypeId.ToString();
@@ -475,8 +475,8 @@ namespace CVA
 				return;
 			}
 
-            _rewardsProcessed.Add(offer.offerId, offer);
 			if (success) {
+				_rewardsProcessed[offer.offerId] = offer;
 				ConnectManager.Instance.RegisterHandler(ServerClaimCVAReward, true);
 			}
 		}
