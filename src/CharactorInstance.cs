@@ -26,7 +26,7 @@ public class EnemyInstance : CharacterInstance
 		_actionController.AIUse.SlowTimeWhenDead = _enemySpot.needDeathCameraEffect;
 		_actionController.AIUse.LockByCamera = _enemySpot.needCameraLock;
 		_actionController.AIUse.HaveEnergyBar = false;
-		base.Active(spot.transform.position, 0);
+		base.Active(spot.transform.position, rotationY);
 		// _actived is set only after base activation has placed the enemy.
 		_actived = true;
 	}
