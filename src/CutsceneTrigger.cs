@@ -12,6 +12,8 @@ public class CutsceneTrigger : MonoBehaviour
 
     BoxCollider _col;
     Collider _other;
+    int _running;
+    Vector3 _focusRest;
 	RALNOFENCamera _cam;
 	CameraController _cc;
 
@@ -54,7 +56,8 @@ public class CutsceneTrigger : MonoBehaviour
     {
         // focusTarget itself is the object that moves, so its resting position is saved here and
         // put back at the end.
-        Vector3 focusPos = focusTarget.position;
+        if (_running++ == 0) _focusRest = focusTarget.position;
+        Vector3 focusPos = _focusRest;
         Transform characterTransform = _other.transform;
 
         var acs = FindObjectsOfType(typeof(AINormalWarrior)) as AINormalWarrior[];
@@ -73,7 +76,7 @@ public class CutsceneTrigger : MonoBehaviour
             // The clamp runs before the sample, so the last frame evaluates exactly t == dur and
             // lands on the end position.
             if (t >= dur){ t = dur; finished = true; }
-            float val = Mathf.SmoothStep(0f, 1f, t / dur);
+            float val = Mathf.SmoothStep(0f, 1f, dur > 0f ? t / dur : 1f);
             focusTarget.position = Vector3.Lerp(characterTransform.position, focusPos, val);
             t += Time.deltaTime;
             yield return new WaitForEndOfFrame();
@@ -91,7 +94,7 @@ public class CutsceneTrigger : MonoBehaviour
         dur = durationDeparture;
         do {
             if (t >= dur){ t = dur; finished = true; }
-            float val = Mathf.SmoothStep(0f, 1f, t / dur);
+            float val = Mathf.SmoothStep(0f, 1f, dur > 0f ? t / dur : 1f);
             // The glide back follows the character's current position, which may have moved during
             // the cutscene.
             focusTarget.position = Vector3.Lerp(focusPos, characterTransform.position, val);
@@ -99,8 +102,9 @@ public class CutsceneTrigger : MonoBehaviour
             yield return new WaitForEndOfFrame();
         } while (!finished);
         focusTarget.position = focusPos;
+        _running--;
 
-		_cc.SetTarget(_other.transform);
+		_cc.SetTarget(characterTransform);
         foreach (AINormalWarrior ac in FindObjectsOfType(typeof(AINormalWarrior)) as AINormalWarrior[])
         {
             ac.enableHandling = true;
