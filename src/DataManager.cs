@@ -944,8 +944,7 @@ public class DataManager : MonoBehaviour, IRestartable
 			_curFusionDataList = fusionData;
 			// The fusion totals and map depend on the table just swapped in, so they are rebuilt
 			// right after the assignment. The evolution list does not need a rebuild. The reset
-			// branch below does not call this, so the maps keep the live-ops values until the next
-			// rebuild.
+			// branch below rebuilds them the same way from the shipped table.
 			InitFusionLevelCount();
 			
 			EvolutionDataList evolutionData = ScriptableObject.CreateInstance<EvolutionDataList>();
@@ -980,6 +979,7 @@ public class DataManager : MonoBehaviour, IRestartable
 		else
 		{
 			_curFusionDataList = _fusionDataList;
+			InitFusionLevelCount();
 			_curEvolutionDataList = _evolutionDataList;
 		}
 	}
