@@ -605,7 +605,10 @@ public class EW3DownloadManager : MonoBehaviour, IRestartable
 		            newList = string.IsNullOrEmpty(newList) ? index : newList + "," + index;
 		        }
 		    }
-		    PlayerPrefs.SetString(BackgroundStorageKey, newList);
+		    if (string.IsNullOrEmpty(newList))
+		        PlayerPrefs.DeleteKey(BackgroundStorageKey);
+		    else
+		        PlayerPrefs.SetString(BackgroundStorageKey, newList);
 		}
 
 	    RefreshCheckIndexList();
@@ -747,13 +750,13 @@ public class EW3DownloadManager : MonoBehaviour, IRestartable
 		    }
 			
 			if(OnDownloadSuccess != null)
-				OnDownloadSuccess(curDownloadingIndex);
+				OnDownloadSuccess(info);
 			
 			if(!downloadedIndexList.Contains(info))
 				downloadedIndexList.Add(info);
 			
 			curDownloadingIndex = null;
-			downloadList.RemoveAt(0);
+			downloadList.Remove(info);
 			
 			if(downloadList.Count == 0)
 			{
@@ -769,7 +772,7 @@ public class EW3DownloadManager : MonoBehaviour, IRestartable
 		DynamicContent.OnFail = delegate()
 		{
 			if(OnDownloadFailed != null)
-				OnDownloadFailed(curDownloadingIndex);
+				OnDownloadFailed(info);
 		};
 		
 		if(OnStartNewDownload != null)
@@ -986,6 +989,8 @@ public class EW3DownloadManager : MonoBehaviour, IRestartable
 	private IEnumerator DoGetServerPost()
 	{
 		var getPostWWW = new WWW(ServerPostAddress());
+		try
+		{
 		var sendDateTime = System.DateTime.UtcNow; 
 		
 		while(!getPostWWW.isDone && string.IsNullOrEmpty(getPostWWW.error))
@@ -1049,6 +1054,11 @@ public class EW3DownloadManager : MonoBehaviour, IRestartable
 			CheckWhitelist(serverPost["Whitelist"] as ArrayList);
 		
 		CheckServerMaintain(serverPost["ServerMaintain"] as Hashtable);
+		}
+		finally
+		{
+			getPostWWW.Dispose();
+		}
 	}
 
 	private void CheckLiveOpsPath(Hashtable ht) {
