@@ -166,9 +166,9 @@ public class EWJumpAction : MonoBehaviour , EWAgent
 
 	public bool TryToJump(EWJumpAction.FUNCTION_NONE endF, EWJumpAction.FUNCTION_VECTOR3_FLOAT updateF, JumpType jp)
 	{
-        this.RefreshJumpInfo(jp);
 		this._onJumpEnd = endF;
 		this._onJump = updateF;
+        this.RefreshJumpInfo(jp);
 		return true;
 	}
 
@@ -194,7 +194,7 @@ public class EWJumpAction : MonoBehaviour , EWAgent
 			Vector3 posNow = this._path.transform.position;
 			// Progress is read before lifetime grows, so the first frame reports 0 and the end
 			// callback fires one frame after the position snaps to the target.
-			float rp = lifetime / _trackTime;
+			float rp = this._trackTime > 0f ? lifetime / _trackTime : 1f;
 			lifetime += Time.deltaTime;
 
 			if( lifetime > this._trackTime )
