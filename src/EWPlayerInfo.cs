@@ -660,12 +660,12 @@ public class EWPlayerInfo
 		}
 		char[] chars = {'/'};
 		string[] events = attributes.Split(chars);
-		// A length mismatch is only logged, and parsing continues with the entries present.
+		// A length mismatch is only logged, and parsing continues with the entries that fit.
 		if(events.Length != tmpAttributes.Length)
 		{
 			Debug.LogError("SetEquipmentAttribute:["+attributes+"]");
 		}
-		for(int i = 0; i < events.Length; i ++)
+		for(int i = 0; i < events.Length && i < tmpAttributes.Length; i ++)
 		{
 			tmpAttributes[i] = float.Parse(events[i]);
 		}
