@@ -150,7 +150,8 @@ public class EnergyManager : MonoBehaviour,IRestartable
 				_levelEnergyInfo[level_id] = info;
            }
 
-            _lastCallback(info);
+            if (_lastCallback != null)
+                _lastCallback(info);
             _lastCallback = null;
         }
 	}
