@@ -128,7 +128,11 @@ public class FriendManager
                 // Only the playerInfo of each reply item is used later, to build the friend
                 // entries.
                 Gluon.Instance.GetAttributesForPlayers(playerId, attributeName, OnGetFriendAttributeResponse, EW_CONST.GLUON_REQUEST_TIMEOUT);
-            }          
+            }
+            else
+            {
+                Changed = true;
+            }
         }
         else
         {          
@@ -157,10 +161,14 @@ public class FriendManager
             {         
                 SendOnlineFriendsRequest();
             }
+            else
+            {
+                Changed = true;
+            }
         }
         else
         {          
-          
+            Changed = true;
         }
     }
     
