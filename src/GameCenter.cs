@@ -91,12 +91,6 @@ public class GameCenter : MonoBehaviour
 
     public void Login(Action onSuccess, Action onFail)
     {
-        if (_isLoggingIn)
-        {
-            HandleAuthenticate(false);
-            return;
-        }
-
         if (onSuccess != null)
         {
             OnLoginSuccess += onSuccess;
@@ -104,6 +98,11 @@ public class GameCenter : MonoBehaviour
         if (onFail != null)
         {
             OnLoginFail += onFail;
+        }
+
+        if (_isLoggingIn)
+        {
+            return;
         }
 
         _isLoggingIn = true;
