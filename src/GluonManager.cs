@@ -158,6 +158,7 @@ public class GluonManager : MonoBehaviour, IRestartable
     }
 
     private static GluonManager _instance = null;
+    private bool _isDuplicate = false;
     public static GluonManager Instance
     {
         get
@@ -173,6 +174,7 @@ public class GluonManager : MonoBehaviour, IRestartable
         // Keeps the first instance. A duplicate removes only this component, not its GameObject.
         if (_instance != null)
         {
+            _isDuplicate = true;
             Destroy(this);
             return;
         }
@@ -194,6 +196,15 @@ public class GluonManager : MonoBehaviour, IRestartable
 
     void OnDestroy()
     {
+        Zenmetor.Plugins.ASocial.PlayGameServices.onConnectedToPGSHandler -= new System.EventHandler<System.EventArgs>( onConnectedToPGS );
+        Zenmetor.Plugins.ASocial.PlayGameServices.onConnectionToPGSFailed -= new System.EventHandler<System.EventArgs>( onConnectionToPGSFailed );
+
+        // A duplicate never owned the shared connection, so it leaves it alone.
+        if (_isDuplicate)
+        {
+            return;
+        }
+
         // Think is pumped once after Disconnect so the disconnect is processed before the object
         // goes away.
         Gluon.Instance.Disconnect();
@@ -259,6 +270,7 @@ public class GluonManager : MonoBehaviour, IRestartable
     }
 
     private bool pgsSigninFailed = false;
+    private int _loginAttempt = 0;
 
     #region initialization
 
@@ -277,6 +289,7 @@ public class GluonManager : MonoBehaviour, IRestartable
         }
 
         _gluonConnecting = true;
+        _loginAttempt++;
         Gluon.Instance.Login(OnLogin);
 
         StartCoroutine(AuthenticateTimeOut());
@@ -284,14 +297,21 @@ public class GluonManager : MonoBehaviour, IRestartable
 
     /// <summary>
     /// Safety net for a login that never answers: it fires a few seconds after the request timeout.
-    /// It is started on every login attempt, even successful ones. It clears the connecting flag
-    /// and, on the first login, asks the user through a native alert. On later logins it retries
-    /// silently.
+    /// It is started on every login attempt, even successful ones; only the latest attempt's one
+    /// acts. It clears the connecting flag and, on the first login, asks the user through a native
+    /// alert. On later logins it retries silently.
     /// </summary>
     IEnumerator AuthenticateTimeOut()
     {
+        int attempt = _loginAttempt;
         // In case Gluon doesn't response, Allow timeout for this authentication
         yield return new WaitForSeconds(EW_CONST.GLUON_REQUEST_TIMEOUT + 3.0f);
+
+        // A newer login attempt has its own timeout.
+        if (attempt != _loginAttempt)
+        {
+            yield break;
+        }
 
         _gluonConnecting = false;
 
