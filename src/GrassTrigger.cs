@@ -63,7 +63,7 @@ public class GrassTrigger : MonoBehaviour
                 if (i != j)
                 {
                     Transform tr2 = transform.GetChild(j);
-                    Vector3 v = tr2.position - tr1.position;
+                    Vector3 v = tr2.localPosition - tr1.localPosition;
                     float d = v.magnitude;
                     if (d > minPlantDistance)
                     {
