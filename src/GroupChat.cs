@@ -131,6 +131,10 @@ public class GroupChat : IChatChannel
 		if( joinRoomMsg.succeeded )
 		{
 			OnJoinRoomResponseImpl( joinRoomMsg.response );
+			if( ChatRoomState.Joined != _state )
+			{
+				return;
+			}
 			// The name is added only once, so repeated joins leave no duplicate entries in the
 			// shared list.
 			if(!ChatManager._roomList.Contains(joinRoomMsg.response.roomName))
