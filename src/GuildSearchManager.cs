@@ -117,10 +117,10 @@ public class GuildSearchManager : IRestartable
         if (msg.response.status == GluonResponseStatus.SUCCESS)
         {
             string jsonrepsp = msg.response.payload.ToString();
-            ArrayList respspData = (ArrayList)EW3Json.jsonDecode(jsonrepsp);
+            ArrayList respspData = (ArrayList)EW3Json.jsonDecode(jsonrepsp) ?? new ArrayList();
 
             // Recorded before trimming so CanGetMoreGuilds can tell whether the extra entry
-            // arrived; this dereferences the result before the null check below.
+            // arrived; a null decode result is treated as an empty list.
             numOfEntriesReceived = respspData.Count;
 
             if (respspData == null || respspData.Count == 0)
