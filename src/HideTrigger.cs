@@ -60,14 +60,21 @@ public class HideTrigger : MonoBehaviour
 
 	void OnEnable()
 	{
+		// A re-enable puts the originals back and drops the last enable's entries and copies first.
+		Substitute(false);
+		foreach (Material mat in _camouflageMats)
+		{
+			Destroy(mat);
+		}
+		_camouflageMats.Clear();
+		_renderers.Clear();
 		ClearEmptyLinks();
 		for (int i = 0; i < _camouflageGeometry.Length; ++i)
 		{
 			Renderer[] rends = _camouflageGeometry[i].GetComponentsInChildren<Renderer>();
 			foreach (Renderer rend in rends)
 			{
-				// OnEnable appends without clearing. Each re-enable adds duplicate entries and new
-				// material copies.
+				// OnEnable appends to the lists it has just emptied.
 				_renderers.Add(new RendMat(rend));
 			}
 		}
@@ -103,6 +110,20 @@ public class HideTrigger : MonoBehaviour
 			rendMat.backupMat = oldMat;
 			rendMat.camouflageMat = newMat;
         }
+
+		// Inside the trigger or fading, the camouflage goes back on.
+		if (_dir != 0 || _progress < 1f)
+		{
+			Substitute(true);
+		}
+	}
+
+	void OnDestroy()
+	{
+		foreach (Material mat in _camouflageMats)
+		{
+			Destroy(mat);
+		}
 	}
 
 	void SetActivity(bool visible)
