@@ -1174,6 +1174,10 @@ public class ItemInventory
         // matched.
         checkStatus = ((int)info.GetValue(this) == (int)(double)ht[name]);
       }
+      else if(info.FieldType == typeof(Encrypted<int>))
+      {
+        checkStatus = (((Encrypted<int>)info.GetValue(this)).Get() == (int)(double)ht[name]);
+      }
       else if(info.FieldType == typeof(string))
       {
         checkStatus = (info.GetValue(this).ToString() == ht[name].ToString());
