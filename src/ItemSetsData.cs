@@ -33,6 +33,8 @@ public class ItemSetsData : ScriptableObject
 	public int GetNumOfEquippedSetItems(string itemid)
 	{
 		ItemSet set = GetSetByItemId (itemid);
+		if(set == null)
+			return 0;
 
 		int count = 0;
 		// Each set member counts at most once: the inner break stops at the first equipped
@@ -54,6 +56,8 @@ public class ItemSetsData : ScriptableObject
     public int getMinSetNumByItemId(string itemid)
     {
         ItemSet set = GetSetByItemId(itemid);
+        if(set == null)
+            return 0;
         // Zero means no minimum found yet. For requirements 4, 2, 6 the value becomes 4, then 2,
         // and stays 2. A set with an empty bonus list returns 0.
         int minNum = 0;
