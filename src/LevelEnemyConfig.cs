@@ -30,7 +30,7 @@ public class LevelEnemyConfig
 	public void Randomize()
 	{
 		// Random initialization
-		Random.seed = (int)Time.time;
+		System.Random rng = new System.Random();
 
 		_selectedConfigIndice = new int[triggerEnemyConfigMapping.Length];
 
@@ -44,7 +44,7 @@ public class LevelEnemyConfig
 			}
             
 			// Randomizing
-			int n = Random.Range(0, totalPossibility);
+			int n = rng.Next(0, totalPossibility);
 
 			// Find out which group is selected
 			int accumulatePossibility = 0;
