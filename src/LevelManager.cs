@@ -433,7 +433,7 @@ public class LevelManager : MonoBehaviour, IRestartable {
 			ActivedTriggerInfo info = _activedTriggers[i];
 			if( info._trigger.CallbackPerFrame(info)){
 				_activedTriggers.RemoveAt(i);
-                break;
+                continue;
 			}
 		}
 	}
@@ -1271,7 +1271,7 @@ public class LevelManager : MonoBehaviour, IRestartable {
 		CharacterFactory.Singleton.BornPoint = TriggerManager.Singleton.SpawnPoint;
 		// One entry is picked at random from the current wave's list and rebuilt into the existing
 		// slot char_index. This assumes _enemyInfos was already sized by Init_Enemies_endless.
-		EnemyInstanceInfo eii = enemyInfoList[new System.Random().Next(enemyInfoList.Count - 1)];
+		EnemyInstanceInfo eii = enemyInfoList[new System.Random().Next(enemyInfoList.Count)];
 		{
 			
 			_enemyInfos[char_index] = new EnemyInstance();
@@ -1597,7 +1597,7 @@ public class LevelManager : MonoBehaviour, IRestartable {
 		// animation is still playing.
 		if((_enemyInfos.Length > 0) && (index < _enemyInfos.Length) && (index >= 0)) {
 			if(playAnim) {
-				StartCoroutine(PlayEnemyDeadAnim(_enemyInfos[index]));
+				StartCoroutine("PlayEnemyDeadAnim", _enemyInfos[index]);
 			}
 			else{
 				_enemyInfos[index].Deactive();
