@@ -1,7 +1,7 @@
 /*
  * Groups the reward entries for one level and rank, and draws one entry at random. The chance of
- * each entry is its rate divided by the stored total rate. AddItem only appends to the list;
- * _totalRate is a separate serialized field that is set to zero in the constructor.
+ * each entry is its rate divided by the stored total rate. AddItem appends to the list and adds
+ * the entry's rate to _totalRate, a separate serialized field that is set to zero in the constructor.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -23,6 +23,7 @@ public class LevelRewardRecord
 	
 	public void AddItem(RewardItem item) {
 		rewardList.Add(item);
+		_totalRate += item.rate;
 	}
 	
 	/// <summary>
