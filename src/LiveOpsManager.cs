@@ -304,6 +304,7 @@ public class LiveOpsManager : MonoBehaviour
         {
             OnUpdateFailed();
         }
+        www.Dispose();
     }
 
     /// <summary>
