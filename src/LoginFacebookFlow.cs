@@ -26,12 +26,12 @@ public class LoginFacebookFlow
 
     /// <summary>
     /// Set only by RegisterFacebookPlayer and consumed by OnFacebookLoggedIn; when Facebook is
-    /// already logged in the flag stays true after the flow ends.
+    /// already logged in RegisterFacebookPlayer clears it itself.
     /// </summary>
     bool registering; /* Are we trying to register a new account? */
     /// <summary>
     /// Checked after registering, so if both flags are set the register path wins and associating
-    /// stays set for the next login.
+    /// stays set until the next LoginFacebookPlayer.
     /// </summary>
     bool associating; /* Are we trying to associate to an existing account? */
 
@@ -264,12 +264,13 @@ public class LoginFacebookFlow
     }
 	
     /// <summary>
-    /// Resets registering but not associating, so a pending associate flag from an earlier call
-    /// would still redirect OnFacebookLoggedIn.
+    /// Resets registering and associating, so a pending flag from an earlier call cannot
+    /// redirect OnFacebookLoggedIn.
     /// </summary>
     public void LoginFacebookPlayer(OnFacebookLoginCompleteDelegate oFA)
     {
         registering = false;
+        associating = false;
         onFacebookLoginComplete = oFA;
         
 		TelbetoClient.Instance.LogMessage("[FacebookFlow] Callbacks set, now attempting to login to Facebook...", LogLevel.LOG_LEVEL_DEBUG);
@@ -427,10 +428,11 @@ public class LoginFacebookFlow
         
         TelbetoClient.Instance.LogMessage("[FacebookFlow] Callbacks set, now attempting to login to Facebook...", LogLevel.LOG_LEVEL_DEBUG);
 
-        // When already logged in to Facebook the registering flag is never cleared, so a later
-        // Facebook login through OnFacebookLoggedIn on this instance would register again.
+        // When already logged in to Facebook the registering flag is cleared here, since
+        // OnFacebookLoggedIn will not run to consume it.
         if (facebook.status == FacebookStatus.COMPLETE)
         {
+            registering = false;
             Telbeto.Instance.facebookId = facebook.id;
             Telbeto.Instance.facebookName = facebook.name;
 
