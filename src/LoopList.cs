@@ -86,6 +86,7 @@ public class LoopList : MonoBehaviour {
         completeSize -= (_cellSize+_padding) * 2;
         _size = completeSize/2;
 		_dataIndex = 0;
+        _offset = 0;
         _trans.localPosition = _originalPos;
 
         for (int i = 0; i < _count; i++)
@@ -116,7 +117,10 @@ public class LoopList : MonoBehaviour {
         // Steps of 0.1 or less are dropped so inertia and springs come to rest, except when
         // scrollTo forces the move.
         if( Mathf.Abs(offset) <= 0.1f && !isScorllTo)
+        {
+            _speed = offset;
             return;
+        }
         _offset += offset;
         if (_isVercital)
         {
@@ -247,9 +251,9 @@ public class LoopList : MonoBehaviour {
 
         bool isScrollBottom = false;
         bool isScrollTop = false;
-        // Top overscroll means any negative index, or index 0 with the offset pulled past the
-        // start.
-        if (_dataIndex <= 0)
+        // For non-looping lists, top overscroll means any negative index, or index 0 with the
+        // offset pulled past the start.
+        if (_dataIndex <= 0 && !_isLoop)
         {   
             if (_dataIndex == 0)
             {
