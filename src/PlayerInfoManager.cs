@@ -740,7 +740,10 @@ public class PlayerInfoManager : MonoBehaviour, IRestartable
         Gluon.Instance.GetAttributesForPlayers(playerNames, GluonPlayerAttributes.GetAttributesForSearch(), ((message) =>
         {
             if (message.failed)
+            {
+                onResult(players);
                 return;
+            }
             foreach(var playerStats in message.response.playerAndAttributesList)
             {
                 //try find match info.
@@ -836,7 +839,7 @@ class SaveManager
         string resultString = null;
         MemoryStream memoryStream = new MemoryStream();
         XmlSerializer xmlSerialize = new XmlSerializer(saveType);
-        XmlTextWriter xmlWriter = new XmlTextWriter(memoryStream, System.Text.Encoding.UTF8);
+        XmlTextWriter xmlWriter = new XmlTextWriter(memoryStream, new UTF8Encoding(false));
 
         xmlSerialize.Serialize(xmlWriter, gameSave);
         memoryStream = (MemoryStream)xmlWriter.BaseStream;
