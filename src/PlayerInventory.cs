@@ -127,6 +127,12 @@ public class PlayerInventory
             else if (ItemInventory.IsEquipment(newItemData))
             {
                 ItemInventory equipInven = GetItem(itemDataId);
+                if (equipInven == null)
+                {
+                    equipInven = new ItemInventory();
+                    equipInven._itemDataId = itemDataId;
+                    equipInven._amount = count;
+                }
                 newInven.Add(equipInven);
             }
             else
@@ -424,9 +430,9 @@ public class PlayerInventory
 
         int levelWeight1 = 0;
         int levelWeight2 = 0;
-        if( curLevel > item1.ItemData._enableLevel )
+        if( curLevel >= item1.ItemData._enableLevel )
             levelWeight1 = 1;
-        if( curLevel > item2.ItemData._enableLevel )
+        if( curLevel >= item2.ItemData._enableLevel )
             levelWeight2 = 1;
 
         int score1 = item1.GetCompareScore();
@@ -452,7 +458,7 @@ public class PlayerInventory
         {
             if (relicWeight1 == 0)
                 return 1;
-            return item2._itemDataId.CompareTo(item1._itemDataId);
+            return item1._itemDataId.CompareTo(item2._itemDataId);
         }
 
         if (weight1 > weight2)
