@@ -613,7 +613,7 @@ public class PlayerProfile
 		{
 			ItemInventory itemInventory = _playerInventory.GetItem(_equipmentInfos[i]);
 			//item could be invalid
-			if(itemInventory.ItemData._part == part)
+			if(itemInventory != null && itemInventory.ItemData._part == part)
 			{
 				return itemInventory;
 			}
@@ -639,6 +639,7 @@ public class PlayerProfile
         for (int i = 0; i < _equipmentInfos.Count; ++i)
         {
             ItemInventory itemInventory = _playerInventory.GetItem(_equipmentInfos[i]);
+			if (itemInventory == null) continue;
 			EWPlayerInfo.EquipmentIdx equipmentIdx = new EWPlayerInfo.EquipmentIdx();
 			equipmentIdx._id = itemInventory._itemDataId;
 			equipmentIdx._evolutionLevel = itemInventory._evolutionLevel;
@@ -658,6 +659,7 @@ public class PlayerProfile
         for (int i = 0; i < _equipmentInfos.Count; ++i)
         {
             ItemInventory itemInventory = _playerInventory.GetItem(_equipmentInfos[i]);
+			if (itemInventory == null) continue;
 
 			ItemData itemData = DataManager.Instance.GetItemData(itemInventory._itemDataId);
 			
@@ -1138,7 +1140,7 @@ public class PlayerProfile
 		foreach(int id in _equipmentInfos)
 		{
 			ItemInventory tmpItemInventory = _playerInventory.GetItem(id);
-			if(itemInventory.ItemData._part == tmpItemInventory.ItemData._part)
+			if(tmpItemInventory != null && itemInventory.ItemData._part == tmpItemInventory.ItemData._part)
 			{
 				needRemoveId = id;
 				break;
@@ -1394,7 +1396,7 @@ public class PlayerProfile
 		for(int i = 0; i < _equipmentInfos.Count; ++i)
 		{
 			ItemInventory itemInventory = _playerInventory.GetItem(_equipmentInfos[i]);
-			if(itemInventory._itemDataId.Contains(compareId))
+			if(itemInventory != null && itemInventory._itemDataId.Contains(compareId))
 			{
 				return true;
 			}
