@@ -231,7 +231,7 @@ public class PluginManager : MonoBehaviour, IRestartable
 			AAds.Tapjoy.GetPoints();
 			Zenmetor.Plugins.AAds.SponsorPay.QueryRewards();
 
-			if( AAds_Wrapper.Instance.OfferWall )
+			if( AAds_Wrapper.Instance != null && AAds_Wrapper.Instance.OfferWall )
 			{
 				Instance.ShowPlayHaven( "offerwall_wall" );
 				AAds_Wrapper.Instance.OfferWall = false;
@@ -497,6 +497,7 @@ public class PluginManager : MonoBehaviour, IRestartable
 				{
 					// send ack
 					ConnectManager.Instance.SendACK(ServerClaimBonus, true, errorCode, cgsmm.response.errorType.ToString(), cgsmm.response.description);
+					mVideoRewardPayloads.Dequeue();
 					// Popup Error
 					UIMessageBoxManager.Instance.ShowCGSErrorMessageBox(errorCode, null);
 				}
