@@ -42,6 +42,7 @@ public class RestartManager {
 			return;
 		}
 		
+		_isRestarting = true;
 		CoroutineStarter starter = new CoroutineStarter();
 		starter.StartCoroutine(DoRestart(delay));
 	}
