@@ -171,7 +171,7 @@ public class UIBattleRewardsCoverFlowEvent : NGUICoverFlow {
 
 			// Each move and rotation tween runs for one second, keeping the item's current height.
 			iTween.MoveTo(o, new Vector3(tx, ty, tz), 1.0f);
-			iTween.RotateTo(o, new Vector3(eularAngles.x, degY, tz), 1.0f);                       
+			iTween.RotateTo(o, new Vector3(eularAngles.x, degY, eularAngles.z), 1.0f);                       
 		}
 
    }
