@@ -83,8 +83,8 @@ public class UICVA : MonoBehaviour
         rewardAmount.text = "x " + CVA.Manager.Instance.selectedOfferRewardCount;
 
         // analytics
-        CVA.Data offer = CVA.Manager.Instance.selectedOffer != null ? CVA.Manager.Instance.selectedOffer : CVA.Manager.Instance.selectedGetItemsOffer;
-        // Unlike the text above, selectedOffer wins here. A new guid is made on every entry, and
+        CVA.Data offer = CVA.Manager.Instance.selectedGetItemsOffer != null ? CVA.Manager.Instance.selectedGetItemsOffer : CVA.Manager.Instance.selectedOffer;
+        // As in the text above, selectedGetItemsOffer wins here. A new guid is made on every entry, and
         // OnWatchVideo reads that same guid, so the entered and clicked events can be paired.
         offer.GenerateGuid();
 
