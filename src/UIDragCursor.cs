@@ -36,9 +36,8 @@ public class UIDragCursor : MonoBehaviour
 
     void Update ()
     {
-        // The icon only follows the pointer while a texture is set. mUpdatePosition is not checked
-        // here.
-        if (mUITexture.mainTexture != null)
+        // The icon only follows the pointer while a texture is set and mUpdatePosition is true.
+        if (mUITexture.mainTexture != null && mUpdatePosition)
         {
             Vector3 pos = Input.mousePosition;
             if (uiCamera != null)
