@@ -213,6 +213,7 @@ public class UIEnterLevel : MonoBehaviour
         _hcDisplay.text = Utils.GetSplitNumberString(PlayerInfoManager.Singleton.AccountProfile.HardCurrency).ToString();
 
         // Keeps the hard-currency label in sync while the screen is open.
+        PlayerInfoManager.Singleton.AccountProfile._OnHardCurrencyChanged -= OnHardCurrencyChanged;
         PlayerInfoManager.Singleton.AccountProfile._OnHardCurrencyChanged += OnHardCurrencyChanged;
 
 		if (_energyCounter != null)
@@ -251,7 +252,7 @@ public class UIEnterLevel : MonoBehaviour
 			GetEnergyCounter(info.energyType[_selectedDifficultyLevel]);
 
 			// Relies on GetEnergyCounter having set _energyCounterInfo just above.
-			_startButtonWithEnergy.GetComponent<UIImageButton>().isEnabled = _energyCounterInfo.energy_value >= energy;
+			_startButtonWithEnergy.GetComponent<UIImageButton>().isEnabled = _energyCounterInfo == null || _energyCounterInfo.energy_value >= energy;
 		}
 		
 		if (_waitingScreen != null)
@@ -506,6 +507,9 @@ public class UIEnterLevel : MonoBehaviour
             }
         }
         _selectedDifficultyLevel = level;
+        // The cost, counter and start button follow the selected difficulty.
+        if (_levelEnergyInfo != null)
+            OnGetEnergyInfo(_levelEnergyInfo);
         UpdateLevelInfo(level);
     }
 

@@ -53,9 +53,10 @@ public class BattleTests
 	}
 
 	// From town the world map leads to the forest level's entry screen (its energy cost, 2 of the player's 5, its countdown to the next
-	// point running); its start asks the server for the battle (battle_start), the three enemies fall to the hero's blows, and the summary
-	// and rewards lead back to town with the gold loot. A second, slower battle's summary shows its own time. The energy left, 1, is
-	// short: the entry's start is refused with the error box, its counter opens the energy box. No entry leaves its waiting box open.
+	// point running; the hard shield shows hard's cost, 4); its start asks the server for the battle (battle_start), the three enemies
+	// fall to the hero's blows, and the summary and rewards lead back to town with the gold loot. A second, slower battle's summary shows
+	// its own time. The energy left, 1, is short: the entry's start is refused with the error box, its counter opens the energy box. No
+	// entry leaves its waiting box open.
 	[Fact]
 	public void AStoryLevelFromTownIsPlayedToItsEndAndBackToTown()
 	{
@@ -66,10 +67,12 @@ public class BattleTests
 		string shown;
 		try
 		{
-			shown = BootTests.Run(device, Enter.Concat(new[] { "wait 15" }).Concat(entry.Take(4)).Concat(new[] { "wait 5", "show " + Ui + "EnterLevel/_energyCounterParent" })
+			shown = BootTests.Run(device, Enter.Concat(new[] { "wait 15" }).Concat(entry.Take(4)).Concat(new[] { "wait 5", "show " + Ui + "EnterLevel/_energyCounterParent",
+				"send " + Ui + "EnterLevel OnShieldClick1", "show " + Ui + "EnterLevel/_energyNeeded", "send " + Ui + "EnterLevel OnShieldClick0" })
 				.Concat(entry.Skip(4)).Concat(new[] { "wait 10", "show /Characters" }).Concat(Attack).Concat(Leave).Concat(entry).Concat(new[] { "wait 15" }).Concat(Attack).Concat(Leave)
 				.Concat(entry).Concat(new[] { "wait 3", "send " + Ui + "EnterLevel OnBuyEnergy", "show /UIMessageBoxManager" }).ToArray());
 			Assert.Contains("_name  UILabel=\"Forest I (level 2 suggested)\"", shown);
+			Assert.Contains("_energyNeeded  UILabel=\"X4\"", shown);
 			Assert.Contains("/Characters/skeleton_b", shown);
 			string[] times = System.Text.RegularExpressions.Regex.Matches(shown, "BattleSummary/_completeTime  UILabel=\"(.*)\"").Select(m => m.Groups[1].Value).ToArray();
 			Assert.Equal(2, times.Distinct().Count());
