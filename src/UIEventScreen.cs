@@ -325,7 +325,7 @@ public class UIEventScreen : MonoBehaviour
             eventDescGroup.SetActive(false);
             stageSelectGroup.SetActive(true);
         }
-		else if ((data._actionType == ActionTypes.PVP) || (data._actionType == ActionTypes.EVOLUTION)) {
+		else if ((data._actionType == ActionTypes.PVP) || (data._actionType == ActionTypes.EVOLUTION) || (data._actionType == ActionTypes.FUSION)) {
 			UIManager.Instance.CloseUI ("UIEventScreen");
 			UIManager.Instance.OpenUI ("Inventory");
 		}
