@@ -839,7 +839,7 @@ public class UIEvolution : MonoBehaviour
         EvolutionData evoData = DataManager.Instance.CurEvolutionDataList.FindMatch(item.ObservedItem.ItemData._level, item.ObservedItem.ItemData._rareLevel, item.ObservedItem._evolutionLevel);
         PlayerInventory playerInventory = PlayerInfoManager.Singleton._accountProfile.CurPlayerProfile._playerInventory;
 
-        // Buy all gives up entirely if any of the three materials has no store entry.
+        // Buy all skips any of the three materials that has no store entry.
         for (int i = 0; i < 3; ++i)
         {
             EvolutionUpgradeNeed needItem = evoData._needList[i];
@@ -850,15 +850,20 @@ public class UIEvolution : MonoBehaviour
             }
             else
             {
-                yield break;
+                continue;
             }
         }
 
         // Shortfalls are limited at zero, so materials the player already has enough of are bought
         // in a quantity of 0.
-        int[] amounts = new int[3];
+        int[] amounts = new int[storeDatas.Count];
+        int storeIndex = 0;
         for (int i = 0; i < evoData._needList.Count; ++i)
         {
+            if (null == StoreDataManager.Instance.GetStoreData(evoData._needList[i]._itemId))
+            {
+                continue;
+            }
             int needAmount = evoData._needList[i]._count;
             ItemData missData = DataManager.Instance.GetItemData(evoData._needList[i]._itemId);
 
@@ -868,7 +873,7 @@ public class UIEvolution : MonoBehaviour
             {
                 needAmount = 0;
             }
-            amounts[i] = needAmount;
+            amounts[storeIndex++] = needAmount;
         }
 
         // HaveEnoughScAndHc fills itemCost, and the not enough popup then uses it.
