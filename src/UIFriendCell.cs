@@ -157,6 +157,7 @@ public class UIFriendCell : MonoBehaviour
             _friend._ewPlayerInfo.UpdateCurrentClassData();
         }
         _friend._ewPlayerInfo._class = tempClassId;
+        _friend._ewPlayerInfo.UpdateCurrentClassData();
     }
 
     void OnClick()
