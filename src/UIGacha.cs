@@ -795,7 +795,7 @@ public class UIGacha : MonoBehaviour
         bool gachaExists = false;
         foreach (GachaItem gachaItem in origialList._dataList)
         {
-            if (gachaItem._guildLevel == guildGachaLvl)
+            if (gachaItem._isVisible && level >= gachaItem._limitMinLevel && level <= gachaItem._limitMaxLevel && gachaItem._gachaType == gachaType && gachaItem._guildLevel == guildGachaLvl)
             {
                 gachaExists = true;
                 break;
