@@ -241,6 +241,7 @@ public class UIGameSettings : MonoBehaviour, IRestartable
         {
             UIManager.Instance.CloseUI("UIGameSettings");
             UIManager.Instance.OpenUI("CVA", null);
+            UIGameSettings._UIIsActive = false;
         }
         else
         {
@@ -268,7 +269,8 @@ public class UIGameSettings : MonoBehaviour, IRestartable
         string playerInstallTime = PlayerPrefs.GetString("HelpShiftInstallTime", String.Empty);
         // The first-day flag is set when less than one day has passed since the stored install
         // time; for example, 23 hours gives "1". Otherwise the key is left as it was.
-        if ((DateTime.Now - (DateTime.Parse(playerInstallTime))).TotalDays < 1)
+        DateTime installTime;
+        if (DateTime.TryParse(playerInstallTime, out installTime) && (DateTime.Now - installTime).TotalDays < 1)
         {
             Zenmetor.Plugins.ACustomerSupport.CustomerSupport.UserData["isFirstDayOfPlaying"] = "1";
         }
