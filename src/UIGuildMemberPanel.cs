@@ -65,6 +65,7 @@ public class UIGuildMemberPanel : MonoBehaviour
 	
 	public void Init()
 	{
+		transform.GetComponent<UIDraggablePanel>().onDragFinished -= OnDragFinished;
 		transform.GetComponent<UIDraggablePanel>().onDragFinished += OnDragFinished;
 		
 		// A _totalEntries of -1 means the list has not been loaded since the last Leave.
@@ -262,8 +263,6 @@ public class UIGuildMemberPanel : MonoBehaviour
 		
 		// Start is called directly to reapply the clip range and rebuild the list.
 		Start();
-		
-		ResetEntryList();
 	}
 	
 	void OnDragFinished() 
