@@ -171,12 +171,12 @@ public class UIGuildMemberPopup : MonoBehaviour,CGSCallback {
     }
 
     /// <summary>
-    /// Returns the index of the strictly highest _gs entry. If no later entry beats index 0, it
-    /// falls back to the viewer's current role, even when index 0 is the true maximum. Example: gs
-    /// {5,9,3} gives 1, and {7,7,2} gives the current role.
+    /// Returns the index of the first highest _gs entry. If there are no entries or all are zero, it
+    /// falls back to the viewer's current role. Example: gs
+    /// {5,9,3} gives 1, and {7,7,2} gives 0.
     /// </summary>
     private int getMaxGSRole() {
-        bool recordSetted = false;
+        bool recordSetted = _memberItem._member._gs.Length > 0 && _memberItem._member._gs[0] > 0;
         int maxGsRole = 0;
         for (int i = 1; i < _memberItem._member._gs.Length; i++) {
             if (_memberItem._member._gs[i] > _memberItem._member._gs[maxGsRole]) {
