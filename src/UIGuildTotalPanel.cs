@@ -185,7 +185,7 @@ public class UIGuildTotalPanel : MonoBehaviour,CGSCallback {
     }
 
     private void setupManager() {
-        _allowApplication.isChecked = true;
+        _allowApplication.isChecked = (int)GuildManager.Instance.getAttribute("allow_application") == 1;
         // Under the client check, an owner with other members left cannot leave; an owner alone
         // can.
         if (CheatManager._clientCheck && GuildManager.Instance.OwnerMember == GuildManager.Instance.SelfMember && GuildManager.Instance.guildSize > 1) {
