@@ -102,8 +102,11 @@ public class UIHUDEvent : MonoBehaviour
 		if(string.IsNullOrEmpty(path) && !string.IsNullOrEmpty(tournData._grandPrizeId))
         {
             ItemData itemData = DataManager.Instance.ItemDataManager.GetItemData(tournData._grandPrizeId);
-            path = itemData.GetIconPath(PlayerInfoManager.Singleton.AccountProfile._curRole);
-			UIUtils.SetBorderNoStars(prizeIconBorder, UIUtils.IsSetItem(itemData._id));
+            if(itemData != null)
+            {
+                path = itemData.GetIconPath(PlayerInfoManager.Singleton.AccountProfile._curRole);
+                UIUtils.SetBorderNoStars(prizeIconBorder, UIUtils.IsSetItem(itemData._id));
+            }
 		}
 		UIStageSelectScreen.LoadTextureIcon(eventIcon, path);
 	}
@@ -130,8 +133,9 @@ public class UIHUDEvent : MonoBehaviour
 		
 		// check whether data changed
 		TournamentData currTournData = TournamentManager.Instance.GetCurrentTournament(TournamentTypes.Normal);
-		if(currTournData.iconHudPath != _tournData.iconHudPath
-		   || currTournData._grandPrizeId != _tournData._grandPrizeId)
+		if(currTournData != null
+		   && (currTournData.iconHudPath != _tournData.iconHudPath
+		   || currTournData._grandPrizeId != _tournData._grandPrizeId))
 		{
 			Init (currTournData);
 		}
