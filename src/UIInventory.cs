@@ -1672,6 +1672,9 @@ public class UIInventory : MonoBehaviour, IRestartable
         {
             _infoPanelType = INFO_PANEL_TYPE.ITEM_DETAILS;
             DoShowItemInfoOrPlayerInfo(_infoPanelType);
+
+            _previewButton.SetActive(false);
+            _playerInfoButton.SetActive(true);
             if (!_isInMoveAniamtion)
             {
                 _infoPanelType = INFO_PANEL_TYPE.CHAR_DETAILS;
@@ -3127,6 +3130,11 @@ public class UIInventory : MonoBehaviour, IRestartable
             // Equipment ids are inventory positions. This is the same key that is checked against
             // invtPosList below.
             ItemInventory itemInventory = playerProfile._playerInventory.GetItem(id);
+            if (itemInventory == null)
+            {
+                CheckFail("Invertory pos wrong:[" + idInti + "]");
+                return false;
+            }
             string partInti = itemInventory.ItemData._part.ToString();
             if (partList.ContainsKey(partInti))
             {

@@ -119,7 +119,8 @@ public class ItemsTownTests
 	}
 
 	// The item details show a rune's attribute, a potion's description and, after them, a weapon's stars; the character details list the
-	// hero's stats. A worn medallion passes the inventory check, and the mission events name it.
+	// hero's stats, and the preview button leads back to the item details. A worn medallion passes the inventory check, and the mission
+	// events name it.
 	[Fact]
 	public void InventoryDetailsShowEachItemAndTheHeroAndNameTheWornMedallion()
 	{
@@ -129,6 +130,7 @@ public class ItemsTownTests
 			"send " + Inv + "_grid/_grid/Item3 OnSelectItem", "show " + detail, "send " + Inv + "_grid/_grid/Item13 OnSelectItem", "show " + detail,
 			"send " + Inv + "_grid/_grid/Item1 OnSelectItem", "show " + detail,
 			"click " + Inv + "_playerInfoButton/_playerInfoButton", "wait 1", "show " + Inv + "_detailPlayerInfoPanel",
+			"wait 2", "click " + Inv + "_previewButton/_previewButton", "wait 3", "show " + Inv + "_playerInfoButton/_playerInfoButton",
 			"send " + Inv + "_grid/_grid/Item7 OnSelectItem", "click " + Inv + "_equipButton/_equipButton", "wait 1",
 			"send " + Inv + "_grid/_grid/Item2 OnSelectItem", "click " + Inv + "_sellButton/_sellButton", "wait 1", "key back", "wait 3");
 		Assert.Contains(detail + "/_attributes/_attributes0  UILabel=\"5.0% Fire damage\"", shown);
@@ -136,6 +138,7 @@ public class ItemsTownTests
 		Assert.Contains(detail + "/_stars/_stars2", shown);
 		Assert.Contains("_lines/_lines0  UILabel=\"Hit points:", shown);
 		Assert.Contains("_lines/_lines1  UILabel=\"Physical damage:", shown);
+		Assert.DoesNotContain(Inv + "_playerInfoButton/_playerInfoButton (inactive)", shown);
 		Assert.Contains("med1=damage, medallion_damage_1, 0", shown);
 		Assert.DoesNotContain("[exception]", shown);
 		Assert.Equal("[0,7]", player.Attrs["warrior_equipment"].ToString());
