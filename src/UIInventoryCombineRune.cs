@@ -435,8 +435,8 @@ public class UIInventoryCombineRune : MonoBehaviour
                 RuneData rd = _curInventoryItem.ObservedItem.ItemRuneData;
                 ItemData itemData = _curInventoryItem.ObservedItem.ItemData;
 
-                // Both score strings are built from ObservedItem before HandleResult runs, so they
-                // describe the same item state.
+                // The from-score string is built from ObservedItem before HandleResult runs, so it
+                // describes the item state before combining.
                 string fromItemScore = string.Format("{0},{1},{2},{3},{4}",
                                                itemData._kontagentId,
                                                itemData._rareLevel,
@@ -459,7 +459,7 @@ public class UIInventoryCombineRune : MonoBehaviour
                     AnalyticManager.Instance.TrackECO("SC_SINK", null, itemData._kontagentId + "_up", costAmount, "upgrade_rune", transactionID.ToString(), "SC", 0, true, fromItemScore);
                 }
 
-                ItemData itemToLevel = _curInventoryItem.ObservedItem.ItemData;
+                ItemData itemToLevel = DataManager.Instance.GetItemData(rd._successItemId);
                 string toItemScore = string.Format("{0},{1},{2},{3},{4}",
                     itemToLevel._kontagentId,
                     itemToLevel._rareLevel,
