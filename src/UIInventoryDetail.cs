@@ -172,7 +172,7 @@ public class UIInventoryDetail : MonoBehaviour
         if (!itemInventory.IsEquipment())
         {
             _description.text = Localization.instance.Get(itemData._descriptionIds);
-            _description_rune.text = Localization.instance.Get(itemData._descriptionIds);
+            if (_description_rune != null) _description_rune.text = Localization.instance.Get(itemData._descriptionIds);
 
             _typeIcon.gameObject.SetActive(false);
             _progressBar.gameObject.SetActive(false);
