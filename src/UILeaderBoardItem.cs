@@ -44,9 +44,9 @@ public class UILeaderBoardItem : MonoBehaviour
             case LeaderboardTypes.PlayerGS:
                 _nameLbl.text = entry.extraInfo;
                 me = (GluonManager.Instance.AccountName == entry.ownerId);
-                _mageLbl.text = string.Empty;
-                _warriorLbl.text = string.Empty;
-                _monkLbl.text = string.Empty;
+                if (_mageLbl != null) _mageLbl.text = string.Empty;
+                if (_warriorLbl != null) _warriorLbl.text = string.Empty;
+                if (_monkLbl != null) _monkLbl.text = string.Empty;
                 // The per-class scores are optional. Any key missing from the JSON leaves that
                 // label empty.
                 if (!string.IsNullOrEmpty(gsJson))
