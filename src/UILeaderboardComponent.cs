@@ -115,6 +115,7 @@ public class UILeaderboardComponent : MonoBehaviour
     {
         // Each enable starts again from the configured default board.
         _leaderboardType = _defaultType;
+        ResetTitleObject();
         // Subscribed here and removed in OnDisable so the handler is never attached twice.
         _rankList.GetComponent<UIDraggablePanel>().onDragFinished += OnDragFinished;
     }
@@ -362,9 +363,11 @@ public class UILeaderboardComponent : MonoBehaviour
             string extraInfo = "";
             if (playerExtraInfo != null)
             {
-                // Throws KeyNotFoundException if an owner did not come back in the attribute
-                // response.
-                extraInfo = playerExtraInfo[entry.ownerId];
+                // An owner that did not come back in the attribute response gets an empty string.
+                if (playerExtraInfo.TryGetValue(entry.ownerId, out extraInfo) == false)
+                {
+                    extraInfo = "";
+                }
             }
             info.SetData(entry, _currentStartIndex, _leaderboardType, extraInfo);
         }
