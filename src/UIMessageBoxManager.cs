@@ -379,7 +379,7 @@ public class UIMessageBoxManager : MonoBehaviour, IRestartable
 		
 		mb = NGUITools.AddChild(uiCamera, _MB_TowerBuyEnergy, true);
 		_list.Add(mb);
-		_MB_TowerBuyEnergy.SetActive(true);
+		mb.SetActive(true);
 		
 		return mb;
 	}
@@ -393,7 +393,7 @@ public class UIMessageBoxManager : MonoBehaviour, IRestartable
 		
 		mb = NGUITools.AddChild(uiCamera, _MB_BuyEnergy, true);
 		_list.Add(mb);
-		_MB_BuyEnergy.SetActive(true);
+		mb.SetActive(true);
 		
 		return mb;
 	}
