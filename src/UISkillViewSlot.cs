@@ -1,8 +1,8 @@
 /*
  * A skill-list slot that only serves as a drag source. Holding a press on an unlocked active skill
  * for over 0.3 seconds starts a drag and disables list dragging, while moving first cancels the
- * hold. Releasing without moving drops at once, and Replace returning null ends the drag. Each
- * frame a wreath's scale follows the slot's scale.
+ * hold. Releasing without moving, or over no other slot, drops at once, and Replace returning
+ * null ends the drag. Each frame a wreath's scale follows the slot's scale.
  */
 using UnityEngine;
 
@@ -50,9 +50,11 @@ public class UISkillViewSlot : UISkillSlot
         {
             _pressing = false;
 
-            // A release without movement ends any drag the hold started and re-enables list
-            // dragging.
-            if (!_dragging)
+            // A release without movement, or over no other slot, ends any drag the hold started
+            // and re-enables list dragging.
+            GameObject target = UICamera.currentTouch != null ? UICamera.currentTouch.current : null;
+            UISkillSlot slot = NGUITools.FindInParents<UISkillSlot>(target);
+            if (!_dragging || slot == null || slot == this)
             {
                 OnDrop(null);
             }

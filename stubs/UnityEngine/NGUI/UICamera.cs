@@ -11,6 +11,15 @@ public class UICamera : MonoBehaviour
 	static GameObject mSel;
 	static bool mInputFocus = false;
 
+	/// <summary>A touch; current is the object under it.</summary>
+	public class MouseOrTouch
+	{
+		public GameObject current;
+	}
+
+	/// <summary>The touch whose events are being sent, null between touches.</summary>
+	public static MouseOrTouch currentTouch = null;
+
 	/// <summary>True while the selected object is a text input (it takes the keys).</summary>
 	public static bool inputHasFocus { get { return mInputFocus && mSel != null; } }
 
@@ -45,12 +54,14 @@ public class UICamera : MonoBehaviour
 
 		// the press is a touch of the engine's (Input.touches) from OnPress(true) to its release
 		Vector2 at = new Vector2(go.transform.position.x, go.transform.position.y);
+		currentTouch = new MouseOrTouch { current = go };
 		EngineLoop.Touch(0, at, TouchPhase.Began);
 		Notify(go, "OnPress", true);
 		selectedObject = go;
 		EngineLoop.Touch(0, at, TouchPhase.Ended);
 		Notify(go, "OnPress", false);
 		Notify(go, "OnClick", null);
+		currentTouch = null;
 		return true;
 	}
 
