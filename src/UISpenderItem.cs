@@ -33,6 +33,11 @@ public class UISpenderItem : MonoBehaviour
     /// Tint used while selected: dark green for completed rows and grey otherwise.
     /// </summary>
     private Color foregroundColorSelected;
+    /// <summary>
+    /// Prize label color as first seen, restored on rows that are not completed.
+    /// </summary>
+    private Color grandPrizeColorDefault;
+    private bool grandPrizeColorSaved = false;
 
     public void SetData(int shift, int milestoneVp, List<RewardInfo> list, bool isCompleted, UITieredSpender spenderUI)
     {
@@ -67,6 +72,11 @@ public class UISpenderItem : MonoBehaviour
         }
 
         bool shiftOn = ((shift % 2) == 1);
+        if (!grandPrizeColorSaved)
+        {
+            grandPrizeColorDefault = grandPrizeLabel.color;
+            grandPrizeColorSaved = true;
+        }
         // Completed rows show the check, a dark green tint, a green completed label and a price of
         // 0.
         if (isCompleted)
@@ -86,6 +96,8 @@ public class UISpenderItem : MonoBehaviour
             foreground.gameObject.SetActive(true);
             foreground.color = new Color(0.0f, 0.0f, 0.0f, 0.0f);
             foregroundColorSelected = new Color(0.5f, 0.5f, 0.5f, 0.5f);
+            grandPrizeLabel.color = grandPrizeColorDefault;
+            priceInfo.gameObject.SetActive(true);
             // Shift 0 is labelled the grand prize, and any other shift a plain prize.
             if (shift == 0)
             {
