@@ -37,6 +37,11 @@ public class UIStageSelectScreen : MonoBehaviour,StageSelectScreen {
 	bool _dataInitialized = false;
 
 	/// <summary>
+	/// Colour the recommended gear score label had before StageSelected first changed it.
+	/// </summary>
+	Color? _recGsDefaultColor = null;
+
+	/// <summary>
 	/// StageSelected reads indices 0 to 2 of the stage's monsterInfo and rewardInfo. Those arrays
 	/// need at least three entries, and a null entry hides its slot.
 	/// </summary>
@@ -227,11 +232,15 @@ public class UIStageSelectScreen : MonoBehaviour,StageSelectScreen {
 		string recGsString = Utils.GetSplitNumberString(reqGs);
 
 		recGS.text = recGsString;
+		if (_recGsDefaultColor == null)
+			_recGsDefaultColor = recGS.color;
 
 		// The recommended label is set to white only when current gear score meets or exceeds it.
-		// For example, 12000 against 15000 leaves its color untouched.
+		// For example, 12000 against 15000 shows the label's original color.
 		if (curGs >= reqGs)
 			recGS.color = Color.white;
+		else
+			recGS.color = _recGsDefaultColor.Value;
 
 		// Set the Lock Screen
 		if (RALNOFENEventManager.Instance.CurrentDiffDesc.stages[RALNOFENEventManager.Instance.CurrentStage].isUnlocked)
