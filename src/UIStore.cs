@@ -126,7 +126,7 @@ public class UIStore : MonoBehaviour
             scollWidth -= _panel.clipSoftness.x * 2;
         }
         float svWidth = _storeDataList.Count - scollWidth / _uiGrid.cellWidth;
-        _scrollTarget = filerPos / svWidth;
+        _scrollTarget = svWidth > 0f ? filerPos / svWidth : 0f;
         if (_scrollTarget > 1f)
         {
             _scrollTarget = 1f;
@@ -209,6 +209,13 @@ public class UIStore : MonoBehaviour
     public void RemoveUIStoreItem(GameObject storeItem)
     {
         storeItem.transform.parent = null;
+        _iapStoreItems.Remove(storeItem.GetComponent<UIStoreItem>());
+        int dataIndex = _storeDataList.FindIndex(storeData => "StoreItem" + storeData._id == storeItem.name);
+        if (dataIndex >= 0)
+        {
+            _storeDataList.RemoveAt(dataIndex);
+        }
+        RefreshFilterPosition();
         Destroy(storeItem);
         RefreshStoreList();
     }
@@ -417,7 +424,7 @@ public class UIStore : MonoBehaviour
     {
         int itemIndex = 0;
         _iapStoreItems.Clear();
-        foreach (StoreData storeData in _storeDataList)
+        foreach (StoreData storeData in _storeDataList.ToArray())
         {
             GameObject itemGameObject = NGUITools.AddChild(_uiGrid.gameObject, _uiStoreItem, true);
             itemGameObject.name = "StoreItem" + storeData._id;
