@@ -59,6 +59,7 @@ public class UIStoreGold : MonoBehaviour
 	public UIStretch _uiStretch;
 	public static bool _UIIsActive = false;
 	List<UIStoreItem> _iapStoreItems = new List<UIStoreItem>();
+	int _itemsBuildId = 0;
 	/*
 	 * The base gold amount of each iap product.
 	 * 
@@ -210,7 +211,7 @@ public class UIStoreGold : MonoBehaviour
 	{
 		//让Panel居中
 		int screenWidth = UIUtils.GetScreenWidth();
-		int panelWidth  = (int)_panel.clipRange.w;
+		int panelWidth  = (int)_panel.clipRange.z;
 		
 		//FIND ME: 这要特别注意，之前导致死机的时候就是因为没加这话，ClipRange 被生生改到负数引起的
 		Vector4 clipRange = _panel.clipRange;
@@ -478,6 +479,7 @@ public class UIStoreGold : MonoBehaviour
 	private IEnumerator InitStoreItems(List<StoreData>orgDataList)
 	{
 		int count = 0;
+		int buildId = ++_itemsBuildId;
 		if (!AJavaTools.Properties.IsBuildTStore())
 		{
 			GameObject AndroidFreeGemsButtonPrefab = Resources.Load("Android/Prefabs/ButtonFreeGemsInIAP") as GameObject;
@@ -513,11 +515,15 @@ public class UIStoreGold : MonoBehaviour
 			// frames. The free-gems button counts toward the five.
 			if(count % 5 == 0)
 				yield return null;
+			if(buildId != _itemsBuildId)
+				yield break;
 		}
 
 		// Waits one frame so the newly added children are in place before the grid repositions and
 		// the panel resets.
 		yield return null;
+		if(buildId != _itemsBuildId)
+			yield break;
 		
 		RefreshStoreList();
 		
