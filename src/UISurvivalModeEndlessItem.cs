@@ -67,8 +67,8 @@ public class UISurvivalModeEndlessItem : MonoBehaviour
             // Places this tile's bottom edge on the previous tile's top edge; a previous tile at y
             // 0 with centre 0 and height 100, and this tile with height 100 and centre 0, gives y
             // 100.
-            pos.y = pos.y - previous._boxCollider.center.y + previous._boxCollider.size.y * 0.5f +
-                _boxCollider.size.y * 0.5f + _boxCollider.center.y;
+            pos.y = pos.y + previous._boxCollider.center.y + previous._boxCollider.size.y * 0.5f +
+                _boxCollider.size.y * 0.5f - _boxCollider.center.y;
         }
         _myTransform.localPosition = pos;
     }
