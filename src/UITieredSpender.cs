@@ -108,7 +108,7 @@ public class UITieredSpender : MonoBehaviour {
 		_numOfStagesCompleted = 0;
 		TournamentData _currentTournamentData = TournamentManager.Instance.GetCurrentTournament(TournamentTypes.Spender);
 
-		int vpValue = (int)PlayerInfoManager.Singleton.AccountProfile.TournamentVp[_currentTournamentData._tournamentId];
+		int vpValue = PlayerInfoManager.Singleton.AccountProfile.GetTournamentVp(_currentTournamentData._tournamentId);
 
 		// Example with milestones 100, 300 and 500 and a total of 1200 VP. The round size is 500,
 		// so this value is 200 and the rounds label reads (x2).
@@ -141,7 +141,7 @@ public class UITieredSpender : MonoBehaviour {
 				}
 			}
 
-			int numOfRound = (int)PlayerInfoManager.Singleton.AccountProfile.TournamentVp[_currentTournamentData._tournamentId]/_currentTournamentData.milestones[_currentTournamentData.milestones.Count-1].milestoneVp; 
+			int numOfRound = vpLeaft/_currentTournamentData.milestones[_currentTournamentData.milestones.Count-1].milestoneVp; 
 
 			// VP from completed rounds, 2 * 500 = 1000 in the example; ticks and the total label
 			// add it back on.
