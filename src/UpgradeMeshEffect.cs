@@ -9,8 +9,6 @@ public class UpgradeMeshEffect : UpgradeEffect
 	
     public override void SetGrade(int grade)
 	{
-		grade = 0;
-		
         grade = Mathf.Clamp(grade, 0, 2);
 
 		foreach(GameObject o in _grades)
