@@ -367,8 +367,8 @@ namespace Zenmetor.AssetBundles.Internal
 					// refused below.
 					httpWebRequest.AllowAutoRedirect = false;
 					httpWebRequest.KeepAlive = false;
-					httpWebRequest.Headers["Accept-Encoding"] = "gzip";
-					httpWebRequest.AutomaticDecompression = DecompressionMethods.GZip;
+					httpWebRequest.Headers["Accept-Encoding"] = "identity";
+					httpWebRequest.AutomaticDecompression = DecompressionMethods.None;
 					return httpWebRequest;
 				}
 				string exception = string.Format("{0} does not implement request for header to \"{1}\" by use of {2}", GetType().Name, remoteURL, webRequest.GetType().Name);
@@ -438,6 +438,10 @@ namespace Zenmetor.AssetBundles.Internal
 			Result typedResult = Result.Unknown;
 			if(download != null)
 			{
+				lock(download.watchdogLock)
+				{
+					download.watchdogShouldBeFinished = true;
+				}
 				if(download.fileStream != null)
 				{
 					try
@@ -524,10 +528,17 @@ namespace Zenmetor.AssetBundles.Internal
 						}
 						if(download.watchdogTimeout > timeout)
 						{
-							// The flag alone does not stop the transfer; the next callback sees
-							// it, tells this thread to finish and dispatches the failure.
+							// Aborting the request completes the pending callback, which sees
+							// the flag, tells this thread to finish and dispatches the failure.
 							download.watchdogFiredTimeout = true;
 							result = Result.Timeout;
+							try
+							{
+								download.httpWebRequest.Abort();
+							}
+							catch(Exception)
+							{
+							}
 							return;
 						}
 					}
@@ -833,7 +844,7 @@ namespace Zenmetor.AssetBundles.Internal
 		}
 		/// <summary>
 		/// Checks run in order and stop at the first mismatch: bytes written against a known
-		/// Content-Length, then Content-MD5 against the hex digest, then, for the AmazonS3 server,
+		/// Content-Length, then Content-MD5 against the digest in base64 or hex, then, for the AmazonS3 server,
 		/// the ETag against the digest in double quotes. A missing header skips its check, and the
 		/// hash is computed at most once.
 		/// </summary>
@@ -849,7 +860,7 @@ namespace Zenmetor.AssetBundles.Internal
 			if(download.headers.contentMD5 != null)
 			{
 				md5String = md5String ?? ComputeMD5();
-				if(md5String != null && download.headers.contentMD5.ToLower() != md5String.ToLower())
+				if(md5String != null && download.headers.contentMD5.ToLower() != md5String.ToLower() && download.headers.contentMD5.Trim() != HexToBase64(md5String))
 				{
 					result = Result.WrongChecksum;
 					return;
@@ -865,6 +876,15 @@ namespace Zenmetor.AssetBundles.Internal
 				}
 			}
 			result = Result.Ready;
+		}
+		private static string HexToBase64(string hex)
+		{
+			byte[] bytes = new byte[hex.Length / 2];
+			for(int i = 0; i < bytes.Length; i++)
+			{
+				bytes[i] = Convert.ToByte(hex.Substring(i * 2, 2), 16);
+			}
+			return Convert.ToBase64String(bytes);
 		}
 	}
 }
