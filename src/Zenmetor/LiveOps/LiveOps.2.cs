@@ -16,7 +16,7 @@ namespace Zenmetor.LiveOps
     public class LiveOpsModificationDesc
     {
         private LiveOpsConditionDesc conditionDesc;
-        private List<string> bookNamesArray;
+        private List<string> bookNamesArray = new List<string>();
 
         /// <summary>
         /// Maps book name to LiveOpsDataDesc and holds exactly the sheets that are also listed in
