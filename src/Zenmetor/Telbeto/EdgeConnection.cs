@@ -259,6 +259,7 @@ namespace zenmetor.Telbeto {
                         TelbetoClient.Instance.LogMessage("[EdgeConnection] Error converting status: " + resp["status"] + "|host: " + resp["host"] + "|port: " + resp["port"] + " to variables. Exception = " + ex.ToString(), LogLevel.LOG_LEVEL_ERROR,0);
                         Telbeto.Instance.loginError = ErrorType.UNKNOWN_EDGELB_RESPONSE;
                         Telbeto.Instance.loginErrorDescription = "Unable to get a valid edge server to connect to";
+                        status = TelbetoResponseStatus.FAILURE;
                         EnqueueEvent(new ConnectEvent(false));
                     }
 
