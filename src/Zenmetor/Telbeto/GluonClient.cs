@@ -339,6 +339,7 @@ namespace zenmetor.Telbeto
                     connection.onMessageDelegate = null;
                     connection.onExceptionDelegate = null;
                     connection.onLogMessageDelegate = null;
+                    connection.Disconnect(DisconnectReason.ClientInitiated);
                     wasAuthenticated = false;
                     wasAuthorized = false;
                     connection = null; //make sure the connection gets re-inserted below
