@@ -375,7 +375,7 @@ namespace zenmetor.Telbeto
                 // handle possibly multi-step email logout
                 return LogoutEmail(onLogout);
             }
-            else if (loginType == LoginType.NONE)
+            else if (loginType != LoginType.NONE)
             {
                 try
                 {
