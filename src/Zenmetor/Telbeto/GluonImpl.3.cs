@@ -524,7 +524,7 @@ namespace zenmetor.Telbeto
 
         private void OnConnectedForUpdateEmailPassword( bool success )
         {
-            GluonClient.Instance.OnConnectedForGetCurrentUTCTime = null; // clear the callback
+            GluonClient.Instance.OnConnectedForUpdateEmailPassword = null; // clear the callback
 
             if ( success )
             {
