@@ -594,7 +594,10 @@ namespace zenmetor.Telbeto
 				// We don't need to trigger the reset callback here, since we already trigger the developers OnDisconnected callback in the
 				// even of a connect failure during reset
 				GluonClient.Instance.LogMessage("[GluonImpl] Connect failed during Reset, need to trigger developers OnDisconnected", LogLevel.LOG_LEVEL_WARN);
-				onDisconnectedToClient(DisconnectReason.NetworkError, "Unable to connect during a Reset");
+				if (onDisconnectedToClient != null)
+				{
+					onDisconnectedToClient(DisconnectReason.NetworkError, "Unable to connect during a Reset");
+				}
 				onResetInternal(false);
 			}
 		}
@@ -780,6 +783,8 @@ namespace zenmetor.Telbeto
 							PlayerPrefs.Save();
 							lastLoginType = string.Empty;
 							session = string.Empty;
+							Connect(OnConnectedForLogin);
+							result = LoginState.LOGIN_IN_PROGRESS;
 						}
 						else
 						{
