@@ -442,13 +442,13 @@ namespace zenmetor.Telbeto
 
 	    public override bool Equals(object o)
 	    {
-	        if (o is DetailedPlayerInfo)
+	        if (o is PlayerInfo)
 	        {
-	            return playerId.Equals(((DetailedPlayerInfo)o).playerId);
+	            return playerId != null && playerId.Equals(((PlayerInfo)o).playerId);
 	        }
 	        else
 	        {
-	            return playerId.Equals(o.ToString());
+	            return playerId != null && o != null && playerId.Equals(o.ToString());
 	        }
 	    }
 
@@ -913,7 +913,7 @@ namespace zenmetor.Telbeto
 	        string message = "    message: " + this.message + "\n" +
 	                  "    localizedViewButtonKey: " + localizedViewButtonKey + "\n" +
 	                  "    localizedMessageKey: " + localizedMessageKey + "\n" +
-	                  "    localizedMessageKeyArgs: " + localizedMessageKeyArgs + "\n" +
+	                  "    localizedMessageKeyArgs: " + (localizedMessageKeyArgs != null ? string.Join("  ", localizedMessageKeyArgs) : string.Empty) + "\n" +
 	                  "    launchImage: " + launchImage;
 	        return message;
 	    }
@@ -1007,11 +1007,11 @@ namespace zenmetor.Telbeto
 	    {
 		    if (o is PlayerInfo)
 		    {
-			    return playerId.Equals(((PlayerInfo)o).playerId);
+			    return playerId != null && playerId.Equals(((PlayerInfo)o).playerId);
 		    }
 		    else
 		    {
-			    return playerId.Equals(o.ToString());
+			    return playerId != null && o != null && playerId.Equals(o.ToString());
 		    }
 	    }
 
