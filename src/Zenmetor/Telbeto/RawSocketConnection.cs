@@ -145,7 +145,7 @@ namespace zenmetor.Telbeto
                         {
                             string encryptedData = String.Empty;
 
-                            bool isCompressed = Gluon.Instance.compression;
+                            bool isCompressed = false;
 
                             messageBsonData = Bson.SerializeToByteArray(message, writer);
 
@@ -181,7 +181,7 @@ namespace zenmetor.Telbeto
                             }
 
                             header.messageType = type.GetIntValue();
-                            header.encrypted = Gluon.Instance.encryption;
+                            header.encrypted = GluonClient.Instance.allowEncryption && Gluon.Instance.encryption;
                             header.compressed = isCompressed;
 
                             writer.Seek(4, SeekOrigin.Begin);   // make room for protocol version number, header length, header, and data length
