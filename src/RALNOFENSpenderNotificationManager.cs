@@ -78,7 +78,7 @@ public class RALNOFENSpenderNotificationManager : IRestartable
             if (PlayerInfoManager.Singleton.AccountProfile.TournamentVp != null &&  
                 PlayerInfoManager.Singleton.AccountProfile.TournamentVp.ContainsKey(curEvent._tournamentId))
             {
-                tournamentScore = (int)(PlayerInfoManager.Singleton.AccountProfile.TournamentVp[curEvent._tournamentId]);
+                tournamentScore = PlayerInfoManager.Singleton.AccountProfile.GetTournamentVp(curEvent._tournamentId);
             }
             //These values do not need to be updated here. 
             prevTSScore = curTSScore = tournamentScore;
