@@ -383,13 +383,13 @@ public class UIInventoryCombineMedallion : MonoBehaviour {
 			        AnalyticManager.Instance.TrackECO("SC_SINK", null, itemData._kontagentId+"_up", amt, "upgrade_medallion", newGuid.ToString(), "SC", 0, true, telemetry);
 		        }
 		
-		        ItemData itemdata = _curInventoryItem.ObservedItem.ItemData;
+		        ItemData itemdata = DataManager.Instance.GetItemData(leftMedallionData._successItemId);
 
 		        string itemTelemetry = string.Format("{0},{1},{2},{3},{4}",itemdata._kontagentId,itemdata._rareLevel, _curInventoryItem.ObservedItem._fusionLevel,
                                             _curInventoryItem.ObservedItem._evolutionLevel, _curInventoryItem.ObservedItem.GetScore());
 		        // Reports the new level as the old item level plus one. ObservedItem still holds
 		        // the pre-upgrade data because HandleResult has not run yet.
-		        AnalyticManager.Instance.TrackLevelUp(itemdata._kontagentId, "ITEM_MEDALLION", _curInventoryItem.ObservedItem.ItemData._level+1, itemdata._type.ToString(), itemTelemetry);
+		        AnalyticManager.Instance.TrackLevelUp(itemData._kontagentId, "ITEM_MEDALLION", _curInventoryItem.ObservedItem.ItemData._level+1, itemdata._type.ToString(), itemTelemetry);
             }else if (ht["is_success"].ToString() == "0"){
 
                 //combine failed
