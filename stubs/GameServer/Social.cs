@@ -182,7 +182,10 @@ namespace GameServer
 			case GetLeaderboardEntriesByRankRangeRequest a:
 			{
 				var all = Ranked(a.leaderboardName);
-				((GetLeaderboardEntriesByRankRangeResponse)r).entries = all.Where(e => e.entryValueRank >= a.minRank && e.entryValueRank <= a.maxRank).ToList();
+				// a range's ranks count from its first rank, as the client's rows read them (UILeaderBoardItem, UIEventLeaderBoardItem)
+				var range = all.Where(e => e.entryValueRank >= a.minRank && e.entryValueRank <= a.maxRank).ToList();
+				range.ForEach(e => e.entryValueRank -= a.minRank - 1);
+				((GetLeaderboardEntriesByRankRangeResponse)r).entries = range;
 				((GetLeaderboardEntriesByRankRangeResponse)r).totalEntries = all.Count;
 				return true;
 			}
