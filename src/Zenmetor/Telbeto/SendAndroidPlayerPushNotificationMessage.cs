@@ -1,102 +1,92 @@
-using System.Collections.Generic;
-using System;
+namespace zenmetor.Telbeto
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Xml.Serialization;
 
-namespace zenmetor.Telbeto 
-{  
-    /**
-    @class SendAndroidPlayerPushNotificationRequest
-    @brief Sends push notification to other players using the Android ID
-    @param playerIds Player IDs to receive the notifications
-    @param message Plain-text formatted notification to display
-    @param tags List of tags of devices to receive the notifications
-    @param customData Key-value pairs to be merged with "custom" as part of the push message payload
-    @param scheduledTime Time to send the messages, if none provided they will be sent immediately
-    @param passthrough Developer-specified object that is passed back unchanged in the response from Blackstone.
-    */
-    public class SendAndroidPlayerPushNotificationRequest : AbstractGluonMessage
+    ///<summary>
+    /// Class SendAndroidPlayerPushNotificationMessage is a class that models the Gluon.SendAndroidPlayerPushNotification API from serverapi
+    /// </summary>
+    public class SendAndroidPlayerPushNotificationMessage : GluonMessage< SendAndroidPlayerPushNotificationRequest, SendAndroidPlayerPushNotificationResponse >
     {
-        public SendAndroidPlayerPushNotificationRequest(List<string> playerIds, string message, List<string> tags, Dictionary<string, object> customData, List<DateTime> scheduledTime)
+        ///<summary>
+        /// Delegate OnResponse is a delegate which gets triggered once Send[OnResponse, Timeout] gets a response from a request made to the Gluon.SendAndroidPlayerPushNotification API
+        ///</summary>
+        public delegate void OnResponse( SendAndroidPlayerPushNotificationMessage sendAndroidPlayerPushNotificationMessage );
+
+        ///<summary>
+        /// Variable onResponse Stores the delegate passed in by the user of the message; it gets triggered once the request's repsones is successfully writed to this message object
+        ///</summary>
+        public OnResponse onResponse;
+
+        ///<summary>
+        /// Constructor    SendAndroidPlayerPushNotificationMessage Initializes a new instance of the SendAndroidPlayerPushNotificationMessage class using the parameters bellow
+        /// </summary>
+        public SendAndroidPlayerPushNotificationMessage( List< string > playerIds, string message, List< string > tags, Dictionary< string, object > customData, List< DateTime > scheduledTime  )
+            : this( new SendAndroidPlayerPushNotificationRequest  ( playerIds, message, tags, customData, scheduledTime  )   )
         {
-            this.playerIds = playerIds;
-            this.message = message;
-            this.tags = tags;
-            this.customData = customData;
-            this.scheduledTime = scheduledTime;
-            this.passthrough = null;
-        }
-        public SendAndroidPlayerPushNotificationRequest(List<string> playerIds, string message, List<string> tags, Dictionary<string, object> customData, List<DateTime> scheduledTime, string passthrough)
-        {
-            this.playerIds = playerIds;
-            this.message = message;
-            this.tags = tags;
-            this.customData = customData;
-            this.scheduledTime = scheduledTime;
-            this.passthrough = passthrough;
+
         }
 
-        /// player ID(s) to receive push notifications.
-        /// Could be PlayForFree IDs or Facebook IDs.
-        public List<string> playerIds { get; set; }
-        public string message { get; set; }
-        public List<string> tags { get; set; }
-        public Dictionary<string, object> customData { get; set; }
-        public List<DateTime> scheduledTime { get; set; }
-        
-        public override string ToString()
+        ///<summary>
+        /// Constructor    SendAndroidPlayerPushNotificationMessage initilaized a new instance of the SendAndroidPlayerPushNotificationMessage class using a request of type
+        /// SendAndroidPlayerPushNotificationRequest
+        /// </summary>
+        public SendAndroidPlayerPushNotificationMessage( SendAndroidPlayerPushNotificationRequest req )
+            : base ( req )
         {
-            string s_playerIds = string.Empty;
-            string s_tags = string.Empty;
-            string s_customData = string.Empty;
-            string s_scheduledTime = string.Empty;
-            
-            if (playerIds != null)
-            {
-                foreach (var p in playerIds)
-                {
-                    s_playerIds += p + " ";
-                }
-            }
-            if (tags != null)
-            {
-                foreach (var p in tags)
-                {
-                    s_tags += p + "  ";
-                }
-            }
-            if (customData != null)
-            {
-                foreach (var p in customData)
-                {
-                    s_customData = s_customData + p + " ";
-                }
-            }
-            if (scheduledTime != null)
-            {
-                foreach (var p in scheduledTime)
-                {
-                    s_scheduledTime = s_scheduledTime + p + " ";
-                }
-            }
-            string s = "SendAndroidPlayerPushNotificationRequest: \n" +
-            "  playerIds: " + s_playerIds + "\n" +
-            "  message: \n" + message + "\n" +
-            "  tags: " + s_tags + "\n" +
-            "  customData: " + s_customData + "\n" +
-            "  scheduledTime: " + s_scheduledTime + "\n" +
-            "  passthrough: " + passthrough;
-            return s;
+
         }
-    } 
 
-    public class SendAndroidPlayerPushNotificationResponse : AbstractGluonResponseMessage
-    {
-        public SendAndroidPlayerPushNotificationResponse() { }
-
-        public override string ToString()
+        ///<summary>
+        /// Send() sends a request to the Gluon.SendAndroidPlayerPushNotification API and triggers the OnResponse delegate once it gets a response
+        /// </summary>
+        public void Send( OnResponse deleg )
         {
-            string s = "SendAndroidPlayerPushNotificationResponse: \n" +
-            "  " + StatusToString();
-            return s;
+            // The delegate is stored before sending so that the reply finds it. A later Send
+            // replaces it, and null is allowed.
+            onResponse = deleg;
+            Send(  );
+        }
+
+        ///<summary>
+        /// Send() sends a request to the Gluon.SendAndroidPlayerPushNotification API and triggers the OnResponse delegate once it gets a response
+        /// </summary>
+        public void Send( OnResponse deleg, Single timeout )
+        {
+            // The delegate is stored first, and the timeout is then passed through as given.
+            onResponse = deleg;
+            Send( timeout );
+        }
+
+        ///<summary>
+        /// Function CompleteRequest is called once we get a response back from a request; this writes to reuqest's response to
+        /// this current message, and also triggers the delegate 'onResponse' which was passed in by the user of this object
+        /// </summary>
+        override protected  void  CompleteRequest(  )
+        {
+            // The callback runs after base completion, and only when a delegate exists.
+            base.CompleteRequest();
+            if ( this.onResponse != null ){ this.onResponse(  this  ); }
+        }
+
+        /// <summary>
+        /// The player ids and message must be non-null. Tags, custom data and scheduled times are
+        /// not checked, so null values pass. An empty id list also passes.
+        /// </summary>
+        override protected  bool  ValidateRequest(  )
+        {
+            if ( this.request.playerIds == null )
+            {
+                return false;
+            }
+            if ( this.request.message == null )
+            {
+                return false;
+            }
+            // The ids and message are present.
+            return true;
         }
     }
 }

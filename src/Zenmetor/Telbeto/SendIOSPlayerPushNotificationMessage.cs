@@ -1,110 +1,88 @@
-using System.Collections.Generic;
-using System;
+namespace zenmetor.Telbeto
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Xml.Serialization;
 
-namespace zenmetor.Telbeto 
-{  
-    /**
-    @class SendIOSPlayerPushNotificationRequest
-    @brief Sends push notification to other players
-    @param playerIds Player IDs to receive the notifications
-    @param notification Notification object that contains data for the message body
-    @param displayNumber The number to display on the app's badge icon
-    @param soundFileName The .caf file to be played when the notification is displayed
-    @param tags List of tags of devices to receive the notifications
-    @param customData Key-value pairs to be merged with "custom" as part of the push message payload
-    @param scheduledTime Time to send the messages, if none provided they will be sent immediately
-    @param passthrough Developer-specified object that is passed back unchanged in the response from Blackstone.
-    */
-    public class SendIOSPlayerPushNotificationRequest : AbstractGluonMessage
+    ///<summary>
+    /// Class SendIOSPlayerPushNotificationMessage is a class that models the Gluon.SendIOSPlayerPushNotification API from serverapi
+    /// </summary>
+    public class SendIOSPlayerPushNotificationMessage : GluonMessage< SendIOSPlayerPushNotificationRequest, SendIOSPlayerPushNotificationResponse >
     {
-        public SendIOSPlayerPushNotificationRequest(List<string> playerIds, IOSNotification notification, int displayNumber, string soundFileName, List<string> tags, Dictionary<string, object> customData, List<DateTime> scheduledTime)
+        ///<summary>
+        /// Delegate OnResponse is a delegate which gets triggered once Send[OnResponse, Timeout] gets a response from a request made to the Gluon.SendIOSPlayerPushNotification API
+        ///</summary>
+        public delegate void OnResponse( SendIOSPlayerPushNotificationMessage sendIOSPlayerPushNotificationMessage );
+
+        ///<summary>
+        /// Variable onResponse Stores the delegate passed in by the user of the message; it gets triggered once the request's repsones is successfully writed to this message object
+        ///</summary>
+        public OnResponse onResponse;
+
+        ///<summary>
+        /// Constructor    SendIOSPlayerPushNotificationMessage Initializes a new instance of the SendIOSPlayerPushNotificationMessage class using the parameters bellow
+        /// </summary>
+        public SendIOSPlayerPushNotificationMessage( List< string > playerIds, IOSNotification notification, Int32 displayNumber, string soundFileName, List< string > tags, Dictionary< string, object > customData, List< DateTime > scheduledTime  )
+            : this( new SendIOSPlayerPushNotificationRequest  ( playerIds, notification, displayNumber, soundFileName, tags, customData, scheduledTime  )   )
         {
-            this.playerIds = playerIds;
-            this.notification = notification;
-            this.displayNumber = displayNumber;
-            this.soundFileName = soundFileName;
-            this.tags = tags;
-            this.customData = customData;
-            this.scheduledTime = scheduledTime;
-            this.passthrough = null;
-        }
-        public SendIOSPlayerPushNotificationRequest(List<string> playerIds, IOSNotification notification, int displayNumber, string soundFileName, List<string> tags, Dictionary<string, object> customData, List<DateTime> scheduledTime, string passthrough)
-        {
-            this.playerIds = playerIds;
-            this.notification = notification;
-            this.displayNumber = displayNumber;
-            this.soundFileName = soundFileName;
-            this.tags = tags;
-            this.customData = customData;
-            this.scheduledTime = scheduledTime;
-            this.passthrough = passthrough;
+
         }
 
-        public List<string> playerIds { get; set; }
-        public IOSNotification notification  { get; set; }
-        public int displayNumber { get; set; }
-        public string soundFileName { get; set; }
-        public List<string> tags { get; set; }
-        public Dictionary<string, object> customData { get; set; }
-        public List<DateTime> scheduledTime { get; set; }
-
-        public override string ToString()
+        ///<summary>
+        /// Constructor    SendIOSPlayerPushNotificationMessage initilaized a new instance of the SendIOSPlayerPushNotificationMessage class using a request of type
+        /// SendIOSPlayerPushNotificationRequest
+        /// </summary>
+        public SendIOSPlayerPushNotificationMessage( SendIOSPlayerPushNotificationRequest req )
+            : base ( req )
         {
-            string s_playerIds = string.Empty;
-            string s_tags = string.Empty;
-            string s_customData = string.Empty;
-            string s_scheduledTime = string.Empty;
-            
-            if (playerIds != null)
-            {
-                foreach (var p in playerIds)
-                {
-                    s_playerIds += p + " ";
-                }
-            }
-            if (tags != null)
-            {
-                foreach (var p in tags)
-                {
-                    s_tags += p + "  ";
-                }
-            }
-            if (customData != null)
-            {
-                foreach (var p in customData)
-                {
-                    s_customData = s_customData + p + " ";
-                }
-            }
-            if (scheduledTime != null)
-            {
-                foreach (var p in scheduledTime)
-                {
-                    s_scheduledTime = s_scheduledTime + p + " ";
-                }
-            }
-            string s = "SendIOSPlayerPushNotificationRequest: \n" +
-            "  playerIds: " + s_playerIds + "\n" +
-            "  notification: \n" + notification + "\n" +
-            "  soundFileName: " + soundFileName + "\n" +
-            "  displayNumber: " + displayNumber + "\n" +
-            "  tags: " + s_tags + "\n" +
-            "  customData: " + s_customData + "\n" +
-            "  scheduledTime: " + s_scheduledTime + "\n" +
-            "  passthrough: " + passthrough;
-            return s;
+
         }
-    } 
 
-    public class SendIOSPlayerPushNotificationResponse : AbstractGluonResponseMessage
-    {
-        public SendIOSPlayerPushNotificationResponse() { }
-
-        public override string ToString()
+        ///<summary>
+        /// Send() sends a request to the Gluon.SendIOSPlayerPushNotification API and triggers the OnResponse delegate once it gets a response
+        /// </summary>
+        public void Send( OnResponse deleg )
         {
-            string s = "SendIOSPlayerPushNotificationResponse: \n" +
-            "  " + StatusToString();
-            return s;
+            // The delegate is stored before sending so that the reply can reach it. Sending again
+            // overwrites it, and null is allowed.
+            onResponse = deleg;
+            Send(  );
+        }
+
+        ///<summary>
+        /// Send() sends a request to the Gluon.SendIOSPlayerPushNotification API and triggers the OnResponse delegate once it gets a response
+        /// </summary>
+        public void Send( OnResponse deleg, Single timeout )
+        {
+            // The delegate is stored first, and the timeout is then passed on unchanged.
+            onResponse = deleg;
+            Send( timeout );
+        }
+
+        ///<summary>
+        /// Function CompleteRequest is called once we get a response back from a request; this writes to reuqest's response to
+        /// this current message, and also triggers the delegate 'onResponse' which was passed in by the user of this object
+        /// </summary>
+        override protected  void  CompleteRequest(  )
+        {
+            // The base completes first, and the delegate runs afterwards only if it is set.
+            base.CompleteRequest();
+            if ( this.onResponse != null ){ this.onResponse(  this  ); }
+        }
+
+        /// <summary>
+        /// Only the player id list is required. The notification, sound file, tags, custom data and
+        /// scheduled times may be null, and an empty id list passes.
+        /// </summary>
+        override protected  bool  ValidateRequest(  )
+        {
+            if ( this.request.playerIds == null )
+            {
+                return false;
+            }
+            // The player id list is present.
+            return true;
         }
     }
 }

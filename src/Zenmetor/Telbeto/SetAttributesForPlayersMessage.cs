@@ -1,73 +1,88 @@
-using System.Collections.Generic;
+namespace zenmetor.Telbeto
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Xml.Serialization;
 
-namespace zenmetor.Telbeto 
-{  
-    /**
-    @class SetAttributesForPlayersRequest 
-    @param playerAndAttributes A list of PlayerAndAttributes objects
-    */
-    public class SetAttributesForPlayersRequest : AbstractGluonMessage
+    ///<summary>
+    /// Class SetAttributesForPlayersMessage is a class that models the Gluon.SetAttributesForPlayers API from serverapi
+    /// </summary>
+    public class SetAttributesForPlayersMessage : GluonMessage< SetAttributesForPlayersRequest, SetAttributesForPlayersResponse >
     {
-        public SetAttributesForPlayersRequest(List<PlayerAndAttributes> playerAndAttributes)
+        ///<summary>
+        /// Delegate OnResponse is a delegate which gets triggered once Send[OnResponse, Timeout] gets a response from a request made to the Gluon.SetAttributesForPlayers API
+        ///</summary>
+        public delegate void OnResponse( SetAttributesForPlayersMessage setAttributesForPlayersMessage );
+
+        ///<summary>
+        /// Variable onResponse Stores the delegate passed in by the user of the message; it gets triggered once the request's repsones is successfully writed to this message object
+        ///</summary>
+        public OnResponse onResponse;
+
+        ///<summary>
+        /// Constructor    SetAttributesForPlayersMessage Initializes a new instance of the SetAttributesForPlayersMessage class using the parameters bellow
+        /// </summary>
+        public SetAttributesForPlayersMessage( List< PlayerAndAttributes > playerAndAttributes  )
+            : this( new SetAttributesForPlayersRequest  ( playerAndAttributes  )   )
         {
-            this.playerAndAttributes = playerAndAttributes;
-            this.passthrough = null;
+
         }
 
-        public SetAttributesForPlayersRequest(List<PlayerAndAttributes> playerAndAttributes, string passthrough)
+        ///<summary>
+        /// Constructor    SetAttributesForPlayersMessage initilaized a new instance of the SetAttributesForPlayersMessage class using a request of type
+        /// SetAttributesForPlayersRequest
+        /// </summary>
+        public SetAttributesForPlayersMessage( SetAttributesForPlayersRequest req )
+            : base ( req )
         {
-            this.playerAndAttributes = playerAndAttributes;
-            this.passthrough = passthrough;
+
+        }
+
+        ///<summary>
+        /// Send() sends a request to the Gluon.SetAttributesForPlayers API and triggers the OnResponse delegate once it gets a response
+        /// </summary>
+        public void Send( OnResponse deleg )
+        {
+            // The delegate is stored before sending so that the reply can reach it. Sending again
+            // overwrites it, and null is allowed.
+            onResponse = deleg;
+            Send(  );
+        }
+
+        ///<summary>
+        /// Send() sends a request to the Gluon.SetAttributesForPlayers API and triggers the OnResponse delegate once it gets a response
+        /// </summary>
+        public void Send( OnResponse deleg, Single timeout )
+        {
+            // The delegate is stored first, and the timeout is then passed through as given.
+            onResponse = deleg;
+            Send( timeout );
+        }
+
+        ///<summary>
+        /// Function CompleteRequest is called once we get a response back from a request; this writes to reuqest's response to
+        /// this current message, and also triggers the delegate 'onResponse' which was passed in by the user of this object
+        /// </summary>
+        override protected  void  CompleteRequest(  )
+        {
+            // The base finishes the message before the delegate reads it. A null delegate is
+            // skipped.
+            base.CompleteRequest();
+            if ( this.onResponse != null ){ this.onResponse(  this  ); }
         }
 
         /// <summary>
-        /// A list of PlayerAndAttributes objects
+        /// Only a null list fails. An empty list, or null entries inside it, still pass.
         /// </summary>
-        public List<PlayerAndAttributes> playerAndAttributes { get; set; }
-        
-        public override string ToString()
-        {            
-            string s_playerAndAttributes = string.Empty;
-            if (playerAndAttributes != null)
-            {
-                foreach (var p in playerAndAttributes)
-                {
-                    s_playerAndAttributes = s_playerAndAttributes + p + "\n";
-                }
-            }
-            string s = "SetAttributesForPlayersRequest: \n" +
-            "  playerAndAttributes: \n" + s_playerAndAttributes + "\n" +
-            "  passthrough: " + passthrough;
-            return s;
-        }
-    } 
-
-    /**
-    @class SetAttributesForPlayersResponse
-    @brief A list of PlayerAndAttributes objects
-    */
-    public class SetAttributesForPlayersResponse : AbstractGluonResponseMessage
-    {
-        public SetAttributesForPlayersResponse() 
-        { 
-        }
-
-        public List<PlayerAndAttributes> playerAndAttributes { get; set; }
-
-        public override string ToString()
+        override protected  bool  ValidateRequest(  )
         {
-            string s_playerAndAttributes = string.Empty;
-            if (playerAndAttributes != null)
+            if ( this.request.playerAndAttributes == null )
             {
-                foreach (var p in playerAndAttributes)
-                {
-                    s_playerAndAttributes = s_playerAndAttributes + p + "\n";
-                }
+                return false;
             }
-            string s = "SetAttributesForPlayersResponse: \n" +
-            "  playerAndAttributes: \n" + s_playerAndAttributes + "\n" +
-            "  " + StatusToString();
-            return s;
+            // The list is present.
+            return true;
         }
     }
 }

@@ -1,67 +1,52 @@
-using System.Collections.Generic;
+namespace zenmetor.Telbeto
+{
+    using System;
+    using System.Collections.Generic;
 
-namespace zenmetor.Telbeto 
-{  
-    /**
-    @class SetCurrenciesRequest
-    @param currencies List of key/(numeric)value pairs of currencies to set
-    @param passthrough Developer-specified object that is passed back unchanged in the response from Blackstone.
-    */
-    public class SetCurrenciesRequest : AbstractGluonMessage
+    /// <summary>
+    /// Wraps SetCurrenciesRequest (in SetCurrenciesMessage.cs) as the other messages of this folder do.
+    /// </summary>
+    public class SetCurrenciesMessage : GluonMessage< SetCurrenciesRequest, SetCurrenciesResponse >
     {
-        public SetCurrenciesRequest(List<Currency> currencies)
+        public delegate void OnResponse( SetCurrenciesMessage setCurrenciesMessage );
+
+        public OnResponse onResponse;
+
+        public SetCurrenciesMessage( List<Currency> currencies )
+            : this( new SetCurrenciesRequest( currencies ) )
         {
-            this.currencies = currencies;
-            this.passthrough = null;
         }
 
-        public SetCurrenciesRequest(List<Currency> currencies, string passthrough)
+        public SetCurrenciesMessage( SetCurrenciesRequest req )
+            : base ( req )
         {
-            this.currencies = currencies;
-            this.passthrough = passthrough;
         }
 
-        /// List of key/(numeric)value pairs of currencies to set
-        public List<Currency> currencies  { get; set; }
-        
-        public override string ToString()
-        {     
-            string s_currencies = "\n";
-            if (currencies != null)
+        public void Send( OnResponse deleg )
+        {
+            onResponse = deleg;
+            Send(  );
+        }
+
+        public void Send( OnResponse deleg, Single timeout )
+        {
+            onResponse = deleg;
+            Send( timeout );
+        }
+
+        override protected  void  CompleteRequest(  )
+        {
+            base.CompleteRequest();
+            if ( this.onResponse != null ){ this.onResponse(  this  ); }
+        }
+
+        override protected  bool  ValidateRequest(  )
+        {
+            if ( this.request.currencies == null )
             {
-                foreach (var p in currencies)
-                {
-                    s_currencies = s_currencies + p + "\n";
-                }
-            } 
-            string s = "SetCurrenciesRequest: \n" +
-                "  currencies: " + s_currencies +
-                "  passthrough: " + passthrough;
-            return s;
-        }
-    }
-
-    /**
-    @class SetCurrenciesResponse
-    @brief Response of the SetCurrencies Request
-    */
-    public class SetCurrenciesResponse : AbstractGluonResponseMessage
-    {
-        public SetCurrenciesResponse() 
-        { 
-        }
-        
-        /// <summary>
-        /// Players' names and attributes/currencies
-        /// </summary>
-        public PlayerInfo playerInfo { get; set; }
-        
-        public override string ToString()
-        {
-            string s = "SetCurrenciesResponse: \n" +
-                "  playerInfo: \n" + playerInfo + "\n" +
-                "  " + StatusToString();
-            return s;
+                return false;
+            }
+            return true;
         }
     }
 }

@@ -1,76 +1,59 @@
-namespace zenmetor.Telbeto 
-{   
-    /**
-    @class UpdateEmailPasswordRequest
-    @brief Allows player to update the registered email and/or password (and optionally resend the Verify Email message)
-    @param email Original email address registered as the Guest account
-    @param oldPassword Original password used for the email address
-    @param newPassword New password (pass null to leave unchanged)
-    @param gameId The game id for this game
-    @param passthrough Developer-specified object that is passed back unchanged in the response from Blackstone.
-    */
-    public class UpdateEmailPasswordRequest : AbstractGluonMessage
+namespace zenmetor.Telbeto
+{
+    using System;
+
+    /// <summary>
+    /// Wraps UpdateEmailPasswordRequest (in UpdateEmailPasswordMessage.cs) as the other messages of this folder do.
+    /// </summary>
+    public class UpdateEmailPasswordMessage : GluonMessage< UpdateEmailPasswordRequest, UpdateEmailPasswordResponse >
     {
+        public delegate void OnResponse( UpdateEmailPasswordMessage updateEmailPasswordMessage );
 
-        public UpdateEmailPasswordRequest(string email, string oldPassword, string newPassword, string gameId)
+        public OnResponse onResponse;
+
+        public UpdateEmailPasswordMessage( string email, string oldPassword, string newPassword, string gameId )
+            : this( new UpdateEmailPasswordRequest( email, oldPassword, newPassword, gameId ) )
         {
-            this.email = email;
-            this.oldPassword = Common.EncodeMD5(oldPassword);
-            this.newPassword = Common.EncodeMD5(newPassword);
-
-            this.gameId = gameId;
-            this.protocolVersion = 1;
-            this.clientSdkVersion = "2.1.7";
-            this.passthrough = null;
-
         }
 
-        public UpdateEmailPasswordRequest(string email, string oldPassword, string newPassword, string gameId, string passthrough)
+        public UpdateEmailPasswordMessage( UpdateEmailPasswordRequest req )
+            : base ( req )
         {
-            this.email = email;
-            this.oldPassword = Common.EncodeMD5(oldPassword);
-            this.newPassword = Common.EncodeMD5(newPassword);
-            this.gameId = gameId;
-
-            this.protocolVersion = 1;
-            this.clientSdkVersion = "2.1.7";
-            this.passthrough = passthrough;
         }
 
-        public string email { get; set; }
-        public string oldPassword { get; set; }
-        public string newPassword { get; set; }
-        public string gameId { get; set; }
-        public int protocolVersion { get; set; }
-        public string clientSdkVersion { get; set; }
-        
-        public override string ToString()
+        public void Send( OnResponse deleg )
         {
-            string s = "UpdateEmailPasswordRequest: \n" +
-                "  email: " + email + "\n" +
-                "  oldPassword: " + oldPassword + "\n" +
-                "  newPassword: " + newPassword + "\n" +
-                "  gameId: " + gameId + "\n" +
-                "  protocolVersion: " + protocolVersion + "\n" +
-                "  clientSdkVersion: " + clientSdkVersion + "\n" +
-                "  passthrough: " + passthrough;
-            return s;
+            onResponse = deleg;
+            Send(  );
         }
-    }
 
-    /**
-    @class UpdateEmailPasswordResponse
-    @brief Response of the UpdateEmailPassword Request
-    */
-    public class UpdateEmailPasswordResponse : AbstractGluonResponseMessage
-    {
-        public UpdateEmailPasswordResponse() { }
-
-        public override string ToString()
+        public void Send( OnResponse deleg, Single timeout )
         {
-            string s = "UpdateEmailPasswordResponse: \n" +
-                "  " + StatusToString();
-            return s;
+            onResponse = deleg;
+            Send( timeout );
+        }
+
+        override protected  void  CompleteRequest(  )
+        {
+            base.CompleteRequest();
+            if ( this.onResponse != null ){ this.onResponse(  this  ); }
+        }
+
+        override protected  bool  ValidateRequest(  )
+        {
+            if ( this.request.email == null )
+            {
+                return false;
+            }
+            if ( this.request.oldPassword == null )
+            {
+                return false;
+            }
+            if ( this.request.gameId == null )
+            {
+                return false;
+            }
+            return true;
         }
     }
 }

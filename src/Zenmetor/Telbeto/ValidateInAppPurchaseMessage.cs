@@ -1,65 +1,51 @@
-namespace zenmetor.Telbeto 
-{  
-    /**
-    @class ValidateInAppPurchaseRequest
-    @brief The client should send Blackstone the receipt after receiving a valid reciept back from iTunes or Google Play. 
-      Blackstone will check the receipt for validity and add the value of the item purchased to the user's balance.
-    @param receipt The platform-specific marketplace receipt for the purchase order
-    @param passthrough Developer-specified object that is passed back unchanged in the response from Blackstone.
-    */
-    public class ValidateInAppPurchaseRequest : AbstractGluonMessage
+namespace zenmetor.Telbeto
+{
+    using System;
+
+    /// <summary>
+    /// Wraps ValidateInAppPurchaseRequest (in ValidateInAppPurchaseMessage.cs) as the other messages of this folder do.
+    /// </summary>
+    public class ValidateInAppPurchaseMessage : GluonMessage< ValidateInAppPurchaseRequest, ValidateInAppPurchaseResponse >
     {
-        public ValidateInAppPurchaseRequest(string receipt)
+        public delegate void OnResponse( ValidateInAppPurchaseMessage validateInAppPurchaseMessage );
+
+        public OnResponse onResponse;
+
+        public ValidateInAppPurchaseMessage( string receipt )
+            : this( new ValidateInAppPurchaseRequest( receipt ) )
         {
-            this.receipt = receipt;
-            this.passthrough = null;
         }
 
-        public ValidateInAppPurchaseRequest(string receipt, string passthrough)
+        public ValidateInAppPurchaseMessage( ValidateInAppPurchaseRequest req )
+            : base ( req )
         {
-            this.receipt = receipt;
-            this.passthrough = passthrough;
         }
 
-        /// The platform-specific marketplace receipt for the purchase order
-        public string receipt { get; set; }
-
-        public override string ToString()
+        public void Send( OnResponse deleg )
         {
-            string s = "ValidateInAppPurchaseRequest: \n" +
-            "  receipt: " + receipt + "\n" +
-            "  passthrough: " + passthrough;
-            return s;
-        }
-    }
-
-    /** 
-    @class  ValidateInAppPurchaseResponse
-    @brief Response of the ValidateInAppPurchase Request
-    */
-    public class ValidateInAppPurchaseResponse : AbstractGluonResponseMessage
-    {
-        public ValidateInAppPurchaseResponse() 
-        { 
+            onResponse = deleg;
+            Send(  );
         }
 
-        /// True if the receipt validates, false if the validation fails
-        public bool valid { get; set; }
-        public string productId { get; set; }
-        
-        /// <summary>
-        /// Players' names and attributes/currencies
-        /// </summary>
-        public PlayerInfo playerInfo { get; set; }
-        
-        public override string ToString()
+        public void Send( OnResponse deleg, Single timeout )
         {
-            string s = "ValidateInAppPurchaseResponse: \n" +
-            "  valid: " + valid + "\n" +
-            "  playerInfo: \n" + playerInfo + "\n" +
-            "  productId: " + productId + "\n" +
-            "  " + StatusToString();
-            return s;
+            onResponse = deleg;
+            Send( timeout );
+        }
+
+        override protected  void  CompleteRequest(  )
+        {
+            base.CompleteRequest();
+            if ( this.onResponse != null ){ this.onResponse(  this  ); }
+        }
+
+        override protected  bool  ValidateRequest(  )
+        {
+            if ( this.request.receipt == null )
+            {
+                return false;
+            }
+            return true;
         }
     }
 }
