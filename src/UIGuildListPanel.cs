@@ -194,10 +194,10 @@ public class UIGuildListPanel : MonoBehaviour, CGSCallback
 	{
 	    
 		_hasSearch = true;
-		// The server sends total as a double. Pages hold 4 guilds and a partial last page counts:
-		// a total of 10 gives 3 pages. A total of 0 becomes 1 page.
+		// The server sends total as a double. Pages hold SEARCH_PAGE_SIZE (4) guilds and a partial
+		// last page counts: a total of 10 gives 3 pages. A total of 0 becomes 1 page.
 		_totalPage = (int)(double)msg.getValue("total");
-		_totalPage = (_totalPage + 3) / 4;
+		_totalPage = (_totalPage + GuildManager.SEARCH_PAGE_SIZE - 1) / GuildManager.SEARCH_PAGE_SIZE;
 		if(_totalPage <= 0)
 		    _totalPage = 1;
 	    setGuilds(msg);
