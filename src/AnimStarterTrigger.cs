@@ -45,18 +45,18 @@ public class AnimStarterTrigger : MonoBehaviour
 		// disarms the trigger, whether it matches or not.
 		_enabled = repeatable;
 		var ac = other.gameObject.GetComponent<ActionController>();
-		var fl = false;
+		var triggered = false;
 		switch (eventType)
 		{
 			case EventType.MOVE:
-				fl = ac != null && ac.IsPlayerSelf;
+				triggered = ac != null && ac.IsPlayerSelf;
 				break;
 			case EventType.ATTACK:
-				fl = other.gameObject.layer == 10;
+				triggered = other.gameObject.layer == 10;
 				break;
 		}
 
-		if (fl)
+		if (triggered)
 		{
 			if (animatedObjects == null || animatedObjects.Length == 0)
 			{

@@ -18,18 +18,18 @@ public class AnimTrigger : MonoBehaviour
 	public void OnTriggerEnter(Collider other)
 	{
 		var ac = other.gameObject.GetComponent<ActionController>();
-		var fl = false;
+		var triggered = false;
 		switch (eventType)
 		{
 			case EventType.MOVE:
-				fl = ac != null && ac.IsPlayerSelf;
+				triggered = ac != null && ac.IsPlayerSelf;
 				break;
 			case EventType.ATTACK:
-				fl = other.gameObject.layer == 10;
+				triggered = other.gameObject.layer == 10;
 				break;
 		}
 
-		if (fl)
+		if (triggered)
 		{
 			var anim = transform.GetComponentInChildren<Animation>();
 			if (anim != null)

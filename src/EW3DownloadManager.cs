@@ -1074,18 +1074,18 @@ public class EW3DownloadManager : MonoBehaviour, IRestartable
 	
 	private void CheckWhitelist(ArrayList whitelist)
 	{
-		string checkops = string.Empty;
+		string deviceId = string.Empty;
 		if(!string.IsNullOrEmpty(PlayerPrefs.GetString("udid")))
-			checkops = PlayerPrefs.GetString("udid");
+			deviceId = PlayerPrefs.GetString("udid");
 		else if(!string.IsNullOrEmpty(PlayerPrefs.GetString("GluonLoginId")))
-			checkops = PlayerPrefs.GetString("GluonLoginId");
+			deviceId = PlayerPrefs.GetString("GluonLoginId");
 			
-		if(string.IsNullOrEmpty(checkops))
+		if(string.IsNullOrEmpty(deviceId))
 		{
 			return;
 		}
 		foreach(string  item in whitelist){
-			if(string.Compare(checkops,item) == 0)
+			if(string.Compare(deviceId,item) == 0)
 			{
 				_inWhitelist = true;
 				return;
@@ -1169,8 +1169,8 @@ public class EW3DownloadManager : MonoBehaviour, IRestartable
 		
 		if (gluonConfig.Contains("Timeout"))
 		{
-			var hour = gluonConfig["Timeout"] as double?;
-			zenmetor.EW_CONST.GLUON_REQUEST_TIMEOUT = (System.Single)hour.Value;
+			var timeout = gluonConfig["Timeout"] as double?;
+			zenmetor.EW_CONST.GLUON_REQUEST_TIMEOUT = (System.Single)timeout.Value;
 		}
 		
 		Hashtable EdgePointGroup = gluonConfig["EdgePoint"] as Hashtable;

@@ -1111,15 +1111,15 @@ public class GluonManager : MonoBehaviour, IRestartable
 
             // The default-profile response is decoded with a change_nickname message to read the
             // server-assigned "name".
-            CGSMessage gsnrm = new CGSMessage(
+            CGSMessage nicknameMessage = new CGSMessage(
                 GluonCGSManager.CGSMessageType.change_nickname,
                 GluonCGSManager.CGSMessageOP.change_nickname,
                 null);
 
             // This assumes the payload is present on success. A null payload throws here.
-            gsnrm.decode(cgsmm.response.payload.ToString());
+            nicknameMessage.decode(cgsmm.response.payload.ToString());
 
-            Gluon.Instance.playerInfo.nickName = gsnrm.getValue("name").ToString();
+            Gluon.Instance.playerInfo.nickName = nicknameMessage.getValue("name").ToString();
         }
         else
         {

@@ -777,12 +777,11 @@ public class ItemInventory
       // Matches by position; the next-stage list is built from the same base list, so order and
       // count agree.
       float nextAttValue = attListNext._list[i].HitValues;
-      // Despite its name this holds the gain from the current stage to the next one, shown in
-      // brackets.
-      float curAttValue = nextAttValue - attListCur._list[i].HitValues;
+      // This holds the gain from the current stage to the next one, shown in brackets.
+      float attValueGain = nextAttValue - attListCur._list[i].HitValues;
       string nextAttValueString = GetAttributeValueString(attListNext._list[i].HitParames, attListNext._list[i].HitValues);
-      string curAttValueString = GetAttributeValueString(attListNext._list[i].HitParames, curAttValue);
-      string lastString = string.Format("[ffffff]{0} [DFC4AF]{1} [00ff00](+{2})", nextAttValueString, attName, curAttValueString);
+      string attValueGainString = GetAttributeValueString(attListNext._list[i].HitParames, attValueGain);
+      string lastString = string.Format("[ffffff]{0} [DFC4AF]{1} [00ff00](+{2})", nextAttValueString, attName, attValueGainString);
       retList.Add(lastString);
     }
 

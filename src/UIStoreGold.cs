@@ -597,11 +597,11 @@ public class UIStoreGold : MonoBehaviour
 		}
 		int item1ToSort = 0;
 		int item2ToSort = 0;
-		int anti = 10000;
+		int typeWeight = 10000;
 		// The store type weighs 10000 orders, so packs are grouped by type first and by _order
 		// within a type. This holds only while _order stays below 10000.
-		item1ToSort = (int)item1._storeType * anti + item1._order;
-		item2ToSort = (int)item2._storeType * anti + item2._order;
+		item1ToSort = (int)item1._storeType * typeWeight + item1._order;
+		item2ToSort = (int)item2._storeType * typeWeight + item2._order;
 		
 		if(item1ToSort > item2ToSort)
 		{

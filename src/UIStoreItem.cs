@@ -109,7 +109,7 @@ public class UIStoreItem : MonoBehaviour
     }
 	
 	/// <summary>
-	/// TryStartTutorial runs first and clears _tutorialFlag, so after any data refresh a later
+	/// ResetTutorial runs first and clears _tutorialFlag, so after any data refresh a later
 	/// purchase does not advance the tutorial. StopAllCoroutines must run before SetCommon, because
 	/// SetCommon restarts the countdowns and this keeps duplicates from stacking. SetCommon must
 	/// also come before SetTimelimitInfo and SetSaleInfo, because it sets the time-limit flags they
@@ -117,7 +117,7 @@ public class UIStoreItem : MonoBehaviour
 	/// </summary>
 	public void UpdateInformation()
 	{
-        TryStartTutorial();
+        ResetTutorial();
         StopAllCoroutines();
 		SetCommon();
         SetTimelimitInfo();
@@ -1125,10 +1125,10 @@ public class UIStoreItem : MonoBehaviour
 
 
     /// <summary>
-    /// Despite its name, this turns the tutorial off for this tile: it hides the arrow and clears
-    /// _tutorialFlag, so the TryFinish methods do nothing until the flag is set again.
+    /// Turns the tutorial off for this tile: it hides the arrow and clears _tutorialFlag, so the
+    /// TryFinish methods do nothing until the flag is set again.
     /// </summary>
-    public void TryStartTutorial()
+    public void ResetTutorial()
     {
         CloseTutorial();
         _tutorialFlag = false;
