@@ -225,7 +225,7 @@ public class AccountProfile
     /// </summary>
     public int GetCurrentGS()
     {
-        if (_curRole >= 0 && _curRole <= 2)
+        if (_curRole >= 0 && _curRole < PROFILE_COUNT)
         {
             return _playerGS[_curRole];
         }
@@ -235,7 +235,7 @@ public class AccountProfile
 
     public int GetCurrentGsMax()
     {
-        if (_curRole >= 0 && _curRole <= 2)
+        if (_curRole >= 0 && _curRole < PROFILE_COUNT)
         {
             return _playerGSMax[_curRole];
         }
@@ -262,7 +262,7 @@ public class AccountProfile
     public int GetTotalMaxGS()
     {
         int result = 0;
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < PROFILE_COUNT; i++)
         {
             result += _playerGSMax[i];
         }
@@ -272,7 +272,7 @@ public class AccountProfile
 
     public string GetCurrentRoleName()
     {
-        if (_curRole >= 0 && _curRole <= 2)
+        if (_curRole >= 0 && _curRole < PROFILE_COUNT)
             return EW_CONST.ROLE_NAMES[_curRole];
         else
             return "unknown role";
@@ -280,7 +280,7 @@ public class AccountProfile
 
     public void SetCurrRoleMaxGS(int maxGS)
     {
-        if (_curRole >= 0 && _curRole <= 2)
+        if (_curRole >= 0 && _curRole < PROFILE_COUNT)
             _playerGSMax[_curRole] = maxGS;
     }
     #endregion
@@ -1021,7 +1021,7 @@ public class AccountProfile
         get
         {
             bool isUsed = false;
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < PROFILE_COUNT; i++)
             {
                 isUsed |= _playerProfiles[i]._used;
             }

@@ -52,7 +52,7 @@ public class AnimStarterTrigger : MonoBehaviour
 				triggered = ac != null && ac.IsPlayerSelf;
 				break;
 			case EventType.ATTACK:
-				triggered = other.gameObject.layer == 10;
+				triggered = other.gameObject.layer == EW_CONST.LAYER_NEUTRAL_WEAPON_DAMAGE_1;
 				break;
 		}
 

@@ -31,8 +31,8 @@ public class CharacterSelector : UnityEngine.MonoBehaviour, IRestartable
 {
     public UnityEngine.GameObject stage_3;
     /// <summary>
-    /// Some loops use N_CHARS and others hard-code 3, and every per-role array is sized 3, so all
-    /// of them have to change together.
+    /// The loops use N_CHARS, but every per-role array is sized 3, so all of them have to change
+    /// together.
     /// </summary>
     private const int N_CHARS = 3;
 
@@ -177,7 +177,7 @@ public class CharacterSelector : UnityEngine.MonoBehaviour, IRestartable
     {
         // -1 must be set before Update runs, so the camera move and ShowSelectionParams stay idle.
         _selectedRoleID = -1;
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < N_CHARS; ++i)
         {
             _cameraPositions[i] = pvtCamera.transform.localPosition;
             _cameraRotations[i] = pvtCamera.transform.localEulerAngles;
@@ -202,7 +202,7 @@ public class CharacterSelector : UnityEngine.MonoBehaviour, IRestartable
 
     private void InitDefaultRoles()
     {
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < N_CHARS; ++i)
         {
             // Each model is parented to its anchor and reset to local origin, unit scale and no
             // rotation, so the anchor alone decides where it stands.
@@ -368,7 +368,7 @@ public class CharacterSelector : UnityEngine.MonoBehaviour, IRestartable
     private void SetAnimations(int roleId)
     {
         // Only the chosen role's LoginCharAnimation stays enabled.
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < N_CHARS; i++)
         {
             _roleAnimators[i].enabled = (i == roleId);
         }
@@ -422,7 +422,7 @@ public class CharacterSelector : UnityEngine.MonoBehaviour, IRestartable
 
     private void ReinitProfileUsed()
     {
-        for (int id = 0; id < 3; id++)
+        for (int id = 0; id < N_CHARS; id++)
         {
             // A profile whose village level state reaches 2 or more counts as used, so it gets its
             // own gear here and the town route in EnterGame.

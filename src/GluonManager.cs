@@ -659,7 +659,7 @@ public class GluonManager : MonoBehaviour, IRestartable
     public void DownloadAccountAttributesBlockOp()
     {
         var playerAttribs = GluonPlayerAttributes.GetAttributesForLocal();
-        Gluon.Instance.GetAttributes(AccountName, playerAttribs, OnMyLocalAttributesLoadedBlock, 15);
+        Gluon.Instance.GetAttributes(AccountName, playerAttribs, OnMyLocalAttributesLoadedBlock, EW_CONST.GLUON_ATTRIBUTE_TIMEOUT);
     }
 
     public void OnMyLocalAttributesLoadedBlock(GetAttributesMessage getAttributesMessage)
@@ -746,7 +746,7 @@ public class GluonManager : MonoBehaviour, IRestartable
             keys.Add("monk_sc_current");
         }
 
-        Gluon.Instance.GetAttributes(AccountName, keys, OnDownloadInventoryAttributesResponse, 15);
+        Gluon.Instance.GetAttributes(AccountName, keys, OnDownloadInventoryAttributesResponse, EW_CONST.GLUON_ATTRIBUTE_TIMEOUT);
     }
 
     void OnDownloadInventoryAttributesResponse(GetAttributesMessage getAttributesMessage)

@@ -47,7 +47,7 @@ public class Mailbox
 		get
 		{
 			
-			if (totalMailCount < 100)
+			if (totalMailCount < MAX_SIZE)
 				return false;
 			return true;
 		}
@@ -87,7 +87,7 @@ public class Mailbox
 		{
 			// Pages are requested all at once and may answer in any order, so each page is merged
 			// by sorting rather than appended.
-			Telbeto.Instance.GetMail(i, TELBETO_MAIL_PAGE_SIZE, false, null, OnGetNextPage, 30f);
+			Telbeto.Instance.GetMail(i, TELBETO_MAIL_PAGE_SIZE, false, null, OnGetNextPage, EW_CONST.GLUON_REQUEST_LONG_TIMEOUT);
 		}
 	}
 

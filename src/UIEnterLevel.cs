@@ -453,7 +453,7 @@ public class UIEnterLevel : MonoBehaviour
     /// </summary>
     void OnShieldClick0()
     {
-        if (_selectedDifficultyLevel == 0)
+        if (_selectedDifficultyLevel == EW_CONST.DIFFICULTY_LEVEL_NORMAL)
             OnStart();
         else
             SetDifficultyLevel(0);
@@ -461,7 +461,7 @@ public class UIEnterLevel : MonoBehaviour
 
     void OnShieldClick1()
     {
-        if (_selectedDifficultyLevel == 1)
+        if (_selectedDifficultyLevel == EW_CONST.DIFFICULTY_LEVEL_HARD)
             OnStart();
         else
             SetDifficultyLevel(1);
@@ -469,7 +469,7 @@ public class UIEnterLevel : MonoBehaviour
 
     void OnShieldClick2()
     {
-        if (_selectedDifficultyLevel == 2)
+        if (_selectedDifficultyLevel == EW_CONST.DIFFICULTY_LEVEL_LEGENDARY)
             OnStart();
         else
             SetDifficultyLevel(2);

@@ -89,7 +89,7 @@ public class UIGachaHandler : MonoBehaviour, IRestartable, CGSCallback
     public float _shinTime = 0.5f;
     public float _afterShinTime = 0.3f;
 
-    private int _receiveStep = -1;
+    private int _receiveStep = STEP_NO_RECEIVE;
 
     public RALNOFENGachaItem[] regularItems;
     public RALNOFENGachaItem bottomItem;
@@ -1147,7 +1147,7 @@ public class UIGachaHandler : MonoBehaviour, IRestartable, CGSCallback
 
     private IEnumerator startRoll()
     {
-        _receiveStep = -1;
+        _receiveStep = STEP_NO_RECEIVE;
 
         enableButtons(false);
 

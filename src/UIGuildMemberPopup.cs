@@ -146,7 +146,7 @@ public class UIGuildMemberPopup : MonoBehaviour,CGSCallback {
 
     private void getSearchAttribute() {
         List<string> getAttributeRequest = GluonPlayerAttributes.GetAttributesForSearch();
-        Gluon.Instance.GetAttributes(_ewPlayer._id, getAttributeRequest, OnGetPlayerInformationResponse, 30f);
+        Gluon.Instance.GetAttributes(_ewPlayer._id, getAttributeRequest, OnGetPlayerInformationResponse, EW_CONST.GLUON_REQUEST_LONG_TIMEOUT);
     }
 
     private void OnGetPlayerInformationResponse(GetAttributesMessage getAttributesMessage) {

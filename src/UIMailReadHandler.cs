@@ -372,7 +372,7 @@ public class UIMailReadHandler : MonoBehaviour, CGSCallback
     {
         // Requests the search attribute set for the stored id; OnGetPlayerInformationResponse
         // handles the reply.
-        Gluon.Instance.GetAttributes(_ewPlayer._id, GluonPlayerAttributes.GetAttributesForSearch(), new GetAttributesMessage.OnResponse(OnGetPlayerInformationResponse), 30f);
+        Gluon.Instance.GetAttributes(_ewPlayer._id, GluonPlayerAttributes.GetAttributesForSearch(), new GetAttributesMessage.OnResponse(OnGetPlayerInformationResponse), EW_CONST.GLUON_REQUEST_LONG_TIMEOUT);
     }
 
     private void OnGetPlayerInformationResponse(GetAttributesMessage getAttributesMessage)

@@ -149,7 +149,7 @@ public class ItemsTownTests
 	[Fact]
 	public void StoreSellsForGoldRefusesWhatThePlayerCannotPayAndAnUnpaidGoldPackGivesNothing()
 	{
-		string grid = Ui + "Store/_uiGrid/StoreItem", pack = "/UIMessageBoxManager/MessageBoxCamera/_uiCamera/Panel(ShortcutIAP)(Clone)/_uiGrid/StoreItem";
+		string grid = Ui + "Store/_uiGrid/StoreItem", pack = Mb + "/Panel(ShortcutIAP)(Clone)/_uiGrid/StoreItem";
 		GameServer.Player player;
 		string shown = InTown(out player, "send " + Ui + "TownHome OnStoreButton", "wait 3",
 			"click " + grid + "potion_hp_1/_buyButton/_buyButton", "wait 3", "show " + Ui + "Store/_scValue", "show /GameLauncher/UIRewardHint/_text",

@@ -18,7 +18,7 @@ namespace zenmetor.Telbeto
         private const int HeaderBsonSize = 4;
         private const int ProtocolVersionSize = 4;
         private const int MinBufferSize = 1024;
-        private byte[] headerBuffer = new byte[4];
+        private byte[] headerBuffer = new byte[HeaderBufferSize];
         private byte[] recvBuffer = new byte[MinBufferSize];
         
         public struct Packet

@@ -236,7 +236,7 @@ namespace zenmetor.Telbeto {
 
 		public void Send(OnResponse deleg){
 			onResponse = deleg;
-			Send(35);
+			Send(DEFAULT_DOCUMENT_TIMEOUT);
 		}
 
 		public void Send(OnResponse deleg, float timeout){
@@ -272,7 +272,7 @@ namespace zenmetor.Telbeto {
 
 		public void Send(OnResponse deleg){
 			onResponse = deleg;
-			Send(35);
+			Send(DEFAULT_DOCUMENT_TIMEOUT);
 		}
 
 		public void Send(OnResponse deleg, float timeout){
@@ -305,7 +305,7 @@ namespace zenmetor.Telbeto {
 
 		public void Send(OnResponse deleg){
 			onResponse = deleg;
-			Send(35);
+			Send(DEFAULT_DOCUMENT_TIMEOUT);
 		}
 
 		public void Send(OnResponse deleg, float timeout){
@@ -341,7 +341,7 @@ namespace zenmetor.Telbeto {
 
 		public void Send(OnResponse deleg){
 			onResponse = deleg;
-			Send(35);
+			Send(DEFAULT_DOCUMENT_TIMEOUT);
 		}
 
 		public void Send(OnResponse deleg, float timeout){
