@@ -20,8 +20,8 @@ public class AccountProfile
     public bool _localNotification = true;
 
     // Global common
-    public Encrypted<int> _currentHardCurrency = (Encrypted<int>)5;
-    public Encrypted<int> _bagSize = (Encrypted<int>)40;
+    public Encrypted<int> _currentHardCurrency = 5;
+    public Encrypted<int> _bagSize = 40;
     public int _hackFlag;
     public string _saveVersion;
     public int _bundleProgress;
@@ -150,7 +150,7 @@ public class AccountProfile
     public Int32 BagSize
     {
         get { return (int)_bagSize; }
-        set { _bagSize = (Encrypted<int>)value; }
+        set { _bagSize = value; }
     }
     public Hashtable TournamentVp
     {
@@ -300,7 +300,7 @@ public class AccountProfile
         get { return (int)_currentHardCurrency; }
         set
         {
-            _currentHardCurrency = (Encrypted<int>)value;
+            _currentHardCurrency = value;
             if (_OnHardCurrencyChanged != null)
                 _OnHardCurrencyChanged((int)_currentHardCurrency);
         }
@@ -473,7 +473,7 @@ public class AccountProfile
             ArrayList arr = hashtable[key] as ArrayList;
             QuestProgress temp = new QuestProgress();
 
-            temp.quest_id = (Encrypted<int>)int.Parse(key);
+            temp.quest_id = int.Parse(key);
             temp.viewed = ((double)arr[index++]) > 0 ? true : false;
             List<QuestTargetProgress> targetList = new List<QuestTargetProgress>();
             // The target count comes before the targets, and each target then takes five entries.

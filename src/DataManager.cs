@@ -757,7 +757,7 @@ public class DataManager : MonoBehaviour, IRestartable
 					{
 						for(int equipmentIndex = (int)EquipmentType.Weapon;equipmentIndex <= (int)EquipmentType.Ring;++equipmentIndex)
 						{
-							string curKey = "equip" + ((int)equipmentIndex).ToString();
+							string curKey = "equip" + equipmentIndex.ToString();
 							if(table.ContainsKey(curKey))
 							{
 								string itemId = table[curKey].ToString();

@@ -782,7 +782,7 @@ public class EWPlayerInfo
 		_onFinishDownload = finishCallBack;
 		Gluon.Instance.GetAttributes(this._id, 
 									 GluonPlayerAttributes.GetAttributesForSearch(), 
-				                 	(zenmetor.Telbeto.GetAttributesMessage.OnResponse)this.OnGetPlayerInformationResponse, EW_CONST.GLUON_REQUEST_LONG_TIMEOUT);
+				                 	OnGetPlayerInformationResponse, EW_CONST.GLUON_REQUEST_LONG_TIMEOUT);
 	}
 	
 	public void GetSelfInformation()
@@ -790,7 +790,7 @@ public class EWPlayerInfo
 		_onFinishDownload = null;
 		Gluon.Instance.GetAttributes(this._id, 
 									 GluonPlayerAttributes.GetAttributesForSearch(), 
-				                 	(zenmetor.Telbeto.GetAttributesMessage.OnResponse)this.OnGetPlayerInformationResponse, EW_CONST.GLUON_REQUEST_LONG_TIMEOUT);
+				                 	OnGetPlayerInformationResponse, EW_CONST.GLUON_REQUEST_LONG_TIMEOUT);
 	}
 	
 	/// <summary>

@@ -501,7 +501,7 @@ public class PlayerProfile
 	public int GetLastMission()
 	{
 		int role = PlayerInfoManager.Singleton.AccountProfile._curRole;
-		return PlayerPrefs.GetInt("LASTLEVEL" + role, (int)0);
+		return PlayerPrefs.GetInt("LASTLEVEL" + role, 0);
 	}
 	
 	/// <summary>
@@ -522,7 +522,7 @@ public class PlayerProfile
 	public void SaveMaxMissionToLocal(int missionId)
 	{
 		int role = PlayerInfoManager.Singleton.AccountProfile._curRole;
-		int maxMissionId = PlayerPrefs.GetInt("MAXMISSIONLEVEL"+ role, (int)0);
+		int maxMissionId = PlayerPrefs.GetInt("MAXMISSIONLEVEL"+ role, 0);
 		if(missionId > 100)
 		{
 			return;
@@ -536,7 +536,7 @@ public class PlayerProfile
 	public int GetMaxMissionLevel()
 	{
 		int role = PlayerInfoManager.Singleton.AccountProfile._curRole;
-		int maxMissionId = PlayerPrefs.GetInt("MAXMISSIONLEVEL"+ role, (int)0);
+		int maxMissionId = PlayerPrefs.GetInt("MAXMISSIONLEVEL"+ role, 0);
 		return maxMissionId;
 	}
 

@@ -116,11 +116,11 @@ public class TowerManager : MonoBehaviour, IRestartable
     {
         get
         {
-            return (int)energyPoint;
+            return energyPoint;
         }
         set
         {
-            energyPoint = (int)value;
+            energyPoint = value;
             if (_OnEnergyChanged != null)
             {
                 _OnEnergyChanged();
