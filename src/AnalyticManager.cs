@@ -142,8 +142,7 @@ public class AnalyticManager : MonoBehaviour, IRestartable
     public static bool IsTestServerMode() {
         if (Debug.isDebugBuild) {
             int mode = PlayerPrefs.GetInt("KontagentTestMode", 0);
-            bool enabled = (mode == 1) ? true : false;
-            return enabled;
+            return mode == 1;
         }
         return false;
     }
@@ -756,8 +755,7 @@ public class AnalyticManager : MonoBehaviour, IRestartable
 
     private string GetRecGS()
     {
-        string val = PlayerPrefs.GetString("RegGS", string.Empty);
-        return val;
+        return PlayerPrefs.GetString("RegGS", string.Empty);
     }
 
     public void SetLastMissionOut(string data)
@@ -769,8 +767,7 @@ public class AnalyticManager : MonoBehaviour, IRestartable
     public string GetLastMissionOut()
     {
         // Reports undefined until a mission result has been stored.
-        string val = PlayerPrefs.GetString("LastMissionOut", "undefined");
-        return val;
+        return PlayerPrefs.GetString("LastMissionOut", "undefined");
     }
 
     public void SetGameLoadinTime(int glt)
@@ -782,8 +779,7 @@ public class AnalyticManager : MonoBehaviour, IRestartable
     public int GetGameLoadingTime()
     {
         // Minus one means no loading time has been recorded yet.
-        int val = PlayerPrefs.GetInt("GameLoadinTime", -1);
-        return val;
+        return PlayerPrefs.GetInt("GameLoadinTime", -1);
     }
 
 
@@ -796,8 +792,7 @@ public class AnalyticManager : MonoBehaviour, IRestartable
     private int GetGuildLevel()
     {
         // Minus one means the guild level has not been set yet.
-        int val = PlayerPrefs.GetInt("GuildLevel", -1);
-        return val;
+        return PlayerPrefs.GetInt("GuildLevel", -1);
     }
 
     public void SetTierSpenderRepetitionNumber(int repetition)
@@ -808,8 +803,7 @@ public class AnalyticManager : MonoBehaviour, IRestartable
 
     public int GetTierSpenderRepetitionNumber()
     {
-        int val = PlayerPrefs.GetInt("TierSpenderRepetitionNumber", 0);
-        return val;
+        return PlayerPrefs.GetInt("TierSpenderRepetitionNumber", 0);
     }
 
     public void SetTierSpenderPlayerLevel(int level)
@@ -820,15 +814,13 @@ public class AnalyticManager : MonoBehaviour, IRestartable
 
     public int GetTierSpenderPlayerLevel()
     {
-        int val = PlayerPrefs.GetInt("TierSpenderPlayerLevel", 0);
-        return val;
+        return PlayerPrefs.GetInt("TierSpenderPlayerLevel", 0);
     }
 
 
     public int GetUserMonetization()
     {
-        int val = PlayerPrefs.GetInt("UserMonetization", 0);
-        return val;
+        return PlayerPrefs.GetInt("UserMonetization", 0);
     }
 
     public void IncrementUserMonetization()
@@ -842,8 +834,7 @@ public class AnalyticManager : MonoBehaviour, IRestartable
 
     public int GetCharacterChoice()
     {
-        int val = PlayerPrefs.GetInt("CharacterChoice", 0);
-        return val;
+        return PlayerPrefs.GetInt("CharacterChoice", 0);
     }
 
     private void IncrementCharacterChoice()

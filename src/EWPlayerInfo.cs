@@ -515,8 +515,7 @@ public class EWPlayerInfo
 			playerInfoMap[i.ToString()] = tableJsonHashTable;
 		}
 		playerInfoMap["_curRole"] = PlayerInfoManager.Singleton.AccountProfile._curRole ;
-	  	string jsonStr = Zenmetor.Utils.EW3Json.jsonEncode(playerInfoMap);
-		return jsonStr;
+		return Zenmetor.Utils.EW3Json.jsonEncode(playerInfoMap);
 	}
 	
 	

@@ -2197,8 +2197,7 @@ public class LevelManager : MonoBehaviour, IRestartable {
 	// Grab binary validation mark
 	public string GetHackParam13()
 	{
-		string validationMark = HackValidator.Instance.BinValidtionMark;
-		return validationMark;
+		return HackValidator.Instance.BinValidtionMark;
 	}
 	
 	private void ExecutableHackDetect()

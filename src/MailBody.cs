@@ -21,8 +21,7 @@ public class MailBody  {
     }
 
     public string encode() {
-        string info = EW3Json.jsonEncode(_table);
-        return info;
+        return EW3Json.jsonEncode(_table);
     }
 
     /// <summary>

@@ -502,8 +502,7 @@ public class PlayerInventory
     {
         Hashtable hashtable = new Hashtable();
         SaveToHashtable(hashtable);
-        string str = Zenmetor.Utils.EW3Json.jsonEncode(hashtable);
-        return str;
+        return Zenmetor.Utils.EW3Json.jsonEncode(hashtable);
     }
 
     public void LoadFromJson(string jsonstring)

@@ -536,8 +536,7 @@ public class PlayerProfile
 	public int GetMaxMissionLevel()
 	{
 		int role = PlayerInfoManager.Singleton.AccountProfile._curRole;
-		int maxMissionId = PlayerPrefs.GetInt("MAXMISSIONLEVEL"+ role, 0);
-		return maxMissionId;
+		return PlayerPrefs.GetInt("MAXMISSIONLEVEL"+ role, 0);
 	}
 
 	public void ShowDebugInfo()
@@ -1368,8 +1367,7 @@ public class PlayerProfile
 
     public string SavePlayerProfileQuestJson()
     {
-		string json = Zenmetor.Utils.EW3Json.jsonEncode(AccountProfile.GetArrayListFromList(_questProgressList));
-		return json;
+		return Zenmetor.Utils.EW3Json.jsonEncode(AccountProfile.GetArrayListFromList(_questProgressList));
     }
     
 	public void LoadPlayerProfileQuestProgressJson(string jsonstring)
