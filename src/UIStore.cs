@@ -209,12 +209,9 @@ public class UIStore : MonoBehaviour
     public void RemoveUIStoreItem(GameObject storeItem)
     {
         storeItem.transform.parent = null;
-        _iapStoreItems.Remove(storeItem.GetComponent<UIStoreItem>());
-        int dataIndex = _storeDataList.FindIndex(storeData => "StoreItem" + storeData._id == storeItem.name);
-        if (dataIndex >= 0)
-        {
-            _storeDataList.RemoveAt(dataIndex);
-        }
+        UIStoreItem uiStoreItem = storeItem.GetComponent<UIStoreItem>();
+        _iapStoreItems.Remove(uiStoreItem);
+        _storeDataList.Remove(uiStoreItem.MyStoreData);
         RefreshFilterPosition();
         Destroy(storeItem);
         RefreshStoreList();
