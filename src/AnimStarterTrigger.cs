@@ -41,9 +41,6 @@ public class AnimStarterTrigger : MonoBehaviour
 			return;
 		}
 
-		// This is set before the collider is checked, so with repeatable off, any first entry
-		// disarms the trigger, whether it matches or not.
-		_enabled = repeatable;
 		var ac = other.gameObject.GetComponent<ActionController>();
 		var triggered = false;
 		switch (eventType)
@@ -58,6 +55,8 @@ public class AnimStarterTrigger : MonoBehaviour
 
 		if (triggered)
 		{
+			// With repeatable off, the first matching entry disarms the trigger.
+			_enabled = repeatable;
 			if (animatedObjects == null || animatedObjects.Length == 0)
 			{
 				// With no list, every Animation under this transform plays at once, with no delay.

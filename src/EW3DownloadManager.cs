@@ -96,8 +96,8 @@ public class EW3DownloadManager : MonoBehaviour, IRestartable
     public const string URL_SERVER_POST_ROOT_GLOBAL_KEY = "UrlServerPostRootGlobalKey";
 
 	#region Const Server String
-    public static string URL_SERVER_ROOT_DEFAULT_CN = "http://content-cn.example/ralnofen";
-    public static string URL_SERVER_ROOT_DEFAULT_GLOBAL = "http://content-global.example/ralnofen";
+    public static string URL_SERVER_ROOT_DEFAULT_CN = "https://content-cn.example/ralnofen";
+    public static string URL_SERVER_ROOT_DEFAULT_GLOBAL = "https://content-global.example/ralnofen";
 	
     private const string TRACK_ERROR_CODE_BUNDLE_FAILED  = "80000";
     public static string URL_BUNDLE_BASE_ADDRESS = "<baseurl>";

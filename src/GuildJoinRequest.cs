@@ -2,6 +2,7 @@ public class GuildJoinRequest
 {
 	public string _requestId;
 	public string _playerId;
+	public string _name;
 	/// <summary>
 	/// Three level slots, all starting at zero.
 	/// </summary>
@@ -11,6 +12,7 @@ public class GuildJoinRequest
 	{
 		_requestId = requestId;
 		_playerId = playerId;
+		_name = name;
 		_levels = new int[3];
 	}
 }

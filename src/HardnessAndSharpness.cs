@@ -19,10 +19,10 @@ public class HardnessAndSharpness
 	
 	public static void SetAniSpeed( int sharpness, int hardness, AniSpeedAgent asa, int hitTargetCount, float dumpReduce )
 	{
-		// For example, two targets with dumpReduce 0.5 add 80 sharpness.
-		sharpness += (int)(hitTargetCount * _sharpnessIncreaseByHit * dumpReduce);
 		if (sharpness == 9999)	//武器传说属性，一切快到不用管
 			return;
+		// For example, two targets with dumpReduce 0.5 add 80 sharpness.
+		sharpness += (int)(hitTargetCount * _sharpnessIncreaseByHit * dumpReduce);
 		
 		if (hardness <= 0)
 			return;

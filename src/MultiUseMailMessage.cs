@@ -52,6 +52,7 @@ using System.Collections.Generic;
 			id = mm.id;
 			body = mm.body;
 			subject = mm.subject;
+			tags = mm.tags;
 
 			// Only the first tag decides the type; messages with no tags count as player mail.
 			if(mm.tags != null && mm.tags.Count > 0)

@@ -206,11 +206,9 @@ public class UIFusion : MonoBehaviour {
         UnloadCurrentItem();
         LoadCurrentItem();
         UpdateAddButton();
+		_levelUp = 0;
         UpdateCurrentItemInfo(_currentItem);
 		UpdateFusionInfo(_currentItem.ObservedItem, ref _totalXp, ref _totalSc, _fusionItems, _fusionInfomation, _fusionInfomation2, null);
-		// _levelUp is cleared after UpdateCurrentItemInfo has run, so the labels may still show
-		// the old gain until the next refresh.
-		_levelUp = 0;
 		
         ChangeAddButtonState(true);
         ChangeFusionButtonState(false);

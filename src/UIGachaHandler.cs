@@ -288,10 +288,11 @@ public class UIGachaHandler : MonoBehaviour, IRestartable, CGSCallback
 
             // Walks the loot list counting only entries the current role can see, so showIdx
             // counts visible items rather than raw list positions. Armor for another class takes
-            // back its count, so it does not use up a slot.
+            // back its count, so it does not use up a slot. Past the list's end the walk goes on from
+            // its start.
             while (count <= showIdx)
             {
-                itemData = DataManager.Instance.GetItemData(gg._lootList[realIdx]._itemId);
+                itemData = DataManager.Instance.GetItemData(gg._lootList[realIdx % gg._lootList.Count]._itemId);
 
                 if (itemData._type == ItemType.Armor && itemData._class != PlayerInfoManager.Singleton.AccountProfile._curRole)
                 {
@@ -648,12 +649,12 @@ public class UIGachaHandler : MonoBehaviour, IRestartable, CGSCallback
         List<GachaGroup> groupList = new List<GachaGroup>();
         groupList.Add(DataManager.Instance.GetGachaGroup(gi._chase_group));
 
-        setShowItem();
-
-        // The equip baselines are cleared after setShowItem has already compared against them. The
-        // loot list below then rebuilds them for the current profile.
+        // The equip baselines are cleared before setShowItem compares against them, so the featured
+        // prize and the loot list below rebuild them for the current profile.
         _equipMax.Clear();
         _equipScores.Clear();
+
+        setShowItem();
 
         foreach (GachaGroup gg in groupList)
         {

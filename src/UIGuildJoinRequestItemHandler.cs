@@ -54,6 +54,7 @@ public class UIGuildJoinRequestItemHandler : MonoBehaviour, CGSCallback
 	public void setup(GuildJoinRequest request)
 	{
 		_request = request;
+		_name.text = request._name;
 		// _levels is read as three entries in the order warrior, mage, monk; a shorter array
 		// throws here.
 		_warrior.text = request._levels[0].ToString();

@@ -131,11 +131,11 @@ public class UIInsertRune : MonoBehaviour
     
     /// <summary>
     /// Cost is floor(evolution socketing cost × rune socketing cost); with 120 and 1.5 that is 180.
-    /// Nothing happens when no rune is selected.
+    /// Nothing happens when no rune is selected or while a request is still being answered.
     /// </summary>
     private void OnClickAddRuneButton()
     {
-        if(_insertRuneList.Count > 0)
+        if(_insertRuneList.Count > 0 && !_isInsertingRune)
         {
             EvolutionData curEvolutionData = DataManager.Instance.GetEvolutionData(_insertRuneList[0].ObservedItem);
             RuneData curRuneData = _insertRuneList[0].ObservedItem.ItemRuneData;

@@ -471,9 +471,7 @@ public class UIMailReadHandler : MonoBehaviour, CGSCallback
         GuildManager.Instance.responseGuildInvite(true, mb.getValue("name").ToString(), mb.getValue("id").ToString(), _mail.fromPlayerInfo.playerId, this);
         _guildYes.isEnabled = false;
         _guildNo.isEnabled = false;
-        // Deletion is requested right away, before the guild reply arrives, and OnCGSSuccess
-        // requests it again on success.
-        DeleteMail();
+        // The mail is deleted in OnCGSSuccess, once the guild reply succeeds.
 	}
 	
 	void OnClickDeclineGuild()

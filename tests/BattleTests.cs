@@ -160,7 +160,7 @@ public class BattleTests
 		Assert.Equal("97", Player(s).Attrs["hc_current"].ToString());
 	}
 
-    // A sharp blow into a hard target stops the attacker's animation for a moment (hit-stop); a legendary edge or a soft target does not.
+    // A sharp blow into a hard target stops the attacker's animation for a moment (hit-stop); a legendary edge, however many it hits, or a soft target does not.
     [Fact]
     public void HardTargetSlowsTheBlowBriefly()
     {
@@ -172,7 +172,7 @@ public class BattleTests
         agent.Update(0.05f);
         Assert.Equal(1f, agent.Speed);
 
-        HardnessAndSharpness.SetAniSpeed(9999, 30, agent, 0, 1f);
+        HardnessAndSharpness.SetAniSpeed(9999, 30, agent, 2, 1f);
         HardnessAndSharpness.SetAniSpeed(50, 0, agent, 0, 1f);
         Assert.Equal(1f, agent.Speed);
     }
