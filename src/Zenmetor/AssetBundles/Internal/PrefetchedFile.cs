@@ -860,7 +860,7 @@ namespace Zenmetor.AssetBundles.Internal
 			if(download.headers.contentMD5 != null)
 			{
 				md5String = md5String ?? ComputeMD5();
-				if(md5String != null && download.headers.contentMD5.ToLower() != md5String.ToLower() && download.headers.contentMD5.Trim() != HexToBase64(md5String))
+				if(md5String != null && download.headers.contentMD5.ToLower() != md5String.ToLower() && download.headers.contentMD5.Trim() != Convert.ToBase64String(Convert.FromHexString(md5String)))
 				{
 					result = Result.WrongChecksum;
 					return;
@@ -876,15 +876,6 @@ namespace Zenmetor.AssetBundles.Internal
 				}
 			}
 			result = Result.Ready;
-		}
-		private static string HexToBase64(string hex)
-		{
-			byte[] bytes = new byte[hex.Length / 2];
-			for(int i = 0; i < bytes.Length; i++)
-			{
-				bytes[i] = Convert.ToByte(hex.Substring(i * 2, 2), 16);
-			}
-			return Convert.ToBase64String(bytes);
 		}
 	}
 }
