@@ -848,10 +848,6 @@ public class UIEvolution : MonoBehaviour
             {
                 storeDatas.Add(data);
             }
-            else
-            {
-                continue;
-            }
         }
 
         // Shortfalls are limited at zero, so materials the player already has enough of are bought
