@@ -440,23 +440,6 @@ namespace zenmetor.Telbeto
 
 	    public List<ExternalCredential> credentials { get; set; }
 
-	    public override bool Equals(object o)
-	    {
-	        if (o is PlayerInfo)
-	        {
-	            return playerId != null && playerId.Equals(((PlayerInfo)o).playerId);
-	        }
-	        else
-	        {
-	            return playerId != null && o != null && playerId.Equals(o.ToString());
-	        }
-	    }
-
-	    public override int GetHashCode()
-	    {
-	        return 0;
-	    }
-
 	    public override string ToString()
 	    {
 	        string varCredentials = string.Empty;
